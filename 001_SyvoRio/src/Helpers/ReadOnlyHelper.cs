@@ -1,0 +1,8 @@
+using System.Windows.Controls;
+
+namespace SyvoRio.Helpers
+{
+    public class ReadOnlyHelper
+    {
+    }
+}

@@ -1,0 +1,26 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Ink;
+using System.Windows.Media.Animation;
+using System.ComponentModel.DataAnnotations;
+using System.Windows.Controls.Navigation;
+using System.Linq.Expressions;
+using AmisGest.Session;
+using SyvoRio.Helpers;
+using System.Windows.Browser;
+using System.Windows.Printing;
+using AmisGest.Controls;
+using AmisGestHelper;
+
+namespace SyvoRio.Models.Data
+{
+    public abstract class EditableRow : Row
+    {
+        public abstract void Update();
+
+        public abstract void Delete();
+
+        public abstract void Refresh();
+    }
+
+}

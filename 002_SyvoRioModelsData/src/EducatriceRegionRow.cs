@@ -1,0 +1,206 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.ComponentModel.DataAnnotations;
+using System.Linq;
+using SyvoRio.Helpers;
+using SyvoRio.Models.Data;
+using System.Windows;
+// Cette classe modélise la table educatrice_region
+namespace SyvoRio.Models.Data
+{ 
+    public class EducatriceRegionRow : Row, IEditableObject
+    {
+        #region Constructors
+		public EducatriceRegionRow()
+		{
+			Validate();
+		}
+		#endregion
+        #region IEditableObject
+    	public void BeginEdit()
+    	{
+    		_backup = _current;
+    		OnBeginEdit();
+    	}
+    	public void CancelEdit()
+    	{
+    		if (_backup == null)
+    			return;
+    		_current = (EducatriceRegionRecord)_backup;
+    		_backup = null;
+			IsDirty = false;
+			Validate();
+	    	OnNotify("");
+    	}
+    	public void EndEdit()
+    	{
+    		_backup = null;
+    	}
+    	protected override void OnBeginEdit()
+    	{
+    	}
+        #endregion
+        #region Fields
+		public const int FieldCount = 2;
+        [Display(AutoGenerateField = false)]
+    	public string PersonneId
+    	{
+    		get
+    		{
+    			return _current.PersonneId;
+    		}
+    		set
+    		{
+				if ((_current.PersonneId ?? "") == (value ?? ""))
+					return;
+				if ((string.IsNullOrEmpty(_current.PersonneId) ? null: _current.PersonneId) == (string.IsNullOrEmpty(value) ? null: value))
+					return;
+				var oldValue = _current.PersonneId;
+				_current.PersonneId = value; 
+    			IsDirty = true;
+    			ClearErrors("PersonneId");
+    			if (string.IsNullOrWhiteSpace(this.PersonneId))
+    				AddError("PersonneId", ErrorResources.MandatoryField);
+    			if (this.PersonneId != null && this.PersonneId.Length > Math.Min(int.MaxValue, 255) )
+    				AddError("PersonneId", String.Format(ErrorResources.ContentToLong, 255));
+				OnNotify("PersonneId");
+    		}
+    	}
+        [Display(AutoGenerateField = false)]
+    	public int RegionId
+    	{
+    		get
+    		{
+    			return _current.RegionId;
+    		}
+    		set
+    		{
+				if (_current.RegionId == value)
+					return;
+				var oldValue = _current.RegionId;
+				_current.RegionId = value; 
+    			IsDirty = true;
+    			ClearErrors("RegionId");
+				OnNotify("RegionId");
+    		}
+    	}
+        #endregion
+        #region Load and Save
+    	public void DeleteAsync(Action callback)
+    	{
+    		if (IsProcessing)
+    			return;
+			IsProcessing = true;
+    		WebCommand command = new WebCommand() { CommandText = "DELETE FROM " + RealTableName +  " WHERE `personne_id` = " + _current.PersonneId.ToSql() +  " AND `region_id` = " + _current.RegionId.ToSql() };
+    		command.ExecuteNonQuery(result => {
+    			result.ReadResult();
+    			RowState = RowState.Deleted;
+				IsProcessing = false;
+				IsDirty = false;
+    			if (callback != null)
+    				callback();
+    		});
+    	}
+    	public void SaveAsync(Action callback)
+    	{
+    		if (IsProcessing)
+    			return;
+	 		if (!IsDirty)
+	 		{	if (callback != null)
+	 				callback();
+		 		return; }
+			else if(RowState == RowState.Deleted) 
+				{if (callback != null)
+	 				callback();
+		 		return;}				
+			IsProcessing = true;
+ 			WebCommand command = new WebCommand();
+    		if (RowState == RowState.Detached)
+    			command.CommandText = "INSERT INTO " + RealTableName + " (`personne_id`,`region_id`) VALUES (" + _current.PersonneId.ToSql() +  "," + _current.RegionId.ToSql() +  ")";
+    		else
+    			command.CommandText = "UPDATE " + RealTableName + " SET `personne_id`="  + _current.PersonneId.ToSql() +  ",`region_id`="  + _current.RegionId.ToSql() +  " WHERE `personne_id` = " + _current.PersonneId.ToSql() +  " AND `region_id` = " + _current.RegionId.ToSql() ;
+			command.ExecuteNonQuery(result =>
+			    {
+					result.ReadResult();
+			        RowState = RowState.Inserted;
+					IsProcessing = false;
+					IsDirty = false;
+			        if (callback != null)
+			            callback();
+			    });
+    	}
+		public static string TableName;
+    	public static string RealTableName;
+    	static EducatriceRegionRow()
+    	{
+    		TableName = "educatrice_region t";
+    		RealTableName = "educatrice_region";
+    	}
+		public const string SelectClause = "SELECT t.personne_id,t.region_id";
+		public static void LoadAsync(string personne, Action<List<EducatriceRegionRow>> callback)
+		{
+			var rowLoader = new RowLoader<EducatriceRegionRow> { Sql = " FROM " + TableName +" WHERE personne_id = " + personne.ToSql() };
+			LoadAsync(callback, rowLoader);
+		}
+        public static void LoadAsync(Action<List<EducatriceRegionRow>> callback, RowLoader<EducatriceRegionRow> rowLoader = null)
+        {
+			var sql = (rowLoader != null && rowLoader.Select != "" ? rowLoader.Select : SelectClause);
+			sql = sql.Replace("SELECT", rowLoader != null && rowLoader.Distinct ? "SELECT DISTINCT" : "SELECT");
+			var strSql = sql + (rowLoader != null && !string.IsNullOrEmpty(rowLoader.Sql) ? rowLoader.Sql : " FROM " + TableName);
+            WebCommand command = new WebCommand { CommandText = strSql, IsSynchronizedWithDispatcher = false };
+            command.ExecuteReader(result =>
+            {     	
+             	using (WebReader reader = result.ReadResult())
+             	{
+					Action<WebReader, EducatriceRegionRow> selector = rowLoader == null ? null : rowLoader.Selector;				
+	    			List<EducatriceRegionRow> list = new List<EducatriceRegionRow>();
+	    			while (reader.Read())
+	    			{    			
+		    			EducatriceRegionRow row = new EducatriceRegionRow 
+		    				{ 
+		    					RowState = RowState.Inserted,
+		    					_current = new EducatriceRegionRecord
+		    					{
+				    				PersonneId = reader.GetString(0), 
+				    				RegionId = reader.GetInt32(1) 
+		    					}
+		    				} ;
+		    			if (selector != null)
+		    				selector(reader, row);
+		    			row.Validate();
+		    			row.IsDirty = false;
+		    			list.Add(row);
+		    		}
+             	}
+	    		Deployment.Current.Dispatcher.BeginInvoke(() => callback(list));
+    		});           
+        }
+        #endregion
+        #region Overrides
+        public override void Validate()
+        {
+            base.Validate();
+    			if (string.IsNullOrWhiteSpace(this.PersonneId))
+    				AddError("PersonneId", ErrorResources.MandatoryField);
+    			if (this.PersonneId != null && this.PersonneId.Length > Math.Min(int.MaxValue, 255) )
+    				AddError("PersonneId", String.Format(ErrorResources.ContentToLong, 255));
+        }
+		private void OnRowChanged()
+		{
+		    if (RowChanged != null)
+		        RowChanged(this);  
+		}
+        #endregion
+		#region Private
+		
+            struct EducatriceRegionRecord 
+			{ 
+				public string PersonneId;
+				public int RegionId;
+			}
+		private object _backup;
+		private EducatriceRegionRecord _current;
+        #endregion
+    }
+}
