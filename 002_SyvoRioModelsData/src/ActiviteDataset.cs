@@ -7,7 +7,6 @@ namespace SyvoRio.Models.Data
     using System.Linq;
     using Telerik.Windows.Controls;
     using Helpers;
-    using Session;
 
     public class ActiviteDataset : Dataset
     {
@@ -157,7 +156,7 @@ namespace SyvoRio.Models.Data
                 this.Row.Theme = -1;
                 this.Row.TypeActivite = ActivityType.None;
                 this.Row.id= Guid.NewGuid().ToString();
-                this.Row.Personne = SessionManager.Id;
+                this.Row.Personne = Session.SessionManager.Id;
                 this.Row.Nom = "";
             };
        }
@@ -188,7 +187,7 @@ namespace SyvoRio.Models.Data
 
         private bool SyvorioSelected(string personne_id, bool IsSyvorio)
         {
-            if ((personne_id != "0") || (IsSyvorio && personne_id == "-1") || SessionManager.IsAdmin)
+            if ((personne_id != "0") || (IsSyvorio && personne_id == "-1") || Session.SessionManager.IsAdmin)
                 return true;
             return false;
         }
@@ -245,16 +244,16 @@ namespace SyvoRio.Models.Data
         {
             if (this.SelectedIndex >= 0)
             {
-                var u = new MySQLDataUpdater(SessionManager.Id, "delete from activite where id ='" +
+                var u = new MySQLDataUpdater(Session.SessionManager.Id, "delete from activite where id ='" +
                                                               ((ActiviteRow) this.CurrentItem).id.ToString().Replace("'", "''") + "'");
                 u.UploadComplete += this.AddUpdateDeleteComplete;
                 u.Execute();
  
                 var query = "delete from etape where activite_id = '" + this.fFilter.Replace("'", "''") + "'";
-                var up = new MySQLDataUpdater(SessionManager.Id, query);
+                var up = new MySQLDataUpdater(Session.SessionManager.Id, query);
                 up.Execute();
                 query = "delete from materiel where activite_id = '" + this.fFilter.Replace("'", "''") + "'";
-                up = new MySQLDataUpdater(SessionManager.Id, query);
+                up = new MySQLDataUpdater(Session.SessionManager.Id, query);
                 up.Execute();
             }
         }
@@ -276,7 +275,7 @@ namespace SyvoRio.Models.Data
                 query = query + "personne_id = '" + ((ActiviteRow)this.CurrentItem).Personne.ToString().Replace("'", "''") + "',";
                 query = query + "type_activite_id = " + it.ToString() ;
                 query = query + " where id ='" + ((ActiviteRow)this.CurrentItem).id.ToString().Replace("'", "''") + "'";
-                var u = new MySQLDataUpdater(SessionManager.Id, query);
+                var u = new MySQLDataUpdater(Session.SessionManager.Id, query);
                 u.UploadComplete += this.AddUpdateDeleteComplete;
                 u.Execute();
             }
@@ -296,7 +295,7 @@ namespace SyvoRio.Models.Data
                 query = query + ((ActiviteRow)this.CurrentItem).Theme.ToString() + ",";
                 query = query + it.ToString();
                 query = query + ")";
-                var u = new MySQLDataUpdater(SessionManager.Id, query);
+                var u = new MySQLDataUpdater(Session.SessionManager.Id, query);
                 u.UploadComplete += this.AddUpdateDeleteComplete;
                 u.Execute();
             }
@@ -323,7 +322,7 @@ namespace SyvoRio.Models.Data
  
         public override  void Load()
         {
-            string q = "select a.*, t.description theme, g.description groupeage, ta.description typeactivite from activite a, domainevaleur t, domainevaleur ta, domainevaleur g  where  g.id = a.groupe_age_id and ta.id = a.type_activite_id and t.id = a.theme_id and a.id <> '' and ( (a.personne_id = '-1') or (a.personne_id = '" + SessionManager.Id.ToString().Replace("'", "''") + "' )) ";
+            string q = "select a.*, t.description theme, g.description groupeage, ta.description typeactivite from activite a, domainevaleur t, domainevaleur ta, domainevaleur g  where  g.id = a.groupe_age_id and ta.id = a.type_activite_id and t.id = a.theme_id and a.id <> '' and ( (a.personne_id = '-1') or (a.personne_id = '" + Session.SessionManager.Id.ToString().Replace("'", "''") + "' )) ";
             if (this.fFilter != "")
                 q = q + " and (" + this.fFilter + ")";
             this.l.LoadData(this, "activite", q);

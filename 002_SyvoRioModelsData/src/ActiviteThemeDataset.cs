@@ -1,14 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using AmisGest.Data;
 using SyvoRio.Models.Data;
 using Telerik.Windows.Controls;
-using SyvoRio.Helpers.Upload;
-using AmisGest.Services;
 using SyvoRio.Helpers;
 using System.IO.IsolatedStorage;
-using SyvoRio.Helpers.Download;
 using System.Collections;
 
 

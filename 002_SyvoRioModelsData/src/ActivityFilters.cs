@@ -14,6 +14,6 @@ namespace SyvoRio.Models.Data
         public bool IsCollation;
         public bool IsMusique;
         public bool IsRepas;
-        public bool IsAmisgest;
+        public bool IsSyvorio;
     }
 }

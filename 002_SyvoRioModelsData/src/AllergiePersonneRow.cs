@@ -11,7 +11,6 @@ using Telerik.Windows.Controls;
 using System.ComponentModel;
 using System.Text;
 using System.Net.NetworkInformation;
-using System.Xml.Linq;
 using System.ComponentModel.DataAnnotations;
 
 namespace SyvoRio.Models.Data

@@ -8,7 +8,6 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Ink;
 using System.Windows.Media.Animation;
-using System.Xml.Linq;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using Telerik.Windows.Controls.ScheduleView;

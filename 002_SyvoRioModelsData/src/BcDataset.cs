@@ -5,7 +5,6 @@ using Telerik.Windows.Controls;
 using System.Windows.Data;
 using System.Collections;
 using System.Collections.Generic;
-using AmisGest.Session;
 using SyvoRio.Helpers;
 
 namespace SyvoRio.Models.Data
@@ -240,7 +239,7 @@ namespace SyvoRio.Models.Data
         {
             if (SelectedIndex >= 0)
             {
-                MySQLDataUpdater m = new MySQLDataUpdater(SessionManager.Id, "delete from bureau_coord where id =" + ((BcRow)CurrentItem).id.ToString());
+                MySQLDataUpdater m = new MySQLDataUpdater(Session.SessionManager.Id, "delete from bureau_coord where id =" + ((BcRow)CurrentItem).id.ToString());
                 m.UploadComplete += AddUpdateDeleteComplete;
                 m.Execute();
             }
@@ -251,13 +250,13 @@ namespace SyvoRio.Models.Data
             string sql = " (select id from milieu_familial where bc_id = " + id.ToString() + ")";
             if (id >= 0)
             {
-                MySQLDataUpdater m = new MySQLDataUpdater(SessionManager.Id, "delete from personne where mf_id in " + sql);
+                MySQLDataUpdater m = new MySQLDataUpdater(Session.SessionManager.Id, "delete from personne where mf_id in " + sql);
                 m.Execute();
-                MySQLDataUpdater m1 = new MySQLDataUpdater(SessionManager.Id, "delete from personne where bc_id = " + id.ToString());
+                MySQLDataUpdater m1 = new MySQLDataUpdater(Session.SessionManager.Id, "delete from personne where bc_id = " + id.ToString());
                 m1.Execute();
-                MySQLDataUpdater m2 = new MySQLDataUpdater(SessionManager.Id, "delete from suivi_date where mf_id in " + sql);
+                MySQLDataUpdater m2 = new MySQLDataUpdater(Session.SessionManager.Id, "delete from suivi_date where mf_id in " + sql);
                 m2.Execute();
-                MySQLDataUpdater m3 = new MySQLDataUpdater(SessionManager.Id, "delete from milieu_familial where bc_id = " + id.ToString());
+                MySQLDataUpdater m3 = new MySQLDataUpdater(Session.SessionManager.Id, "delete from milieu_familial where bc_id = " + id.ToString());
                 m3.Execute();
             }
         }
@@ -299,7 +298,7 @@ namespace SyvoRio.Models.Data
                 sql += "tel1part2 = '" + a.Tel1Part2.Replace("'", "''") + "'";
                 sql += " where id =" + a.id.ToString();
 
-                MySQLDataUpdater m = new MySQLDataUpdater(SessionManager.Id, sql);
+                MySQLDataUpdater m = new MySQLDataUpdater(Session.SessionManager.Id, sql);
 
                 adresse = a.Adresse;
                 ville = a.VilleDesc;
@@ -338,7 +337,7 @@ namespace SyvoRio.Models.Data
                 codepostal = a.CodePostal;
                 id = a.id;
 
-                MySQLDataUpdater m = new MySQLDataUpdater(SessionManager.Id, sql);
+                MySQLDataUpdater m = new MySQLDataUpdater(Session.SessionManager.Id, sql);
                 m.UploadComplete += AddUpdateDeleteComplete;
                 if (a.Longitude == 0 || a.Lattitude == 0)
                     m.UploadComplete += UploadGeocode;
@@ -351,8 +350,8 @@ namespace SyvoRio.Models.Data
         {
             String addy = adresse + ",+" + ville;
             Geocode g = new Geocode(addy, codepostal);
-            g.Update(SessionManager.Id, "bureau_coord", "id = " + id);
-            SessionManager.RefreshBcInfo();
+            g.Update(Session.SessionManager.Id, "bureau_coord", "id = " + id);
+            Session.SessionManager.RefreshBcInfo();
         }
 
         public override void Add()
@@ -377,35 +376,35 @@ namespace SyvoRio.Models.Data
         public override void Load()
         {
             String sql;
-            if (!AmisGestUrl.IsCRM)
+            if (!SyvoRioUrl.IsCRM)
                 sql = "select b.*, b.ville VilleDesc, ifnull(( select sum(place_total) from milieu_familial m where m.statut = 208 and m.bc_id = b.id),0) place_total, ifnull(( select sum(place_dispo) from milieu_familial m where m.statut = 208 and m.bc_id = b.id),0) place_dispo from bureau_coord b, ville v where b.ville_id = v.id and b.id > 0";
             else
                 sql = "select b.*, b.ville VilleDesc, 0 place_total, 0 place_dispo, 1 province_id from bureau_coord b, ville v where b.ville_id = v.id and b.id > 0";
 
-            if (SessionManager.TypePersonne == 3)
+            if (Session.SessionManager.TypePersonne == 3)
             {
                 int aff = 0;
                 if (!Int32.TryParse(fFilter, out aff))
                     aff = 0;
-                if (SessionManager.BC > 0 && SessionManager.BcRow != null && SessionManager.BcRow.Type == TypeBC.Association)
+                if (Session.SessionManager.BC > 0 && Session.SessionManager.BcRow != null && Session.SessionManager.BcRow.Type == TypeBC.Association)
                 {
                     if (aff == 1)
                     {
-                        sql += " and b.association_id = " + SessionManager.BC.ToString();
+                        sql += " and b.association_id = " + Session.SessionManager.BC.ToString();
                     }
                     else
-                        sql += " and b.id = " + SessionManager.BC.ToString();
+                        sql += " and b.id = " + Session.SessionManager.BC.ToString();
                 }
                 else
-                    sql += " and b.id = " + SessionManager.BC.ToString();
+                    sql += " and b.id = " + Session.SessionManager.BC.ToString();
             }
 
-            if (SessionManager.TypePersonne == 2)
+            if (Session.SessionManager.TypePersonne == 2)
             {
-                sql += " and exists (select * from milieu_familial m where m.bc_id = b.id and m.id = '" + SessionManager.MF.ToString() + "')";
+                sql += " and exists (select * from milieu_familial m where m.bc_id = b.id and m.id = '" + Session.SessionManager.MF.ToString() + "')";
             }
 
-            if (SessionManager.TypePersonne == 1)
+            if (Session.SessionManager.TypePersonne == 1)
             {
                 sql += " and 1 = 0";
             }

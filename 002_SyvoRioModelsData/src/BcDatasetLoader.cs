@@ -27,7 +27,7 @@ namespace SyvoRio.Models.Data
             {
                 // The loader holds one target dataset; a second LoadData call before the first
                 // answer arrives redirects both answers to the newer dataset.
-                MySQLDataAccess helper = new MySQLDataAccess(SyvoRio.Models.Session.SessionManager.Id, tablename, sql);
+                MySQLDataAccess helper = new MySQLDataAccess(Session.SessionManager.Id, tablename, sql);
                 fBcDataset = ds;
                 // The handler is attached on each call to a new helper, so every request raises
                 // its own completion.

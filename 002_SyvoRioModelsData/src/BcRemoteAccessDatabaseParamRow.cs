@@ -4,7 +4,6 @@ using System.ComponentModel.DataAnnotations;
 using SyvoRio;
 using SyvoRio.Helpers;
 using SyvoRio.Models;
-using SyvoRio.Models.Data.Views;
 
 namespace SyvoRio.Models.Data
 {

@@ -5,7 +5,6 @@ using System.ComponentModel.DataAnnotations;
 using System.ComponentModel;
 
 using SyvoRio.Helpers;
-using SyvoRio.Models.UIMetaData;
 
 namespace SyvoRio.Models.Data
 {

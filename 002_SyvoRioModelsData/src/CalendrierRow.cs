@@ -6,7 +6,6 @@ using System.Windows.Media.Animation;
 using System.ComponentModel.DataAnnotations;
 using System.Windows.Controls.Navigation;
 using System.ComponentModel;
-using AmisGest.Session;
 
 namespace SyvoRio.Models.Data
 {

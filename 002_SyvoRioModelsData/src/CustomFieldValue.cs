@@ -9,9 +9,7 @@ using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Windows.Controls.Navigation;
 using System.Linq.Expressions;
-using AmisGest.Session;
 using SyvoRio.Helpers;
-using AmisGestHelper;
 using SyvoRio.Models.Data;
 
 namespace SyvoRio.Models.Data
@@ -137,7 +135,7 @@ namespace SyvoRio.Models.Data
                 command += "field_value = " + FieldValue.ToSql();
                 command += " where id = " + (id as string).ToSql();
 
-                MySQLDataUpdater uploader = new MySQLDataUpdater(SessionManager.Id, command);
+                MySQLDataUpdater uploader = new MySQLDataUpdater(Session.SessionManager.Id, command);
                 uploader.UploadComplete += new Action<string>(Update_UploadComplete);
                 uploader.Execute();
             }
@@ -151,7 +149,7 @@ namespace SyvoRio.Models.Data
                 command += FieldValue.ToSql();
                 command += ")";
 
-                MySQLDataUpdater uploader = new MySQLDataUpdater(SessionManager.Id, command);
+                MySQLDataUpdater uploader = new MySQLDataUpdater(Session.SessionManager.Id, command);
                 uploader.UploadComplete += new Action<string>(Update_UploadComplete);
                 uploader.Execute();
             }
@@ -161,7 +159,7 @@ namespace SyvoRio.Models.Data
         {
             if (id != "-1")
             {
-                MySQLDataUpdater uploader = new MySQLDataUpdater(SessionManager.Id, "delete from custom_field_value where id = " + (id as string).ToSql());
+                MySQLDataUpdater uploader = new MySQLDataUpdater(Session.SessionManager.Id, "delete from custom_field_value where id = " + (id as string).ToSql());
                 uploader.UploadComplete += new Action<string>(Delete_UploadComplete);
                 uploader.Execute();                
             }

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Telerik.Windows.Controls;
 using SyvoRio.Helpers;
-using SyvoRioHelper;
 using Telerik.Windows;
 using Telerik.Windows.Controls.GridView;
 using System.Windows;

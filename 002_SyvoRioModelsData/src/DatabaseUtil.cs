@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Windows;
-using AmisGestHelper;
 using SyvoRio.Helpers;
-using AmisGest.Session;
 
 namespace SyvoRio.Models.Data
 {

@@ -73,7 +73,9 @@ namespace SyvoRio.Models.Data
         Paye = 22,
         Suspendu = 23,
         Annule = 24,
-        DossierIncomplet = 25
+        DossierIncomplet = 25,
+        Refuse = 26,
+        AFournir = 27
     }
 
     /// <summary>
@@ -284,7 +286,8 @@ namespace SyvoRio.Models.Data
         Historique = -350,
         Logo = -300,
         Signature = -250,
-        AlerteReport = 600
+        AlerteReport = 600,
+        Rapport_entretien_suivi_cr_ou_email = 601
     }
 
 
@@ -539,6 +542,7 @@ namespace SyvoRio.Models.Data
     public enum TypePuce
     {
         Presence = 1,
-        Acces = 2
+        Acces = 2,
+        Tableau = 3
     }
 }

@@ -267,7 +267,7 @@ namespace SyvoRio.Models.Data
         sql = sql + " and ( email_id = '" + EscapeSql(this.fFilter)+"')";
       }
 
-      this.fLoader.LoadData((Dataset) this, "destinataire", sql);
+      this.fLoader.LoadData(this, "destinataire", sql);
     }
 
 	public override void SetGrid(Telerik.Windows.Controls.RadGridView grid)

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Xml.Linq;
 using System.Windows;
 using SyvoRio.Helpers;
-using SyvoRio.Models.Parameters;
 
 namespace SyvoRio.Models.Data {
 	#region Data Loader

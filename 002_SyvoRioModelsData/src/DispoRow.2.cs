@@ -22,6 +22,7 @@ namespace SyvoRio.Models.Data {
 		}
 
 		#region ADDITIONAL PROPERTIES
+        public bool IsAllDayEvent { get; set; }
         public string PrenomNom { get { return _current.PrenomNom; } set { if (_current.PrenomNom == value) return; _current.PrenomNom = value; OnNotify("PrenomNom"); } }
         public int Dimanche { get { return _current.Dimanche; } set { if (_current.Dimanche == value) return; _current.Dimanche = value; OnNotify("Dimanche"); } }
         public int Lundi { get { return _current.Lundi; } set { if (_current.Lundi == value) return; _current.Lundi = value; OnNotify("Lundi"); } }

@@ -3,7 +3,6 @@ using System.Xml.Linq;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using SyvoRio.Models.Parameters;
 using SyvoRio.Helpers;
 
 namespace SyvoRio.Models.Data {

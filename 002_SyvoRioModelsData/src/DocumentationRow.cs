@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using SyvoRio.Helpers;
-using SyvoRio.Models.Helpers;
 
 namespace SyvoRio.Models.Data
 {

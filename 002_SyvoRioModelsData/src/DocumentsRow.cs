@@ -587,7 +587,7 @@ namespace SyvoRio.Models.Data
         {
             var filter = new RowLoader<DocumentsRow>();
             filter.Sql = " FROM " + TableName + " WHERE personne_id = " + id.ToSql()
-                        + " AND categorie_id = " + (int)CategoryDoc.Fiche_signature;
+                        + " AND categorie_id = " + (int)CategoryDoc.Signature;
             LoadAsync(callback, filter);
         }
         #endregion

@@ -3,8 +3,6 @@ using System.ComponentModel;
 using System.Linq;
 using SyvoRio;
 using SyvoRio.Helpers;
-using AmisGest.Commun;
-using AmisGest.Commun.Data;
 using SyvoRio.Models;
 using System.Xml.Linq;
 

@@ -6,7 +6,6 @@ namespace SyvoRio.Models.Data
     using System.ComponentModel;
     using System.ComponentModel.DataAnnotations;
     using SyvoRio.Helpers;
-    using AmisGest.Data;
     
     public class DomainevaleurRow : Row, System.ComponentModel.IEditableObject
     {

@@ -5,12 +5,9 @@ using System.Windows.Media.Animation;
 using System.ComponentModel.DataAnnotations;
 using System.Windows.Controls.Navigation;
 using System.Linq.Expressions;
-using AmisGest.Session;
 using SyvoRio.Helpers;
 using System.Windows.Browser;
 using System.Windows.Printing;
-using AmisGest.Controls;
-using AmisGestHelper;
 
 namespace SyvoRio.Models.Data
 {

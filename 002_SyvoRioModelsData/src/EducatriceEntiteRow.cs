@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using SyvoRio.Helpers;
-using SyvoRio.Controls;
 using SyvoRio.Models.Data;
 using System.ComponentModel;
 using System.Collections.Generic;

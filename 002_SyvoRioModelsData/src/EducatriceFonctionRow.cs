@@ -503,8 +503,8 @@ namespace SyvoRio.Models.Data
                             inner join educatrice_fonction ef on ef.personne_id = p.id and ( ef.fonction_id = t.fonction_id or t.fonction_id is null)
                             inner join horaire hr on hr.remplacement_id = t.id 
                             inner join statut s on s.id = t.statut and s.complete = 1  WHERE p.bc_id = " 
-                            + bc.ToSql() + @" and hr.start_time >= coalesce(ef." + (rappel==RappelFonction.Anciennete ? "dernier_changement_echelon" : "date_evaluation") + @", p.date_embauche)
-                            and ( ef." + (rappel==RappelFonction.Anciennete ? "dernier_changement_echelon" : "date_evaluation") + @" is not null or p.date_embauche is not null) and hr.start_time <= current_date
+                            + bc.ToSql() + @" and hr.start_time >= coalesce(ef." + (rappel==RappelFonction.Echelon ? "dernier_changement_echelon" : "date_evaluation") + @", p.date_embauche)
+                            and ( ef." + (rappel==RappelFonction.Echelon ? "dernier_changement_echelon" : "date_evaluation") + @" is not null or p.date_embauche is not null) and hr.start_time <= current_date
                             group by p.id, ef.fonction_id ) a on a.personne_id = t.personne_id and a.fonction_id = t.fonction_id",
                 Selector = LoadCalcBc
             };

@@ -179,10 +179,10 @@ namespace SyvoRio.Models.Data
             WebCommand command = new WebCommand { CommandText = strSql, IsSynchronizedWithDispatcher = false };
             command.ExecuteReader(result =>
             {     	
+	    			List<EducatricePuceRow> list = new List<EducatricePuceRow>();
              	using (WebReader reader = result.ReadResult())
              	{
 					Action<WebReader, EducatricePuceRow> selector = rowLoader == null ? null : rowLoader.Selector;				
-	    			List<EducatricePuceRow> list = new List<EducatricePuceRow>();
 	    			while (reader.Read())
 	    			{    			
 		    			EducatricePuceRow row = new EducatricePuceRow 

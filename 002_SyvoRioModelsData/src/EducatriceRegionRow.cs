@@ -151,10 +151,10 @@ namespace SyvoRio.Models.Data
             WebCommand command = new WebCommand { CommandText = strSql, IsSynchronizedWithDispatcher = false };
             command.ExecuteReader(result =>
             {     	
+	    			List<EducatriceRegionRow> list = new List<EducatriceRegionRow>();
              	using (WebReader reader = result.ReadResult())
              	{
 					Action<WebReader, EducatriceRegionRow> selector = rowLoader == null ? null : rowLoader.Selector;				
-	    			List<EducatriceRegionRow> list = new List<EducatriceRegionRow>();
 	    			while (reader.Read())
 	    			{    			
 		    			EducatriceRegionRow row = new EducatriceRegionRow 

@@ -156,10 +156,10 @@ namespace SyvoRio.Models.Data
             WebCommand command = new WebCommand { CommandText = strSql, IsSynchronizedWithDispatcher = false };
             command.ExecuteReader(result =>
             {     	
+	    			List<EducatriceTacheRow> list = new List<EducatriceTacheRow>();
              	using (WebReader reader = result.ReadResult())
              	{
 					Action<WebReader, EducatriceTacheRow> selector = rowLoader == null ? null : rowLoader.Selector;				
-	    			List<EducatriceTacheRow> list = new List<EducatriceTacheRow>();
 	    			while (reader.Read())
 	    			{    			
 		    			EducatriceTacheRow row = new EducatriceTacheRow 

@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using SyvoRio;
 using SyvoRio.Helpers;
-using AmisGest.Commun;
-using AmisGest.Commun.Data;
 using SyvoRio.Models;
 using System.Xml.Linq;
 

@@ -5,10 +5,6 @@ using System.Windows.Ink;
 using System.Windows.Media.Animation;
 using SyvoRio;
 using SyvoRio.Helpers;
-using AmisGest.Print;
-using AmisGest.Localization;
-using Amis.Models;
-using Session;
 
 
 

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Session;
 using SyvoRio.Helpers;
 using System.Xml.Linq;
 
@@ -26,7 +25,7 @@ namespace SyvoRio.Models.Data
         {
             try
             {
-                MySQLDataAccess helper = new MySQLDataAccess(SessionManager.Id, tablename, sql);
+                MySQLDataAccess helper = new MySQLDataAccess(Session.SessionManager.Id, tablename, sql);
                 fEnsembleDataset = ds;
 
                 helper.UploadComplete += helper_UploadComplete;

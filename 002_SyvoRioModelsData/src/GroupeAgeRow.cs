@@ -280,7 +280,7 @@ namespace SyvoRio.Models.Data
 				this.IsDirty = true;
 				this.ClearErrors("Description");
 				if (this.Description != null && this.Description.Length > Math.Min(int.MaxValue, 50))
-					this.AddError("Description", string.Format(SyvoRio.Models.ErrorResources.ContentToLong, 50));
+					this.AddError("Description", string.Format(ErrorResources.ContentToLong, 50));
 
 				this.OnNotify("Description");
 			}
@@ -327,7 +327,7 @@ namespace SyvoRio.Models.Data
 				this.IsDirty = true;
 				this.ClearErrors("ImportKey");
 				if (this.ImportKey != null && this.ImportKey.Length > Math.Min(int.MaxValue, 255))
-					this.AddError("ImportKey", string.Format(SyvoRio.Models.ErrorResources.ContentToLong, 255));
+					this.AddError("ImportKey", string.Format(ErrorResources.ContentToLong, 255));
 
 				this.OnNotify("ImportKey");
 			}
@@ -359,9 +359,9 @@ namespace SyvoRio.Models.Data
 		{
 			base.Validate();
 			if (this.Description != null && this.Description.Length > Math.Min(int.MaxValue, 50))
-				this.AddError("Description", string.Format(SyvoRio.Models.ErrorResources.ContentToLong, 50));
+				this.AddError("Description", string.Format(ErrorResources.ContentToLong, 50));
 			if (this.ImportKey != null && this.ImportKey.Length > Math.Min(int.MaxValue, 255))
-				this.AddError("ImportKey", string.Format(SyvoRio.Models.ErrorResources.ContentToLong, 255));
+				this.AddError("ImportKey", string.Format(ErrorResources.ContentToLong, 255));
 		}
 
 

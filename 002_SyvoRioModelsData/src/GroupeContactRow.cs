@@ -12,7 +12,6 @@ using SyvoRio.Models.Data;
 
 namespace SyvoRio.Models.Data
 {
-	using AmisGestHelper;
 
 	public class GroupeContactRow : Row, IEditableObject
 	{
@@ -255,7 +254,7 @@ namespace SyvoRio.Models.Data
 				this.IsDirty = true;
 				this.ClearErrors("Nom");
 				if (this.Nom != null && this.Nom.Length > Math.Min(int.MaxValue, 100))
-					this.AddError("Nom", string.Format(SyvoRio.Models.ErrorResources.ContentToLong, 100));
+					this.AddError("Nom", string.Format(ErrorResources.ContentToLong, 100));
 
 				this.OnNotify("Nom");
 			}
@@ -280,7 +279,7 @@ namespace SyvoRio.Models.Data
 				this.IsDirty = true;
 				this.ClearErrors("PersonneId");
 				if (this.PersonneId != null && this.PersonneId.Length > Math.Min(int.MaxValue, 100))
-					this.AddError("PersonneId", string.Format(SyvoRio.Models.ErrorResources.ContentToLong, 100));
+					this.AddError("PersonneId", string.Format(ErrorResources.ContentToLong, 100));
 
 				this.OnNotify("PersonneId");
 			}
@@ -312,9 +311,9 @@ namespace SyvoRio.Models.Data
 		{
 			base.Validate();
 			if (this.Nom != null && this.Nom.Length > Math.Min(int.MaxValue, 100))
-				this.AddError("Nom", string.Format(SyvoRio.Models.ErrorResources.ContentToLong, 100));
+				this.AddError("Nom", string.Format(ErrorResources.ContentToLong, 100));
 			if (this.PersonneId != null && this.PersonneId.Length > Math.Min(int.MaxValue, 100))
-				this.AddError("PersonneId", string.Format(SyvoRio.Models.ErrorResources.ContentToLong, 100));
+				this.AddError("PersonneId", string.Format(ErrorResources.ContentToLong, 100));
 		}
 
 

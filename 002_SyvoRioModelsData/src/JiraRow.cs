@@ -6,13 +6,11 @@ using System.Windows;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
 using System.Resources;
-using SyvoRio.Web.CompteEtCodes;
 
 using SyvoRio.Helpers;
 using System.Windows.Messaging;
 using System.Windows.Controls;
 using System.Windows.Browser;
-using SyvoRio.Session;
 using SyvoRio.Models.Data;
 using SyvoRio.Personnalisation.Prendrerendezvous.ListeDemandes;
 

@@ -389,9 +389,9 @@ namespace SyvoRio.Models.Data
         /// <param name="callback">the callback receiving the loaded rows</param>
         public static void LoadAsync(string jira, Action<List<JiraVoteRow>> callback)
         {
-            TableName = AmisGestUrl.DataBaseCRM +
+            TableName = SyvoRioUrl.DataBaseCRM +
                         ".jira_vote t";
-            RealTableName = AmisGestUrl.DataBaseCRM +
+            RealTableName = SyvoRioUrl.DataBaseCRM +
                         ".jira_vote ";
 
             var rowLoader = new RowLoader<JiraVoteRow>

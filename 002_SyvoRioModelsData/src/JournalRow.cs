@@ -2,10 +2,7 @@ using System;
 using System.Collections.Generic;
 using SyvoRio.Helpers;
 using System.Windows;
-using StringResources = SyvoRio.Resources.Models.Data.JournalRowStringResources;
-using ErrorResources = SyvoRio.Resources.ErrorResources;
 using System.ComponentModel.DataAnnotations;
-using SyvoRio.Resources.Models;
 
 namespace SyvoRio.Models.Data
 {
@@ -269,16 +266,16 @@ namespace SyvoRio.Models.Data
 		public override void Validate()
 		{
 			base.Validate();
-			if (ActiviteExterieurNote != null && ActiviteExterieurNote.Length > Math.Min(int.MaxValue, 100)) AddError("ActiviteExterieurNote", string.Format(SyvoRio.Resources.ErrorResources.ContentToLong, 100));
-			if (AlimentationNote != null && AlimentationNote.Length > Math.Min(int.MaxValue, 100)) AddError("AlimentationNote", string.Format(SyvoRio.Resources.ErrorResources.ContentToLong, 100));
-			if (HumeurNote != null && HumeurNote.Length > Math.Min(int.MaxValue, 100)) AddError("HumeurNote", string.Format(SyvoRio.Resources.ErrorResources.ContentToLong, 100));
-			if (InteractionNote != null && InteractionNote.Length > Math.Min(int.MaxValue, 100)) AddError("InteractionNote", string.Format(SyvoRio.Resources.ErrorResources.ContentToLong, 100));
-			if (Note != null && Note.Length > Math.Min(int.MaxValue, 4000)) AddError("Note", string.Format(SyvoRio.Resources.ErrorResources.ContentToLong, 4000));
-			if (ParticipationNote != null && ParticipationNote.Length > Math.Min(int.MaxValue, 100)) AddError("ParticipationNote", string.Format(SyvoRio.Resources.ErrorResources.ContentToLong, 100));
-			if (PersonneId != null && PersonneId.Length > Math.Min(int.MaxValue, 255)) AddError("PersonneId", string.Format(SyvoRio.Resources.ErrorResources.ContentToLong, 255));
-			if (ResponsableId != null && ResponsableId.Length > Math.Min(int.MaxValue, 255)) AddError("ResponsableId", string.Format(SyvoRio.Resources.ErrorResources.ContentToLong, 255));
-			if (SelleNote != null && SelleNote.Length > Math.Min(int.MaxValue, 100)) AddError("SelleNote", string.Format(SyvoRio.Resources.ErrorResources.ContentToLong, 100));
-			if (SommeilNote != null && SommeilNote.Length > Math.Min(int.MaxValue, 100)) AddError("SommeilNote", string.Format(SyvoRio.Resources.ErrorResources.ContentToLong, 100));
+			if (ActiviteExterieurNote != null && ActiviteExterieurNote.Length > Math.Min(int.MaxValue, 100)) AddError("ActiviteExterieurNote", string.Format(ErrorResources.ContentToLong, 100));
+			if (AlimentationNote != null && AlimentationNote.Length > Math.Min(int.MaxValue, 100)) AddError("AlimentationNote", string.Format(ErrorResources.ContentToLong, 100));
+			if (HumeurNote != null && HumeurNote.Length > Math.Min(int.MaxValue, 100)) AddError("HumeurNote", string.Format(ErrorResources.ContentToLong, 100));
+			if (InteractionNote != null && InteractionNote.Length > Math.Min(int.MaxValue, 100)) AddError("InteractionNote", string.Format(ErrorResources.ContentToLong, 100));
+			if (Note != null && Note.Length > Math.Min(int.MaxValue, 4000)) AddError("Note", string.Format(ErrorResources.ContentToLong, 4000));
+			if (ParticipationNote != null && ParticipationNote.Length > Math.Min(int.MaxValue, 100)) AddError("ParticipationNote", string.Format(ErrorResources.ContentToLong, 100));
+			if (PersonneId != null && PersonneId.Length > Math.Min(int.MaxValue, 255)) AddError("PersonneId", string.Format(ErrorResources.ContentToLong, 255));
+			if (ResponsableId != null && ResponsableId.Length > Math.Min(int.MaxValue, 255)) AddError("ResponsableId", string.Format(ErrorResources.ContentToLong, 255));
+			if (SelleNote != null && SelleNote.Length > Math.Min(int.MaxValue, 100)) AddError("SelleNote", string.Format(ErrorResources.ContentToLong, 100));
+			if (SommeilNote != null && SommeilNote.Length > Math.Min(int.MaxValue, 100)) AddError("SommeilNote", string.Format(ErrorResources.ContentToLong, 100));
 		}
 	
 		[Display(AutoGenerateField = false)]
@@ -312,7 +309,7 @@ namespace SyvoRio.Models.Data
 				_current.ActiviteExterieurNote = value;
 				IsDirty = true;
 				ClearErrors("ActiviteExterieurNote");
-				if (ActiviteExterieurNote != null && ActiviteExterieurNote.Length > Math.Min(int.MaxValue, 100)) AddError("ActiviteExterieurNote", string.Format(SyvoRio.Resources.ErrorResources.ContentToLong, 100));
+				if (ActiviteExterieurNote != null && ActiviteExterieurNote.Length > Math.Min(int.MaxValue, 100)) AddError("ActiviteExterieurNote", string.Format(ErrorResources.ContentToLong, 100));
 				OnNotify("ActiviteExterieurNote");
 			}
 		}
@@ -348,7 +345,7 @@ namespace SyvoRio.Models.Data
 				_current.AlimentationNote = value;
 				IsDirty = true;
 				ClearErrors("AlimentationNote");
-				if (AlimentationNote != null && AlimentationNote.Length > Math.Min(int.MaxValue, 100)) AddError("AlimentationNote", string.Format(SyvoRio.Resources.ErrorResources.ContentToLong, 100));
+				if (AlimentationNote != null && AlimentationNote.Length > Math.Min(int.MaxValue, 100)) AddError("AlimentationNote", string.Format(ErrorResources.ContentToLong, 100));
 				OnNotify("AlimentationNote");
 			}
 		}
@@ -438,7 +435,7 @@ namespace SyvoRio.Models.Data
 				_current.HumeurNote = value;
 				IsDirty = true;
 				ClearErrors("HumeurNote");
-				if (HumeurNote != null && HumeurNote.Length > Math.Min(int.MaxValue, 100)) AddError("HumeurNote", string.Format(SyvoRio.Resources.ErrorResources.ContentToLong, 100));
+				if (HumeurNote != null && HumeurNote.Length > Math.Min(int.MaxValue, 100)) AddError("HumeurNote", string.Format(ErrorResources.ContentToLong, 100));
 				OnNotify("HumeurNote");
 			}
 		}
@@ -492,7 +489,7 @@ namespace SyvoRio.Models.Data
 				_current.InteractionNote = value;
 				IsDirty = true;
 				ClearErrors("InteractionNote");
-				if (InteractionNote != null && InteractionNote.Length > Math.Min(int.MaxValue, 100)) AddError("InteractionNote", string.Format(SyvoRio.Resources.ErrorResources.ContentToLong, 100));
+				if (InteractionNote != null && InteractionNote.Length > Math.Min(int.MaxValue, 100)) AddError("InteractionNote", string.Format(ErrorResources.ContentToLong, 100));
 				OnNotify("InteractionNote");
 			}
 		}
@@ -510,7 +507,7 @@ namespace SyvoRio.Models.Data
 				_current.Note = value;
 				IsDirty = true;
 				ClearErrors("Note");
-				if (Note != null && Note.Length > Math.Min(int.MaxValue, 4000)) AddError("Note", string.Format(SyvoRio.Resources.ErrorResources.ContentToLong, 4000));
+				if (Note != null && Note.Length > Math.Min(int.MaxValue, 4000)) AddError("Note", string.Format(ErrorResources.ContentToLong, 4000));
 				OnNotify("Note");
 			}
 		}
@@ -546,7 +543,7 @@ namespace SyvoRio.Models.Data
 				_current.ParticipationNote = value;
 				IsDirty = true;
 				ClearErrors("ParticipationNote");
-				if (ParticipationNote != null && ParticipationNote.Length > Math.Min(int.MaxValue, 100)) AddError("ParticipationNote", string.Format(SyvoRio.Resources.ErrorResources.ContentToLong, 100));
+				if (ParticipationNote != null && ParticipationNote.Length > Math.Min(int.MaxValue, 100)) AddError("ParticipationNote", string.Format(ErrorResources.ContentToLong, 100));
 				OnNotify("ParticipationNote");
 			}
 		}
@@ -564,7 +561,7 @@ namespace SyvoRio.Models.Data
 				_current.PersonneId = value;
 				IsDirty = true;
 				ClearErrors("PersonneId");
-				if (PersonneId != null && PersonneId.Length > Math.Min(int.MaxValue, 255)) AddError("PersonneId", string.Format(SyvoRio.Resources.ErrorResources.ContentToLong, 255));
+				if (PersonneId != null && PersonneId.Length > Math.Min(int.MaxValue, 255)) AddError("PersonneId", string.Format(ErrorResources.ContentToLong, 255));
 				OnNotify("PersonneId");
 			}
 		}
@@ -582,7 +579,7 @@ namespace SyvoRio.Models.Data
 				_current.ResponsableId = value;
 				IsDirty = true;
 				ClearErrors("ResponsableId");
-				if (ResponsableId != null && ResponsableId.Length > Math.Min(int.MaxValue, 255)) AddError("ResponsableId", string.Format(SyvoRio.Resources.ErrorResources.ContentToLong, 255));
+				if (ResponsableId != null && ResponsableId.Length > Math.Min(int.MaxValue, 255)) AddError("ResponsableId", string.Format(ErrorResources.ContentToLong, 255));
 				OnNotify("ResponsableId");
 			}
 		}
@@ -618,7 +615,7 @@ namespace SyvoRio.Models.Data
 				_current.SelleNote = value;
 				IsDirty = true;
 				ClearErrors("SelleNote");
-				if (SelleNote != null && SelleNote.Length > Math.Min(int.MaxValue, 100)) AddError("SelleNote", string.Format(SyvoRio.Resources.ErrorResources.ContentToLong, 100));
+				if (SelleNote != null && SelleNote.Length > Math.Min(int.MaxValue, 100)) AddError("SelleNote", string.Format(ErrorResources.ContentToLong, 100));
 				OnNotify("SelleNote");
 			}
 		}
@@ -654,7 +651,7 @@ namespace SyvoRio.Models.Data
 				_current.SommeilNote = value;
 				IsDirty = true;
 				ClearErrors("SommeilNote");
-				if (SommeilNote != null && SommeilNote.Length > Math.Min(int.MaxValue, 100)) AddError("SommeilNote", string.Format(SyvoRio.Resources.ErrorResources.ContentToLong, 100));
+				if (SommeilNote != null && SommeilNote.Length > Math.Min(int.MaxValue, 100)) AddError("SommeilNote", string.Format(ErrorResources.ContentToLong, 100));
 				OnNotify("SommeilNote");
 			}
 		}

@@ -2,7 +2,6 @@ using System;
 using System.Xml.Linq;
 using System.Linq;
 using System.Collections.Generic;
-using AmisGest.Session;
 using SyvoRio.Helpers;
 
 
@@ -27,7 +26,7 @@ namespace SyvoRio.Models.Data
             try
             {
                 MySQLDataAccess helper = new MySQLDataAccess(
-                    SessionManager.Id,
+                    Session.SessionManager.Id,
                     tablename, sql
                 );
                 // Stored before Execute so the completion handler has the dataset to fill.

@@ -11,7 +11,6 @@ using SyvoRio.Models.Data;
 using Telerik.Windows.Controls;
 using System.Linq;
 using SyvoRio.Helpers;
-using AmisGest.BusinessObject;
 
 namespace SyvoRio.Models.Data
 {

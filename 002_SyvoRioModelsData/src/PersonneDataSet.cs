@@ -7,9 +7,7 @@ using System.Linq;
 using Telerik.Windows.Controls;
 using SyvoRio;
 using System.Windows.Data;
-using Session;
 using Telerik.Windows.Controls.GridView;
-using AmisGest.Resources;
 
 
 
@@ -370,7 +368,7 @@ namespace SyvoRio.Models.Data
         }
         public override void Delete()
         {
-            MySQLDataUpdater util = new MySQLDataUpdater(SessionManager.Id, "delete from personne where id = '" + ((PersonRow)this.CurrentItem).id.ToString() + "'");
+            MySQLDataUpdater util = new MySQLDataUpdater(Session.SessionManager.Id, "delete from personne where id = '" + ((PersonRow)this.CurrentItem).id.ToString() + "'");
             util.UploadComplete += AddUpdateDeleteComplete;
             util.Execute();
         }
@@ -427,7 +425,7 @@ namespace SyvoRio.Models.Data
                 sql += " where id = '" + personne.id + "'";
 
 
-                MySQLDataUpdater util = new MySQLDataUpdater(SessionManager.Id,sql);
+                MySQLDataUpdater util = new MySQLDataUpdater(Session.SessionManager.Id,sql);
                 util.UploadComplete += AddUpdateDeleteComplete;
                 util.Execute();
 
@@ -476,7 +474,7 @@ namespace SyvoRio.Models.Data
 
                 sql += ")";
 
-                MySQLDataUpdater util = new MySQLDataUpdater(SessionManager.Id, sql);
+                MySQLDataUpdater util = new MySQLDataUpdater(Session.SessionManager.Id, sql);
                 util.UploadComplete += AddUpdateDeleteComplete;
                 util.Execute();
                 this.fSelectedIndex = 0;
@@ -537,28 +535,28 @@ namespace SyvoRio.Models.Data
 
             if (fFilter == "2" || fFilter == "2,214,213,215,229")
             {
-                if (SessionManager.TypePersonne == (int)PersonneType.BC)
+                if (Session.SessionManager.TypePersonne == (int)PersonneType.BC)
                 {
 
-                    if (SessionManager.BC != -1)
+                    if (Session.SessionManager.BC != -1)
                     {
-                        if (SessionManager.BC > 0 && SessionManager.BcRow.Type == TypeBC.Association)
-                            sql += " and exists ( select 1 from milieu_familial m where m.id = p.mf_id and m.bc_id in (select id from bureau_coord where association_id = " + SessionManager.BC.ToString() + "))";
+                        if (Session.SessionManager.BC > 0 && Session.SessionManager.BcRow.Type == TypeBC.Association)
+                            sql += " and exists ( select 1 from milieu_familial m where m.id = p.mf_id and m.bc_id in (select id from bureau_coord where association_id = " + Session.SessionManager.BC.ToString() + "))";
                         else
-                            sql += " and exists ( select 1 from milieu_familial m where m.id = p.mf_id and m.bc_id = " + SessionManager.BC.ToString() + ")";
+                            sql += " and exists ( select 1 from milieu_familial m where m.id = p.mf_id and m.bc_id = " + Session.SessionManager.BC.ToString() + ")";
 
 
                     }
 
 
                 }
-                if (SessionManager.TypePersonne == (int)PersonneType.ResponsableMF)
+                if (Session.SessionManager.TypePersonne == (int)PersonneType.ResponsableMF)
                 {
 
-                    sql += " and p.id = '" + SessionManager.Id.ToString() + "'";
+                    sql += " and p.id = '" + Session.SessionManager.Id.ToString() + "'";
                 }
 
-                if (SessionManager.TypePersonne == (int)PersonneType.RSGRoulante)
+                if (Session.SessionManager.TypePersonne == (int)PersonneType.RSGRoulante)
                 {
 
                     sql += " and 1 = 0";
@@ -568,25 +566,25 @@ namespace SyvoRio.Models.Data
 
             if (fFilter == "1")
             {
-                if (SessionManager.TypePersonne == (int)PersonneType.BC)
+                if (Session.SessionManager.TypePersonne == (int)PersonneType.BC)
                 {
 
-                    if (SessionManager.BC != -1)
-                    sql += " and exists ( select 1 from milieu_familial m where m.id = p.mf_id and m.bc_id = " + SessionManager.BC.ToString() + ")";
+                    if (Session.SessionManager.BC != -1)
+                    sql += " and exists ( select 1 from milieu_familial m where m.id = p.mf_id and m.bc_id = " + Session.SessionManager.BC.ToString() + ")";
 
                 }
 
-                if (SessionManager.TypePersonne == (int)PersonneType.ResponsableMF)
+                if (Session.SessionManager.TypePersonne == (int)PersonneType.ResponsableMF)
                 {
 
-                    if (SessionManager.MF != "-1")
-                    sql += " and p.mf_id = '" + SessionManager.MF.ToString() + "'";
+                    if (Session.SessionManager.MF != "-1")
+                    sql += " and p.mf_id = '" + Session.SessionManager.MF.ToString() + "'";
 
                 }
 
-                if (SessionManager.TypePersonne == (int)PersonneType.RSGRoulante)
+                if (Session.SessionManager.TypePersonne == (int)PersonneType.RSGRoulante)
                 {
-                    sql += " and id = '" + SessionManager.Id.ToString() + "'";
+                    sql += " and id = '" + Session.SessionManager.Id.ToString() + "'";
                 }
 
 
@@ -597,26 +595,26 @@ namespace SyvoRio.Models.Data
 
             if (fFilter == ((int)PersonneType.BC).ToString())
             {
-                if (SessionManager.TypePersonne == (int)PersonneType.BC)
+                if (Session.SessionManager.TypePersonne == (int)PersonneType.BC)
                 {
-                    if (SessionManager.BC != -1)
-                    sql += " and p.bc_id = " + SessionManager.BC.ToString();
+                    if (Session.SessionManager.BC != -1)
+                    sql += " and p.bc_id = " + Session.SessionManager.BC.ToString();
 
                 }
 
-                if (SessionManager.TypePersonne == (int)PersonneType.ResponsableMF)
+                if (Session.SessionManager.TypePersonne == (int)PersonneType.ResponsableMF)
                 {
 
                     sql += " and 1 = 0";
 
                 }
 
-                if (SessionManager.TypePersonne == (int)PersonneType.RSGRoulante)
+                if (Session.SessionManager.TypePersonne == (int)PersonneType.RSGRoulante)
                 {
                     sql += " and 1 = 0";
                 }
 
-                if (!SessionManager.IsAdmin)
+                if (!Session.SessionManager.IsAdmin)
                     sql += " and p.admin <> 1";
 
 
@@ -662,7 +660,7 @@ namespace SyvoRio.Models.Data
             if (fFilter == "3")
             {
                 Column3 = new GridViewDataColumn();
-                if (SessionManager.BC > 0 && SessionManager.BcRow.Type == TypeBC.Association)
+                if (Session.SessionManager.BC > 0 && Session.SessionManager.BcRow.Type == TypeBC.Association)
                     Column3.Header = ApplicationStrings.Association;
                 else
                     Column3.Header = BcStrings.BC;

@@ -2,7 +2,6 @@ namespace SyvoRio.Models.Data
 {
 	using SyvoRio.Helpers;
 	using SyvoRio.Models;
-	using SyvoRioHelper;
 	using System;
 	using System.Collections.Generic;
 	using System.ComponentModel;

@@ -3,8 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Collections.Generic;
 using SyvoRio.Helpers;
-using SyvoRio.Helpers.Services;
-using SyvoRio.Helpers.Providers;
 using SyvoRio.Models.Data;
 using System.ComponentModel.DataAnnotations;
 

@@ -3,8 +3,6 @@ using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using System.Xml.Linq;
 using SyvoRio.Helpers;
-using SyvoRio.Models.DBQuery;
-using SyvoRio.Session;
 using Telerik.Windows.Controls.ScheduleView;
 
 namespace SyvoRio.Models.Data
@@ -28,7 +26,7 @@ namespace SyvoRio.Models.Data
         {
             try
             {
-                MySQLDataAccess helper = new MySQLDataAccess (SessionManager.Id, tablename, sql);
+                MySQLDataAccess helper = new MySQLDataAccess (Session.SessionManager.Id, tablename, sql);
                 fPlanificationDataset = ds;
                 helper.UploadComplete += helper_UploadComplete;
                 helper.Execute();

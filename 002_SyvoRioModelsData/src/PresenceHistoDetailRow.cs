@@ -9,7 +9,6 @@ using System.Windows.Documents;
 using System.Windows.Ink;
 using System.Windows.Media.Animation;
 using SyvoRio.Helpers;
-using SyvoRio.Helpers.Adapters;
 using Telerik.Windows.Controls.ScheduleView;
 
 namespace SyvoRio.Models.Data {
@@ -560,7 +559,7 @@ namespace SyvoRio.Models.Data {
 
         public static void LoadAsync(int bc_id, DateTime debut, DateTime fin, int installation, bool byEmployeGroupe, int? minutesWhere, int modeInstallation, int modeGroupeAge, int intervalMinute, int debutRounding, int finRounding, Action<List<PresenceHistoDetailRow>> callback) {
             List<PresenceHistoDetailRow> list = new List<PresenceHistoDetailRow>();
-            var wce = new AmisGestHelper.WaitCountEvent(2, () => {
+            var wce = new WaitCountEvent(2, () => {
                 if (callback != null)
                     callback(list);
             }, true);

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using SyvoRio.Helpers;
-using AmisGest.Session;
 using SyvoRio.Models.Data;
 
 namespace SyvoRio.Models.Data
@@ -548,7 +547,7 @@ namespace SyvoRio.Models.Data
 
 		public static void LoadSuiviPresenceAsync(int bc_id, string enfant, DateTime? start, DateTime? end, int installation, string mfId, int serviceId, Action<List<PresenceHistoRow>> callback)
 		{
-			var service = serviceId.IsDefined() && SessionManager.BcRow.Type == TypeBC.Ecole;
+			var service = serviceId.IsDefined() && Session.SessionManager.BcRow.Type == TypeBC.Ecole;
 			var rowLoader = new RowLoader<PresenceHistoRow>
 			{
 				Sql = ", hc.code " + (service ? ", case when t.statut = 2 or se.id is not null then intToInt11(1) else  intToInt11(0) end" : ", intToInt11(1)") + ", pu.installation_id FROM " + TableName + " left outer join horairecode hc on hc.id = t.horairecode_id join personne p on p.id = t.personne_id left outer join puce pu on pu.id = p.puce_id " + 

@@ -56,8 +56,8 @@ namespace SyvoRio.Models.Data
       get
       {
         if (_current.Statut <= 1)
-            return AmisGestUrl.ImageUrl + "present.png";
-        return AmisGestUrl.ImageUrl + "absent.png";
+            return SyvoRioUrl.ImageUrl + "present.png";
+        return SyvoRioUrl.ImageUrl + "absent.png";
       }
     }
 

@@ -529,7 +529,7 @@ public static  void LoadEducatricesAsync(int bc, Action<List<PuceRow>> callback)
 {
 var rowLoader = new RowLoader<PuceRow>
 {
-Sql = @",p1.id FROM " + TableName + @" INNER JOIN personne p1 ON p1.puce_id = t.id WHERE t.bc_id = " + bc.ToSql() + @" AND p1.personne_type_id = " + (int)TypePersonne.Educatrice + @" UNION SELECT t.bc_id,t.code,t.date,t.id,t.installation_id,t.ip,t.server,t.type,p.id FROM " + TableName + @" INNER JOIN educatrice_puce ep ON ep.puce_id = t.id INNER JOIN personne p ON ep.personne_id = p.id WHERE t.bc_id = " + bc.ToSql() + @" AND p.personne_type_id = " + (int)TypePersonne.Educatrice + "",
+Sql = @",p1.id FROM " + TableName + @" INNER JOIN personne p1 ON p1.puce_id = t.id WHERE t.bc_id = " + bc.ToSql() + @" AND p1.personne_type_id = " + (int)PersonneType.Educatrice + @" UNION SELECT t.bc_id,t.code,t.date,t.id,t.installation_id,t.ip,t.server,t.type,p.id FROM " + TableName + @" INNER JOIN educatrice_puce ep ON ep.puce_id = t.id INNER JOIN personne p ON ep.personne_id = p.id WHERE t.bc_id = " + bc.ToSql() + @" AND p.personne_type_id = " + (int)PersonneType.Educatrice + "",
 Selector = LoadPuces
 };
 LoadAsync(callback, rowLoader);

@@ -147,7 +147,7 @@ namespace SyvoRio.Models.Data
 			IsProcessing = true;
 			var command = new WebCommand();
 
-			if (RowState == RowState.New)
+			if (RowState == RowState.Detached)
 			{
 				command.CommandText = "INSERT INTO " + RealTableName + " (`heure_par_jour`,`id`,`mf_id`,`nom`,`prenom`,`rapport_activite_id`) VALUES (" +  
 					_current.HeureParJour.ToSql() + "," +  

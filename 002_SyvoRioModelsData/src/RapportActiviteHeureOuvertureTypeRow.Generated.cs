@@ -148,7 +148,7 @@ namespace SyvoRio.Models.Data
 			IsProcessing = true;
 			var command = new WebCommand();
 
-			if (RowState == RowState.New)
+			if (RowState == RowState.Detached)
 			{
 				command.CommandText = "INSERT INTO " + RealTableName + " (`id`,`mf_id`,`nom`,`nombre`,`prenom`,`rapport_activite_id`,`type`) VALUES (" +  
 					_current.Id.ToSql() + "," +  

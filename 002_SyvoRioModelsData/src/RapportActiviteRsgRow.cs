@@ -480,7 +480,7 @@ namespace SyvoRio.Models.Data
 
             WebCommand command = new WebCommand();
 
-            if (this.RowState == RowState.New)
+            if (this.RowState == RowState.Detached)
             {
                 command.CommandText = "INSERT INTO " + RealTableName + " (" + 
                     "`date_cessation`," +

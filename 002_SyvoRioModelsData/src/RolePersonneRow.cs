@@ -307,7 +307,7 @@ namespace SyvoRio.Models.Data
                              Sql = ", P.NOM FROM " + TableName 
                              + " INNER JOIN ROLE RR ON RR.ID = T.ROLE_ID AND RR.AMISGEST = 1"
                              + " left outer join role_bc rbc on rbc.role_id = rr.id and rbc.bc_id = " + Session.SessionManager.BC
-                             + " INNER JOIN " + (AmisGestUrl.IsCRM ? " personne_crm " : " PERSONNE ") + "  P ON P.ID = T.PERSONNE_ID " +
+                             + " INNER JOIN " + (SyvoRioUrl.IsCRM ? " personne_crm " : " PERSONNE ") + "  P ON P.ID = T.PERSONNE_ID " +
                                         " WHERE t.personne_id = " + personne.ToSql() + " " +
                                         "and (rbc.role_id is not null or not exists ( select 1 from role_bc rbc2 where rbc2.role_id = rr.id) )"
                          };

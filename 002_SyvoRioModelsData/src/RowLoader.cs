@@ -1,7 +1,5 @@
 using System;
 using SyvoRio.Helpers;
-using SyvoRio.Models.DBQuery;
-using SyvoRio.Session;
 
 namespace SyvoRio.Models.Data
 {

@@ -7,7 +7,6 @@ using System.Windows;
 using System.ComponentModel.DataAnnotations;
 using Telerik.Windows.Controls;
 using SyvoRio.Helpers;
-using SyvoRio.Parameters;
 using Telerik.Windows.Controls.ScheduleView;
 
 

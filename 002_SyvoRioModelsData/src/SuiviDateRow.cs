@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using SyvoRio;
 using SyvoRio.Models.Data;
 using SyvoRio.Helpers;
-using SyvoRioHelper;
 using System.Linq;
 #endregion
 namespace SyvoRio.Models.Data
@@ -1454,7 +1453,7 @@ namespace SyvoRio.Models.Data
 	                    
                     group by parent_id) c ON c.parent_id = t.id"
 		, bcId, last31Mars.ToSql(), personne.IsDefined() ? " and pe.id = " + personne.ToSql() : "")
-				+ " WHERE p.personne_type_id = 2 and s.sub_type = 1 and mf.bc_id = " + bcId.ToSql() + (statut ? " and mf.statut = " + ((int)SuiviStatut.Actif).ToString() + " and p.statut = " + ((int)SuiviStatut.Actif).ToString() : "") + (personne.IsDefined() ? " and p.id = " + personne.ToSql() : "") + (text != "" ? " and (mf.nom like  " + ("%" + text + "%").ToSql() + ")" : "") + (agente.IsDefined() ? " and ( mf.agente_ped_id = " + agente.ToSql() + " or mf.agente_conf_id = " + agente.ToSql() + ")" : "")
+				+ " WHERE p.personne_type_id = 2 and s.sub_type = 1 and mf.bc_id = " + bcId.ToSql() + (statut ? " and mf.statut = " + ((int)MFStatus.Active).ToString() + " and p.statut = " + ((int)MFStatus.Active).ToString() : "") + (personne.IsDefined() ? " and p.id = " + personne.ToSql() : "") + (text != "" ? " and (mf.nom like  " + ("%" + text + "%").ToSql() + ")" : "") + (agente.IsDefined() ? " and ( mf.agente_ped_id = " + agente.ToSql() + " or mf.agente_conf_id = " + agente.ToSql() + ")" : "")
 				+ (filterDiplome ? " and p.bac = 0 and p.dec = 0 and p.aec = 0 and p.cer = 0" : "")
 				+ " ORDER BY mf.nom ASC",
 				Selector = (w, u) =>
@@ -1533,7 +1532,7 @@ namespace SyvoRio.Models.Data
 													" LEFT OUTER JOIN milieu_familial mf on mf.id = t.mf_id and mf.bc_id = " + bcId.ToSql() +
 													" WHERE t.suivi_id = " + suivi.ToSql() +
 														(onlyMfNull ? " and ( p.mf_id = '-1' or p.mf_id is null)" : "") +
-													(checkStatut ? " and p.statut = " + ((int)SuiviStatut.Actif).ToString() + " and mf.statut = " + ((int)SuiviStatut.Actif).ToString() : "") +
+													(checkStatut ? " and p.statut = " + ((int)MFStatus.Active).ToString() + " and mf.statut = " + ((int)MFStatus.Active).ToString() : "") +
 													(pRow == null ? " and (mf.id is not null or exists ( select 1 from personne_mf pmf join milieu_familial mf2 on mf2.id = pmf.mf_id where pmf.personne_id = t.personne_id and mf2.bc_id = " + bcId.ToSql() + "  ))" : "");
 			LoadAsync(callback, rowLoader);
 		}
@@ -1545,7 +1544,7 @@ namespace SyvoRio.Models.Data
 											(mfRow != null ? " and mf.id = " + mfRow.Id.ToSql() : "") +
 											" LEFT OUTER JOIN DOCUMENTS D ON  D.ID_RSG_ASSURANCE = MF.ID_RSG_ASSURANCE " +
 											" WHERE t.suivi_id = " + suivi.ToSql() + " and mf.bc_id = " + bcId.ToSql() +
-												(checkStatut ? " and mf.statut = " + ((int)SuiviStatut.Actif).ToString() : "") +
+												(checkStatut ? " and mf.statut = " + ((int)MFStatus.Active).ToString() : "") +
 												( rangeFilter.IsDefined() ? " and mf.nom like " + ("%" + rangeFilter + "%").ToSql() : "" ) +
                                                 (agente.IsDefined() ? " and ( mf.agente_ped_id = " + agente.ToSql() + " or mf.agente_conf_id = " + agente.ToSql() + ")" : "") +
                                                 (statut.IsDefined() ? " and t.traiter = " + statut.ToSql() : "");
@@ -1574,7 +1573,7 @@ namespace SyvoRio.Models.Data
 			string sql = " FROM " + TableName + " INNER JOIN suivi s ON s.id = t.suivi_id INNER JOIN installation i on i.id = t.installation_id " +
 											(instRow != null ? " and i.id = " + instRow.Id.ToSql() : " and i.mode = 0") +
 											" WHERE t.suivi_id = " + suivi.ToSql() + " and i.bc_id = " + bcId.ToSql() +
-												(checkStatut ? " and i.statut = " + ((int)SuiviStatut.Actif).ToString() : "") +
+												(checkStatut ? " and i.statut = " + ((int)MFStatus.Active).ToString() : "") +
 												(rangeFilter.IsDefined() ? " and i.nom like " + ("%" + rangeFilter + "%").ToSql() : "") +
                                                 (statut.IsDefined() ? " and t.traiter = " + statut.ToSql() : "");
 

@@ -4,12 +4,8 @@ using System.Linq;
 using System.Windows;
 using Telerik.Windows.Controls;
 using Telerik.Windows.Controls.ScheduleView;
-using AmisGestHelper.Controls;
-using AmisGestHelper.Controls.EditFields;
 using SyvoRio.Helpers;
 using SyvoRio.Models.Data;
-using AmisGest.Common;
-using AmisGestHelper.Helpers;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
 

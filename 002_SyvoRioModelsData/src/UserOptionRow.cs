@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
 using System.Windows;
 using SyvoRio.Helpers;
-using AmisGest.Session;
 using Telerik.Windows.Controls;
 using Math = System.Math;
 
@@ -558,7 +557,7 @@ namespace SyvoRio.Models.Data
         {
             r.PrenomNom = w.GetString(UserOptionRow.FieldCount, "");
             r.Email = w.GetString(22, "");
-            if (SessionManager.IsAdmin)
+            if (Session.SessionManager.IsAdmin)
                 r.InstallationId = -1;
         }
 

@@ -5,7 +5,6 @@ using SyvoRio.Helpers;
 using SyvoRio.Models;
 using System.Windows;
 
-using SyvoRio.Models.User;
 
 namespace SyvoRio.Models.Data
 {

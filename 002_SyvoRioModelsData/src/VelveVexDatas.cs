@@ -4,7 +4,6 @@ using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using System.Windows;
 using SyvoRio.Helpers;
-using SyvoRio.Models.Data.Sql;
 // ReSharper disable RedundantNameQualifier
 // ReSharper disable PartialTypeWithSinglePart
 // ReSharper disable RedundantUsingDirective

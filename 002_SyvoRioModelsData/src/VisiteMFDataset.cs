@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using SyvoRio.Helpers.Data;
 using Telerik.Windows.Controls;
 using SyvoRio.Helpers;
-using Session;
 
 namespace SyvoRio.Models.Data
 {
@@ -146,7 +144,7 @@ namespace SyvoRio.Models.Data
                 Row.RSG = "-1";
                 Row.Date = DateTime.Now;
                 Row.Note = "";
-                Row.Personne = SessionManager.Id;
+                Row.Personne = Session.SessionManager.Id;
                 Row.id = Guid.NewGuid().ToString();
                 Row.Type = "";
                 Row.Statut = 0;
@@ -216,7 +214,7 @@ namespace SyvoRio.Models.Data
         {
             if (fSelectedIndex >= 0)
             {
-                MySQLDataUpdater u = new MySQLDataUpdater(SessionManager.Id,"delete from visitemf where id = '" + ((VisiteMFOldRow)CurrentItem).id.Replace("'", "''") + "'");
+                MySQLDataUpdater u = new MySQLDataUpdater(Session.SessionManager.Id,"delete from visitemf where id = '" + ((VisiteMFOldRow)CurrentItem).id.Replace("'", "''") + "'");
                 u.UploadComplete += AddUpdateDeleteComplete;
                 u.Execute();
             }
@@ -235,7 +233,7 @@ namespace SyvoRio.Models.Data
                 sql = sql + "ladate = '" + ((VisiteMFOldRow)row).Date.ToString("yyyy-MM-dd HH':'mm") + "',";
                 sql = sql + "note = '" + ((VisiteMFOldRow)row).Note.Replace("'","''") + "'";
                 sql = sql + " where id = '" +  ((VisiteMFOldRow)row).id.Replace("'", "''") + "'";
-                MySQLDataUpdater u = new MySQLDataUpdater(SessionManager.Id,sql); 
+                MySQLDataUpdater u = new MySQLDataUpdater(Session.SessionManager.Id,sql); 
                 u.UploadComplete += AddUpdateDeleteComplete;
                 u.Execute();
             }
@@ -252,7 +250,7 @@ namespace SyvoRio.Models.Data
                 sql = sql + ((VisiteMFOldRow)CurrentItem).Statut ;
                 sql = sql + ")";
 
-                MySQLDataUpdater u = new MySQLDataUpdater(SessionManager.Id, sql);
+                MySQLDataUpdater u = new MySQLDataUpdater(Session.SessionManager.Id, sql);
                 u.UploadComplete += AddUpdateDeleteComplete;
                 u.Execute();
 

@@ -7,8 +7,6 @@ using System.Windows.Media.Animation;
 using SyvoRio.Models.Data;
 using System.Xml.Linq;
 using SyvoRio.Helpers;
-using Session;
-using DAO;
 
 namespace SyvoRio.Models.Data
 {

@@ -4,7 +4,6 @@ using System;
 using System.Linq;
 using Telerik.Windows.Data;
 using System.Windows.Media;
-using Amisgest.Models.Validation;
 using System.ComponentModel.DataAnnotations;
 
 namespace SyvoRio.Models.Data

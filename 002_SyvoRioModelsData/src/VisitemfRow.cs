@@ -12,7 +12,6 @@ using Telerik.Windows.Controls;
 using Telerik.Windows.Controls.GridView;
 using Telerik.Windows.Data;
 using SyvoRio.Helpers;
-using AmisGest.Session;
 using SyvoRio.Models.Data;
 
 namespace SyvoRio.Models.Data
@@ -399,15 +398,15 @@ namespace SyvoRio.Models.Data
             }
         DateTime debut;
         DateTime fin;
-        if (SessionManager.BcRow.MMVisite == 1)
+        if (Session.SessionManager.BcRow.MMVisite == 1)
         {
             debut = new DateTime(Convert.ToInt32(year), 1, 1);
             fin = new DateTime(Convert.ToInt32(year), 12, 31);
         }
         else
         {
-            debut = new DateTime(Convert.ToInt32(year), SessionManager.BcRow.MMVisite, 1);
-            fin = new DateTime(Convert.ToInt32(year) + 1, SessionManager.BcRow.MMVisite,1);
+            debut = new DateTime(Convert.ToInt32(year), Session.SessionManager.BcRow.MMVisite, 1);
+            fin = new DateTime(Convert.ToInt32(year) + 1, Session.SessionManager.BcRow.MMVisite,1);
             fin = fin.AddDays(-1);
         }
            var rowLoader = new RowLoader<VisitemfRow>
@@ -429,15 +428,15 @@ namespace SyvoRio.Models.Data
             }
         DateTime debut;
         DateTime fin;
-        if (SessionManager.BcRow.MMVisite == 1)
+        if (Session.SessionManager.BcRow.MMVisite == 1)
         {
             debut = new DateTime(Convert.ToInt32(year), 1, 1);
             fin = new DateTime(Convert.ToInt32(year), 12, 31);
         }
         else
         {
-            debut = new DateTime(Convert.ToInt32(year), SessionManager.BcRow.MMVisite, 1);
-            fin = new DateTime(Convert.ToInt32(year) + 1, SessionManager.BcRow.MMVisite, 1);
+            debut = new DateTime(Convert.ToInt32(year), Session.SessionManager.BcRow.MMVisite, 1);
+            fin = new DateTime(Convert.ToInt32(year) + 1, Session.SessionManager.BcRow.MMVisite, 1);
             fin = fin.AddDays(-1);
         }
         var rowLoader = new RowLoader<VisitemfRow>
@@ -459,15 +458,15 @@ namespace SyvoRio.Models.Data
             }
         DateTime debut;
         DateTime fin;
-        if (SessionManager.BcRow.MMVisite == 1)
+        if (Session.SessionManager.BcRow.MMVisite == 1)
         {
             debut = new DateTime(Convert.ToInt32(year), 1, 1);
             fin = new DateTime(Convert.ToInt32(year), 12, 31);
         }
         else
         {
-            debut = new DateTime(Convert.ToInt32(year), SessionManager.BcRow.MMVisite, 1);
-            fin = new DateTime(Convert.ToInt32(year) + 1, SessionManager.BcRow.MMVisite, 1);
+            debut = new DateTime(Convert.ToInt32(year), Session.SessionManager.BcRow.MMVisite, 1);
+            fin = new DateTime(Convert.ToInt32(year) + 1, Session.SessionManager.BcRow.MMVisite, 1);
             fin = fin.AddDays(-1);
         }
         var rowLoader = new RowLoader<VisitemfRow>

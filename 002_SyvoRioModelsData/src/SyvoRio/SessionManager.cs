@@ -951,7 +951,7 @@ namespace SyvoRio
 
         private void LoadBc()
         {
-            var a = fBcDataset.Items;
+            var a = fBcDataset.Items as IEnumerable<BcRow>;
             if (a == null)
                 return;
 
@@ -966,7 +966,7 @@ namespace SyvoRio
 
         private void LoadBcRefresh()
         {
-            var a = fBcDataset.Items;
+            var a = fBcDataset.Items as IEnumerable<BcRow>;
             if (a == null) return;
 
             if (a.Count() == 1) 
@@ -986,7 +986,7 @@ namespace SyvoRio
             var a = fDVDataset.Items;
             if (a == null)
                 dvs = new List<DomaineValeurOldRow>();
-            else dvs = a.ToList();
+            else dvs = a.Cast<DomaineValeurOldRow>().ToList();
         }
 
         private void LoadSuiviAss()
