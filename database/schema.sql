@@ -2568,6 +2568,19 @@ CREATE TABLE `formation` (
   PRIMARY KEY (`id`)
 );
 
+CREATE TABLE `geocode` (
+  `code_postal` VARCHAR(7) NOT NULL,
+  `lattitude` VARCHAR(20) NULL,
+  `longitude` VARCHAR(20) NULL,
+  PRIMARY KEY (`code_postal`)
+);
+
+CREATE TABLE `groupe_contact_user` (
+  `groupe_contact_id` INT NOT NULL,
+  `personne_id` VARCHAR(64) NOT NULL,
+  PRIMARY KEY (`groupe_contact_id`,`personne_id`)
+);
+
 CREATE TABLE `horaire_base` (
   `id` INT NOT NULL AUTO_INCREMENT,
   `base_id` INT NULL,

@@ -26,7 +26,7 @@ public static class TestEnv
         Environment.SetEnvironmentVariable("SYVORIO_SETTINGS", Path.Combine(Path.GetTempPath(), "syvorio-tests-" + Environment.ProcessId + ".json"));
         Exec("DROP DATABASE IF EXISTS " + Database + "; CREATE DATABASE " + Database, false);
         LoadSchema();
-        Exec("INSERT INTO bureau_coord (id, nom, adresse, code_postal, ville, ville_id, province_id, association_id, type) VALUES (1, 'BC Un', '1 rue Principale', 'H1H1H1', 'Montréal', 1, 1, 0, 3);"
+        Exec("INSERT INTO ville (id, municipalite) VALUES (1, 'Montréal');" + BcInsert(1, "BC Un")
            + "INSERT INTO personne (id, nom, prenom, usager, mot_de_passe, bc_id, admin, statut, personne_type_id) VALUES ('P-ADMIN', 'Admin', 'Alice', '" + User + "', '" + Password + "', 1, 1, 208, 3)");
         int port;
         using (var l = new TcpListener(IPAddress.Loopback, 0)) { l.Start(); port = ((IPEndPoint)l.LocalEndpoint).Port; l.Stop(); }
@@ -38,6 +38,11 @@ public static class TestEnv
         if (!op.LoginSuccess) throw new InvalidOperationException("the test admin could not log in");
         return true;
     }
+
+    public static string BcInsert(int id, string nom, int association = 0) =>
+        "INSERT INTO bureau_coord (id, nom, public_key, adresse, code_postal, ville, ville_id, province_id, mois_debut_visite, date_visite, refresh_affichage_presence,"
+        + " indicatif1, tel1part1, tel1part2, longitude, lattitude, type, association_id, assiduite_id, reclamation_id) VALUES"
+        + $" ({id}, '{nom}', 'K{id}', '{id} rue Principale', 'H1H1H1', 'Montréal', 1, 1, 9, 1, 30, '514', '555', '0101', '-73.5', '45.5', 3, {association}, '', '');";
 
     static void LoadSchema()
     {
