@@ -1,5 +1,6 @@
 // Stand-in for the Telerik RadControls: RadWindow / WindowBase dialogs (nothing is shown; alerts go to standard output).
 using System;
+using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -28,9 +29,22 @@ namespace Telerik.Windows.Controls
             if (!IsOpen)
                 return;
             IsOpen = false;
+            RadWindowManager.Current.Open.Remove(this);
             EventHandler<WindowClosedEventArgs> handler = Closed;
             if (handler != null)
                 handler(this, new WindowClosedEventArgs { DialogResult = DialogResult });
+        }
+    }
+
+    /// <summary>The windows that are open, as the window manager lists them.</summary>
+    public class RadWindowManager
+    {
+        public static readonly RadWindowManager Current = new RadWindowManager();
+        internal readonly List<WindowBase> Open = new List<WindowBase>();
+
+        public IList<WindowBase> GetWindows()
+        {
+            return Open.ToArray();
         }
     }
 
@@ -47,6 +61,7 @@ namespace Telerik.Windows.Controls
         public void ShowDialog()
         {
             IsOpen = true;
+            RadWindowManager.Current.Open.Add(this);
         }
 
         /// <summary>No dialog here: the content's text goes to standard output.</summary>
