@@ -16,6 +16,7 @@ public static class TestEnv
     public static readonly string Admin = Environment.GetEnvironmentVariable("SYVORIO_TEST_DB") ?? "Server=127.0.0.1;User ID=syvorio;Password=syvorio";
     public const string Database = "syvorio_test";
     public static string RootUrl { get; private set; }
+    public static int Port { get; private set; }
     static readonly Lazy<bool> started = new(Start);
     static readonly object gate = new();
 
@@ -30,6 +31,7 @@ public static class TestEnv
            + "INSERT INTO personne (id, nom, prenom, usager, mot_de_passe, bc_id, admin, statut, personne_type_id) VALUES ('P-ADMIN', 'Admin', 'Alice', '" + User + "', '" + Password + "', 1, 1, 208, 3)");
         int port;
         using (var l = new TcpListener(IPAddress.Loopback, 0)) { l.Start(); port = ((IPEndPoint)l.LocalEndpoint).Port; l.Stop(); }
+        Port = port;
         SyvoRioServer.Server.Start(port, Admin + ";Database=" + Database);
         RootUrl = "http://127.0.0.1:" + port;
         var app = new App();
