@@ -17,13 +17,15 @@ public static class Program
         var app = new App();
         app.RaiseStartup(new Dictionary<string, string> { { "RootUrl", args[0] }, { "DataBaseName", args.Length > 3 ? args[3] : "syvorio" } });
 
+        // A saved session logs in again at start (AutoLogin): the login page waits for it to end.
+        for (int i = 0; i < 300 && (Session.SessionManager.IsLoggingIn || (Session.SessionManager.IsLoggedId && Session.SessionManager.BcRow == null)); i++) Thread.Sleep(100);
         var done = new ManualResetEventSlim();
         LoginOperation result = null;
         Session.SessionManager.Completed = op => { result = op; done.Set(); };
         Session.SessionManager.DoLogin(args[1], args[2], op => { if (!op.LoginSuccess) { result = op; done.Set(); } }, true, true);
         if (!done.Wait(TimeSpan.FromSeconds(30)) || !result.LoginSuccess)
         {
-            Console.WriteLine("login refused");
+            Console.WriteLine("login refused" + (result == null ? " (no answer)" : ""));
             return 1;
         }
         var s = Session.SessionManager;
