@@ -151,6 +151,7 @@ namespace SyvoRio.Models.Data
             }
             else
             {
+                Row.id = 0;
                 Row.Nom = "";
                 Row.Adresse = "";
                 Row.Ville = -1;

@@ -1,0 +1,63 @@
+using SyvoRio.Models.Data;
+using Xunit;
+
+namespace SyvoRio.Tests;
+
+public class DatasetTests
+{
+    public DatasetTests() => TestEnv.Ensure();
+
+    static List<BcRow> Load(BcDataset ds)
+    {
+        TestEnv.Wait(done => { ds.Initialize(() => done()); ds.Load(); });
+        return ds.Items.Cast<BcRow>().ToList();
+    }
+
+    [Fact]
+    public void BcDataset_lists_what_the_role_sees_moves_and_writes_the_current_row()
+    {
+        var s = Session.SessionManager;
+        var type = s.TypePersonne;
+        TestEnv.Exec("DELETE FROM bureau_coord WHERE id >= 3;" + TestEnv.BcInsert(3, "BC Trois") + TestEnv.BcInsert(4, "BC Quatre")
+            + "INSERT IGNORE INTO geocode (code_postal, lattitude, longitude) VALUES ('H2H2H2', '46.1', '-72.2')");
+        try
+        {
+            Assert.Equal(new[] { 1 }, Load(new BcDataset()).Select(r => r.id));
+            s.TypePersonne = 1;
+            Assert.Empty(Load(new BcDataset()));
+
+            s.TypePersonne = 0;
+            var ds = new BcDataset();
+            var all = Load(ds);
+            Assert.Contains(all, r => r.id == 3);
+            ds.SelectedIndex = 0;
+            Assert.True(ds.Bof);
+            ds.Prior();
+            Assert.Equal(0, ds.SelectedIndex);
+            while (!ds.Eof) ds.Next();
+            Assert.Equal(all.Count - 1, ds.SelectedIndex);
+            Assert.True(ds.FindRow(new BcRow { id = 3 }));
+            Assert.Equal("BC Trois", ds.Row.Nom);
+
+            ds.Row.Nom = "BC Trois modifié";
+            TestEnv.Wait<string>(cb => { ds.AddUpdateDeleteComplete = cb; ds.Update(null); });
+            Assert.Equal("BC Trois modifié", TestEnv.Scalar("SELECT nom FROM bureau_coord WHERE id = 3"));
+
+            ds.Add();
+            Assert.Equal(0, ds.Row.id);
+            ds.Row.Nom = "BC Cinq";
+            ds.Row.Adresse = "5 rue Nord";
+            ds.Row.VilleDesc = "Laval";
+            ds.Row.CodePostal = "H2H2H2";
+            TestEnv.Wait<string>(cb => { ds.AddUpdateDeleteComplete = cb; ds.Update(null); });
+            Assert.Equal(1L, TestEnv.Scalar("SELECT COUNT(*) FROM bureau_coord WHERE nom = 'BC Cinq'"));
+            Thread.Sleep(500);
+            Assert.Equal("45.5", TestEnv.Scalar("SELECT lattitude FROM bureau_coord WHERE id = 3"));
+
+            Assert.True(ds.FindRow(new BcRow { id = 4 }));
+            TestEnv.Wait<string>(cb => { ds.AddUpdateDeleteComplete = cb; ds.Delete(); });
+            Assert.Equal(0L, TestEnv.Scalar("SELECT COUNT(*) FROM bureau_coord WHERE id = 4"));
+        }
+        finally { s.TypePersonne = type; }
+    }
+}
