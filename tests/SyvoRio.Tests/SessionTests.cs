@@ -36,6 +36,21 @@ public class SessionTests : IDisposable
     }
 
     [Fact]
+    public void Login_loads_the_roles_the_value_cache_and_the_standard_follow_ups()
+    {
+        TestEnv.Exec("INSERT IGNORE INTO role (id, description, amisgest) VALUES (1, 'Administration', 1); INSERT IGNORE INTO role_personne (personne_id, role_id) VALUES ('P-ADMIN', 1);"
+            + "INSERT IGNORE INTO domainevaleur (id, bc_id, domaine, description, color, type) VALUES (9011, 1, 11, 'Valeur onze', '#FF0000', 0);"
+            + "INSERT IGNORE INTO suivi (id, bc_id, suivi_type, titre, description, rsg, assistante, remplacante, bac, cer, aec, `dec`, email_actif) VALUES ('S-RC', 1, 211, 'Assurance', 'RC', 1, 0, 0, 0, 0, 0, 0, 0)");
+        TestEnv.Login(TestEnv.User, TestEnv.Password);
+        Until(() => S.IsAdministration && S.Dvs != null && S.Dvs.Count > 0);
+        Assert.False(S.IsAssurance);
+        Assert.Contains(S.Dvs, d => d.Description == "Valeur onze");
+        Deployment.Current.Dispatcher.Invoke(() => S.LoadSuiviInfo());
+        Until(() => S.SuiviAssRespCivile != null);
+        Assert.Equal("Assurance", S.SuiviAssRespCivile.Titre);
+    }
+
+    [Fact]
     public void A_wrong_password_is_refused_and_nothing_is_logged_in()
     {
         var op = TestEnv.Login(TestEnv.User, "wrong");
