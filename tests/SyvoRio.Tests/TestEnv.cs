@@ -14,7 +14,7 @@ public static class TestEnv
 {
     public const string User = "admin@bc1.test", Password = "secret";
     public static readonly string Admin = Environment.GetEnvironmentVariable("SYVORIO_TEST_DB") ?? "Server=127.0.0.1;User ID=syvorio;Password=syvorio";
-    public const string Database = "syvorio_test";
+    public static readonly string Database = Environment.GetEnvironmentVariable("SYVORIO_TEST_DBNAME") ?? "syvorio_test";
     public static string RootUrl { get; private set; }
     public static int Port { get; private set; }
     static readonly Lazy<bool> started = new(Start);
