@@ -1,4 +1,4 @@
-// Stand-in for the product's web server: the HTTP listener and its services (i.aspx, xml.aspx, login.aspx, zoho.aspx, services/getdoc.php).
+// Stand-in for the product's web server: the HTTP listener and its services (i.aspx, xml.aspx, login.aspx, zoho.aspx, services/getdoc.php, services/savedoc.php).
 using System.Collections.Concurrent;
 using System.Data;
 using System.Globalization;
@@ -83,7 +83,7 @@ namespace SyvoRioServer
                     case "/login.aspx": SignInService(ctx); break;
                     case "/zoho.aspx": ZohoService(ctx); break;
                     case "/services/getdoc.php": GetDocument(ctx); break;
-                    case "/services/savedoc.php": Send(ctx, 501, "text/plain", Wire.Utf8.GetBytes("not implemented")); break;
+                    case "/services/savedoc.php": SaveDocument(ctx); break;
                     default: Send(ctx, 404, "text/plain", Wire.Utf8.GetBytes("not found")); break;
                 }
             }
@@ -417,6 +417,29 @@ namespace SyvoRioServer
             if (!r.Read()) { Send(ctx, 404, "text/plain", Wire.Utf8.GetBytes("unknown document")); return; }
             byte[] data = r.IsDBNull(0) ? Array.Empty<byte>() : r.GetValue(0) as byte[] ?? Wire.Utf8.GetBytes(Convert.ToString(r.GetValue(0), CultureInfo.InvariantCulture));
             Send(ctx, 200, "application/octet-stream", data);
+        }
+
+        // ---- services/savedoc.php ----
+
+        /// <summary>Where an uploaded file waits, named by its document id, until savedoc.php stores it (SYVORIO_UPLOADS).</summary>
+        public static string UploadFolder => Environment.GetEnvironmentVariable("SYVORIO_UPLOADS") ?? Path.Combine(Path.GetTempPath(), "syvorio-uploads");
+
+        static void SaveDocument(HttpListenerContext ctx)
+        {
+            var form = System.Web.HttpUtility.ParseQueryString(Wire.Utf8.GetString(ReadAll(ctx.Request)));
+            string id = form["id"], db = form["db"];
+            string path = string.IsNullOrEmpty(id) ? null : Path.Combine(UploadFolder, Path.GetFileName(id));
+            if (path == null || !File.Exists(path)) { Send(ctx, 404, "text/plain", Wire.Utf8.GetBytes("no uploaded file")); return; }
+            byte[] data = File.ReadAllBytes(path);
+            string table = string.IsNullOrEmpty(db) ? "documents" : "`" + db.Replace("`", "``") + "`.documents";
+            using var c = Open();
+            using var cmd = new MySqlCommand("update " + table + " set file = @file, size = @size, type = coalesce(nullif(@type, ''), type) where id = @id", c);
+            cmd.Parameters.AddWithValue("@file", data);
+            cmd.Parameters.AddWithValue("@size", data.Length.ToString(CultureInfo.InvariantCulture));
+            cmd.Parameters.AddWithValue("@type", form["type"] ?? "");
+            cmd.Parameters.AddWithValue("@id", id);
+            if (cmd.ExecuteNonQuery() == 0) { Send(ctx, 404, "text/plain", Wire.Utf8.GetBytes("unknown document")); return; }
+            Send(ctx, 200, "text/plain", Wire.Utf8.GetBytes("OK"));
         }
     }
 }

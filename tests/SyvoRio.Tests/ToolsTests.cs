@@ -14,9 +14,17 @@ public class ToolsTests
     public ToolsTests() => TestEnv.Ensure();
 
     [Fact]
-    public void A_saved_document_downloads_with_its_bytes_and_an_unknown_id_shows_the_error()
+    public void A_saved_document_downloads_with_the_same_bytes_and_an_unknown_id_shows_the_error()
     {
-        TestEnv.Exec("INSERT INTO documents (id, file_name, `file`) VALUES ('DOC-1', 'a.bin', UNHEX('00FF10'))");
+        TestEnv.Exec("DELETE FROM documents WHERE id = 'DOC-1'; INSERT INTO documents (id, file_name) VALUES ('DOC-1', 'a.bin')");
+        Directory.CreateDirectory(SyvoRioServer.Server.UploadFolder);
+        File.WriteAllBytes(Path.Combine(SyvoRioServer.Server.UploadFolder, "DOC-1"), new byte[] { 0, 0xFF, 0x10 });
+        TestEnv.Wait<string>(cb =>
+        {
+            var save = new MySQLDocumentSave("DOC-1", "bin");
+            save.UploadComplete += (s, e) => cb(e.Result);
+            save.Execute();
+        });
         var bytes = TestEnv.Wait<byte[]>(cb =>
         {
             var d = new MySQLDocumentDownload("DOC-1");
