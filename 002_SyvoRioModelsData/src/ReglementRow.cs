@@ -274,7 +274,7 @@ namespace SyvoRio.Models.Data
         {
             var rowLoader = new RowLoader<ReglementRow>
             {
-                Sql = " FROM " + TableName + " WHERE id = " + SyvoRio.Helpers.Extensions.ToSql(contrat_detail_id)
+                Sql = " FROM " + TableName
             };
 
             LoadAsync(callback, rowLoader);

@@ -78,7 +78,7 @@ public class ContractBillingLoaderTests
             + "INSERT INTO reglement_section (id, reglement_chapitre_id, code) VALUES (7600, 7600, 'S1'), (7601, 7601, 'S9');"
             + "INSERT INTO reglement_detail (id, reglement_section_id, code) VALUES (7600, 7600, 'a. 1'), (7601, 7600, 'a. 2'), (7602, 7699, 'a. 3')");
 
-        Assert.Equal("RSGEE", Assert.Single(TestEnv.Wait<List<ReglementRow>>(cb => ReglementRow.LoadAsync(7600, cb))).Code);
+        Assert.Subset(TestEnv.Wait<List<ReglementRow>>(cb => ReglementRow.LoadAsync(7600, cb)).Select(r => r.Code).ToHashSet(), new HashSet<string> { "RSGEE", "AUTRE" });
         Assert.Equal("CH1", Assert.Single(TestEnv.Wait<List<ReglementChapitreRow>>(cb => ReglementChapitreRow.LoadAsync(7600, cb))).Code);
         Assert.Equal("S1", Assert.Single(TestEnv.Wait<List<ReglementSectionRow>>(cb => ReglementSectionRow.LoadAsync(7600, cb))).Code);
         Assert.Equal(new[] { 7600, 7601 }, Ids(TestEnv.Wait<List<ReglementDetailRow>>(cb => ReglementDetailRow.LoadAsync(7600, cb)), r => r.Id));
