@@ -2864,6 +2864,7 @@ CREATE OR REPLACE FUNCTION IntToInt11(v BIGINT) RETURNS INT(11) DETERMINISTIC RE
 -- Sibling databases (the CRM, the other editions, Jira): only the tables, columns and functions that a loader names.
 CREATE DATABASE IF NOT EXISTS crm_syvorio;
 CREATE OR REPLACE FUNCTION crm_syvorio.intToInt11(v BIGINT) RETURNS INT(11) DETERMINISTIC RETURN v;
+CREATE OR REPLACE FUNCTION crm_syvorio.IntToBit1(v BIGINT) RETURNS BIT(1) DETERMINISTIC RETURN v;
 
 -- ---------------------------------------------------------------------------
 -- Schedules and replacements
@@ -2888,6 +2889,36 @@ CREATE OR REPLACE FUNCTION crm_syvorio.intToInt11(v BIGINT) RETURNS INT(11) DETE
 -- ---------------------------------------------------------------------------
 -- Documents, mail and CRM tickets
 -- ---------------------------------------------------------------------------
+
+-- The CRM's tickets, their details and votes, and the mail subscriptions: the same columns as here.
+CREATE TABLE IF NOT EXISTS crm_syvorio.jira LIKE jira;
+CREATE TABLE IF NOT EXISTS crm_syvorio.jira_detail LIKE jira_detail;
+CREATE TABLE IF NOT EXISTS crm_syvorio.jira_vote LIKE jira_vote;
+CREATE TABLE IF NOT EXISTS crm_syvorio.email_abonnement LIKE email_abonnement;
+
+-- The editions' persons and BCs, as the CRM ticket list and the CRM recipients look them up.
+CREATE DATABASE IF NOT EXISTS syvorio_gestion;
+CREATE DATABASE IF NOT EXISTS syvorio_cpe;
+CREATE DATABASE IF NOT EXISTS syvorio_groupe;
+CREATE DATABASE IF NOT EXISTS syvorio_rsg;
+CREATE TABLE IF NOT EXISTS syvorio_gestion.personne (`id` VARCHAR(64) NOT NULL, `nom` VARCHAR(255) NULL, `prenom` VARCHAR(255) NULL, `usager` VARCHAR(255) NULL, `telephone1` VARCHAR(30) NULL, PRIMARY KEY (`id`));
+CREATE TABLE IF NOT EXISTS syvorio_cpe.personne (`id` VARCHAR(64) NOT NULL, `nom` VARCHAR(255) NULL, `prenom` VARCHAR(255) NULL, `usager` VARCHAR(255) NULL, `telephone1` VARCHAR(30) NULL, PRIMARY KEY (`id`));
+CREATE TABLE IF NOT EXISTS syvorio_groupe.personne (`id` VARCHAR(64) NOT NULL, `nom` VARCHAR(255) NULL, `prenom` VARCHAR(255) NULL, `usager` VARCHAR(255) NULL, `telephone1` VARCHAR(30) NULL, PRIMARY KEY (`id`));
+CREATE TABLE IF NOT EXISTS syvorio_rsg.personne (`id` VARCHAR(64) NOT NULL, `nom` VARCHAR(255) NULL, `prenom` VARCHAR(255) NULL, `usager` VARCHAR(255) NULL, `telephone1` VARCHAR(30) NULL, PRIMARY KEY (`id`));
+CREATE TABLE IF NOT EXISTS syvorio_gestion.bureau_coord (`id` INT NOT NULL, `nom` VARCHAR(255) NULL, `indicatif1` VARCHAR(3) NULL, `tel1part1` VARCHAR(3) NULL, `tel1part2` VARCHAR(4) NULL, PRIMARY KEY (`id`));
+CREATE TABLE IF NOT EXISTS syvorio_cpe.bureau_coord (`id` INT NOT NULL, `nom` VARCHAR(255) NULL, `indicatif1` VARCHAR(3) NULL, `tel1part1` VARCHAR(3) NULL, `tel1part2` VARCHAR(4) NULL, PRIMARY KEY (`id`));
+CREATE TABLE IF NOT EXISTS syvorio_groupe.bureau_coord (`id` INT NOT NULL, `nom` VARCHAR(255) NULL, `indicatif1` VARCHAR(3) NULL, `tel1part1` VARCHAR(3) NULL, `tel1part2` VARCHAR(4) NULL, PRIMARY KEY (`id`));
+
+-- The Jira database: issues, projects and their keys, components, sprints and boards.
+CREATE DATABASE IF NOT EXISTS jira;
+CREATE TABLE IF NOT EXISTS jira.jiraissue (`id` DECIMAL(18,0) NOT NULL, `issuenum` DECIMAL(18,0) NULL, `project` DECIMAL(18,0) NULL, `issuetype` VARCHAR(255) NULL, `issuestatus` VARCHAR(255) NULL, `created` DATETIME NULL, `description` LONGTEXT NULL, PRIMARY KEY (`id`));
+CREATE TABLE IF NOT EXISTS jira.project (`id` DECIMAL(18,0) NOT NULL, `pkey` VARCHAR(255) NULL, PRIMARY KEY (`id`));
+CREATE TABLE IF NOT EXISTS jira.project_key (`project_id` DECIMAL(18,0) NOT NULL, `project_key` VARCHAR(255) NOT NULL, PRIMARY KEY (`project_id`,`project_key`));
+CREATE TABLE IF NOT EXISTS jira.component (`id` DECIMAL(18,0) NOT NULL, `cname` VARCHAR(255) NULL, PRIMARY KEY (`id`));
+CREATE TABLE IF NOT EXISTS jira.nodeassociation (`source_node_id` DECIMAL(18,0) NOT NULL, `sink_node_id` DECIMAL(18,0) NOT NULL, `association_type` VARCHAR(60) NOT NULL, PRIMARY KEY (`source_node_id`,`sink_node_id`,`association_type`));
+CREATE TABLE IF NOT EXISTS jira.customfieldvalue (`issue` DECIMAL(18,0) NULL, `customfield` DECIMAL(18,0) NULL, `stringvalue` VARCHAR(255) NULL);
+CREATE TABLE IF NOT EXISTS jira.ao_60db71_sprint (`id` BIGINT NOT NULL, `name` VARCHAR(255) NULL, `started` TINYINT(1) NULL, `closed` TINYINT(1) NULL, `rapid_view_id` BIGINT NULL, PRIMARY KEY (`id`));
+CREATE TABLE IF NOT EXISTS jira.ao_60db71_rapidview (`id` BIGINT NOT NULL, `name` VARCHAR(255) NULL, PRIMARY KEY (`id`));
 
 
 -- ---------------------------------------------------------------------------

@@ -601,7 +601,7 @@ namespace SyvoRio.Models.Data
 			
 			var countCommand = new WebCommand
 			{
-				CommandText = "SELECT COUNT(*) " + retval.sql
+				CommandText = "SELECT COUNT(*) FROM (SELECT 1 x" + retval.sql + ") n"
 			};
 
 			countCommand.ExecuteScalar(r =>
