@@ -2869,6 +2869,33 @@ CREATE OR REPLACE FUNCTION crm_syvorio.intToInt11(v BIGINT) RETURNS INT(11) DETE
 -- Schedules and replacements
 -- ---------------------------------------------------------------------------
 
+-- horaire_exists(bc, personne, debut, fin): 1 when the person has a schedule (not a base-schedule template, type 1)
+-- of the BC on a day from debut to fin (AllDatesRow: one week a row).
+CREATE OR REPLACE FUNCTION horaire_exists(p_bc INT, p_personne VARCHAR(100), p_debut DATETIME, p_fin DATETIME) RETURNS TINYINT(1) READS SQL DATA
+RETURN EXISTS (SELECT 1 FROM horaire h WHERE h.bc_id = p_bc AND h.personne_id = p_personne AND COALESCE(h.type, 0) <> 1
+  AND DATE(h.start_time) BETWEEN DATE(p_debut) AND DATE(p_fin));
+
+-- find_real_replacee(id): a replacement schedule points (horaire_id) at the schedule it replaces, which may itself be a
+-- replacement; the real replacee is the first schedule of that chain. NULL when the schedule replaces nobody.
+CREATE OR REPLACE FUNCTION find_real_replacee(p_id INT) RETURNS INT(11) READS SQL DATA
+RETURN (WITH RECURSIVE c (id, n) AS (
+    SELECT h.horaire_id, 1 FROM horaire h WHERE h.id = p_id AND h.horaire_id IS NOT NULL
+    UNION ALL SELECT h.horaire_id, c.n + 1 FROM c JOIN horaire h ON h.id = c.id WHERE h.horaire_id IS NOT NULL AND c.n < 100)
+  SELECT c.id FROM c JOIN horaire h ON h.id = c.id ORDER BY c.n DESC LIMIT 1);
+
+-- find_real_replacement(id): the schedule that really works in place of this one: the last replacement down the chain
+-- (the latest one where several replace the same schedule). NULL when nobody replaces it.
+CREATE OR REPLACE FUNCTION find_real_replacement(p_id INT) RETURNS INT(11) READS SQL DATA
+RETURN (WITH RECURSIVE c (id, n) AS (
+    SELECT h.id, 1 FROM horaire h WHERE h.horaire_id = p_id
+    UNION ALL SELECT h.id, c.n + 1 FROM c JOIN horaire h ON h.horaire_id = c.id WHERE c.n < 100)
+  SELECT c.id FROM c ORDER BY c.n DESC, c.id DESC LIMIT 1);
+
+-- getsemaine(debut, date, semaines): the week (1..semaines) of a rotation of that many weeks, started in the week
+-- (Sunday to Saturday) of debut, that holds the date; 1 when there is no start or no rotation.
+CREATE OR REPLACE FUNCTION getsemaine(p_debut DATETIME, p_date DATETIME, p_semaines INT) RETURNS INT(11) DETERMINISTIC
+RETURN IF(p_debut IS NULL OR COALESCE(p_semaines, 0) < 1, 1,
+  MOD(FLOOR(DATEDIFF(p_date, DATE(p_debut) - INTERVAL (DAYOFWEEK(p_debut) - 1) DAY) / 7), p_semaines) + 1);
 
 -- ---------------------------------------------------------------------------
 -- Follow-ups
