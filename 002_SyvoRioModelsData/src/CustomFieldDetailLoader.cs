@@ -26,11 +26,11 @@ namespace SyvoRio.Models.Data
 
             if (Session.SessionManager.TypePersonne == 3)
             {
-                sql = sql + " and custom_field in ( select id from custom_field where bc_id = " + Session.SessionManager.BC + ")";
+                sql = sql + " and custom_field_id in ( select id from custom_field where bc_id = " + Session.SessionManager.BC + ")";
             }
             if (Session.SessionManager.TypePersonne == 2)
             {
-                sql = sql + " and custom_field in ( select id from custom_field where bc_id in ( select bc_id from milieu_familial where id = '" + Session.SessionManager.BC + "'))";
+                sql = sql + " and custom_field_id in ( select id from custom_field where bc_id in ( select bc_id from milieu_familial where id = '" + Session.SessionManager.MF + "'))";
             }
             
             if (filter != "") 

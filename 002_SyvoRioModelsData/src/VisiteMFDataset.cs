@@ -136,6 +136,7 @@ namespace SyvoRio.Models.Data
                 Row.Personne = fItems.ElementAt(fSelectedIndex).Personne;
                 Row.id = fItems.ElementAt(fSelectedIndex).id;
                 Row.Type = fItems.ElementAt(fSelectedIndex).Type;
+                Row.TypeId = fItems.ElementAt(fSelectedIndex).TypeId;
                 Row.Statut = fItems.ElementAt(fSelectedIndex).Statut;
             }
             else
