@@ -21,8 +21,6 @@ public class DatasetDocumentFieldVisitTests
         edit();
     });
 
-    static List<T> Loaded<T>(Action<Action<List<T>>> start) => TestEnv.Wait<List<T>>(start);
-
     static string Bound(GridViewColumn c) => ((GridViewBoundColumnBase)c).DataMemberBinding.Path;
 
     [Fact]
@@ -37,10 +35,10 @@ public class DatasetDocumentFieldVisitTests
             + " ('DS2-D3', 'mf9.docx', '10', 'docx', 'MF 9', '2024-01-02 10:00', 'DS2-MF9', '-1', '7299', 'P-ADMIN', 7201),"
             + " ('DS2-D4', 'attache.docx', '10', 'docx', 'Attaché', '2024-01-02 10:00', '-1', '-1', '-1', 'P-ADMIN', -100),"
             + " ('DS2-D5', 'photo.jpg', '10', 'jpg', 'Photo', '2024-01-02 10:00', '-1', '-1', '-1', 'P-ADMIN', 1)");
-        List<string> Ids(Action<DocumentLoader> load) => Loaded<DocumentRow>(cb => { var l = new DocumentLoader { DataLoaded = x => cb(x) }; load(l); })
+        List<string> Ids(Action<DocumentLoader> load) => TestEnv.Wait<List<DocumentRow>>(cb => { var l = new DocumentLoader { DataLoaded = x => cb(x) }; load(l); })
             .Select(r => r.id).Where(id => id.StartsWith("DS2-")).OrderBy(id => id).ToList();
 
-        var all = Loaded<DocumentRow>(cb => new DocumentLoader { DataLoaded = x => cb(x) }.LoadData(CategoryDoc.Aucune));
+        var all = TestEnv.Wait<List<DocumentRow>>(cb => new DocumentLoader { DataLoaded = x => cb(x) }.LoadData(CategoryDoc.Aucune));
         Assert.Equal("DS2 Fiche", Assert.Single(all, r => r.id.StartsWith("DS2-")).CategorieDesc);
         Assert.Empty(Ids(l => l.LoadData(CategoryDoc.Photo)));
         var (admin, type, mf) = (S.IsAdmin, S.TypePersonne, S.MF);
@@ -92,7 +90,7 @@ public class DatasetDocumentFieldVisitTests
             + " ('DS2-CFD1', 'DS2-CF1', 0, 0, 'Santé'), ('DS2-CFD2', 'DS2-CF1', 1, 0, 'Suivi'), ('DS2-CFD9', 'DS2-CF9', 0, 0, 'Autre');"
             + "INSERT INTO custom_field_value (id, custom_field_detail_id, key_value, field_value) VALUES ('DS2-CFV1', 'DS2-CFD1', 'DS2-MF1', 'arachides')");
 
-        var fields = Loaded<CustomField>(cb => new CustomFieldLoader { DataLoaded = x => cb(x) }.LoadData("id LIKE 'DS2-%'"));
+        var fields = TestEnv.Wait<List<CustomField>>(cb => new CustomFieldLoader { DataLoaded = x => cb(x) }.LoadData("id LIKE 'DS2-%'"));
         Assert.Equal("DS2 Allergies", Assert.Single(fields).DisplayLabel);
         var grid = new RadGridView();
         new CustomFieldLoader().SetGrid(grid);
@@ -107,7 +105,7 @@ public class DatasetDocumentFieldVisitTests
         cf.Delete();
         Assert.True(SpinWait.SpinUntil(() => (long)TestEnv.Scalar("SELECT COUNT(*) FROM custom_field WHERE id = '" + cf.id + "'") == 0, 20000));
 
-        List<string> Details() => Loaded<CustomFieldDetail>(cb => new CustomFieldDetailLoader { DataLoaded = x => cb(x) }.LoadData("id LIKE 'DS2-%'"))
+        List<string> Details() => TestEnv.Wait<List<CustomFieldDetail>>(cb => new CustomFieldDetailLoader { DataLoaded = x => cb(x) }.LoadData("id LIKE 'DS2-%'"))
             .Select(d => d.id).OrderBy(id => id).ToList();
         var (type, mf) = (S.TypePersonne, S.MF);
         try
@@ -134,9 +132,9 @@ public class DatasetDocumentFieldVisitTests
         detail.Delete();
         Assert.True(SpinWait.SpinUntil(() => (long)TestEnv.Scalar("SELECT COUNT(*) FROM custom_field_detail WHERE id = '" + detail.id + "'") == 0, 20000));
 
-        var stored = Assert.Single(Loaded<CustomFieldValue>(cb => new CustomFieldValueLoader { DataLoaded = x => cb(x) }.LoadData("cfv.key_value = 'DS2-MF1'")));
+        var stored = Assert.Single(TestEnv.Wait<List<CustomFieldValue>>(cb => new CustomFieldValueLoader { DataLoaded = x => cb(x) }.LoadData("cfv.key_value = 'DS2-MF1'")));
         Assert.Equal(("DS2-CFV1", "arachides", "DS2 Allergies", "Santé"), (stored.id, stored.FieldValue, stored.DisplayLabel, stored.SubLocationLabel));
-        var value = Assert.Single(Loaded<CustomFieldValue>(cb => new CustomFieldValueLoader { DataLoaded = x => cb(x) }.LoadData("cfd.id = 'DS2-CFD2'", "DS2-MF1")));
+        var value = Assert.Single(TestEnv.Wait<List<CustomFieldValue>>(cb => new CustomFieldValueLoader { DataLoaded = x => cb(x) }.LoadData("cfd.id = 'DS2-CFD2'", "DS2-MF1")));
         Assert.Equal(("-1", "DS2-MF1", ""), (value.id, value.KeyValue, value.FieldValue));
         value.FieldValue = "oui";
         Saved(value, "FieldValue", () => value.Modified = true);
