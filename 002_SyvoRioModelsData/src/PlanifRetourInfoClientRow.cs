@@ -169,7 +169,7 @@ namespace SyvoRio.Models.Data
                     
                     command.ExecuteScalar(result =>
                     {
-                        BcId = Convert.ToInt32(result.ReadResult());
+                        result.ReadResult();
                         RowState = RowState.Inserted;
                         IsProcessing = false;
                         IsDirty = false;
