@@ -2009,6 +2009,7 @@ CREATE TABLE `rapport_visite_reponse` (
   `id` INT NOT NULL AUTO_INCREMENT,
   `rapport_visite_choix_id` INT NOT NULL DEFAULT 0,
   `reponse` VARCHAR(255) NULL,
+  `rapport_visite_question_id` INT NULL,
   PRIMARY KEY (`id`)
 );
 
