@@ -257,7 +257,7 @@ namespace SyvoRio.Models.Data
         {
             string s;
             s = "select * from domainevaleur  ";
-            if (fFilter != "")
+            if (!String.IsNullOrEmpty(fFilter))
             {
                 int test;
                 if (Int32.TryParse(fFilter, out test))
@@ -270,7 +270,7 @@ namespace SyvoRio.Models.Data
                 else
                     s = s + " where ( " + fFilter + ")";
             }
-            s = s + " and bc_id = " + bc_filter.ToString();
+            s = s + (String.IsNullOrEmpty(fFilter) ? " where" : " and") + " bc_id = " + bc_filter.ToString();
             s += " order by description";
              bc_filter = -1;
              l.LoadData(this, "domainevaleur", s);
@@ -576,7 +576,7 @@ namespace SyvoRio.Models.Data
                 sq = sq + "message = '" + ((EmailOldRow)CurrentItem).Message.Replace("'", "''") + "',";
                 sq = sq + "personne_id = '" + ((EmailOldRow)CurrentItem).Personne.ToString() + "',";
                 sq = sq + "sujet = '" + ((EmailOldRow)CurrentItem).Sujet.Replace("'", "''") + "',";
-                sq = sq + "expediteur_id = " + ((EmailOldRow)CurrentItem).Expediteur.ToString() + ",";
+                sq = sq + "expediteur_id = '" + ((EmailOldRow)CurrentItem).Expediteur.ToString() + "',";
                 sq = sq + "statut = " + ((EmailOldRow)CurrentItem).Statut.ToString();
 
                 sq = sq + " where id = '" + ((EmailOldRow)CurrentItem).id.ToString() + "'";
@@ -594,7 +594,7 @@ namespace SyvoRio.Models.Data
                 s = s + "'" + ((EmailOldRow)CurrentItem).Message.Replace("'", "''") + "',";
                 s = s + "'" + ((EmailOldRow)CurrentItem).Personne.ToString() + "',";
                 s = s + "'" + ((EmailOldRow)CurrentItem).Sujet.Replace("'", "''") + "',";
-                s = s + ((EmailOldRow)CurrentItem).Expediteur.ToString() + ",";
+                s = s + "'" + ((EmailOldRow)CurrentItem).Expediteur.ToString() + "',";
                 s += ((EmailOldRow)CurrentItem).Statut.ToString();
 
                 s += ")";
@@ -624,7 +624,7 @@ namespace SyvoRio.Models.Data
         public void ArchiveMail(EmailOldRow r)
         {
             string s;
-            s = "update destinataire set statut = 2 where personne_id = " + Session.SessionManager.Id.ToString();
+            s = "update destinataire set statut = 2 where personne_id = '" + Session.SessionManager.Id.ToString() + "'";
             s = s + " and email_id = '" + (r.id == null ? r.id : r.id.Replace("'", "''")) + "'";
             MySQLDataUpdater updater = new MySQLDataUpdater(Session.SessionManager.Id, s);
             updater.Execute();

@@ -191,9 +191,9 @@ namespace SyvoRio.Models.Data
 				sql = "update ensemble set ";
 				sql += "description = '" + ((EnsembleRow)this.CurrentItem).Description.Replace("'", "''") + "',";
 				sql += "days = " + ((EnsembleRow)this.CurrentItem).Days + ",";
-				sql += "startdate = '" + ((EnsembleRow)this.CurrentItem).StartDate + "',";
-				sql += "ressource_id = " + ((EnsembleRow)this.CurrentItem).Theme + ",";
-				sql += "ressource_id = " + ((EnsembleRow)this.CurrentItem).Ressource;
+				sql += "startdate = " + ((EnsembleRow)this.CurrentItem).StartDate.ToSql() + ",";
+				sql += "theme_id = " + ((EnsembleRow)this.CurrentItem).Theme + ",";
+				sql += "ressource_id = '" + SqlText(((EnsembleRow)this.CurrentItem).Ressource) + "'";
 				sql +=  " where id = '" + SqlText(((EnsembleRow)this.CurrentItem).id) + "'";
 				MySQLDataUpdater m = new MySQLDataUpdater(SyvoRio.Session.SessionManager.Id, sql);
 				m.UploadComplete += this.AddUpdateDeleteComplete;
@@ -206,8 +206,8 @@ namespace SyvoRio.Models.Data
 					sql += "'" + SqlText(((EnsembleRow)this.CurrentItem).id) + "',";
 					sql += "'" + ((EnsembleRow)this.CurrentItem).Description.Replace("'", "''") + "',";
 					sql += ((EnsembleRow)this.CurrentItem).Days + ",";
-					sql += "'" + ((EnsembleRow)this.CurrentItem).StartDate + "',";
-					sql += ((EnsembleRow)this.CurrentItem).Ressource + ",";
+					sql += ((EnsembleRow)this.CurrentItem).StartDate.ToSql() + ",";
+					sql += "'" + SqlText(((EnsembleRow)this.CurrentItem).Ressource) + "',";
 					sql += ((EnsembleRow)this.CurrentItem).Theme;
 					sql += ")";
 					MySQLDataUpdater m = new MySQLDataUpdater(SyvoRio.Session.SessionManager.Id, sql);
@@ -237,7 +237,7 @@ namespace SyvoRio.Models.Data
         
         public override void Load()
 		{
-			string sql = "select e.*, '' theme_desc from ensemble e where ( (e.ressource_id < 0) or (ressource_id = " + SyvoRio.Session.SessionManager.Id + " ))";
+			string sql = "select e.*, '' theme_desc from ensemble e where ( (e.ressource_id < 0) or (ressource_id = '" + SyvoRio.Session.SessionManager.Id + "' ))";
 			l.LoadData(this, "ensemble", sql);
 		}
 

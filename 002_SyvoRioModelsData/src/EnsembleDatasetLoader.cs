@@ -50,6 +50,7 @@ namespace SyvoRio.Models.Data
                     Ressource = ((String)data.Element("ressource_id")).Trim(),
                     ThemeDesc = ((String)data.Element("theme_desc")).Trim(),
                     Theme = Convert.ToInt32(((String)data.Element("theme_id")).Trim()),
+                    StartDate = (DateTime)data.Element("startdate"),
                     Description = ((String)data.Element("description")).Trim()
                 });
                 
