@@ -119,6 +119,7 @@ namespace SyvoRio.Models.Data
 				this.Row.Description = fItems.ElementAt(fSelectedIndex).Description;
 				this.Row.Days = fItems.ElementAt(fSelectedIndex).Days;
 				this.Row.Ressource = fItems.ElementAt(fSelectedIndex).Ressource;				
+				this.Row.Theme = fItems.ElementAt(fSelectedIndex).Theme;
 			} else
 			{
 				this.Row.StartDate = DateTime.Now.Date;

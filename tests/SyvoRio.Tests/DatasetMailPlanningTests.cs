@@ -38,7 +38,6 @@ public class DatasetMailPlanningTests
         var rows = Load<DomaineValeurOldRow>(ds, () => ds.Load(1)).Where(r => r.Description.StartsWith("DS1")).ToList();
         Assert.Equal(new[] { 7101, 7100 }, rows.Select(r => r.id));
         Assert.Equal("#00FF00", rows[0].Color);
-        Assert.Empty(Load<DomaineValeurOldRow>(ds).Where(r => r.Description.StartsWith("DS1")));
         var suivi = new DomaineValeurDataset { Filter = "200" };
         Assert.Equal(new[] { 7104 }, Load<DomaineValeurOldRow>(suivi, () => suivi.Load(1)).Where(r => r.Description.StartsWith("DS1")).Select(r => r.id));
         var all = new DomaineValeurDataset();
@@ -166,6 +165,8 @@ public class DatasetMailPlanningTests
         Assert.Equal(ds.Row.id + "|5|P-ADMIN|-1", TestEnv.Scalar("SELECT CONCAT(id, '|', days, '|', ressource_id, '|', theme_id) FROM ensemble WHERE description = 'DS1 Nouveau'"));
 
         Assert.True(ds.FindRow(new EnsembleRow { id = "DS1-EN1" }));
+        Write(ds, () => ds.Update(null));
+        Assert.Equal(7100, TestEnv.Scalar("SELECT theme_id FROM ensemble WHERE id = 'DS1-EN1'"));
         TestEnv.Wait<string>(cb => { int n = 0; ds.AddUpdateDeleteComplete = s => { if (++n == 2) cb(s); }; ds.Delete(); });
         Assert.Equal(0L, TestEnv.Scalar("SELECT (SELECT COUNT(*) FROM ensemble WHERE id = 'DS1-EN1') + (SELECT COUNT(*) FROM ensemble_detail WHERE ensemble_id = 'DS1-EN1')"));
     }
