@@ -524,7 +524,7 @@ CREATE TABLE `destinataire` (
   `date` DATETIME NULL,
   `date_read` DATETIME NULL,
   `direct_email` VARCHAR(100) NULL,
-  `email_id` INT NOT NULL DEFAULT 0,
+  `email_id` VARCHAR(64) NOT NULL DEFAULT '',
   `header_id` VARCHAR(36) NULL,
   `id` INT NOT NULL AUTO_INCREMENT,
   `personne_id` VARCHAR(100) NOT NULL DEFAULT '',
@@ -779,7 +779,7 @@ CREATE TABLE `email` (
   `from_name` VARCHAR(255) NULL,
   `hide_connect` TINYINT(1) NULL,
   `hide_unsubscribe` INT NOT NULL DEFAULT 0,
-  `id` INT NOT NULL AUTO_INCREMENT,
+  `id` VARCHAR(64) NOT NULL,
   `message` MEDIUMTEXT NULL,
   `reply_to` VARCHAR(255) NULL,
   `sender_key` VARCHAR(100) NULL,
@@ -2009,6 +2009,7 @@ CREATE TABLE `rapport_visite_reponse` (
   `id` INT NOT NULL AUTO_INCREMENT,
   `rapport_visite_choix_id` INT NOT NULL DEFAULT 0,
   `reponse` VARCHAR(255) NULL,
+  `rapport_visite_question_id` INT NULL,
   PRIMARY KEY (`id`)
 );
 
