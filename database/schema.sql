@@ -1720,12 +1720,14 @@ CREATE TABLE `presence` (
 );
 
 CREATE TABLE `presence_ft_horaire` (
+  `bc_id` INT NULL,
   `horaire_id` INT NOT NULL,
   `presence_ft_id` INT NOT NULL,
   PRIMARY KEY (`horaire_id`,`presence_ft_id`)
 );
 
 CREATE TABLE `presence_ft_presence_histo` (
+  `bc_id` INT NULL,
   `presence_ft_id` INT NOT NULL,
   `presence_histo_id` INT NOT NULL,
   PRIMARY KEY (`presence_ft_id`,`presence_histo_id`)
@@ -2878,6 +2880,11 @@ CREATE OR REPLACE FUNCTION crm_syvorio.intToInt11(v BIGINT) RETURNS INT(11) DETE
 -- ---------------------------------------------------------------------------
 -- Presence and badges
 -- ---------------------------------------------------------------------------
+
+-- getsemaine(debut, jour, semaines): the week (1..semaines) of a rotating contract schedule that
+-- holds the day. Temporary here until the "Schedules and replacements" section gives it.
+CREATE OR REPLACE FUNCTION getsemaine(debut DATETIME, jour DATETIME, semaines INT) RETURNS INT DETERMINISTIC
+RETURN MOD(FLOOR(DATEDIFF(jour, debut) / 7), GREATEST(COALESCE(semaines, 1), 1)) + 1;
 
 
 -- ---------------------------------------------------------------------------

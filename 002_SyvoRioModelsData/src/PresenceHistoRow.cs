@@ -648,7 +648,8 @@ namespace SyvoRio.Models.Data
         {
             var rowLoader = new RowLoader<PresenceHistoRow>
             {
-                Sql = ",GROUP_CONCAT(p.presence_ft_id SEPARATOR ',') FROM " + TableName + " LEFT OUTER JOIN presence_ft_presence_histo p on p.presence_histo_id = t.id ",
+                Sql = ",GROUP_CONCAT(p.presence_ft_id SEPARATOR ',') FROM " + TableName + " LEFT OUTER JOIN presence_ft_presence_histo p on p.presence_histo_id = t.id " +
+                    " WHERE t.bc_id = " + bc_id.ToSql() + " and t.personne_id in (" + ToSqlList(personnes) + ") and (-1 = " + installationId.ToSql() + " or t.installation_id = " + installationId.ToSql() + ") and date(t.start_time) >= " + start.Date.ToSql() + " and date(t.start_time) <= " + end.Date.ToSql() + " GROUP BY t.id",
                 Selector = LoadFT
             };
             LoadAsync(callback, rowLoader);
@@ -658,9 +659,9 @@ namespace SyvoRio.Models.Data
         {
             
 
-            if (!r.IsDbNull(0))
+            if (!r.IsDbNull(FieldCount))
             {
-                var arrString = r.GetString(0);
+                var arrString = r.GetString(FieldCount);
                 row.PresenceFT = new List<string>(arrString.Split(','));   
             }
         }
