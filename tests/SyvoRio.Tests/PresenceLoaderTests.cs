@@ -21,7 +21,7 @@ public class PresenceLoaderTests
         + " INSERT INTO milieu_familial (id, nom, bc_id, statut) VALUES ('PRE-MF1', 'Groupe Soleil', 7500, 208), ('PRE-MF2', 'Groupe Lune', 7500, 208);"
         + " INSERT INTO personne (id, nom, prenom, bc_id, statut, personne_type_id, installation_id, mf_id, puce_id) VALUES"
         + " ('PRE-E1', 'Roy', 'Léa', 7500, 208, -1, 7500, 'PRE-MF1', 'PRE-PUCE1'), ('PRE-E2', 'Côté', 'Noé', 7500, 208, -1, 7501, 'PRE-MF2', NULL),"
-        + " ('PRE-E3', 'Gagnon', 'Zoé', 7500, 208, -1, 7500, 'PRE-MF1', NULL), ('PRE-E4', 'Lévesque', 'Éli', 7500, 208, -1, 7500, 'PRE-MF1', NULL);"
+        + " ('PRE-E3', 'Gagnon', 'Zoé', 7500, 208, -1, 7500, 'PRE-MF1', NULL), ('PRE-E4', 'Lévesque', 'Éli', 7500, 208, -1, 7500, 'PRE-MF1', NULL), ('PRE-EMP1', 'Roy', 'Ana', 7500, 208, 2, 7500, NULL, NULL);"
         + " INSERT INTO horairecode (id, bc_id, code) VALUES (7500, 7500, 'M'), (7501, 7500, 'P');";
 
     public PresenceLoaderTests() => TestEnv.Ensure();
@@ -98,5 +98,67 @@ public class PresenceLoaderTests
         var x = new DateTime(2031, 7, 5);
         Assert.Equal(new[] { 7500, 7501 }, TestEnv.Wait<List<PresencePeriodeRow>>(cb => PresencePeriodeRow.LoadPeriodeAsync(x, cb)).Select(r => r.Id).OrderBy(i => i));
         Assert.Equal(7501, Assert.Single(TestEnv.Wait<List<PresencePeriodeRow>>(cb => PresencePeriodeRow.LoadPeriodeReclamationAsync(x, cb))).Id);
+    }
+
+    [Fact]
+    public void Occupancy_per_time_slot_sums_the_real_presences_and_the_contracted_ones_with_names_groups_and_age_ratios()
+    {
+        TestEnv.Exec(Clean
+            + "INSERT IGNORE INTO all_time (time) WITH RECURSIVE s(n) AS (SELECT 0 UNION ALL SELECT n + 1 FROM s WHERE n < 14) SELECT SEC_TO_TIME(27000 + 900 * n) FROM s;"
+            + "INSERT IGNORE INTO all_dates (date) VALUES ('2025-03-03'), (CURDATE() + INTERVAL 7 DAY);"
+            + "INSERT INTO groupe_age (id, bc_id, description, ratio, age_min, age_max) VALUES (7500, 7500, 'Poupons', 5, 0, 18);"
+            + "INSERT INTO enfant (id, bc_id, personne_id, groupe_age_id) VALUES (7500, 7500, 'PRE-E1', 7500), (7501, 7500, 'PRE-E2', 7500), (7502, 7500, 'PRE-E4', 7500);"
+            + "INSERT INTO presence_histo (id, bc_id, personne_id, mf_id, installation_id, date_histo, start_time, end_time, statut) VALUES"
+            + " (7520, 7500, 'PRE-E1', 'PRE-MF1', 7500, '2025-03-03', '2025-03-03 08:00:00', '2025-03-03 09:00:00', 1),"
+            + " (7521, 7500, 'PRE-E2', 'PRE-MF1', 7500, '2025-03-03', '2025-03-03 08:30:00', '2025-03-03 10:00:00', 1),"
+            + " (7522, 7500, 'PRE-E4', 'PRE-MF1', 7500, NULL, CURDATE() - INTERVAL 7 DAY + INTERVAL 450 MINUTE, CURDATE() - INTERVAL 7 DAY + INTERVAL 11 HOUR, 1);"
+            + "INSERT INTO contrat (id, bc_id, personne_id, date_debut, periodicite, installation_id, mf_id) VALUES (7501, 7500, 'PRE-E4', CURDATE() - INTERVAL 30 DAY, 1, 7500, 'PRE-MF1');"
+            + "INSERT INTO contrat_detail (id, bc_id, contrat_id, semaine, installation_id, mf_id, dimanche, lundi, mardi, mercredi, jeudi, vendredi, samedi) VALUES (7501, 7500, 7501, 1, 7500, 'PRE-MF1', 1, 1, 1, 1, 1, 1, 1);");
+        var f = DateTime.Today.AddDays(7);
+
+        var real = TestEnv.Wait<List<PresenceHistoDetailRow>>(cb => PresenceHistoDetailRow.LoadViewAsync(Bc, D, D, -1, D.AddHours(8), D.AddHours(9.5), 0, 0, 15, 0, 0, cb));
+        Assert.Equal(new[] { "08:00=1", "08:15=1", "08:30=2", "08:45=2", "09:00=2", "09:15=1", "09:30=1" },
+            real.OrderBy(r => r.Hour).Select(r => r.HourStringFormat + "=" + r.Presence));
+        var entente = TestEnv.Wait<List<PresenceHistoDetailRow>>(cb => PresenceHistoDetailRow.LoadViewEntenteAsync(Bc, f, f, -1, null, null, 0, 0, 15, 0, 0, cb));
+        Assert.Equal(Enumerable.Range(0, 15).Select(i => 450 + 15 * i), entente.Select(r => r.Hour).OrderBy(h => h));
+        Assert.All(entente, r => Assert.Equal(1, r.Presence));
+
+        var both = TestEnv.Wait<List<PresenceHistoDetailRow>>(cb => PresenceHistoDetailRow.LoadAsync(Bc, D, f, -1, true, null, 0, 0, 15, 0, 0, cb));
+        Assert.Equal(new[] { "PRE-E1:5", "PRE-E2:7", "PRE-E4:15" }, both.GroupBy(r => r.PersonneId).Select(g => g.Key + ":" + g.Count()).OrderBy(s => s));
+        var noe = both.Single(r => r.PersonneId == "PRE-E2" && r.Hour == 600);
+        Assert.Equal(("Noé Côté", "Groupe Soleil", "Pouponnière PRE", 7500, "Poupons", 5, 1), (noe.NomPrenom, noe.Groupe, noe.Installation, noe.InstallationId, noe.GroupeAge, noe.Ratio, noe.Presence));
+        var eli = both.Single(r => r.PersonneId == "PRE-E4" && r.Hour == 450);
+        Assert.Equal((f, "Éli Lévesque", "Groupe Soleil", "Poupons"), (eli.StartTime.Value.Date, eli.NomPrenom, eli.Groupe, eli.GroupeAge));
+    }
+
+    [Fact]
+    public void Processed_badge_events_of_a_day_show_their_installation_end_time_and_badge_holders()
+    {
+        TestEnv.Exec(Clean
+            + "INSERT INTO educatrice_puce (personne_id, puce_id) VALUES ('PRE-EMP1', 'PRE-PUCE1');"
+            + "INSERT INTO presence_traitement (id, bc_id, date, duree, installation_id, puce_id) VALUES (7500, 7500, '2025-03-03 08:00:00', 30, 7500, 'PRE-PUCE1'),"
+            + " (7501, 7500, '2025-03-03 09:00:00', 1, NULL, 'PRE-PUCE2'), (7502, 7500, '2025-03-04 08:00:00', 5, 7500, 'PRE-PUCE1');"
+            + "INSERT INTO tableau_presence (`key`, bc_id, ip, puce_id) VALUES (7500, 7500, '10.75.0.1', 'PRE-PUCE1'), (7501, 7501, '10.75.0.2', 'PRE-PUCE2');");
+
+        var rows = TestEnv.Wait<List<PresenceTraitementRow>>(cb => PresenceTraitementRow.LoadAsync(Bc, D.AddHours(15), cb)).OrderBy(r => r.Id).ToList();
+        Assert.Equal(new[] { 7500, 7501 }, rows.Select(r => r.Id));
+        Assert.Equal(("Pouponnière PRE", new DateTime(2025, 3, 3, 8, 29, 0), "Léa Roy,Ana Roy"), (rows[0].InstallationNom, rows[0].DateFin.Value, rows[0].NomPersonnes));
+        Assert.Equal(("", new DateTime(2025, 3, 3, 9, 0, 0), ""), (rows[1].InstallationNom, rows[1].DateFin.Value, rows[1].NomPersonnes));
+
+        Assert.Equal("PRE-PUCE1", Assert.Single(TestEnv.Wait<List<TableauPresenceRow>>(cb => TableauPresenceRow.LoadAsync(Bc, cb))).PuceId);
+    }
+
+    [Fact]
+    public void The_journal_of_a_group_creates_the_missing_rows_of_its_active_children_once_and_loads_them_with_names()
+    {
+        TestEnv.Exec(Clean + "UPDATE personne SET statut = 0 WHERE id = 'PRE-E4';"
+            + "INSERT INTO journal (personne_id, date_journal, note) VALUES ('PRE-E1', '2025-03-03', 'Bonne journée');");
+
+        TestEnv.Wait<List<JournalRow>>(cb => JournalRow.LoadJournalAsync("PRE-MF1", D, cb));
+        var rows = TestEnv.Wait<List<JournalRow>>(cb => JournalRow.LoadJournalAsync("PRE-MF1", D, cb)).OrderBy(r => r.PersonneId).ToList();
+        Assert.Equal(new[] { "PRE-E1", "PRE-E3" }, rows.Select(r => r.PersonneId));
+        Assert.Equal(new[] { "Léa Roy", "Zoé Gagnon" }, rows.Select(r => r.PrenomNom));
+        Assert.Equal(new[] { "Bonne journée", null }, rows.Select(r => r.Note));
+        Assert.Equal(2L, TestEnv.Scalar("SELECT COUNT(*) FROM journal WHERE personne_id LIKE 'PRE-%'"));
     }
 }
