@@ -445,7 +445,7 @@ Sql = string.Format(@" FROM puce t
                         and not exists (                        
                         SELECT 1 
                                 FROM educatrice_puce ep 
-                                INNER JOIN personne pe2
+                                INNER JOIN personne pe2 ON pe2.id = ep.personne_id
                                 WHERE pe2.bc_id = {0} AND ep.puce_id IS NOT NULL and ep.puce_id = t.id)
                         
                         AND t.bc_id = {0}",bc.ToSql())
@@ -521,7 +521,7 @@ public static  void LoadPersonneAsync(string personne, Action<List<PuceRow>> cal
 {
 var rowLoader = new RowLoader<PuceRow>
 {
-Sql = " FROM " + TableName + " LEFT OUTER JOIN educatrice_puce ep ON ep.puce_id = t.id LEFT OUTER JOIN personne p ON p.puce_id = t.id WHERE ep.personne_id = " + personne.ToSql() + " OR p.personne_id = " + personne.ToSql() + ""
+Sql = " FROM " + TableName + " LEFT OUTER JOIN educatrice_puce ep ON ep.puce_id = t.id LEFT OUTER JOIN personne p ON p.puce_id = t.id WHERE ep.personne_id = " + personne.ToSql() + " OR p.id = " + personne.ToSql() + ""
 };
 LoadAsync(callback, rowLoader);
 }
