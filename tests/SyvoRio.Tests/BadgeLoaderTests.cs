@@ -1,4 +1,3 @@
-using SyvoRio.Helpers;
 using SyvoRio.Models.Data;
 using Xunit;
 
