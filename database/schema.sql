@@ -2895,11 +2895,10 @@ RETURN (WITH RECURSIVE c (id, n) AS (
     UNION ALL SELECT h.id, c.n + 1 FROM c JOIN horaire h ON h.horaire_id = c.id WHERE c.n < 100)
   SELECT c.id FROM c ORDER BY c.n DESC, c.id DESC LIMIT 1);
 
--- getsemaine(debut, date, semaines): the week (1..semaines) of a rotation of that many weeks, started in the week
--- (Sunday to Saturday) of debut, that holds the date; 1 when there is no start or no rotation.
-CREATE OR REPLACE FUNCTION getsemaine(p_debut DATETIME, p_date DATETIME, p_semaines INT) RETURNS INT(11) DETERMINISTIC
-RETURN IF(p_debut IS NULL OR COALESCE(p_semaines, 0) < 1, 1,
-  MOD(FLOOR(DATEDIFF(p_date, DATE(p_debut) - INTERVAL (DAYOFWEEK(p_debut) - 1) DAY) / 7), p_semaines) + 1);
+-- getsemaine(debut, jour, semaines): the week (1..semaines) of a rotating contract schedule, counted
+-- from the contract's start, that holds the day (as v_presence_total_statut counts it).
+CREATE OR REPLACE FUNCTION getsemaine(debut DATETIME, jour DATETIME, semaines INT) RETURNS INT DETERMINISTIC
+RETURN MOD(FLOOR(DATEDIFF(jour, debut) / 7), GREATEST(COALESCE(semaines, 1), 1)) + 1;
 
 -- ---------------------------------------------------------------------------
 -- Follow-ups
@@ -2909,11 +2908,6 @@ RETURN IF(p_debut IS NULL OR COALESCE(p_semaines, 0) < 1, 1,
 -- ---------------------------------------------------------------------------
 -- Presence and badges
 -- ---------------------------------------------------------------------------
-
--- getsemaine(debut, jour, semaines): the week (1..semaines) of a rotating contract schedule that
--- holds the day. Temporary here until the "Schedules and replacements" section gives it.
-CREATE OR REPLACE FUNCTION getsemaine(debut DATETIME, jour DATETIME, semaines INT) RETURNS INT DETERMINISTIC
-RETURN MOD(FLOOR(DATEDIFF(jour, debut) / 7), GREATEST(COALESCE(semaines, 1), 1)) + 1;
 
 
 -- ---------------------------------------------------------------------------

@@ -27,8 +27,8 @@ public class DatasetDocumentFieldVisitTests
     public void Documents_are_listed_by_role_without_the_excluded_categories_and_added_updated_copied_deleted()
     {
         TestEnv.Exec("DELETE FROM documents WHERE id LIKE 'DS2-%' OR file_name LIKE 'DS2-%'; DELETE FROM domainevaleur WHERE id = 7201;"
-            + "INSERT INTO domainevaleur (id, bc_id, domaine, description) VALUES (7201, 1, 7200, 'DS2 Fiche');"
-            + "INSERT IGNORE INTO domainevaleur (id, bc_id, domaine, description) VALUES (-100, 1, 7200, 'Attaché'), (1, 1, 7200, 'Photo');"
+            + "INSERT INTO domainevaleur (id, bc_id, domaine, description, type, color) VALUES (7201, 1, 7200, 'DS2 Fiche', 0, '');"
+            + "INSERT IGNORE INTO domainevaleur (id, bc_id, domaine, description, type, color) VALUES (-100, 1, 7200, 'Attaché', 0, ''), (1, 1, 7200, 'Photo', 0, '');"
             + "INSERT INTO documents (id, file_name, size, type, description, date, mf_id, personne_id, bc_id, usager_id, categorie_id) VALUES"
             + " ('DS2-D1', 'global.docx', '10', 'docx', 'Tous', '2024-01-02 10:00', '-1', '-1', '-1', 'P-ADMIN', 7201),"
             + " ('DS2-D2', 'bc1.docx', '10', 'docx', 'BC 1', '2024-01-02 10:00', 'DS2-MF1', '-1', '1', 'P-ADMIN', 7201),"
@@ -153,7 +153,7 @@ public class DatasetDocumentFieldVisitTests
     public void Visits_of_active_MFs_are_listed_by_agent_moved_through_written_and_the_yearly_grid_marks_the_date_month()
     {
         TestEnv.Exec("DELETE FROM visitemf WHERE id LIKE 'DS2-%' OR rsg_id LIKE 'DS2-%'; DELETE FROM milieu_familial WHERE id LIKE 'DS2-%'; DELETE FROM domainevaleur WHERE id = 7202;"
-            + "INSERT INTO domainevaleur (id, bc_id, domaine, description) VALUES (7202, 1, 7200, 'DS2 Visite annuelle');"
+            + "INSERT INTO domainevaleur (id, bc_id, domaine, description, type, color) VALUES (7202, 1, 7200, 'DS2 Visite annuelle', 0, '');"
             + "INSERT INTO milieu_familial (id, nom, bc_id, statut, agente_ped_id, agente_conf_id, date_reconnaissance, adresse, code_postal, ville) VALUES"
             + " ('DS2-MF1', 'DS2 Soleil', 1, 208, 'DS2-AG1', NULL, '2020-03-15', '1 rue A', 'H1H1H1', 'Montréal'),"
             + " ('DS2-MF2', 'DS2 Lune', 1, 208, NULL, 'DS2-AG2', '2021-08-01', '2 rue B', 'H2H2H2', 'Laval'),"
@@ -216,7 +216,7 @@ public class DatasetDocumentFieldVisitTests
     public void Follow_up_definitions_and_follow_up_counts_load_into_their_datasets()
     {
         TestEnv.Exec("DELETE FROM suivi WHERE id LIKE 'DS2-%'; DELETE FROM suivi_date WHERE id LIKE 'DS2-%'; DELETE FROM domainevaleur WHERE id = 7203;"
-            + "INSERT INTO domainevaleur (id, bc_id, domaine, description) VALUES (7203, 1, 7200, 'DS2 Annuelle');"
+            + "INSERT INTO domainevaleur (id, bc_id, domaine, description, type, color) VALUES (7203, 1, 7200, 'DS2 Annuelle', 0, '');"
             + "INSERT INTO suivi (id, bc_id, suivi_type, sub_type, titre, description, frequence, unite, frequence_rappel, unite_rappel, debut, rsg, assistante, remplacante, bac, cer, aec, `dec`, email_actif)"
             + " VALUES ('DS2-S1', 1, 199, 2, 'DS2 Secourisme', 'Cours', 7203, 1, NULL, 0, '20240115', 1, 0, 1, 0, 0, 0, 1, 1);"
             + "INSERT INTO suivi_date (id, suivi_id, mf_id, traiter) VALUES ('DS2-SD1', 'DS2-S1', 'DS2-MF1', 0), ('DS2-SD2', 'DS2-S1', 'DS2-MF1', 1), ('DS2-SD3', 'DS2-S1', 'DS2-MF2', 1)");

@@ -109,7 +109,11 @@ public class DatasetMailPlanningTests
         Assert.True(ds.FindRow(new EmailOldRow { id = "DS1-E4" }));
         Write(ds, ds.Delete);
         Assert.Equal(0L, TestEnv.Scalar("SELECT COUNT(*) FROM email WHERE id = 'DS1-E4'"));
+        TestEnv.Exec(OldMailCleanup);
     }
+
+    // The old mail box's GUID ids don't read as the newer EmailRow / DestinataireRow int ids: leave none behind.
+    const string OldMailCleanup = "DELETE FROM email WHERE id LIKE 'DS1-%' OR sujet LIKE 'DS1%'; DELETE FROM destinataire WHERE email_id LIKE 'DS1-%'";
 
     [Fact]
     public void DestinataireDataset_lists_the_recipients_of_a_mail_with_their_names_and_writes_them()
@@ -137,6 +141,7 @@ public class DatasetMailPlanningTests
         Assert.True(ds.FindRow(new DestinataireOldRow { id = 7101 }));
         Write(ds, ds.Delete);
         Assert.Equal(0L, TestEnv.Scalar("SELECT COUNT(*) FROM destinataire WHERE id = 7101"));
+        TestEnv.Exec(OldMailCleanup);
     }
 
     [Fact]

@@ -122,7 +122,8 @@ public class PresenceLoaderTests
         Assert.Equal(Enumerable.Range(0, 15).Select(i => 450 + 15 * i), entente.Select(r => r.Hour).OrderBy(h => h));
         Assert.All(entente, r => Assert.Equal(1, r.Presence));
 
-        var both = TestEnv.Wait<List<PresenceHistoDetailRow>>(cb => PresenceHistoDetailRow.LoadAsync(Bc, D, f, -1, true, null, 0, 0, 15, 0, 0, cb));
+        var both = TestEnv.Wait<List<PresenceHistoDetailRow>>(cb => PresenceHistoDetailRow.LoadAsync(Bc, D, f, -1, true, null, 0, 0, 15, 0, 0, cb))
+            .Where(r => r.StartTime?.Date == D || r.StartTime?.Date == f).ToList(); // all_dates is shared: other days may be there
         Assert.Equal(new[] { "PRE-E1:5", "PRE-E2:7", "PRE-E4:15" }, both.GroupBy(r => r.PersonneId).Select(g => g.Key + ":" + g.Count()).OrderBy(s => s));
         var noe = both.Single(r => r.PersonneId == "PRE-E2" && r.Hour == 600);
         Assert.Equal(("Noé Côté", "Groupe Soleil", "Pouponnière PRE", 7500, "Poupons", 5, 1), (noe.NomPrenom, noe.Groupe, noe.Installation, noe.InstallationId, noe.GroupeAge, noe.Ratio, noe.Presence));
