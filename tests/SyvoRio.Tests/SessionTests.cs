@@ -98,7 +98,7 @@ public class SessionTests : IDisposable
         TestEnv.Login(TestEnv.User, TestEnv.Password);
         var before = S;
         IsolatedStorageSettings.Reload();
-        new App().RaiseStartup(new Dictionary<string, string> { { "RootUrl", TestEnv.RootUrl }, { "DataBaseName", TestEnv.Database } });
+        new App().RaiseStartup(new Dictionary<string, string> { { "RootUrl", TestEnv.RootUrl }, { "DataBaseName", TestEnv.Database }, { "DataBaseCRM", "crm_syvorio" } });
         Assert.NotSame(before, S);
         Until(() => S.IsLoggedId && S.BcRow != null);
         Assert.Equal("P-ADMIN", S.Id);
