@@ -2874,6 +2874,47 @@ CREATE OR REPLACE FUNCTION crm_syvorio.intToInt11(v BIGINT) RETURNS INT(11) DETE
 -- Follow-ups
 -- ---------------------------------------------------------------------------
 
+-- get_echeance: the due date of a follow-up instance, as SuiviDateRow.DatePrevue / GetDatePrevueCalc compute it.
+-- The entered real date (date_reelle, yyyyMMdd) when there is one; else the date (yyyyMMdd) plus unite units of
+-- frequence (194 year, 195 month, 196 day, 197 week). A recurring frequency (216-219) counts from the recognition
+-- date, and gives no date once a date is entered. NULL = no date (DateTime.MinValue); frequency NA (212) = never.
+CREATE OR REPLACE FUNCTION get_echeance(frequence INT, unite INT, ladate VARCHAR(12), date_reelle VARCHAR(12), date_reconnaissance DATETIME)
+RETURNS DATE DETERMINISTIC
+RETURN (SELECT CASE WHEN r IS NOT NULL THEN r
+                    WHEN frequence IS NULL THEN NULL
+                    WHEN frequence = 212 THEN '9999-12-31'
+                    WHEN frequence BETWEEN 216 AND 219 AND d IS NOT NULL THEN NULL
+                    WHEN unite IS NULL THEN b
+                    WHEN frequence IN (194, 216) THEN b + INTERVAL unite YEAR
+                    WHEN frequence IN (195, 217) THEN b + INTERVAL unite MONTH
+                    WHEN frequence IN (196, 219) THEN b + INTERVAL unite DAY
+                    WHEN frequence IN (197, 218) THEN b + INTERVAL unite WEEK END
+        FROM (SELECT NULLIF(STR_TO_DATE(NULLIF(date_reelle, ''), '%Y%m%d'), '0001-01-01') r,
+                     NULLIF(STR_TO_DATE(NULLIF(ladate, ''), '%Y%m%d'), '0001-01-01') d,
+                     IF(frequence BETWEEN 216 AND 219, DATE(date_reconnaissance), NULLIF(STR_TO_DATE(NULLIF(ladate, ''), '%Y%m%d'), '0001-01-01')) b) x);
+
+-- get_rappel: the reminder date before a due date, as SuiviDateRow.GetDateRappel computes it: the due date less
+-- unite_rappel units of frequence_rappel; the due date itself when no unit is given; yesterday when there is no
+-- due date; never ('9999-12-31') for any other frequency.
+CREATE OR REPLACE FUNCTION get_rappel(suivi_type INT, frequence_rappel INT, unite_rappel INT, echeance DATETIME)
+RETURNS DATE NOT DETERMINISTIC NO SQL
+RETURN CASE WHEN echeance IS NULL THEN CURRENT_DATE() - INTERVAL 1 DAY
+            WHEN unite_rappel IS NULL THEN DATE(echeance)
+            WHEN frequence_rappel = 194 THEN DATE(echeance) - INTERVAL unite_rappel YEAR
+            WHEN frequence_rappel = 195 THEN DATE(echeance) - INTERVAL unite_rappel MONTH
+            WHEN frequence_rappel = 196 THEN DATE(echeance) - INTERVAL unite_rappel DAY
+            WHEN frequence_rappel = 197 THEN DATE(echeance) - INTERVAL unite_rappel WEEK
+            ELSE '9999-12-31' END;
+
+-- The management edition's follow-ups that VRappelSuiviRow.LoadStatAsync counts (same columns as the local tables).
+CREATE DATABASE IF NOT EXISTS syvorio_gestion;
+CREATE TABLE IF NOT EXISTS syvorio_gestion.personne LIKE personne;
+CREATE TABLE IF NOT EXISTS syvorio_gestion.bureau_coord LIKE bureau_coord;
+CREATE TABLE IF NOT EXISTS syvorio_gestion.milieu_familial LIKE milieu_familial;
+CREATE TABLE IF NOT EXISTS syvorio_gestion.suivi LIKE suivi;
+CREATE TABLE IF NOT EXISTS syvorio_gestion.suivi_date LIKE suivi_date;
+CREATE TABLE IF NOT EXISTS syvorio_gestion.suivi_date_calc LIKE suivi_date_calc;
+
 
 -- ---------------------------------------------------------------------------
 -- Presence and badges

@@ -1362,7 +1362,7 @@ namespace SyvoRio.Models.Data
                             coalesce(c.heures, 0),
                             case when c.progEduc > 0 or c.devEnfant > 0 then coalesce(c.formation, 0) else 0 end formationPrePrec,
 	                        case when c.allbefore1avril then 0 else case when coalesce(c.heure1avril, 0) >= 6 then 0 else case when (6 -coalesce(c.heure1avril, 0)) > 3 then 3 else (6 -coalesce(c.heure1avril, 0)) end end end minimum_requis_preprec,
-                            inttoint11(case when b.parent_id is null then 0 else 1 end) heurePrePrecBeforeStart,
+                            inttoint11(case when c.parent_id is null then 0 else 1 end) heurePrePrecBeforeStart,
                             inttoint11(coalesce(c.paye,0)) paye_preprec, a.end_perf, b.end_perf, c.end_perf
                             FROM " + TableName + @" INNER JOIN milieu_familial mf ON mf.id = t.mf_id 
                             INNER JOIN suivi s ON s.id = t.suivi_id INNER JOIN personne p on p.id = t.personne_id "
@@ -1488,8 +1488,8 @@ namespace SyvoRio.Models.Data
 				        u.MinProgEducDevEnfantHeurePrec = Math.Round(w.GetDouble(57), 2);
                         u.DateEcheance = w.GetDateTime(61, DateTime.MaxValue);
                         u.DateEcheancePrec = w.GetDateTime(62, DateTime.MaxValue);
-				        u.HeureBeforeStart = w.GetInt32(50) == 1;
-				        u.HeurePrecBeforeStart = w.GetInt32(51) == 1;
+				        u.HeureBeforeStart = w.GetInt32(51) == 1;
+				        u.HeurePrecBeforeStart = w.GetInt32(58) == 1;
                     }
                     else
                     { 
@@ -1660,7 +1660,7 @@ namespace SyvoRio.Models.Data
 		{
 			RowLoader<SuiviDateRow> rowLoader = new RowLoader<SuiviDateRow>
 			{
-				Sql = ", s.frequence, s.frequence_rappel, s.suivi_type, s.unite, s.unite_rappel, mf.nom  ,get_rappel(s.suivi_type,s.frequence_rappel, s.unite_rappel, get_echeance(s.frequence, s.unite, t.date, t.date_reelle, null)), s.titre  FROM " + TableName + @" INNER JOIN visitemf_suivi_date vsd ON t.id = vsd.suivi_date_id INNER JOIN suivi s ON s.id = t.suivi_id INNER JOIN milieu_familial mf on mf.id = t.mf_id "
+				Sql = ", s.frequence, s.frequence_rappel, s.suivi_type, s.unite, s.unite_rappel, mf.nom  ,get_rappel(s.suivi_type,s.frequence_rappel, s.unite_rappel, get_echeance(s.frequence, s.unite, t.date, t.date_reelle, null)), s.titre, s.sub_type  FROM " + TableName + @" INNER JOIN visitemf_suivi_date vsd ON t.id = vsd.suivi_date_id INNER JOIN suivi s ON s.id = t.suivi_id INNER JOIN milieu_familial mf on mf.id = t.mf_id "
                       + " LEFT OUTER JOIN suivi_text st on st.suivi_date_id = t.id " +
                 " WHERE vsd.visitemf_id = " + visite_id.ToSql() + "   AND ( t.visibilite = 1 OR (t.visibilite = 0 AND t.personne_id = " + Session.SessionManager.Id.ToSql() + " ))",
 				Selector = LoadSuiviCalc
