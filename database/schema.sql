@@ -2877,7 +2877,8 @@ CREATE OR REPLACE FUNCTION crm_syvorio.intToInt11(v BIGINT) RETURNS INT(11) DETE
 -- get_echeance: the due date of a follow-up instance, as SuiviDateRow.DatePrevue / GetDatePrevueCalc compute it.
 -- The entered real date (date_reelle, yyyyMMdd) when there is one; else the date (yyyyMMdd) plus unite units of
 -- frequence (194 year, 195 month, 196 day, 197 week). A recurring frequency (216-219) counts from the recognition
--- date, and gives no date once a date is entered. NULL = no date (DateTime.MinValue); frequency NA (212) = never.
+-- date, and gives no date once a date is entered. NULL = no date (DateTime.MinValue); frequency NA (212) gives
+-- '9999-12-31' (never, DateTime.MaxValue).
 CREATE OR REPLACE FUNCTION get_echeance(frequence INT, unite INT, ladate VARCHAR(12), date_reelle VARCHAR(12), date_reconnaissance DATETIME)
 RETURNS DATE DETERMINISTIC
 RETURN (SELECT CASE WHEN r IS NOT NULL THEN r

@@ -16,7 +16,7 @@ public class FollowUpLoaderTests
         "DELETE FROM suivi WHERE id LIKE 'SUI-%'; DELETE FROM suivi_date WHERE id LIKE 'SUI-%'; DELETE FROM suivi_date_calc WHERE id LIKE 'SUI-%';"
         + "DELETE FROM suivi_text WHERE suivi_date_id LIKE 'SUI-%'; DELETE FROM suivi_date_template WHERE suivi_date_id LIKE 'SUI-%'; DELETE FROM suivi_document WHERE suivi_date_id LIKE 'SUI-%';"
         + "DELETE FROM suivi_date_reglement WHERE id BETWEEN 7400 AND 7499; DELETE FROM suivi_template WHERE id BETWEEN 7400 AND 7499; DELETE FROM visitemf_suivi_date WHERE suivi_date_id LIKE 'SUI-%';"
-        + "DELETE FROM visitemf WHERE id LIKE 'SUI-%'; DELETE FROM personne WHERE id LIKE 'SUI-%'; DELETE FROM personne_crm WHERE id LIKE 'SUI-%'; DELETE FROM personne_mf WHERE personne_id LIKE 'SUI-%';"
+        + "DELETE FROM visitemf WHERE id LIKE 'SUI-%'; DELETE FROM personne WHERE id LIKE 'SUI-%'; DELETE FROM personne_crm WHERE id LIKE 'SUI-%'; DELETE FROM personne_mf WHERE personne_id LIKE 'SUI-%'; DELETE FROM educatrice_fonction WHERE personne_id LIKE 'SUI-%';"
         + "DELETE FROM milieu_familial WHERE id LIKE 'SUI-%'; DELETE FROM documents WHERE id LIKE 'SUI-%'; DELETE FROM installation WHERE id BETWEEN 7400 AND 7499; DELETE FROM bureau_coord WHERE id BETWEEN 7400 AND 7499;"
         + "DELETE FROM domainevaleur WHERE id BETWEEN 7400 AND 7499; DELETE FROM reglement WHERE id BETWEEN 7400 AND 7499; DELETE FROM reglement_chapitre WHERE id BETWEEN 7400 AND 7499;"
         + "DELETE FROM reglement_section WHERE id BETWEEN 7400 AND 7499; DELETE FROM reglement_detail WHERE id BETWEEN 7400 AND 7499; DELETE FROM rappel WHERE id BETWEEN 7400 AND 7499;"
@@ -51,16 +51,16 @@ public class FollowUpLoaderTests
     [Fact]
     public void Follow_up_instances_load_per_person_MF_installation_visit_and_group_with_due_and_reminder_dates()
     {
-        TestEnv.Exec(Base + "INSERT INTO personne_mf (mf_id, personne_id) VALUES ('SUI-MF1', 'SUI-P2'); INSERT INTO documents (id, id_rsg_assurance) VALUES ('SUI-DOC1', 7401);"
+        TestEnv.Exec(Base + "INSERT INTO personne_mf (mf_id, personne_id) VALUES ('SUI-MF1', 'SUI-P2'); INSERT INTO educatrice_fonction (fonction_id, personne_id) VALUES (7400, 'SUI-P1'), (7401, 'SUI-P5'); INSERT INTO documents (id, id_rsg_assurance) VALUES ('SUI-DOC1', 7401);"
             + "INSERT INTO installation (id, nom, bc_id, statut, mode) VALUES (7400, 'Installation Nord', 7400, 208, 0), (7401, 'Installation Sud', 7400, 208, 1);"
             + "INSERT INTO suivi_date (id, suivi_id, personne_id, mf_id, installation_id, date, visibilite, note, value, parent_id) VALUES"
             + $" ('SUI-D1', 'SUI-S1', 'SUI-P1', 'SUI-MF1', NULL, '{D(Today.AddMonths(-11))}', 1, NULL, NULL, NULL), ('SUI-D2', 'SUI-S1', 'SUI-P2', NULL, NULL, '{D(Today.AddYears(-2))}', 1, NULL, NULL, NULL),"
-            + $" ('SUI-D3', 'SUI-S1', 'SUI-P3', NULL, NULL, '{D(Today)}', 1, NULL, NULL, NULL), ('SUI-D4', 'SUI-S1', NULL, 'SUI-MF2', NULL, '{D(Today)}', 1, NULL, NULL, NULL),"
+            + $" ('SUI-D3', 'SUI-S1', 'SUI-P3', NULL, NULL, '{D(Today)}', 1, NULL, NULL, NULL), ('SUI-D4', 'SUI-S1', 'SUI-P5', 'SUI-MF2', NULL, '{D(Today)}', 1, NULL, NULL, NULL),"
             + $" ('SUI-D5', 'SUI-S1', NULL, NULL, 7400, '{D(Today)}', 1, NULL, NULL, NULL), ('SUI-D6', 'SUI-S1', NULL, NULL, 7401, '{D(Today)}', 1, NULL, NULL, NULL),"
             + $" ('SUI-D7', 'SUI-S3', 'SUI-P1', 'SUI-MF1', NULL, '{D(Today)}', 1, 'Porte ouverte', NULL, NULL), ('SUI-D8', 'SUI-S3', 'SUI-P1', 'SUI-MF1', NULL, '{D(Today)}', 0, NULL, NULL, NULL),"
             + " ('SUI-D7A', NULL, NULL, NULL, NULL, NULL, 1, 'Suivi fait', 1, 'SUI-D7'),"
             + $" ('SUI-D9', 'SUI-S4', 'SUI-P1', NULL, 7400, '{D(Today)}', 1, NULL, NULL, NULL), ('SUI-D10', 'SUI-S4', 'SUI-P1', NULL, 7400, '{D(Today)}', 1, NULL, NULL, NULL),"
-            + $" ('SUI-D11', 'SUI-S4', 'SUI-P1', NULL, 7401, '{D(Today)}', 1, 'concluant', NULL, NULL);"
+            + $" ('SUI-D11', 'SUI-S4', 'SUI-P1', NULL, 7401, '{D(Today)}', 1, 'concluant', NULL, NULL); UPDATE suivi_date SET date_reelle = '{D(Today.AddDays(20))}' WHERE id = 'SUI-D5';"
             + "INSERT INTO reglement (id, code) VALUES (7400, 'RSG'); INSERT INTO reglement_chapitre (id, reglement_id) VALUES (7400, 7400); INSERT INTO reglement_section (id, reglement_chapitre_id) VALUES (7400, 7400);"
             + "INSERT INTO reglement_detail (id, code, reglement_section_id) VALUES (7400, '12', 7400), (7401, '15', 7400);"
             + "INSERT INTO suivi_date_reglement (id, suivi_date_id, reglement_detail_id) VALUES (7400, 'SUI-D7', 7400), (7401, 'SUI-D7', 7401);"
@@ -68,7 +68,7 @@ public class FollowUpLoaderTests
             + "INSERT INTO suivi_text (suivi_date_id, texte) VALUES ('SUI-D9', 'Exercice concluant'); INSERT INTO suivi_date_template (suivi_date_id, suivi_template_id) VALUES ('SUI-D9', 7400)");
 
         var personnes = TestEnv.Wait<List<SuiviDateRow>>(cb => SuiviDateRow.LoadSuiviPersonne(7400, "SUI-S1", null, false, false, "", 0, cb)).OrderBy(r => r.Id).ToList();
-        Assert.Equal(new[] { "SUI-D1", "SUI-D2" }, personnes.Select(r => r.Id));
+        Assert.Equal(new[] { "SUI-D1", "SUI-D2", "SUI-D4" }, personnes.Select(r => r.Id));
         var (d1, d2) = (personnes[0], personnes[1]);
         Assert.Equal("Roy Lea", d1.NomPrenom);
         Assert.Equal(new DateTime(2020, 5, 1), d1.DateReconnaissance);
@@ -81,6 +81,13 @@ public class FollowUpLoaderTests
         Assert.Equal(4, d2.Delay);
         var p1 = TestEnv.Wait<PersonneRow>(cb => PersonneRow.LoadByIdAsync("SUI-P1", cb));
         Assert.Equal("SUI-D1", Assert.Single(TestEnv.Wait<List<SuiviDateRow>>(cb => SuiviDateRow.LoadSuiviPersonne(7400, "SUI-S1", p1, true, false, "", 0, cb))).Id);
+        SyvoRioUrl.IsCPE = true;
+        try
+        {
+            var cpe = Assert.Single(TestEnv.Wait<List<SuiviDateRow>>(cb => SuiviDateRow.LoadSuiviPersonne(7400, "SUI-S1", null, true, false, "7400", 208, cb)));
+            Assert.Equal(("SUI-D1", "Roy Lea", null, 5), (cpe.Id, cpe.NomPrenom, cpe.DateReconnaissance, cpe.Delay));
+        }
+        finally { SyvoRioUrl.IsCPE = false; }
 
         var (page, count) = TestEnv.Wait<(List<SuiviDateRow>, int)>(cb => SuiviDateRow.LoadSuiviMf("", 0, 1, 1, 7400, "SUI-S1", null, false, 0, "", (l, n) => cb((l, n))));
         Assert.Equal(2, count);
@@ -90,8 +97,8 @@ public class FollowUpLoaderTests
 
         var (insts, instCount) = TestEnv.Wait<(List<SuiviDateRow>, int)>(cb => SuiviDateRow.LoadSuiviInstallation("", 0, 0, 10, 7400, "SUI-S1", null, true, 0, (l, n) => cb((l, n))));
         var inst = Assert.Single(insts);
-        Assert.Equal((1, "SUI-D5", "Installation Nord", 0), (instCount, inst.Id, inst.NomMF, inst.Delay));
-        Assert.Equal(Today.AddYears(1).AddMonths(-2), inst.DateRappelDB);
+        Assert.Equal((1, "SUI-D5", "Installation Nord", 5), (instCount, inst.Id, inst.NomMF, inst.Delay));
+        Assert.Equal((Today.AddDays(20), Today.AddDays(20).AddMonths(-2)), (inst.DatePrevue, inst.DateRappelDB.Value));
 
         var suivi = Assert.Single(TestEnv.Wait<List<SuiviDateRow>>(cb => SuiviDateRow.LoadSuivi(7400, SuiviType.Contravention, 2, "", -1, "", null, "", "SUI-V1", cb)));
         Assert.Equal(("SUI-D7", "Garderie Soleil", "Contravention", "RSG 12, RSG 15", "Suivi fait", 2), (suivi.Id, suivi.NomMF, suivi.SuiviTitre, suivi.Articles, suivi.Sujet, suivi.NbDocs));
