@@ -2967,16 +2967,14 @@ CREATE TABLE IF NOT EXISTS crm_syvorio.jira_detail LIKE jira_detail;
 CREATE TABLE IF NOT EXISTS crm_syvorio.jira_vote LIKE jira_vote;
 CREATE TABLE IF NOT EXISTS crm_syvorio.email_abonnement LIKE email_abonnement;
 
--- The editions' persons and BCs, as the CRM ticket list and the CRM recipients look them up.
-CREATE DATABASE IF NOT EXISTS syvorio_gestion;
+-- The editions' persons and BCs, as the CRM ticket list and the CRM recipients look them up (syvorio_gestion's are
+-- made with the follow-ups above).
 CREATE DATABASE IF NOT EXISTS syvorio_cpe;
 CREATE DATABASE IF NOT EXISTS syvorio_groupe;
 CREATE DATABASE IF NOT EXISTS syvorio_rsg;
-CREATE TABLE IF NOT EXISTS syvorio_gestion.personne (`id` VARCHAR(64) NOT NULL, `nom` VARCHAR(255) NULL, `prenom` VARCHAR(255) NULL, `usager` VARCHAR(255) NULL, `telephone1` VARCHAR(30) NULL, PRIMARY KEY (`id`));
 CREATE TABLE IF NOT EXISTS syvorio_cpe.personne (`id` VARCHAR(64) NOT NULL, `nom` VARCHAR(255) NULL, `prenom` VARCHAR(255) NULL, `usager` VARCHAR(255) NULL, `telephone1` VARCHAR(30) NULL, PRIMARY KEY (`id`));
 CREATE TABLE IF NOT EXISTS syvorio_groupe.personne (`id` VARCHAR(64) NOT NULL, `nom` VARCHAR(255) NULL, `prenom` VARCHAR(255) NULL, `usager` VARCHAR(255) NULL, `telephone1` VARCHAR(30) NULL, PRIMARY KEY (`id`));
 CREATE TABLE IF NOT EXISTS syvorio_rsg.personne (`id` VARCHAR(64) NOT NULL, `nom` VARCHAR(255) NULL, `prenom` VARCHAR(255) NULL, `usager` VARCHAR(255) NULL, `telephone1` VARCHAR(30) NULL, PRIMARY KEY (`id`));
-CREATE TABLE IF NOT EXISTS syvorio_gestion.bureau_coord (`id` INT NOT NULL, `nom` VARCHAR(255) NULL, `indicatif1` VARCHAR(3) NULL, `tel1part1` VARCHAR(3) NULL, `tel1part2` VARCHAR(4) NULL, PRIMARY KEY (`id`));
 CREATE TABLE IF NOT EXISTS syvorio_cpe.bureau_coord (`id` INT NOT NULL, `nom` VARCHAR(255) NULL, `indicatif1` VARCHAR(3) NULL, `tel1part1` VARCHAR(3) NULL, `tel1part2` VARCHAR(4) NULL, PRIMARY KEY (`id`));
 CREATE TABLE IF NOT EXISTS syvorio_groupe.bureau_coord (`id` INT NOT NULL, `nom` VARCHAR(255) NULL, `indicatif1` VARCHAR(3) NULL, `tel1part1` VARCHAR(3) NULL, `tel1part2` VARCHAR(4) NULL, PRIMARY KEY (`id`));
 
