@@ -42,9 +42,8 @@ public class SessionTests : IDisposable
             + "INSERT IGNORE INTO domainevaleur (id, bc_id, domaine, description, color, type) VALUES (9011, 1, 11, 'Valeur onze', '#FF0000', 0);"
             + "INSERT IGNORE INTO suivi (id, bc_id, suivi_type, titre, description, rsg, assistante, remplacante, bac, cer, aec, `dec`, email_actif) VALUES ('S-RC', 1, 211, 'Assurance', 'RC', 1, 0, 0, 0, 0, 0, 0, 0)");
         TestEnv.Login(TestEnv.User, TestEnv.Password);
-        Until(() => S.IsAdministration && S.Dvs != null && S.Dvs.Count > 0);
+        Until(() => S.IsAdministration && S.Dvs != null && S.Dvs.Any(d => d.Description == "Valeur onze"));
         Assert.False(S.IsAssurance);
-        Assert.Contains(S.Dvs, d => d.Description == "Valeur onze");
         Deployment.Current.Dispatcher.Invoke(() => S.LoadSuiviInfo());
         Until(() => S.SuiviAssRespCivile != null);
         Assert.Equal("Assurance", S.SuiviAssRespCivile.Titre);
