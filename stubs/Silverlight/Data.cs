@@ -1,14 +1,6 @@
-// Stand-in for the Silverlight runtime: System.Windows.Data (Binding, IValueConverter).
-using System.Globalization;
-
+// Stand-in for the Silverlight runtime: System.Windows.Data (Binding).
 namespace System.Windows.Data
 {
-    public interface IValueConverter
-    {
-        object Convert(object value, Type targetType, object parameter, CultureInfo culture);
-        object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture);
-    }
-
     public class Binding
     {
         public Binding(string path)
@@ -18,7 +10,5 @@ namespace System.Windows.Data
 
         /// <summary>The property path of the bound source (kept as text).</summary>
         public string Path { get; set; }
-
-        public IValueConverter Converter { get; set; }
     }
 }

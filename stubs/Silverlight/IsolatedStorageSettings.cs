@@ -1,6 +1,5 @@
 // Stand-in for the Silverlight runtime: System.IO.IsolatedStorage.IsolatedStorageSettings, kept in a JSON file.
 using System.Collections.Generic;
-using System.Globalization;
 using System.Text.Json;
 
 namespace System.IO.IsolatedStorage
@@ -9,14 +8,14 @@ namespace System.IO.IsolatedStorage
     /// The application's settings: a string-keyed dictionary kept in one JSON object in
     /// LocalApplicationData/SyvoRio/settings.json, or in the file named by the environment
     /// variable SYVORIO_SETTINGS. Loaded on first access; every change is written at once.
-    /// Values are kept as strings, numbers or booleans (other values as their text).
+    /// Values are kept as strings (a value of another JSON kind is read as its text).
     /// </summary>
     public sealed class IsolatedStorageSettings
     {
         private static readonly object gate = new object();
         private static IsolatedStorageSettings applicationSettings;
 
-        private readonly Dictionary<string, object> values = new Dictionary<string, object>();
+        private readonly Dictionary<string, string> values = new Dictionary<string, string>();
         private string path;
 
         private IsolatedStorageSettings()
@@ -59,7 +58,7 @@ namespace System.IO.IsolatedStorage
             {
                 lock (gate)
                 {
-                    values[key] = value;
+                    values[key] = (string)value;
                     Write();
                 }
             }
@@ -69,47 +68,15 @@ namespace System.IO.IsolatedStorage
         {
             lock (gate)
             {
-                object v;
+                string v;
                 if (values.TryGetValue(key, out v) && (v is T || v == null && default(T) == null))
                 {
-                    value = (T)v;
+                    value = (T)(object)v;
                     return true;
                 }
             }
             value = default(T);
             return false;
-        }
-
-        public bool Contains(string key)
-        {
-            lock (gate)
-                return values.ContainsKey(key);
-        }
-
-        public bool Remove(string key)
-        {
-            lock (gate)
-            {
-                if (!values.Remove(key))
-                    return false;
-                Write();
-                return true;
-            }
-        }
-
-        public void Clear()
-        {
-            lock (gate)
-            {
-                values.Clear();
-                Write();
-            }
-        }
-
-        public void Save()
-        {
-            lock (gate)
-                Write();
         }
 
         private static string SettingsPath()
@@ -133,38 +100,13 @@ namespace System.IO.IsolatedStorage
                     if (doc.RootElement.ValueKind != JsonValueKind.Object)
                         throw new JsonException("the root is not an object");
                     foreach (JsonProperty p in doc.RootElement.EnumerateObject())
-                        values[p.Name] = FromJson(p.Value);
+                        values[p.Name] = p.Value.ToString();
                 }
             }
             catch (JsonException e)
             {
                 Console.Error.WriteLine("IsolatedStorageSettings: " + path + " is not readable, starting empty: " + e.Message);
                 values.Clear();
-            }
-        }
-
-        private static object FromJson(JsonElement e)
-        {
-            switch (e.ValueKind)
-            {
-                case JsonValueKind.String:
-                    return e.GetString();
-                case JsonValueKind.Number:
-                    int i;
-                    long l;
-                    if (e.TryGetInt32(out i))
-                        return i;
-                    if (e.TryGetInt64(out l))
-                        return l;
-                    return e.GetDouble();
-                case JsonValueKind.True:
-                    return true;
-                case JsonValueKind.False:
-                    return false;
-                case JsonValueKind.Null:
-                    return null;
-                default:
-                    return e.GetRawText();
             }
         }
 
@@ -177,26 +119,8 @@ namespace System.IO.IsolatedStorage
             using (Utf8JsonWriter w = new Utf8JsonWriter(fs, new JsonWriterOptions { Indented = true }))
             {
                 w.WriteStartObject();
-                foreach (KeyValuePair<string, object> kv in values)
-                {
-                    object v = kv.Value;
-                    if (v == null)
-                        w.WriteNull(kv.Key);
-                    else if (v is string)
-                        w.WriteString(kv.Key, (string)v);
-                    else if (v is bool)
-                        w.WriteBoolean(kv.Key, (bool)v);
-                    else if (v is int || v is long || v is short || v is byte || v is sbyte || v is ushort || v is uint)
-                        w.WriteNumber(kv.Key, Convert.ToInt64(v, CultureInfo.InvariantCulture));
-                    else if (v is ulong)
-                        w.WriteNumber(kv.Key, (ulong)v);
-                    else if (v is decimal)
-                        w.WriteNumber(kv.Key, (decimal)v);
-                    else if (v is double || v is float)
-                        w.WriteNumber(kv.Key, Convert.ToDouble(v, CultureInfo.InvariantCulture));
-                    else
-                        w.WriteString(kv.Key, Convert.ToString(v, CultureInfo.InvariantCulture));
-                }
+                foreach (KeyValuePair<string, string> kv in values)
+                    w.WriteString(kv.Key, kv.Value);
                 w.WriteEndObject();
             }
             File.Move(tmp, path, true);

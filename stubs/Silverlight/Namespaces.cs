@@ -1,6 +1,5 @@
 // Stand-in for the Silverlight runtime: framework namespaces the code imports that .NET 10 lacks and from which nothing is used.
 namespace System.Windows.Controls.Navigation { internal static class NamespaceAnchor { } }
-namespace System.Windows.Controls.Primitives { internal static class NamespaceAnchor { } }
 namespace System.Windows.Documents { internal static class NamespaceAnchor { } }
 namespace System.Windows.Graphics { internal static class NamespaceAnchor { } }
 namespace System.Windows.Ink { internal static class NamespaceAnchor { } }

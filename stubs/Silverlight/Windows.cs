@@ -74,11 +74,6 @@ namespace System.Windows
             }
             set { items[key] = value; }
         }
-
-        public void Add(object key, object value)
-        {
-            items.Add(key, value);
-        }
     }
 
     public class DependencyObject
@@ -159,10 +154,6 @@ namespace System.Windows
         public Type TargetType { get; set; }
         public Style BasedOn { get; set; }
         public SetterBaseCollection Setters { get; private set; }
-    }
-
-    public class DataTemplate : DependencyObject
-    {
     }
 
     public class RoutedEventArgs : EventArgs

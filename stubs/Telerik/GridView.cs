@@ -50,16 +50,12 @@ namespace Telerik.Windows.Controls
         public GridViewColumn()
         {
             Width = GridViewLength.Auto;
-            MaxWidth = double.PositiveInfinity;
         }
 
         public object Header { get; set; }
         public GridViewLength Width { get; set; }
-        public double MaxWidth { get; set; }
-        public string UniqueName { get; set; }
         public bool IsReadOnly { get; set; }
         public Style HeaderCellStyle { get; set; }
-        public DataTemplate CellTemplate { get; set; }
     }
 
     public class GridViewBoundColumnBase : GridViewColumn

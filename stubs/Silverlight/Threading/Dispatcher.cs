@@ -1,6 +1,5 @@
 // Stand-in for the Silverlight runtime: System.Windows.Threading.Dispatcher (the UI thread's queue), one background thread.
 using System.Collections.Concurrent;
-using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Threading;
 
@@ -32,23 +31,6 @@ namespace System.Windows.Threading
             if (a == null)
                 throw new ArgumentNullException("a");
             Post(a);
-        }
-
-        public void BeginInvoke(Delegate d, params object[] args)
-        {
-            if (d == null)
-                throw new ArgumentNullException("d");
-            Post(() =>
-            {
-                try
-                {
-                    d.DynamicInvoke(args);
-                }
-                catch (TargetInvocationException e) when (e.InnerException != null)
-                {
-                    ExceptionDispatchInfo.Capture(e.InnerException).Throw();
-                }
-            });
         }
 
         /// <summary>
