@@ -47,18 +47,6 @@ namespace SyvoRio {
             }
         }
         
-        public static string AgenteConf2 {
-            get {
-                return ResourceManager.GetString("AgenteConf2", resourceCulture);
-            }
-        }
-        
-        public static string AgentePed2 {
-            get {
-                return ResourceManager.GetString("AgentePed2", resourceCulture);
-            }
-        }
-        
         public static string Annule {
             get {
                 return ResourceManager.GetString("Annule", resourceCulture);
@@ -68,12 +56,6 @@ namespace SyvoRio {
         public static string AssRespCivile {
             get {
                 return ResourceManager.GetString("AssRespCivile", resourceCulture);
-            }
-        }
-        
-        public static string Association {
-            get {
-                return ResourceManager.GetString("Association", resourceCulture);
             }
         }
         
@@ -95,21 +77,9 @@ namespace SyvoRio {
             }
         }
         
-        public static string Courriel {
-            get {
-                return ResourceManager.GetString("Courriel", resourceCulture);
-            }
-        }
-        
         public static string DateFinPeriodeDelete {
             get {
                 return ResourceManager.GetString("DateFinPeriodeDelete", resourceCulture);
-            }
-        }
-        
-        public static string DateReconnaissance2 {
-            get {
-                return ResourceManager.GetString("DateReconnaissance2", resourceCulture);
             }
         }
         
@@ -140,18 +110,6 @@ namespace SyvoRio {
         public static string Depart {
             get {
                 return ResourceManager.GetString("Depart", resourceCulture);
-            }
-        }
-        
-        public static string DernierModif {
-            get {
-                return ResourceManager.GetString("DernierModif", resourceCulture);
-            }
-        }
-        
-        public static string DernierModif2 {
-            get {
-                return ResourceManager.GetString("DernierModif2", resourceCulture);
             }
         }
         
@@ -275,18 +233,6 @@ namespace SyvoRio {
             }
         }
         
-        public static string NoDossierExterne {
-            get {
-                return ResourceManager.GetString("NoDossierExterne", resourceCulture);
-            }
-        }
-        
-        public static string NoDossierExterne2 {
-            get {
-                return ResourceManager.GetString("NoDossierExterne2", resourceCulture);
-            }
-        }
-        
         public static string Nonrejoint {
             get {
                 return ResourceManager.GetString("Nonrejoint", resourceCulture);
@@ -302,18 +248,6 @@ namespace SyvoRio {
         public static string PeriodeDebutMustDelete {
             get {
                 return ResourceManager.GetString("PeriodeDebutMustDelete", resourceCulture);
-            }
-        }
-        
-        public static string PlaceDispo2 {
-            get {
-                return ResourceManager.GetString("PlaceDispo2", resourceCulture);
-            }
-        }
-        
-        public static string PlaceTotal2 {
-            get {
-                return ResourceManager.GetString("PlaceTotal2", resourceCulture);
             }
         }
         
@@ -401,12 +335,6 @@ namespace SyvoRio {
             }
         }
         
-        public static string Secteur {
-            get {
-                return ResourceManager.GetString("Secteur", resourceCulture);
-            }
-        }
-        
         public static string SectionLabel {
             get {
                 return ResourceManager.GetString("SectionLabel", resourceCulture);
@@ -416,12 +344,6 @@ namespace SyvoRio {
         public static string Simple {
             get {
                 return ResourceManager.GetString("Simple", resourceCulture);
-            }
-        }
-        
-        public static string Status {
-            get {
-                return ResourceManager.GetString("Status", resourceCulture);
             }
         }
         
@@ -446,12 +368,6 @@ namespace SyvoRio {
         public static string Tableau {
             get {
                 return ResourceManager.GetString("Tableau", resourceCulture);
-            }
-        }
-        
-        public static string Telephone {
-            get {
-                return ResourceManager.GetString("Telephone", resourceCulture);
             }
         }
         
