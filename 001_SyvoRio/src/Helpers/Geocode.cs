@@ -6,11 +6,10 @@ namespace SyvoRio.Helpers
     /// </summary>
     public class Geocode
     {
-        private readonly string fAddress, fPostalCode;
+        private readonly string fPostalCode;
 
         public Geocode(string address, string postalCode)
         {
-            fAddress = address;
             fPostalCode = postalCode;
         }
 

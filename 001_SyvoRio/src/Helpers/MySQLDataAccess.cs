@@ -14,12 +14,10 @@ namespace SyvoRio.Helpers
     public class MySQLDataAccess
     {
         public event Action<string> UploadComplete;
-        private readonly string fUser, fTable, fSql;
+        private readonly string fSql;
 
         public MySQLDataAccess(string user, string table, string sql)
         {
-            fUser = user;
-            fTable = table;
             fSql = sql;
         }
 

@@ -32,11 +32,6 @@ namespace SyvoRio.Helpers
 
         public string Exception { get; private set; }
 
-        public int FieldCount
-        {
-            get { return fValues.Length; }
-        }
-
         public bool Read()
         {
             if (fValues == null || !fReader.ReadBoolean())
