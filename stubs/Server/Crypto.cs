@@ -1,4 +1,5 @@
-// Stand-in for the product's web server: decryption of the request text (AES-256-CBC, see WIRE.md "Encryption").
+// Stand-in for the product's web server: decryption of the request text as the client's Encryption writes it
+// (AES-256-CBC, key = SHA-256 of "SyvoRio", a random 16-byte IV ahead of the cipher text, all in Base64).
 using System.Security.Cryptography;
 using System.Text;
 

@@ -1,4 +1,5 @@
-// Stand-in for the product's web server: the wire format (request body, BinaryWriter values, XML answer) of WIRE.md.
+// Stand-in for the product's web server: the wire format that the client's WebCommand, WebReader and MySQLDataAccess
+// speak: the request body, the tagged BinaryWriter values of the SQL command service, the XML answer of the data service.
 using System.Globalization;
 using System.Text;
 using System.Xml;
