@@ -44,11 +44,16 @@ namespace SyvoRio.Helpers
 				{
 					var reader = new WebReader(r.EndGetResponse(ar2));
 					var err = reader.Exception;
-					if (err == "401") throw new NotAuthorizedException();
-					// On another error the reader holds no row.
-					Action f = () => callback(new WebResult<WebReader>(() => reader));
-					if (IsSynchronizedWithDispatcher) Deployment.Current.Dispatcher.BeginInvoke(f);
-					else f();
+					if (err == "")
+					{
+						Action f = () => callback(new WebResult<WebReader>(() => reader));
+						if (IsSynchronizedWithDispatcher) Deployment.Current.Dispatcher.BeginInvoke(f);
+						else f();
+					}
+					else
+					{
+						if (err == "401") throw new NotAuthorizedException();
+					}
 				}, null);
 			}, null);
 		}
