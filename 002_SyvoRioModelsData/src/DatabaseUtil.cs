@@ -23,7 +23,7 @@ namespace SyvoRio.Models.Data
         {
             string sql = "SELECT `table_name`, `column_name` FROM INFORMATION_SCHEMA.COLUMNS " +
                          "  WHERE table_schema = schema() " +
-                         " and  `table_name` not like 'v_%' and column_name like " + (tableName + "%_ID%").ToSql() + " " +
+                         " and  `table_name` not like 'v\\_%' and column_name like " + (tableName + "%_ID%").ToSql() + " " +
                          (exception.IsDefined() ? " and `table_name` not in (" + exception + ")" : "");
 
             WebCommand wc = new WebCommand {CommandText = sql};

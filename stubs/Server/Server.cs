@@ -1,4 +1,4 @@
-// Stand-in for the product's web server: the HTTP listener and its services (i.aspx, xml.aspx, login.aspx, zoho.aspx, services/getdoc.php, services/savedoc.php).
+// Stand-in for the product's web server: the HTTP listener and its services (i.aspx, xml.aspx, login.aspx, zoho.aspx, services/getdoc.php also as GetDoc.aspx, services/savedoc.php).
 using System.Collections.Concurrent;
 using System.Data;
 using System.Globalization;
@@ -82,7 +82,8 @@ namespace SyvoRioServer
                     case "/xml.aspx": XmlDataService(ctx); break;
                     case "/login.aspx": SignInService(ctx); break;
                     case "/zoho.aspx": ZohoService(ctx); break;
-                    case "/services/getdoc.php": GetDocument(ctx); break;
+                    case "/services/getdoc.php":
+                    case "/getdoc.aspx": GetDocument(ctx); break;
                     case "/services/savedoc.php": SaveDocument(ctx); break;
                     default: Send(ctx, 404, "text/plain", Wire.Utf8.GetBytes("not found")); break;
                 }
@@ -295,7 +296,7 @@ namespace SyvoRioServer
 
         static List<Person> PersonsByLogin(MySqlConnection c, string user, string password)
         {
-            using var cmd = new MySqlCommand(PersonSelect + " where p.usager = @u and p.mot_de_passe = @p", c);
+            using var cmd = new MySqlCommand(PersonSelect + " where p.usager = @u and binary p.mot_de_passe = @p", c);
             cmd.Parameters.AddWithValue("@u", user);
             cmd.Parameters.AddWithValue("@p", password);
             return ReadPersons(cmd);
@@ -324,7 +325,7 @@ namespace SyvoRioServer
                     int cut = text.IndexOf(';');
                     var persons = cut < 0 ? new List<Person>() : PersonsByLogin(c, text.Substring(0, cut), text.Substring(cut + 1));
                     var modules = new SortedDictionary<int, string>();
-                    foreach (var p in persons)
+                    foreach (var p in persons.Where(p => p.BcId > 0))
                         if (!modules.TryGetValue(p.BcId, out var name) || name == "") modules[p.BcId] = p.BcName ?? "";
                     w.Write(persons.Count == 0 ? "denied" : "");
                     w.Write(modules.Count);
@@ -408,16 +409,19 @@ namespace SyvoRioServer
 
         static void GetDocument(HttpListenerContext ctx)
         {
-            string id = ctx.Request.QueryString["id"];
+            string id = ctx.Request.QueryString["id"], db = ctx.Request.QueryString["db"];
             if (string.IsNullOrEmpty(id)) { Send(ctx, 404, "text/plain", Wire.Utf8.GetBytes("no id")); return; }
             using var c = Open();
-            using var cmd = new MySqlCommand("select file from documents where id = @id", c);
+            using var cmd = new MySqlCommand("select file from " + DocumentsTable(db) + " where id = @id", c);
             cmd.Parameters.AddWithValue("@id", id);
             using var r = cmd.ExecuteReader();
             if (!r.Read()) { Send(ctx, 404, "text/plain", Wire.Utf8.GetBytes("unknown document")); return; }
             byte[] data = r.IsDBNull(0) ? Array.Empty<byte>() : r.GetValue(0) as byte[] ?? Wire.Utf8.GetBytes(Convert.ToString(r.GetValue(0), CultureInfo.InvariantCulture));
             Send(ctx, 200, "application/octet-stream", data);
         }
+
+        /// <summary>The documents table of the database that db names, else of this one.</summary>
+        static string DocumentsTable(string db) => string.IsNullOrEmpty(db) ? "documents" : "`" + db.Replace("`", "``") + "`.documents";
 
         // ---- services/savedoc.php ----
 
@@ -431,9 +435,8 @@ namespace SyvoRioServer
             string path = string.IsNullOrEmpty(id) ? null : Path.Combine(UploadFolder, Path.GetFileName(id));
             if (path == null || !File.Exists(path)) { Send(ctx, 404, "text/plain", Wire.Utf8.GetBytes("no uploaded file")); return; }
             byte[] data = File.ReadAllBytes(path);
-            string table = string.IsNullOrEmpty(db) ? "documents" : "`" + db.Replace("`", "``") + "`.documents";
             using var c = Open();
-            using var cmd = new MySqlCommand("update " + table + " set file = @file, size = @size, type = coalesce(nullif(@type, ''), type) where id = @id", c);
+            using var cmd = new MySqlCommand("update " + DocumentsTable(db) + " set file = @file, size = @size, type = coalesce(nullif(@type, ''), type) where id = @id", c);
             cmd.Parameters.AddWithValue("@file", data);
             cmd.Parameters.AddWithValue("@size", data.Length.ToString(CultureInfo.InvariantCulture));
             cmd.Parameters.AddWithValue("@type", form["type"] ?? "");

@@ -57,6 +57,19 @@ public class SessionTests : IDisposable
         Assert.True(op.IsCanceled);
         Assert.False(S.IsLoggedId);
         Assert.Equal("-1", S.Id);
+
+        TestEnv.Exec("INSERT INTO personne (id, nom, usager, mot_de_passe, bc_id, statut) VALUES ('P-CASE', 'Roy', 'case@bc1.test', 'Pomme#2024', 1, 208), ('P-NOBC', 'Roy', 'nobc@bc.test', 'pw', 0, 208)");
+        Assert.False(TestEnv.Login("case@bc1.test", "POMME#2024").LoginSuccess);
+        var shown = new StringWriter();
+        var old = Console.Out;
+        Console.SetOut(shown);
+        try
+        {
+            op = TestEnv.Login("nobc@bc.test", "pw");
+            Until(() => shown.ToString().Contains(ErrorResources.NoModule));
+        }
+        finally { Console.SetOut(old); }
+        Assert.True(op.IsCanceled && !op.LoginSuccess);
     }
 
     [Fact]

@@ -32,6 +32,9 @@ public class ToolsTests
             d.Execute();
         });
         Assert.Equal(new byte[] { 0, 0xFF, 0x10 }, bytes);
+        TestEnv.Exec("DELETE FROM syvorio_groupe.documents WHERE id = 'DOC-G1'; INSERT INTO syvorio_groupe.documents (id, file) VALUES ('DOC-G1', 'groupe')");
+        using (var http = new HttpClient())
+            Assert.Equal("groupe", http.GetStringAsync(new SuiviDateRow { DocumentIdCalc = "DOC-G1" }.DocumentDownloadUri).Result);
 
         var shown = new StringWriter();
         var old = Console.Out;
@@ -73,6 +76,8 @@ public class ToolsTests
         Assert.True(TestEnv.Wait<bool>(cb => util.IsValueUsed("region", 77, cb)));
         Assert.False(TestEnv.Wait<bool>(cb => util.IsValueUsed("region", 78, cb)));
         Assert.False(TestEnv.Wait<bool>(cb => util.IsValueUsed("region", 77, cb, "'educatrice_region'")));
+        TestEnv.Exec("DELETE FROM visitemf WHERE id = 'TOO-V1'; INSERT INTO visitemf (id, bc_id, personne_id) VALUES ('TOO-V1', 1, 'TOO-P9')");
+        Assert.True(TestEnv.Wait<bool>(cb => util.IsValueUsed("personne", "TOO-P9", cb)));
     }
 
     [Fact]
