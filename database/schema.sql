@@ -8,6 +8,8 @@ CREATE TABLE `all_dates` (
   `date_start` DATETIME NULL,
   PRIMARY KEY (`date`)
 );
+-- Every day from 2000 to 2099 (the SEQUENCE engine's seq_ tables); every minute of a day below.
+INSERT INTO `all_dates` (`date`) SELECT DATE('2000-01-01') + INTERVAL `seq` DAY FROM `seq_0_to_36524`;
 
 CREATE TABLE `allergie` (
   `bc_id` INT NULL,
@@ -216,10 +218,10 @@ CREATE TABLE `bureau_coord` (
   `pays_id` INT NULL,
   `presence_allow_edit` INT NULL,
   `presence_change_delay` INT NOT NULL DEFAULT 0,
-  `province_id` INT NULL,
-  `public_key` VARCHAR(100) NULL,
+  `province_id` INT NULL DEFAULT 1,
+  `public_key` VARCHAR(100) NULL DEFAULT '',
   `reclamation_id` VARCHAR(255) NULL,
-  `refresh_affichage_presence` INT NULL,
+  `refresh_affichage_presence` INT NULL DEFAULT 300,
   `schema_bd` VARCHAR(100) NULL,
   `server` VARCHAR(255) NULL,
   `synchro_trace` INT NULL,
@@ -774,7 +776,7 @@ CREATE TABLE `educatrice_tache` (
 CREATE TABLE `email` (
   `abonnement` TINYINT(1) NULL,
   `bc_id` INT NULL,
-  `date` DATETIME NOT NULL DEFAULT '1900-01-01 00:00:00',
+  `date` DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
   `emailcol` VARCHAR(45) NULL,
   `from_name` VARCHAR(255) NULL,
   `hide_connect` TINYINT(1) NULL,
@@ -2493,6 +2495,7 @@ CREATE TABLE `all_time` (
   `time` TIME NOT NULL,
   PRIMARY KEY (`time`)
 );
+INSERT INTO `all_time` (`time`) SELECT SEC_TO_TIME(`seq` * 60) FROM `seq_0_to_1439`;
 
 CREATE TABLE `covid_questionnaire_note` (
   `id` INT NOT NULL AUTO_INCREMENT,
@@ -2748,14 +2751,6 @@ CREATE TABLE `sms_bc` (
   PRIMARY KEY (`bc_id`)
 );
 
-CREATE TABLE `suivi_date_calc` (
-  `id` VARCHAR(255) NOT NULL,
-  `mf_id` VARCHAR(100) NULL,
-  `bc_id` INT NULL,
-  `date_rappel` DATETIME NULL,
-  KEY `ix_id_mf_id` (`id`,`mf_id`)
-);
-
 CREATE TABLE `ville` (
   `id` INT NOT NULL AUTO_INCREMENT,
   `municipalite` VARCHAR(255) NULL,
@@ -2774,28 +2769,6 @@ SELECT DISTINCT `p`.`secteur` AS `secteur`
 FROM `milieu_familial` `t`
 JOIN `personne` `p` ON `p`.`mf_id` = `t`.`id`
 WHERE `p`.`secteur` IS NOT NULL AND `p`.`secteur` <> '' AND `t`.`statut` = 208 AND `p`.`statut` = 208;
-
-CREATE VIEW `v_rappel_suivi` AS
-SELECT `sdc`.`bc_id` AS `bc_id`,
-       COUNT(*) AS `compte`,
-       `bc`.`nom` AS `nom`,
-       `s`.`sub_type` AS `sub_type`,
-       `s`.`id` AS `suivi_id`,
-       `s`.`suivi_type` AS `suivi_type`,
-       `s`.`titre` AS `titre`
-FROM `suivi` `s`
-JOIN `suivi_date` `sd` ON `s`.`id` = `sd`.`suivi_id`
-JOIN `suivi_date_calc` `sdc` ON `sd`.`id` = `sdc`.`id` AND `sd`.`mf_id` = `sdc`.`mf_id`
-JOIN `personne` `rsg` ON `sd`.`mf_id` = `rsg`.`mf_id` AND `rsg`.`personne_type_id` = 2 AND `rsg`.`statut` = 208
-JOIN `bureau_coord` `bc` ON `s`.`bc_id` = `bc`.`id`
-JOIN `milieu_familial` `mf` ON `mf`.`id` = `sd`.`mf_id`
-JOIN `personne` `pp` ON `sd`.`personne_id` = `pp`.`id`
-WHERE `s`.`suivi_type` IN (199,202,203,210,211,230)
-  AND (`s`.`suivi_type` <> 199 OR ((`pp`.`remplacante` = 1 AND `s`.`remplacante` = 1) OR (`pp`.`assistante` = 1 AND `s`.`assistante` = 1) OR (`pp`.`personne_type_id` = 2 AND `s`.`rsg` = 1)))
-  AND (`s`.`suivi_type` <> 199 OR (CASE WHEN (`pp`.`aec` = 1 AND `s`.`aec` = 1) OR (`pp`.`dec` = 1 AND `s`.`dec` = 1) OR (`pp`.`bac` = 1 AND `s`.`bac` = 1) OR (`pp`.`cer` = 1 AND `s`.`cer` = 1) THEN 0 ELSE 1 END = 1))
-  AND (`pp`.`personne_type_id` NOT IN (229) OR `s`.`suivi_type` <> 202)
-  AND `sdc`.`date_rappel` <= CURRENT_DATE() AND `sdc`.`date_rappel` IS NOT NULL
-GROUP BY `sdc`.`bc_id`, `bc`.`nom`, `s`.`id`, `s`.`titre`, `s`.`sub_type`, `s`.`suivi_type`;
 
 CREATE VIEW `v_presence_total_statut` AS
 SELECT `x`.`bc_id` AS `bc_id`, `x`.`compte` AS `compte`, `x`.`installation` AS `installation`,
@@ -2937,6 +2910,34 @@ RETURN CASE WHEN echeance IS NULL THEN CURRENT_DATE() - INTERVAL 1 DAY
             WHEN frequence_rappel = 197 THEN DATE(echeance) - INTERVAL unite_rappel WEEK
             ELSE '9999-12-31' END;
 
+-- suivi_date_calc: each follow-up date's reminder, as SuiviDateRow's loaders compute it.
+CREATE VIEW `suivi_date_calc` AS
+SELECT `t`.`id`, `t`.`mf_id`, `s`.`bc_id`, get_rappel(`s`.`suivi_type`, `s`.`frequence_rappel`, `s`.`unite_rappel`, get_echeance(`s`.`frequence`, `s`.`unite`, `t`.`date`, `t`.`date_reelle`, NULL)) AS `date_rappel`
+FROM `suivi_date` `t`
+JOIN `suivi` `s` ON `s`.`id` = `t`.`suivi_id`;
+
+CREATE VIEW `v_rappel_suivi` AS
+SELECT `sdc`.`bc_id` AS `bc_id`,
+       COUNT(*) AS `compte`,
+       `bc`.`nom` AS `nom`,
+       `s`.`sub_type` AS `sub_type`,
+       `s`.`id` AS `suivi_id`,
+       `s`.`suivi_type` AS `suivi_type`,
+       `s`.`titre` AS `titre`
+FROM `suivi` `s`
+JOIN `suivi_date` `sd` ON `s`.`id` = `sd`.`suivi_id`
+JOIN `suivi_date_calc` `sdc` ON `sd`.`id` = `sdc`.`id` AND `sd`.`mf_id` = `sdc`.`mf_id`
+JOIN `personne` `rsg` ON `sd`.`mf_id` = `rsg`.`mf_id` AND `rsg`.`personne_type_id` = 2 AND `rsg`.`statut` = 208
+JOIN `bureau_coord` `bc` ON `s`.`bc_id` = `bc`.`id`
+JOIN `milieu_familial` `mf` ON `mf`.`id` = `sd`.`mf_id`
+JOIN `personne` `pp` ON `sd`.`personne_id` = `pp`.`id`
+WHERE `s`.`suivi_type` IN (199,202,203,210,211,230)
+  AND (`s`.`suivi_type` <> 199 OR ((`pp`.`remplacante` = 1 AND `s`.`remplacante` = 1) OR (`pp`.`assistante` = 1 AND `s`.`assistante` = 1) OR (`pp`.`personne_type_id` = 2 AND `s`.`rsg` = 1)))
+  AND (`s`.`suivi_type` <> 199 OR (CASE WHEN (`pp`.`aec` = 1 AND `s`.`aec` = 1) OR (`pp`.`dec` = 1 AND `s`.`dec` = 1) OR (`pp`.`bac` = 1 AND `s`.`bac` = 1) OR (`pp`.`cer` = 1 AND `s`.`cer` = 1) THEN 0 ELSE 1 END = 1))
+  AND (`pp`.`personne_type_id` NOT IN (229) OR `s`.`suivi_type` <> 202)
+  AND `sdc`.`date_rappel` <= CURRENT_DATE() AND `sdc`.`date_rappel` IS NOT NULL
+GROUP BY `sdc`.`bc_id`, `bc`.`nom`, `s`.`id`, `s`.`titre`, `s`.`sub_type`, `s`.`suivi_type`;
+
 -- The management edition's follow-ups that VRappelSuiviRow.LoadStatAsync counts (same columns as the local tables).
 CREATE DATABASE IF NOT EXISTS syvorio_gestion;
 CREATE TABLE IF NOT EXISTS syvorio_gestion.personne LIKE personne;
@@ -2944,7 +2945,9 @@ CREATE TABLE IF NOT EXISTS syvorio_gestion.bureau_coord LIKE bureau_coord;
 CREATE TABLE IF NOT EXISTS syvorio_gestion.milieu_familial LIKE milieu_familial;
 CREATE TABLE IF NOT EXISTS syvorio_gestion.suivi LIKE suivi;
 CREATE TABLE IF NOT EXISTS syvorio_gestion.suivi_date LIKE suivi_date;
-CREATE TABLE IF NOT EXISTS syvorio_gestion.suivi_date_calc LIKE suivi_date_calc;
+-- The same reminders there, through this database's functions.
+EXECUTE IMMEDIATE CONCAT('CREATE OR REPLACE VIEW syvorio_gestion.suivi_date_calc AS SELECT t.id, t.mf_id, s.bc_id, `', DATABASE(), '`.get_rappel(s.suivi_type, s.frequence_rappel, s.unite_rappel, `', DATABASE(),
+  '`.get_echeance(s.frequence, s.unite, t.date, t.date_reelle, NULL)) AS date_rappel FROM syvorio_gestion.suivi_date t JOIN syvorio_gestion.suivi s ON s.id = t.suivi_id');
 
 
 -- ---------------------------------------------------------------------------
@@ -2977,6 +2980,8 @@ CREATE TABLE IF NOT EXISTS syvorio_groupe.personne (`id` VARCHAR(64) NOT NULL, `
 CREATE TABLE IF NOT EXISTS syvorio_rsg.personne (`id` VARCHAR(64) NOT NULL, `nom` VARCHAR(255) NULL, `prenom` VARCHAR(255) NULL, `usager` VARCHAR(255) NULL, `telephone1` VARCHAR(30) NULL, PRIMARY KEY (`id`));
 CREATE TABLE IF NOT EXISTS syvorio_cpe.bureau_coord (`id` INT NOT NULL, `nom` VARCHAR(255) NULL, `indicatif1` VARCHAR(3) NULL, `tel1part1` VARCHAR(3) NULL, `tel1part2` VARCHAR(4) NULL, PRIMARY KEY (`id`));
 CREATE TABLE IF NOT EXISTS syvorio_groupe.bureau_coord (`id` INT NOT NULL, `nom` VARCHAR(255) NULL, `indicatif1` VARCHAR(3) NULL, `tel1part1` VARCHAR(3) NULL, `tel1part2` VARCHAR(4) NULL, PRIMARY KEY (`id`));
+-- The group edition's documents, which the follow-up dates link to (SuiviDateRow.DocumentDownloadUri).
+CREATE TABLE IF NOT EXISTS syvorio_groupe.documents LIKE documents;
 
 -- The Jira database: issues, projects and their keys, components, sprints and boards.
 CREATE DATABASE IF NOT EXISTS jira;

@@ -185,6 +185,7 @@ namespace SyvoRio.Models.Data
 
                 MySQLDataUpdater updater = new MySQLDataUpdater(Session.SessionManager.Id, se);
                 updater.UploadComplete += AddUpdateDeleteComplete;
+                updater.UploadComplete += RefreshInfo;
                 updater.Execute();
             }
  

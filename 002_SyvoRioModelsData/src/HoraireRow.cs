@@ -1216,7 +1216,7 @@ namespace SyvoRio.Models.Data
             var rowLoader = new RowLoader<HoraireRow>()
             {
                 Sql = @" ,b.description, BL.CODE, BL.DESCRIPTION, HP.ID FROM " + HoraireRow.TableName +
-                @" INNER JOIN HORAIRE_BASE HB ON HB.ID = T.HORAIRE_BASE_ID  INNER JOIN HORAIRE_PERIODE HP ON HP.ID = HB.HORAIRE_PERIODE_ID  INNER JOIN BASE B ON B.ID = HB.BASE_ID  LEFT OUTER JOIN HORAIRE_BASE HBL ON HBL.ID = T.HORAIRE_BASE_LIE_ID LEFT OUTER JOIN BASE BL ON BL.ID = HBL.BASE_ID  WHERE t.type  = 1 and hp.date_debut >= (SELECT MAX(DATE_DEBUT) FROM HORAIRE_PERIODE WHERE BC_ID = " + bc.ToSql() + @" AND DATE_DEBUT <= " + date.ToSql() + @")",
+                @" INNER JOIN HORAIRE_BASE HB ON HB.ID = T.HORAIRE_BASE_ID  INNER JOIN HORAIRE_PERIODE HP ON HP.ID = HB.HORAIRE_PERIODE_ID  INNER JOIN BASE B ON B.ID = HB.BASE_ID  LEFT OUTER JOIN HORAIRE_BASE HBL ON HBL.ID = T.HORAIRE_BASE_LIE_ID LEFT OUTER JOIN BASE BL ON BL.ID = HBL.BASE_ID  WHERE t.type  = 1 and hp.bc_id = " + bc.ToSql() + @" and hp.date_debut >= (SELECT MAX(DATE_DEBUT) FROM HORAIRE_PERIODE WHERE BC_ID = " + bc.ToSql() + @" AND DATE_DEBUT <= " + date.ToSql() + @")",
                 Selector = LoadBase
             };
             HoraireRow.LoadAsync(delegate(System.Collections.Generic.List<HoraireRow> rows)

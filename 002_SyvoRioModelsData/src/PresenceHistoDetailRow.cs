@@ -411,7 +411,7 @@ namespace SyvoRio.Models.Data {
                                                                                     when 4 then cd.mercredi
                                                                                     when 5 then cd.jeudi
                                                                                     when 6 then cd.vendredi
-                                                                                    when 7 then cd.dimanche
+                                                                                    when 7 then cd.samedi
                                                                                     else 0
                                                                                 end = 1 
                                                                         AND NOT EXISTS ( select 1 from horaire h join horairecode hc on hc.id = h.horairecode_id WHERE hc.code not IN ('P','R')  and date(h.start_time) = d.date and h.personne_id = co.personne_id)

@@ -62,6 +62,7 @@ public class DatasetMailPlanningTests
         Assert.True(ds.FindRow(new DomaineValeurOldRow { id = 7100 }));
         Write(ds, ds.Delete);
         Assert.Equal(0L, TestEnv.Scalar("SELECT COUNT(*) FROM domainevaleur WHERE id = 7100"));
+        Assert.True(SpinWait.SpinUntil(() => !Session.SessionManager.Dvs.Any(d => d.Description == "DS1 Zèbre"), 5000));
 
         var grid = new RadGridView();
         ds.SetGrid(grid);
@@ -104,7 +105,7 @@ public class DatasetMailPlanningTests
         ds.Row.Sujet = "DS1 Nouveau";
         ds.Row.Message = "Texte";
         Write(ds, () => ds.Update(null));
-        Assert.Equal(ds.Row.id + "|P-ADMIN", TestEnv.Scalar("SELECT CONCAT(id, '|', expediteur_id) FROM email WHERE sujet = 'DS1 Nouveau'"));
+        Assert.Equal(ds.Row.id + "|P-ADMIN|1", TestEnv.Scalar("SELECT CONCAT(id, '|', expediteur_id, '|', date > NOW() - INTERVAL 1 HOUR) FROM email WHERE sujet = 'DS1 Nouveau'"));
 
         Assert.True(ds.FindRow(new EmailOldRow { id = "DS1-E4" }));
         Write(ds, ds.Delete);

@@ -13,7 +13,7 @@ public class FollowUpLoaderTests
     static string Q(DateTime d) => d.ToString("yyyy-MM-dd");
 
     internal const string Base =
-        "DELETE FROM suivi WHERE id LIKE 'SUI-%'; DELETE FROM suivi_date WHERE id LIKE 'SUI-%'; DELETE FROM suivi_date_calc WHERE id LIKE 'SUI-%';"
+        "DELETE FROM suivi WHERE id LIKE 'SUI-%'; DELETE FROM suivi_date WHERE id LIKE 'SUI-%';"
         + "DELETE FROM suivi_text WHERE suivi_date_id LIKE 'SUI-%'; DELETE FROM suivi_date_template WHERE suivi_date_id LIKE 'SUI-%'; DELETE FROM suivi_document WHERE suivi_date_id LIKE 'SUI-%';"
         + "DELETE FROM suivi_date_reglement WHERE id BETWEEN 7400 AND 7499; DELETE FROM suivi_template WHERE id BETWEEN 7400 AND 7499; DELETE FROM visitemf_suivi_date WHERE suivi_date_id LIKE 'SUI-%';"
         + "DELETE FROM visitemf WHERE id LIKE 'SUI-%'; DELETE FROM personne WHERE id LIKE 'SUI-%'; DELETE FROM personne_crm WHERE id LIKE 'SUI-%'; DELETE FROM personne_mf WHERE personne_id LIKE 'SUI-%'; DELETE FROM educatrice_fonction WHERE personne_id LIKE 'SUI-%';"
@@ -197,17 +197,16 @@ public class FollowUpLoaderTests
     public void Due_reminders_count_per_follow_up_now_this_week_and_across_the_management_edition()
     {
         TestEnv.Exec(Base + TestEnv.BcInsert(7400, "BC Suivi")
-            + "INSERT INTO suivi_date (id, suivi_id, personne_id, mf_id) VALUES ('SUI-D1', 'SUI-S1', 'SUI-P1', 'SUI-MF1'), ('SUI-D7', 'SUI-S3', 'SUI-P1', 'SUI-MF1'), ('SUI-D8', 'SUI-S3', 'SUI-P1', 'SUI-MF1'), ('SUI-D9', 'SUI-S2', 'SUI-P1', 'SUI-MF3');"
-            + $"INSERT INTO suivi_date_calc (id, mf_id, bc_id, date_rappel) VALUES ('SUI-D1', 'SUI-MF1', 7400, '{Q(Today.AddDays(-30))}'), ('SUI-D7', 'SUI-MF1', 7400, '{Q(Today)}'), ('SUI-D8', 'SUI-MF1', 7400, '{Q(Today.AddDays(30))}'), ('SUI-D9', 'SUI-MF3', 7400, '{Q(Today)}');"
+            // Reminders (suivi_date_calc): D1 two months ago, D7 and D9 today, D8 in 30 days.
+            + $"INSERT INTO suivi_date (id, suivi_id, personne_id, mf_id, date_reelle) VALUES ('SUI-D1', 'SUI-S1', 'SUI-P1', 'SUI-MF1', '{D(Today)}'), ('SUI-D7', 'SUI-S3', 'SUI-P1', 'SUI-MF1', '{D(Today.AddDays(5))}'), ('SUI-D8', 'SUI-S3', 'SUI-P1', 'SUI-MF1', '{D(Today.AddDays(35))}'), ('SUI-D9', 'SUI-S2', 'SUI-P1', 'SUI-MF3', '{D(Today.AddDays(3))}');"
             + "INSERT INTO installation (id, nom, bc_id, bc_groupe_id) VALUES (7402, 'Groupe', 7400, 7450);"
-            + "DELETE FROM syvorio_gestion.suivi WHERE id LIKE 'SUI-%'; DELETE FROM syvorio_gestion.suivi_date WHERE id LIKE 'SUI-%'; DELETE FROM syvorio_gestion.suivi_date_calc WHERE id LIKE 'SUI-%';"
+            + "DELETE FROM syvorio_gestion.suivi WHERE id LIKE 'SUI-%'; DELETE FROM syvorio_gestion.suivi_date WHERE id LIKE 'SUI-%';"
             + "DELETE FROM syvorio_gestion.personne WHERE id LIKE 'SUI-%'; DELETE FROM syvorio_gestion.milieu_familial WHERE id LIKE 'SUI-%'; DELETE FROM syvorio_gestion.bureau_coord WHERE id BETWEEN 7400 AND 7499;"
             + TestEnv.BcInsert(7450, "BC Gestion").Replace("INTO bureau_coord", "INTO syvorio_gestion.bureau_coord")
             + "INSERT INTO syvorio_gestion.suivi (id, bc_id, suivi_type, titre, rsg, assistante, `dec`) VALUES ('SUI-GS1', 7450, 199, 'Formation RSG', 1, 1, 1);"
             + "INSERT INTO syvorio_gestion.personne (id, nom, bc_id, statut, personne_type_id, mf_id, assistante, `dec`) VALUES ('SUI-GP1', 'Rsg', 7450, 208, 2, 'SUI-GMF1', 0, 0), ('SUI-GP2', 'Aide', 7450, 208, 229, 'SUI-GMF1', 1, 1);"
             + "INSERT INTO syvorio_gestion.milieu_familial (id, nom, bc_id, statut, ville) VALUES ('SUI-GMF1', 'MF Gestion', 7450, 208, 'Laval');"
-            + "INSERT INTO syvorio_gestion.suivi_date (id, suivi_id, personne_id, mf_id) VALUES ('SUI-GD1', 'SUI-GS1', 'SUI-GP1', 'SUI-GMF1'), ('SUI-GD2', 'SUI-GS1', 'SUI-GP1', 'SUI-GMF1'), ('SUI-GD3', 'SUI-GS1', 'SUI-GP2', 'SUI-GMF1');"
-            + "INSERT INTO syvorio_gestion.suivi_date_calc (id, mf_id, bc_id, date_rappel) VALUES ('SUI-GD1', 'SUI-GMF1', 7450, '2026-06-15'), ('SUI-GD2', 'SUI-GMF1', 7450, '2025-06-15'), ('SUI-GD3', 'SUI-GMF1', 7450, '2026-06-15')");
+            + "INSERT INTO syvorio_gestion.suivi_date (id, suivi_id, personne_id, mf_id, date_reelle) VALUES ('SUI-GD1', 'SUI-GS1', 'SUI-GP1', 'SUI-GMF1', '20260615'), ('SUI-GD2', 'SUI-GS1', 'SUI-GP1', 'SUI-GMF1', '20250615'), ('SUI-GD3', 'SUI-GS1', 'SUI-GP2', 'SUI-GMF1', '20260615')");
 
         var dus = TestEnv.Wait<List<VRappelSuiviRow>>(cb => VRappelSuiviRow.LoadAsync(7400, "", cb)).OrderBy(v => v.SuiviId).ToList();
         Assert.Equal(new[] { ("SUI-S1", 1L, "BC Suivi", 211), ("SUI-S2", 1L, "BC Suivi", 230), ("SUI-S3", 1L, "BC Suivi", 203) }, dus.Select(v => (v.SuiviId, v.Compte.Value, v.Nom, v.SuiviType.Value)));

@@ -103,17 +103,15 @@ public class PresenceLoaderTests
     public void Occupancy_per_time_slot_sums_the_real_presences_and_the_contracted_ones_with_names_groups_and_age_ratios()
     {
         TestEnv.Exec(Clean
-            + "INSERT IGNORE INTO all_time (time) WITH RECURSIVE s(n) AS (SELECT 0 UNION ALL SELECT n + 1 FROM s WHERE n < 14) SELECT SEC_TO_TIME(27000 + 900 * n) FROM s;"
-            + "INSERT IGNORE INTO all_dates (date) VALUES ('2025-03-03'), (CURDATE() + INTERVAL 420 DAY);"
             + "INSERT INTO groupe_age (id, bc_id, description, ratio, age_min, age_max) VALUES (7500, 7500, 'Poupons', 5, 0, 18);"
             + "INSERT INTO enfant (id, bc_id, personne_id, groupe_age_id) VALUES (7500, 7500, 'PRE-E1', 7500), (7501, 7500, 'PRE-E2', 7500), (7502, 7500, 'PRE-E4', 7500);"
             + "INSERT INTO presence_histo (id, bc_id, personne_id, mf_id, installation_id, date_histo, start_time, end_time, statut) VALUES"
             + " (7520, 7500, 'PRE-E1', 'PRE-MF1', 7500, '2025-03-03', '2025-03-03 08:00:00', '2025-03-03 09:00:00', 1),"
             + " (7521, 7500, 'PRE-E2', 'PRE-MF1', 7500, '2025-03-03', '2025-03-03 08:30:00', '2025-03-03 10:00:00', 1),"
-            + " (7522, 7500, 'PRE-E4', 'PRE-MF1', 7500, NULL, CURDATE() - INTERVAL 7 DAY + INTERVAL 450 MINUTE, CURDATE() - INTERVAL 7 DAY + INTERVAL 11 HOUR, 1);"
+            + " (7522, 7500, 'PRE-E4', 'PRE-MF1', 7500, NULL, CURDATE() - INTERVAL DAYOFWEEK(CURDATE()) DAY + INTERVAL 450 MINUTE, CURDATE() - INTERVAL DAYOFWEEK(CURDATE()) DAY + INTERVAL 11 HOUR, 1);"
             + "INSERT INTO contrat (id, bc_id, personne_id, date_debut, periodicite, installation_id, mf_id) VALUES (7501, 7500, 'PRE-E4', CURDATE() - INTERVAL 30 DAY, 1, 7500, 'PRE-MF1');"
-            + "INSERT INTO contrat_detail (id, bc_id, contrat_id, semaine, installation_id, mf_id, dimanche, lundi, mardi, mercredi, jeudi, vendredi, samedi) VALUES (7501, 7500, 7501, 1, 7500, 'PRE-MF1', 1, 1, 1, 1, 1, 1, 1);");
-        var f = DateTime.Today.AddDays(420);
+            + "INSERT INTO contrat_detail (id, bc_id, contrat_id, semaine, installation_id, mf_id, dimanche, lundi, mardi, mercredi, jeudi, vendredi, samedi) VALUES (7501, 7500, 7501, 1, 7500, 'PRE-MF1', 0, 1, 1, 1, 1, 1, 1);");
+        var f = DateTime.Today.AddDays(420 + 6 - (int)DateTime.Today.DayOfWeek); // a Saturday, contracted though Sunday is not
 
         var real = TestEnv.Wait<List<PresenceHistoDetailRow>>(cb => PresenceHistoDetailRow.LoadViewAsync(Bc, D, D, -1, D.AddHours(8), D.AddHours(9.5), 0, 0, 15, 0, 0, cb));
         Assert.Equal(new[] { "08:00=1", "08:15=1", "08:30=2", "08:45=2", "09:00=2", "09:15=1", "09:30=1" },

@@ -104,11 +104,11 @@ public class ScheduleLoaderTests
         TestEnv.Exec(Personnes + "DELETE FROM horaire_periode WHERE id BETWEEN 7300 AND 7399; DELETE FROM base WHERE id BETWEEN 7300 AND 7399; DELETE FROM horaire_base WHERE id BETWEEN 7300 AND 7399;"
             + "DELETE FROM horaire_base_employe WHERE id BETWEEN 7300 AND 7399; DELETE FROM horaire_base_modele WHERE id BETWEEN 7300 AND 7399; DELETE FROM horaire_base_tache WHERE id BETWEEN 7300 AND 7399;"
             + "DELETE FROM horaire_employe WHERE id BETWEEN 7300 AND 7399; DELETE FROM horaire_rotation WHERE id BETWEEN 7300 AND 7399; DELETE FROM horaire_param WHERE bc_id = 7300;"
-            + "INSERT INTO horaire_periode (id, bc_id, type, date_debut, date_fin_periode, description) VALUES (7300,7300,0,'2031-03-02','2031-03-29','Printemps'),(7301,7300,1,'2031-03-02','2031-03-29','Enfants'),(7302,7300,0,'2031-03-30','2031-04-26','Été');"
+            + "INSERT INTO horaire_periode (id, bc_id, type, date_debut, date_fin_periode, description) VALUES (7300,7300,0,'2031-03-02','2031-03-29','Printemps'),(7301,7300,1,'2031-03-02','2031-03-29','Enfants'),(7302,7300,0,'2031-03-30','2031-04-26','Été'),(7303,7301,0,'2031-04-05','2031-05-02','Autre BC');"
             + "INSERT INTO base (id, bc_id, code, description) VALUES (7300,7300,'B1','Base matin'),(7301,7300,'B2','Base soir');"
-            + "INSERT INTO horaire_base (id, base_id, horaire_periode_id) VALUES (7300,7300,7300),(7301,7301,7300),(7302,7300,7302);"
+            + "INSERT INTO horaire_base (id, base_id, horaire_periode_id) VALUES (7300,7300,7300),(7301,7301,7300),(7302,7300,7302),(7303,7300,7303);"
             + "INSERT INTO horaire (id, bc_id, horaire_base_id, horaire_base_lie_id, start_time, debut, fin, type) VALUES (7320,7300,7300,7301,'2031-03-03','2031-03-03 07:00','2031-03-03 15:00',1),"
-            + " (7321,7300,7301,NULL,'2031-03-03',NULL,NULL,1),(7322,7300,7302,NULL,'2031-03-31',NULL,NULL,1),(7323,7300,7300,NULL,'2031-03-03',NULL,NULL,0);"
+            + " (7321,7300,7301,NULL,'2031-03-03',NULL,NULL,1),(7322,7300,7302,NULL,'2031-03-31',NULL,NULL,1),(7323,7300,7300,NULL,'2031-03-03',NULL,NULL,0),(7324,7301,7303,NULL,'2031-04-07',NULL,NULL,1);"
             + "INSERT INTO horaire_base_employe (id, horaire_base_id, type, personne_id) VALUES (7300,7300,0,'SCH-A'),(7301,7300,1,'SCH-B'),(7302,7301,0,'SCH-A');"
             + "INSERT INTO horaire_base_modele (id, horaire_base_id, jour) VALUES (7300,7300,1),(7301,7300,2),(7302,7301,1);"
             + "INSERT INTO horaire_base_tache (id, horaire_base_id, lundi) VALUES (7300,7300,1),(7301,7301,1);"
@@ -205,8 +205,7 @@ public class ScheduleLoaderTests
     public void Weeks_ahead_tell_whether_the_person_has_a_schedule()
     {
         var sunday = DateTime.Today.AddDays(7 - (int)DateTime.Today.DayOfWeek);
-        TestEnv.Exec(Personnes + "INSERT IGNORE INTO all_dates (date) WITH RECURSIVE d (x) AS (SELECT CURRENT_DATE - INTERVAL 14 DAY UNION ALL SELECT x + INTERVAL 1 DAY FROM d WHERE x < CURRENT_DATE + INTERVAL 380 DAY) SELECT x FROM d;"
-            + $"INSERT INTO horaire (id, bc_id, personne_id, start_time, type) VALUES (7390,7300,'SCH-A','{sunday.AddDays(2):yyyy-MM-dd}',0),(7391,7300,'SCH-A','{sunday.AddDays(9):yyyy-MM-dd}',1),"
+        TestEnv.Exec(Personnes + $"INSERT INTO horaire (id, bc_id, personne_id, start_time, type) VALUES (7390,7300,'SCH-A','{sunday.AddDays(2):yyyy-MM-dd}',0),(7391,7300,'SCH-A','{sunday.AddDays(9):yyyy-MM-dd}',1),"
             + $" (7392,7301,'SCH-A','{sunday.AddDays(16):yyyy-MM-dd}',0),(7393,7300,'SCH-B','{sunday.AddDays(23):yyyy-MM-dd}',0)");
 
         var weeks = Load<AllDatesRow>(cb => AllDatesRow.LoadAsync(7300, "SCH-A", cb));
