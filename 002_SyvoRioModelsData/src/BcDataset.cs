@@ -252,13 +252,13 @@ namespace SyvoRio.Models.Data
             if (id >= 0)
             {
                 MySQLDataUpdater m = new MySQLDataUpdater(Session.SessionManager.Id, "delete from personne where mf_id in " + sql);
-                m.Execute();
                 MySQLDataUpdater m1 = new MySQLDataUpdater(Session.SessionManager.Id, "delete from personne where bc_id = " + id.ToString());
-                m1.Execute();
+                m.UploadComplete += r => m1.Execute();
                 MySQLDataUpdater m2 = new MySQLDataUpdater(Session.SessionManager.Id, "delete from suivi_date where mf_id in " + sql);
-                m2.Execute();
+                m1.UploadComplete += r => m2.Execute();
                 MySQLDataUpdater m3 = new MySQLDataUpdater(Session.SessionManager.Id, "delete from milieu_familial where bc_id = " + id.ToString());
-                m3.Execute();
+                m2.UploadComplete += r => m3.Execute();
+                m.Execute();
             }
         }
 
@@ -338,11 +338,16 @@ namespace SyvoRio.Models.Data
                 codepostal = a.CodePostal;
                 id = a.id;
 
-                MySQLDataUpdater m = new MySQLDataUpdater(Session.SessionManager.Id, sql);
-                m.UploadComplete += AddUpdateDeleteComplete;
+                WebCommand m = new WebCommand { CommandText = sql + ";SELECT LAST_INSERT_ID();" };
+                Action<string> complete = AddUpdateDeleteComplete;
                 if (a.Longitude == 0 || a.Lattitude == 0)
-                    m.UploadComplete += UploadGeocode;
-                m.Execute();
+                    complete += UploadGeocode;
+                m.ExecuteScalar(result =>
+                {
+                    id = Convert.ToInt32(result.ReadResult());
+                    if (complete != null)
+                        complete("");
+                });
                 fSelectedIndex = 0;
             }
         }

@@ -53,7 +53,7 @@ private object _backup;
             " FROM COVID_QUESTIONNAIRE C1 JOIN COVID_QUESTIONNAIRE_NOTE N ON C1.ID = COVID_QUESTIONNAIRE_ID " +
             " WHERE C1.BC_ID = " + bcId + " GROUP BY 1 ) C ON C.COVID_QUESTIONNAIRE_ID = T.ID " + 
              " WHERE t.bc_id = " + bcId +
-			 (startDate.HasValue && endDate.HasValue ? " AND t.date BETWEEN " + startDate.Value.ToSql() + " AND " + endDate.Value.AddDays(1).ToSql() : "") +
+			 (startDate.HasValue && endDate.HasValue ? " AND t.date BETWEEN " + startDate.Value.ToSql() + " AND " + endDate.Value.AddDays(1).AddSeconds(-1).ToSql() : "") +
 			 (startDate.HasValue && !endDate.HasValue ? " AND t.date >= " + startDate.Value.ToSql() : "") +
 			 (!startDate.HasValue && endDate.HasValue ? " AND t.date <= " + endDate.Value.AddDays(1).ToSql() : "") +
 			 (startPeriode.HasValue ? " AND t.date >= " + startPeriode.Value.ToSql() : "") +

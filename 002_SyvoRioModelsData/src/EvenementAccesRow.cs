@@ -471,9 +471,8 @@ namespace SyvoRio.Models.Data
 			var valid = new List<string>();
 			foreach (var part in ids.Split(','))
 			{
-				int id;
-				if (Int32.TryParse(part.Trim(), out id))
-					valid.Add(id.ToString());
+				if (part.Trim().Length > 0)
+					valid.Add(part.Trim().ToSql());
 			}
 			return valid.Count > 0 ? String.Join(",", valid.ToArray()) : "NULL";
 		}

@@ -49,11 +49,11 @@ namespace SyvoRio.Models.Data
         }
 
         /// <summary>
-        /// Both sides of every link of the child, the child included.
+        /// The other children (personne_type_id -1) on either side of a link of the child.
         /// </summary>
         public static void LoadFreresSoeursOfEnfantsAsync(string enfantId, Action<List<PersonneRow>> callback)
         {
-            LoadAsync(" FROM " + TableName + " JOIN personne_lien l ON (l.personne_id = t.id OR l.personne_liee_id = t.id) WHERE (l.personne_id = " + enfantId.ToSql() + " OR l.personne_liee_id = " + enfantId.ToSql() + ")", callback);
+            LoadAsync(" FROM " + TableName + " JOIN personne_lien l ON (l.personne_id = t.id OR l.personne_liee_id = t.id) WHERE (l.personne_id = " + enfantId.ToSql() + " OR l.personne_liee_id = " + enfantId.ToSql() + ") AND t.id <> " + enfantId.ToSql() + " AND t.personne_type_id = -1", callback);
         }
     }
 }

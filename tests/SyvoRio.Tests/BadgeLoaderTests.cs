@@ -8,8 +8,8 @@ public class BadgeLoaderTests
     const int Bc = 7500;
     static readonly DateTime D = new(2025, 3, 3);
 
-    const string Clean = "DELETE FROM puce WHERE id LIKE 'PRE-%'; DELETE FROM educatrice_puce WHERE personne_id LIKE 'PRE-%' OR personne_id = '7550';"
-        + " DELETE FROM personne WHERE id LIKE 'PRE-%' OR id = '7550'; DELETE FROM installation WHERE id BETWEEN 7500 AND 7599; DELETE FROM tableau WHERE id BETWEEN 7500 AND 7599;"
+    const string Clean = "DELETE FROM puce WHERE id LIKE 'PRE-%'; DELETE FROM educatrice_puce WHERE personne_id LIKE 'PRE-%';"
+        + " DELETE FROM personne WHERE id LIKE 'PRE-%'; DELETE FROM installation WHERE id BETWEEN 7500 AND 7599; DELETE FROM tableau WHERE id BETWEEN 7500 AND 7599;"
         + " DELETE FROM bc_remote_access WHERE id BETWEEN 7500 AND 7599; DELETE FROM horaire_installation WHERE id BETWEEN 7500 AND 7599;"
         + " DELETE FROM horaire_installation_puce WHERE id BETWEEN 7500 AND 7599 OR puce_id LIKE 'PRE-%'; DELETE FROM evenement_acces WHERE id BETWEEN 7500 AND 7599;"
         + " DELETE FROM tableau_panne WHERE id BETWEEN 7500 AND 7599; DELETE FROM tableau_personne WHERE personne_id LIKE 'PRE-%';"
@@ -17,7 +17,7 @@ public class BadgeLoaderTests
         + " INSERT INTO bc_remote_access (id, bc_id) VALUES (7500, 7500), (7501, 7501);"
         + " INSERT INTO tableau (id, bc_remote_access_id, installation_id, description) VALUES (7500, 7500, 7500, 'Porte avant'), (7501, 7500, 7501, 'Porte arrière'), (7502, 7501, 7502, 'Porte ailleurs');"
         + " INSERT INTO personne (id, nom, prenom, bc_id, statut, personne_type_id, puce_id) VALUES ('PRE-B1', 'Roy', 'Léa', 7500, 208, -1, 'PRE-P1'),"
-        + " ('7550', 'Tremblay', 'Ana', 7500, 208, 2, 'PRE-P7'), ('PRE-X', 'Autre', 'Bob', 7501, 208, 2, NULL);";
+        + " ('PRE-ANA', 'Tremblay', 'Ana', 7500, 208, 2, 'PRE-P7'), ('PRE-X', 'Autre', 'Bob', 7501, 208, 2, NULL);";
 
     public BadgeLoaderTests() => TestEnv.Ensure();
 
@@ -28,7 +28,7 @@ public class BadgeLoaderTests
             + "INSERT INTO puce (id, bc_id, type, code, server, ip, installation_id) VALUES ('PRE-P1', 7500, 1, 'BADGE-1', 'SRV-A', '10.75.1.1', 7500), ('PRE-P2', 7500, 1, NULL, NULL, NULL, NULL),"
             + " ('PRE-P3', 7500, 2, NULL, 'SRV-A', '10.75.1.1', 7501), ('PRE-P4', 7500, 3, NULL, NULL, NULL, NULL), ('PRE-P5', 7500, 1, NULL, NULL, NULL, NULL),"
             + " ('PRE-P6', 7501, 1, NULL, 'SRV-A', '10.75.1.1', 7500), ('PRE-P7', 7500, 1, NULL, NULL, NULL, NULL);"
-            + "INSERT INTO educatrice_puce (personne_id, puce_id) VALUES ('7550', 'PRE-P2'), ('PRE-X', 'PRE-P5');"
+            + "INSERT INTO educatrice_puce (personne_id, puce_id) VALUES ('PRE-ANA', 'PRE-P2'), ('PRE-X', 'PRE-P5');"
             + "INSERT INTO horaire_installation_puce (id, bc_id, horaire_installation_id, puce_id) VALUES (7500, 7500, 7500, 'PRE-P2');");
         string[] Ids(List<PuceRow> l) => l.Select(r => r.Id).Where(i => i.StartsWith("PRE-")).OrderBy(i => i).ToArray();
 
@@ -36,18 +36,18 @@ public class BadgeLoaderTests
         Assert.Equal(new[] { "PRE-P3" }, Ids(TestEnv.Wait<List<PuceRow>>(cb => PuceRow.LoadPuceAccesDispoAsync(Bc, cb))));
         Assert.Equal(new[] { "PRE-P4" }, Ids(TestEnv.Wait<List<PuceRow>>(cb => PuceRow.LoadPuceTableauDispoAsync(Bc, cb))));
         var held = TestEnv.Wait<List<PuceRow>>(cb => PuceRow.LoadAsync(Bc, cb)).OrderBy(r => r.Id).ToList();
-        Assert.Equal(new[] { "PRE-B1", "7550", null, null, null, "7550" }, held.Select(r => r.PersonneId));
+        Assert.Equal(new[] { "PRE-B1", "PRE-ANA", null, null, null, "PRE-ANA" }, held.Select(r => r.PersonneId));
         Assert.Equal("BADGE-1", Assert.Single(TestEnv.Wait<List<PuceRow>>(cb => PuceRow.LoadByIdAsync("PRE-P1", cb))).Code);
         Assert.Equal(new[] { "PRE-P4" }, Ids(TestEnv.Wait<List<PuceRow>>(cb => PuceRow.LoadAllAsync(TypePuce.Tableau, cb))));
         Assert.Equal(7, Ids(TestEnv.Wait<List<PuceRow>>(cb => PuceRow.LoadAllAsync(null, cb))).Length);
         Assert.Equal(new[] { "PRE-P3" }, Ids(TestEnv.Wait<List<PuceRow>>(cb => PuceRow.LoadAccesAsync(Bc, cb))));
         Assert.Equal(new[] { "PRE-P4" }, Ids(TestEnv.Wait<List<PuceRow>>(cb => PuceRow.LoadTableauAsync(Bc, cb))));
-        Assert.Equal(new[] { "PRE-P2" }, Ids(TestEnv.Wait<List<PuceRow>>(cb => PuceRow.LoadEducatriceAsync("7550", cb))));
-        Assert.Equal(new[] { "PRE-P2", "PRE-P7" }, Ids(TestEnv.Wait<List<PuceRow>>(cb => PuceRow.LoadPersonneAsync("7550", cb))));
+        Assert.Equal(new[] { "PRE-P2" }, Ids(TestEnv.Wait<List<PuceRow>>(cb => PuceRow.LoadEducatriceAsync("PRE-ANA", cb))));
+        Assert.Equal(new[] { "PRE-P2", "PRE-P7" }, Ids(TestEnv.Wait<List<PuceRow>>(cb => PuceRow.LoadPersonneAsync("PRE-ANA", cb))));
         Assert.Equal(new[] { "PRE-P1" }, Ids(TestEnv.Wait<List<PuceRow>>(cb => PuceRow.LoadPersonneAsync("PRE-B1", cb))));
         var educatrices = TestEnv.Wait<List<PuceRow>>(cb => PuceRow.LoadEducatricesAsync(Bc, cb));
-        Assert.Equal(new[] { "PRE-P2:7550", "PRE-P5:PRE-X", "PRE-P7:7550" }, educatrices.Select(r => r.Id + ":" + r.PersonneId).OrderBy(s => s));
-        Assert.Equal("PRE-P2", Assert.Single(TestEnv.Wait<List<EducatricePuceRow>>(cb => EducatricePuceRow.LoadAsync("7550", cb))).PuceId);
+        Assert.Equal(new[] { "PRE-P2:PRE-ANA", "PRE-P5:PRE-X", "PRE-P7:PRE-ANA" }, educatrices.Select(r => r.Id + ":" + r.PersonneId).OrderBy(s => s));
+        Assert.Equal("PRE-P2", Assert.Single(TestEnv.Wait<List<EducatricePuceRow>>(cb => EducatricePuceRow.LoadAsync("PRE-ANA", cb))).PuceId);
 
         TestEnv.Wait(done => PuceRow.RemovePuceAsync("PRE-P2", Bc, done));
         Assert.Equal(0L, TestEnv.Scalar("SELECT (SELECT COUNT(*) FROM educatrice_puce WHERE puce_id = 'PRE-P2') + (SELECT COUNT(*) FROM horaire_installation_puce WHERE puce_id = 'PRE-P2')"));
@@ -65,7 +65,7 @@ public class BadgeLoaderTests
     {
         TestEnv.Exec(Clean
             + "INSERT INTO puce (id, bc_id, code) VALUES ('PRE-P1', 7500, 'BADGE-1'), ('PRE-P2', 7500, NULL);"
-            + "INSERT INTO educatrice_puce (personne_id, puce_id) VALUES ('7550', 'PRE-P2');"
+            + "INSERT INTO educatrice_puce (personne_id, puce_id) VALUES ('PRE-ANA', 'PRE-P2');"
             + "INSERT INTO horaire_installation (id, bc_id, installation_id, tableau_id, description, debut, fin, lundi) VALUES (7500, 7500, 7500, 7500, 'Semaine', '2000-01-01 07:00:00', '2000-01-01 18:00:00', 1);"
             + "INSERT INTO horaire_installation_puce (id, bc_id, horaire_installation_id, puce_id) VALUES (7500, 7500, 7500, 'PRE-P1');"
             + "INSERT INTO evenement_acces (id, tableau_id, puce_id, date) VALUES (7500, 7500, 'PRE-P1', '2025-03-03 08:00:00'), (7501, 7500, 'PRE-P1', '2025-03-03 20:00:00'),"
@@ -80,9 +80,9 @@ public class BadgeLoaderTests
         Assert.Equal(("", "PRE-P9"), (page0[1].PersonneNom, page0[1].PuceCode));
         var page1 = TestEnv.Wait<(List<EvenementAccesRow>, int)>(cb => EvenementAccesRow.LoadBCAsync(Bc, D, D, "", -1, -1, 1, 2, (l, c) => cb((l, c)))).Item1;
         Assert.Equal(new[] { 7502, 7500 }, page1.Select(r => r.Id));
-        Assert.Equal(("Tremblay Ana", "7550", "Trottineurs PRE", "PRE-P2"), (page1[0].PersonneNom, page1[0].PersonneId, page1[0].InstallationNom, page1[0].PuceCode));
+        Assert.Equal(("Tremblay Ana", "PRE-ANA", "Trottineurs PRE", "PRE-P2"), (page1[0].PersonneNom, page1[0].PersonneId, page1[0].InstallationNom, page1[0].PuceCode));
         Assert.Equal("Semaine", page1[1].ModeleAcces);
-        var person = TestEnv.Wait<(List<EvenementAccesRow>, int)>(cb => EvenementAccesRow.LoadBCAsync(Bc, D, D, "7550", -1, 2, 0, 10, (l, c) => cb((l, c))));
+        var person = TestEnv.Wait<(List<EvenementAccesRow>, int)>(cb => EvenementAccesRow.LoadBCAsync(Bc, D, D, "PRE-ANA, PRE-X", -1, 2, 0, 10, (l, c) => cb((l, c))));
         Assert.Equal((1, 7502), (person.Item2, Assert.Single(person.Item1).Id));
         var installation = TestEnv.Wait<(List<EvenementAccesRow>, int)>(cb => EvenementAccesRow.LoadBCAsync(Bc, D, D, "", 7500, -1, 0, 10, (l, c) => cb((l, c))));
         Assert.Equal(3, installation.Item2);
@@ -100,7 +100,7 @@ public class BadgeLoaderTests
             + " (7501, 7500, 7500, 7500, 'Soir', 0, 1), (7502, 7500, 7501, 7501, 'Matin', 1, 1), (7503, 7501, 7502, 7502, 'Ailleurs', 1, 1);"
             + "INSERT INTO horaire_installation_puce (id, bc_id, horaire_installation_id, puce_id) VALUES (7500, 7500, 7500, 'PRE-P1'), (7501, 7500, 7502, 'PRE-P1'), (7502, 7500, 7501, 'PRE-P2'), (7503, 7501, 7503, 'PRE-P1');"
             + "INSERT INTO tableau_panne (id, bc_id, tableau_id, description) VALUES (7500, 7500, 7500, 'Hors ligne'), (7501, 7500, 7501, 'Relais');"
-            + "INSERT INTO tableau_personne (personne_id, tableau_id) VALUES ('PRE-B1', 7500), ('7550', 7501);");
+            + "INSERT INTO tableau_personne (personne_id, tableau_id) VALUES ('PRE-B1', 7500), ('PRE-ANA', 7501);");
         int[] Hi(List<HoraireInstallationRow> l) => l.Select(r => r.Id).OrderBy(i => i).ToArray();
         int[] Hip(List<HoraireInstallationPuceRow> l) => l.Select(r => r.Id).OrderBy(i => i).ToArray();
 

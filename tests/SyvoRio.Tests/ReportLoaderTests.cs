@@ -66,7 +66,7 @@ public class ReportLoaderTests
     {
         TestEnv.Exec(People + "DELETE FROM covid_questionnaire WHERE id BETWEEN 7100 AND 7199; DELETE FROM covid_questionnaire_note WHERE covid_questionnaire_id BETWEEN 7100 AND 7199;"
             + "DELETE FROM covid_questionnaire_alerte WHERE id BETWEEN 7100 AND 7199; DELETE FROM covid_questionnaire_question WHERE id LIKE 'DS1-%';"
-            + "INSERT INTO covid_questionnaire (id, bc_id, date, personne_id, symptome, question_3) VALUES (7100, 7100, '2024-03-05 08:00', 'DS1-P2', 0, 0), (7101, 7100, '2024-03-10 17:00', 'DS1-P2', 1, 0), (7102, 7100, '2024-04-01', 'DS1-P2', 0, 1), (7103, 7101, '2024-03-05', 'DS1-P4', 1, 0);"
+            + "INSERT INTO covid_questionnaire (id, bc_id, date, personne_id, symptome, question_3) VALUES (7100, 7100, '2024-03-05 08:00', 'DS1-P2', 0, 0), (7101, 7100, '2024-03-10 17:00', 'DS1-P2', 1, 0), (7102, 7100, '2024-04-01', 'DS1-P2', 0, 1), (7103, 7101, '2024-03-05', 'DS1-P4', 1, 0), (7104, 7100, '2024-03-11', 'DS1-P2', 0, 0);"
             + "INSERT INTO covid_questionnaire_note (covid_questionnaire_id, question_note) VALUES (7101, 'note a'), (7101, 'note b');"
             + "INSERT INTO covid_questionnaire_alerte (id, bc_id, personne_id) VALUES (7100, 7100, 'DS1-P1'), (7101, 7100, 'DS1-P2'), (7102, 7100, 'DS1-P3'), (7103, 7100, 'DS1-P4');"
             + "INSERT INTO covid_questionnaire_question (id, column_title) VALUES ('DS1-Q1', 'Fièvre')");
@@ -76,7 +76,7 @@ public class ReportLoaderTests
         Assert.Equal(new[] { false, true }, march.Select(r => r.NoteVisible));
         Assert.Equal("note b", march[1].Note);
         Assert.Equal(new[] { 7101, 7102 }, TestEnv.Wait<List<CovidQuestionnaireRow>>(cb => CovidQuestionnaireRow.LoadAsync(7100, null, null, true, null, null, cb)).Select(r => r.Id).OrderBy(i => i));
-        Assert.Equal(new[] { 7102 }, TestEnv.Wait<List<CovidQuestionnaireRow>>(cb => CovidQuestionnaireRow.LoadAsync(7100, null, null, false, new DateTime(2024, 3, 11), new DateTime(2024, 4, 2), cb)).Select(r => r.Id));
+        Assert.Equal(new[] { 7102, 7104 }, TestEnv.Wait<List<CovidQuestionnaireRow>>(cb => CovidQuestionnaireRow.LoadAsync(7100, null, null, false, new DateTime(2024, 3, 11), new DateTime(2024, 4, 2), cb)).Select(r => r.Id).OrderBy(i => i));
 
         var alertes = TestEnv.Wait<List<CovidQuestionnaireAlerteRow>>(cb => CovidQuestionnaireAlerteRow.LoadAsync(7100, null, cb)).OrderBy(r => r.Id).ToList();
         Assert.Equal(new[] { "Gagnon Marie|Employé", "Roy Léo|Enfant", "Côté Ève|Autre" }, alertes.Select(r => r.NomPrenom + "|" + r.Type));

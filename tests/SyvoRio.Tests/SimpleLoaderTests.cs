@@ -143,15 +143,15 @@ public class SimpleLoaderTests
     [Fact]
     public void Links_of_a_child_split_into_parents_others_and_family_with_the_persons_joined()
     {
-        TestEnv.Exec("DELETE FROM personne WHERE id LIKE 'SIM-L%'; INSERT INTO personne (id, nom, bc_id, statut) VALUES ('SIM-LC1', 'Enfant', 7830, 208), ('SIM-LM', 'Mère', 7830, 208), ('SIM-LF', 'Père', 7830, 208),"
-            + " ('SIM-LG', 'Grand-mère', 7830, 208), ('SIM-LX', 'Voisin', 7830, 208), ('SIM-LC2', 'Soeur', 7830, 208), ('SIM-LC3', 'Parti', 7830, 220), ('SIM-LC9', 'Autre BC', 7831, 208), ('SIM-LM9', 'Mère 9', 7831, 208);"
+        TestEnv.Exec("DELETE FROM personne WHERE id LIKE 'SIM-L%'; INSERT INTO personne (id, nom, bc_id, statut, personne_type_id) VALUES ('SIM-LC1', 'Enfant', 7830, 208, -1), ('SIM-LM', 'Mère', 7830, 208, 1), ('SIM-LF', 'Père', 7830, 208, 1),"
+            + " ('SIM-LG', 'Grand-mère', 7830, 208, 1), ('SIM-LX', 'Voisin', 7830, 208, 1), ('SIM-LC2', 'Soeur', 7830, 208, -1), ('SIM-LC3', 'Parti', 7830, 220, -1), ('SIM-LC9', 'Autre BC', 7831, 208, -1), ('SIM-LM9', 'Mère 9', 7831, 208, 1);"
             + "DELETE FROM personne_lien WHERE personne_id LIKE 'SIM-L%'; INSERT INTO personne_lien (personne_id, personne_liee_id, type) VALUES ('SIM-LC1', 'SIM-LM', 1), ('SIM-LC1', 'SIM-LF', -106),"
             + " ('SIM-LC1', 'SIM-LG', 5), ('SIM-LC1', 'SIM-LX', NULL), ('SIM-LC2', 'SIM-LC1', 3), ('SIM-LC3', 'SIM-LC1', 3), ('SIM-LC9', 'SIM-LM9', 1);");
 
         string[] Of(Action<string, Action<List<PersonneLien>>> load) => TestEnv.Wait<List<PersonneLien>>(cb => load("SIM-LC1", cb)).Select(l => l.Personne.Id).Order().ToArray();
         Assert.Equal(new[] { "SIM-LF", "SIM-LM" }, Of(PersonneLienRow.LoadParentsOfChildAsync));
         Assert.Equal(new[] { "SIM-LG", "SIM-LX" }, Of(PersonneLienRow.LoadAutresOfChildAsync));
-        Assert.Equal(new[] { "SIM-LC1", "SIM-LC2", "SIM-LF", "SIM-LG", "SIM-LM", "SIM-LX" }, Of(PersonneLienRow.LoadFreresSoeursOfChildAsync));
+        Assert.Equal(new[] { "SIM-LC2" }, Of(PersonneLienRow.LoadFreresSoeursOfChildAsync));
         Assert.Equal(new object[] { "SIM-LF", "SIM-LM" }, Ids<PersonneLienRow>(cb => PersonneLienRow.LoadLinkForBCListAsync(7830, cb), r => r.PersonneLieeId).Order());
     }
 
