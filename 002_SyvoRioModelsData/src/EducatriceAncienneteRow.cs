@@ -359,10 +359,9 @@ namespace SyvoRio.Models.Data
                 TimeSpan t = DateTime.Today.Subtract(dateRef.Value.Date);
                 double DOY = t.TotalDays;
                 int years = 0;
-                for (DateTime d = dateRef.Value.AddYears(1); d <= DateTime.Now.Date; d = d.AddYears(1))
+                for (DateTime p = dateRef.Value, d = p.AddYears(1); d <= DateTime.Now.Date; p = d, d = d.AddYears(1))
                 {
-                    if (DateTime.IsLeapYear(d.Year)) DOY -= 366;
-                    else DOY -= 365;
+                    DOY -= d.Subtract(p).TotalDays;
                     years++;
                 }
                 var anneeDisplay = " an";

@@ -64,6 +64,11 @@ public class EducatorLoaderTests
         Assert.Equal(3L, TestEnv.Scalar("SELECT COUNT(*) FROM educatrice_anciennete WHERE personne_id = 'CON-A1'"));
         Assert.Equal(new[] { "7600:17:2025-03-03", "7601:0:2024-05-01" }, a1.Select(r => r.SyndicatId + ":" + r.HeureAcc.ToString("0.##") + ":" + r.DateAnc?.ToString("yyyy-MM-dd")).OrderBy(s => s));
         Assert.Equal("1 an", EducatriceAncienneteRow.GetAncienneteDateDesc(DateTime.Today.AddYears(-1)));
+        var janvier = new DateTime(2024, 1, 15);
+        int ans = 0;
+        while (janvier.AddYears(ans + 1) <= DateTime.Today) ans++;
+        int jours = (DateTime.Today - janvier.AddYears(ans)).Days;
+        Assert.Equal(ans + (ans > 1 ? " ans" : " an") + (jours > 0 ? " - " + jours + (jours > 1 ? " jours" : " jour") : ""), EducatriceAncienneteRow.GetAncienneteDateDesc(janvier));
 
         var bc = TestEnv.Wait<List<EducatriceAncienneteRow>>(cb => EducatriceAncienneteRow.LoadAsync(7600, new DateTime(2025, 3, 10), cb)).Where(r => r.PersonneId.StartsWith("CON-")).ToList();
         Assert.Equal(new[] { "CON-A1:7600:10", "CON-A1:7601:0", "CON-A2:7600:0", "CON-A2:7601:0" }, bc.Select(r => r.PersonneId + ":" + r.SyndicatId + ":" + r.HeureAcc.ToString("0.##")).OrderBy(s => s));
