@@ -53,6 +53,9 @@ namespace SyvoRio.Helpers
 					else
 					{
 						if (err == "401") throw new NotAuthorizedException();
+						Action g = () => callback(new WebResult<WebReader>(() => { throw new WebException(err); }));
+						if (IsSynchronizedWithDispatcher) Deployment.Current.Dispatcher.BeginInvoke(g);
+						else g();
 					}
 				}, null);
 			}, null);
