@@ -56,8 +56,8 @@ namespace SyvoRio.Models.Data
             {
                 XDocument doc = XDocument.Parse(xml);
 
-                // The query is deferred: elements are converted only when Items is enumerated, so
-                // a missing text element or a bad number fails there, not inside this try block.
+                // The query is converted to a list before it is stored, so a missing text element
+                // or a bad number fails inside this try block.
                 var rows = from data in doc.Descendants("data")
 
                            select new ActiviteRow
@@ -79,7 +79,7 @@ namespace SyvoRio.Models.Data
                            };
 
 
-                fActiviteDataset.Items = rows;
+                fActiviteDataset.Items = rows.ToList();
     
             }
             catch
