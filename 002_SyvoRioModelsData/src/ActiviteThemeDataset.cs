@@ -193,7 +193,7 @@ namespace SyvoRio.Models.Data
             }
             else
             {
-                this.SelectedIndex = 0;
+                this.SelectedIndex = Math.Min(0, this.Count - 1);
             }
         }
 
@@ -213,7 +213,6 @@ namespace SyvoRio.Models.Data
 
         public void DeleteAll(string activite_id, Action<string> e)
         {
-            if ((SelectedIndex >= 0))
             {
                 MySQLDataUpdater mySQLDataUpdater = new MySQLDataUpdater(Session.SessionManager.Id,
                     "delete from activite_theme where activite_id = '" +
@@ -244,9 +243,9 @@ namespace SyvoRio.Models.Data
 
                 str = str1 + 
                     " where (activite_id ='" +
-                        EscapeSql(((ActiviteThemeRow)this.CurrentItem).Activite.ToString()) +
+                        EscapeSql(System.Linq.Enumerable.ElementAt<ActiviteThemeRow>(this.fItems, this.SelectedIndex).Activite.ToString()) +
                     "') and ( theme_id = " +
-                        ((ActiviteThemeRow)this.CurrentItem).Theme.ToString() +
+                        System.Linq.Enumerable.ElementAt<ActiviteThemeRow>(this.fItems, this.SelectedIndex).Theme.ToString() +
                     " )";
                 mySQLDataUpdater = new MySQLDataUpdater(Session.SessionManager.Id, str);
                 mySQLDataUpdater.UploadComplete += this.AddUpdateDeleteComplete;
