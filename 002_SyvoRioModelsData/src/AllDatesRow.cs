@@ -37,6 +37,7 @@ namespace SyvoRio.Models.Data
 
         private object _backup;
         private AllDatesRecord _current;
+        private DateTime _originalDate;
 
         public static string TableName;
         public static string RealTableName;
@@ -135,6 +136,7 @@ namespace SyvoRio.Models.Data
 
                         row.Validate();
                         row.IsDirty = false;
+                        row._originalDate = row._current.Date;
                         list.Add(row);
                     }
                 }
@@ -169,7 +171,7 @@ namespace SyvoRio.Models.Data
                     command.CommandText = "UPDATE " + RealTableName + " SET `date`=" +
                         Extensions.ToSql(_current.Date) + ",`date_end`=" +
                         Extensions.ToSql(_current.DateEnd) + ",`date_start`=" +
-                        Extensions.ToSql(_current.DateStart) + " WHERE `date` = " + Extensions.ToSql(_current.Date);
+                        Extensions.ToSql(_current.DateStart) + " WHERE `date` = " + Extensions.ToSql(_originalDate);
                 command.ExecuteNonQuery(result => 
                 { 
                     result.ReadResult();
@@ -177,6 +179,7 @@ namespace SyvoRio.Models.Data
                     RowState = RowState.Inserted; 
                     IsProcessing = false;
                     IsDirty = false;
+                    _originalDate = _current.Date;
                     if (callback != null) callback();
                 });
             }
