@@ -15,6 +15,7 @@ namespace SyvoRio.Models.Data
     public class AppelRemplacementRow : Row, IEditableObject
     {
         object _backup;
+        bool _backupDirty;
         AppelRemplacementRecord _current;
         public const int FieldCount = 12;
         public const string SelectClause = "SELECT t.appel_raison_id,t.date,t.date_remplacement,t.debut_remplacement,t.fin_remplacement,t.horaire_id,t.id,t.note,t.personne_id,t.personne_rempl_id,t.remplacement_id,t.statut";
@@ -29,6 +30,7 @@ namespace SyvoRio.Models.Data
         public void BeginEdit()
         {
             _backup = _current;
+            _backupDirty = IsDirty;
             OnBeginEdit();
         }
 
@@ -38,7 +40,7 @@ namespace SyvoRio.Models.Data
                 return;
             _current = (AppelRemplacementRecord)_backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupDirty;
             Validate();
             OnNotify(string.Empty);
         }
