@@ -14,6 +14,7 @@ namespace SyvoRio.Models.Data
 
         private object _backup;
 		private BaseRecord _current;
+        private int _originalId;
 
         public static string TableName;
         public static string RealTableName;
@@ -125,6 +126,7 @@ namespace SyvoRio.Models.Data
 
                                               row.Validate();
                                               row.IsDirty = false;
+                                              row._originalId = row._current.Id;
 
                                               list.Add(row);
                                           }
@@ -167,6 +169,7 @@ namespace SyvoRio.Models.Data
                     cmd.ExecuteScalar(result =>
                                           {
                                               Id = Convert.ToInt32(result.ReadResult());
+                                              _originalId = Id;
                                               RowState = RowState.Inserted;
                                               IsProcessing = false;
                                               IsDirty = false;
@@ -184,10 +187,12 @@ namespace SyvoRio.Models.Data
                                       ",`description`=" + _current.Description.ToSql() + 
                                       ",`id`=" + _current.Id.ToSql() + 
                                       ",`statut`=" + _current.Statut.ToSql() + 
-                                " WHERE `id` = " + _current.Id.ToSql();
+                                " WHERE `id` = " + _originalId.ToSql();
+                    int savedId = _current.Id;
                     cmd.ExecuteNonQuery(result => 
                                             {
                                                 result.ReadResult();
+                                                _originalId = savedId;
 
                                                 RowState = RowState.Inserted;
                                                 IsProcessing = false;
