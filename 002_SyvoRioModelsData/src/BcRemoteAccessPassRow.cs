@@ -21,6 +21,7 @@ namespace SyvoRio.Models.Data
 		
         private object _backup;
         private BcRemoteAccessPassRecord _current;
+        private int _originalId;
 
         public static string TableName;
         public static string RealTableName;
@@ -96,7 +97,7 @@ namespace SyvoRio.Models.Data
 					   DateLast = reader.IsDbNull(2) ? (DateTime?)null : reader.GetDateTime(2),
 					   DateNext = reader.IsDbNull(3) ? (DateTime?)null : reader.GetDateTime(3),
 					   Id = reader.GetInt32(4),
-					}};
+					}, _originalId = reader.GetInt32(4) };
 					if (selector != null) selector(reader, data);
 					data.Validate();
 					data.IsDirty = false;
@@ -129,13 +130,14 @@ namespace SyvoRio.Models.Data
 					 + _current.DateNext.ToSql() + "," 
 					 + _current.Id.ToSql() + ");SELECT LAST_INSERT_ID();"
 ;
-				cmd.ExecuteScalar(result => { Id = Convert.ToInt32(result.ReadResult()); RowState = RowState.Inserted; IsProcessing = false; IsDirty = false; if (callback != null) callback(); });
+				cmd.ExecuteScalar(result => { Id = Convert.ToInt32(result.ReadResult()); _originalId = Id; RowState = RowState.Inserted; IsProcessing = false; IsDirty = false; if (callback != null) callback(); });
 			}
 			else
 			{
-				cmd.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() + ",`bc_remote_access_id`=" + _current.BcRemoteAccessId.ToSql() + ",`date_last`=" + _current.DateLast.ToSql() + ",`date_next`=" + _current.DateNext.ToSql() + ",`id`=" + _current.Id.ToSql()  + " WHERE `id` = " + _current.Id.ToSql();
+				var newId = _current.Id;
+				cmd.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() + ",`bc_remote_access_id`=" + _current.BcRemoteAccessId.ToSql() + ",`date_last`=" + _current.DateLast.ToSql() + ",`date_next`=" + _current.DateNext.ToSql() + ",`id`=" + _current.Id.ToSql()  + " WHERE `id` = " + _originalId.ToSql();
 				cmd.ExecuteNonQuery(result => { result.ReadResult(); // rows affected ignored
-				 RowState = RowState.Inserted; IsProcessing = false; IsDirty = false; if (callback != null) callback(); });
+				 _originalId = newId; RowState = RowState.Inserted; IsProcessing = false; IsDirty = false; if (callback != null) callback(); });
 			}
         }
         
