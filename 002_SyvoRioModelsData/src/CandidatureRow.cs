@@ -1209,7 +1209,7 @@ namespace SyvoRio.Models.Data
 		{
 			get
 			{
-				if (_current.Monday)
+				if (_current.Monday && _current.MondayStartTime.HasValue && _current.MondayEndTime.HasValue)
 					return _current.MondayStartTime.Value.ToString("HH:mm") + "-" + _current.MondayEndTime.Value.ToString("HH:mm");
 				else
 					return "";
@@ -1219,7 +1219,7 @@ namespace SyvoRio.Models.Data
 		{
 			get
 			{
-				if (_current.Tuesday)
+				if (_current.Tuesday && _current.TuesdayStartTime.HasValue && _current.TuesdayEndTime.HasValue)
 					return _current.TuesdayStartTime.Value.ToString("HH:mm") + "-" + _current.TuesdayEndTime.Value.ToString("HH:mm");
 				else
 					return "";
@@ -1229,7 +1229,7 @@ namespace SyvoRio.Models.Data
 		{
 			get
 			{
-				if (_current.Wednesday)
+				if (_current.Wednesday && _current.WednesdayStartTime.HasValue && _current.WednesdayEndTime.HasValue)
 					return _current.WednesdayStartTime.Value.ToString("HH:mm") + "-" + _current.WednesdayEndTime.Value.ToString("HH:mm");
 				else
 					return "";
@@ -1239,7 +1239,7 @@ namespace SyvoRio.Models.Data
 		{
 			get
 			{
-				if (_current.Thursday)
+				if (_current.Thursday && _current.ThursdayStartTime.HasValue && _current.ThursdayEndTime.HasValue)
 					return _current.ThursdayStartTime.Value.ToString("HH:mm") + "-" + _current.ThursdayEndTime.Value.ToString("HH:mm");
 				else
 					return "";
@@ -1249,7 +1249,7 @@ namespace SyvoRio.Models.Data
 		{
 			get
 			{
-				if (_current.Friday)
+				if (_current.Friday && _current.FridayStartTime.HasValue && _current.FridayEndTime.HasValue)
 					return _current.FridayStartTime.Value.ToString("HH:mm") + "-" + _current.FridayEndTime.Value.ToString("HH:mm");
 				else
 					return "";
@@ -1259,7 +1259,7 @@ namespace SyvoRio.Models.Data
 		{
 			get
 			{
-				if (_current.Saturday)
+				if (_current.Saturday && _current.SaturdayStartTime.HasValue && _current.SaturdayEndTime.HasValue)
 					return _current.SaturdayStartTime.Value.ToString("HH:mm") + "-" + _current.SaturdayEndTime.Value.ToString("HH:mm");
 				else
 					return "";
@@ -1269,7 +1269,7 @@ namespace SyvoRio.Models.Data
 		{
 			get
 			{
-				if (_current.Sunday)
+				if (_current.Sunday && _current.SundayStartTime.HasValue && _current.SundayEndTime.HasValue)
 					return _current.SundayStartTime.Value.ToString("HH:mm") + "-" + _current.SundayEndTime.Value.ToString("HH:mm");
 				else
 					return "";
