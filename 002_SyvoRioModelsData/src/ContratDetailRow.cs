@@ -41,10 +41,12 @@ namespace SyvoRio.Models.Data
 
 		private object _backup;
 		private ContratDetailRecord _current;
+		private bool _backupIsDirty;
 
 		public void BeginEdit()
 		{
 			_backup = _current;
+			_backupIsDirty = IsDirty;
 			OnBeginEdit();
 		}
 
@@ -53,7 +55,7 @@ namespace SyvoRio.Models.Data
 			if (_backup == null) return;
 			_current = (ContratDetailRecord)_backup;
 			_backup = null;
-			IsDirty = false;
+			IsDirty = _backupIsDirty;
 			Validate();
 			OnNotify("");
 		}
