@@ -27,6 +27,8 @@ namespace SyvoRio.Models.Data
 
         object _backup;
 
+        bool _backupIsDirty;
+
         ContratDetailSemaineRecord _current;
 
         [Display(AutoGenerateField = false)]
@@ -268,6 +270,7 @@ namespace SyvoRio.Models.Data
         public void BeginEdit()
         {
             _backup = _current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
 
@@ -276,7 +279,7 @@ namespace SyvoRio.Models.Data
             if (_backup == null) return;
             _current = (ContratDetailSemaineRecord)_backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             OnNotify("");
         }
