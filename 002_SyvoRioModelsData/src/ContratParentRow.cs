@@ -30,6 +30,8 @@ namespace SyvoRio.Models.Data
         public static string RealTableName = "contrat_parent";
 
         private ContratParentRecord _current;
+
+        private ContratParentRecord _original;
  
         [Display(AutoGenerateField = false)]
         public int ContratId
@@ -198,6 +200,7 @@ namespace SyvoRio.Models.Data
                         if (selector != null) selector(reader, rowAdded);
                         rowAdded.Validate();
                         rowAdded.IsDirty = false;
+                        rowAdded._original = rowAdded._current;
                         list.Add(rowAdded);
                     }
                 }
@@ -226,6 +229,7 @@ namespace SyvoRio.Models.Data
             }
             IsProcessing = true;
             var cmd = new WebCommand();
+            var saved = _current;
             if (RowState == RowState.Detached)
             {
                 cmd.CommandText = "INSERT INTO " + RealTableName + " (`contrat_id`,`pct`,`personne_id`) VALUES ("
@@ -234,12 +238,13 @@ namespace SyvoRio.Models.Data
             }
             else
             {
-            cmd.CommandText = "UPDATE " + RealTableName + " SET `contrat_id`=" + _current.ContratId.ToSql() + ",`pct`=" + _current.Pct.ToSql() + ",`personne_id`=" + _current.PersonneId.ToSql() + " WHERE `contrat_id` = " + _current.ContratId.ToSql() + " AND `personne_id` = " + _current.PersonneId.ToSql();
+            cmd.CommandText = "UPDATE " + RealTableName + " SET `contrat_id`=" + _current.ContratId.ToSql() + ",`pct`=" + _current.Pct.ToSql() + ",`personne_id`=" + _current.PersonneId.ToSql() + " WHERE `contrat_id` = " + _original.ContratId.ToSql() + " AND `personne_id` = " + _original.PersonneId.ToSql();
             }
             cmd.ExecuteNonQuery(result =>
             {
                 result.ReadResult();
                 RowState = RowState.Inserted;
+                _original = saved;
                 IsProcessing = false;
 				IsDirty = false;
                 if (callback != null)
