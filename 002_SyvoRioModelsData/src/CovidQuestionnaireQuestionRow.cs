@@ -18,6 +18,7 @@ namespace SyvoRio.Models.Data
     {
         private object _backup;
         private CovidQuestionnaireQuestionRecord _current;
+        private String _originalId;
 
         public const Int32 FieldCount = 6;
 
@@ -126,6 +127,7 @@ namespace SyvoRio.Models.Data
                             CovidQuestionnaireQuestionRow row = new CovidQuestionnaireQuestionRow
                                 {
                                     RowState = RowState.Inserted,
+                                    _originalId = webReader.GetString(1),
                                     _current = new CovidQuestionnaireQuestionRecord
                                         {
                                             ColumnTitle = webReader.IsDbNull(0) ? null : webReader.GetString(0),
@@ -163,6 +165,7 @@ namespace SyvoRio.Models.Data
                 return;
             }
             IsProcessing = true;
+            String savedId = _current.Id;
             WebCommand webCommand = new WebCommand();
             if (RowState == RowState.Detached)
             {
@@ -181,12 +184,13 @@ namespace SyvoRio.Models.Data
                                   _current.QuestionEmployeEn.ToSql(), ",`question_employe_fr`=",
                                   _current.QuestionEmployeFr.ToSql(), ",`question_parent_en`=",
                                   _current.QuestionParentEn.ToSql(), ",`question_parent_fr`=",
-                                  _current.QuestionParentFr.ToSql(), " WHERE `id` = ", _current.Id.ToSql());
+                                  _current.QuestionParentFr.ToSql(), " WHERE `id` = ", (_originalId ?? _current.Id).ToSql());
             }
             webCommand.ExecuteNonQuery(delegate(WebResult<int> result)
                 {
                     result.ReadResult();
                     RowState = RowState.Inserted;
+                    _originalId = savedId;
                     IsProcessing = false;
                     IsDirty = false;
                     if (callback != null)
