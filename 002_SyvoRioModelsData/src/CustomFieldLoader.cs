@@ -63,6 +63,7 @@ namespace SyvoRio.Models.Data
             }
             catch
             {
+                fList = new List<CustomField>();
             }
             if (fDataLoaded != null)
                 fDataLoaded(fList);
