@@ -184,7 +184,7 @@ namespace SyvoRio.Models.Data
 
         void Select_UploadComplete(List<CustomFieldValue> list)
         {
-            if (list.Count == 1)
+            if (list != null && list.Count == 1)
             {
                 CopyRow(list[0], this);
             }
