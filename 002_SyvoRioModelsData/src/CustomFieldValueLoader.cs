@@ -85,6 +85,7 @@ namespace SyvoRio.Models.Data
             }
             catch
             {
+                fList = new List<CustomFieldValue>();
             }
             if (fDataLoaded != null)
                 fDataLoaded(fList);
