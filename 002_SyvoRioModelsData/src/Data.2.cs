@@ -37,6 +37,7 @@ namespace SyvoRio.Models.Data
 		
 		private object _backup;
 		private PresenceFtHoraireRecord _current;
+		private PresenceFtHoraireRecord _original;
 		
 		/// 
 		/// Creates a copy of the row and persists the copy in the backup field.
@@ -173,6 +174,7 @@ namespace SyvoRio.Models.Data
 							}
 						};
 
+						row._original = row._current;
 						// The selector may read extra columns through property setters, which set
 						// IsDirty. The flag is cleared afterwards so freshly loaded rows start
 						// clean.
@@ -207,6 +209,7 @@ namespace SyvoRio.Models.Data
 			}
 			IsProcessing = true;
 			var command = new WebCommand();
+			var saved = _current;
 			// Only a Detached row, one created in code and never saved, is inserted.
 			if (RowState == RowState.Detached)
 			{
@@ -220,7 +223,7 @@ namespace SyvoRio.Models.Data
 				command.CommandText = "UPDATE " + RealTableName + " SET " +
 				"`horaire_id`=" + _current.HoraireId.ToSql() + "," +
 				"`presence_ft_id`=" + _current.PresenceFtId.ToSql() +
-				" WHERE `horaire_id` = " + _current.HoraireId.ToSql() + " AND `presence_ft_id` = " + _current.PresenceFtId.ToSql();
+				" WHERE `horaire_id` = " + _original.HoraireId.ToSql() + " AND `presence_ft_id` = " + _original.PresenceFtId.ToSql();
 			}
 
 			command.ExecuteNonQuery(result =>
@@ -229,6 +232,7 @@ namespace SyvoRio.Models.Data
 				// After a successful insert the row counts as stored, so the next save becomes an
 				// UPDATE.
 				RowState = RowState.Inserted;
+				_original = saved;
 				IsProcessing = false;
 				IsDirty = false;
 				if (callback != null) callback();
@@ -347,6 +351,8 @@ namespace SyvoRio.Models.Data
 		
 		private object _backup;
 		private PresenceFtPresenceHistoRecord _current;
+		private PresenceFtPresenceHistoRecord _original;
+		private bool _backupIsDirty;
 		
 		/// 
 		/// Creates a copy of the row and persists the copy in the backup field.
@@ -354,6 +360,7 @@ namespace SyvoRio.Models.Data
 		public void BeginEdit()
 		{
 			_backup = _current;
+			_backupIsDirty = IsDirty;
 			OnBeginEdit();
 		}
 
@@ -368,7 +375,7 @@ namespace SyvoRio.Models.Data
 			if (_backup == null) return;
 			_current = (PresenceFtPresenceHistoRecord)_backup;
 			_backup = null;
-			IsDirty = false;
+			IsDirty = _backupIsDirty;
 			Validate();
 			OnNotify(String.Empty);
 		}
@@ -473,6 +480,7 @@ namespace SyvoRio.Models.Data
 							}
 						};
 
+						row._original = row._current;
 						if (selector != null) selector(reader, row);
 						row.Validate();
 						// This runs after the selector, whose property setters may have set
@@ -505,6 +513,7 @@ namespace SyvoRio.Models.Data
 			}
 			IsProcessing = true;
 			var command = new WebCommand();
+			var saved = _current;
 			if (RowState == RowState.Detached)
 			{
 				command.CommandText = "INSERT INTO " + RealTableName + " (`presence_ft_id`,`presence_histo_id`) VALUES (" +
@@ -517,7 +526,7 @@ namespace SyvoRio.Models.Data
 				command.CommandText = "UPDATE " + RealTableName + " SET " +
 				"`presence_ft_id`=" + _current.PresenceFtId.ToSql() + "," +
 				"`presence_histo_id`=" + _current.PresenceHistoId.ToSql() +
-				" WHERE `presence_ft_id` = " + _current.PresenceFtId.ToSql() + " AND `presence_histo_id` = " + _current.PresenceHistoId.ToSql();
+				" WHERE `presence_ft_id` = " + _original.PresenceFtId.ToSql() + " AND `presence_histo_id` = " + _original.PresenceHistoId.ToSql();
 			}
 
 			command.ExecuteNonQuery(result =>
@@ -526,6 +535,7 @@ namespace SyvoRio.Models.Data
 				// After a successful insert or update, the row counts as stored, so the next save
 				// updates it.
 				RowState = RowState.Inserted;
+				_original = saved;
 				IsProcessing = false;
 				IsDirty = false;
 				if (callback != null) callback();
