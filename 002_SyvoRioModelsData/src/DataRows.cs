@@ -30,6 +30,7 @@ namespace SyvoRio.Models.Data {
 			Validate();
 		}
 		private PersonneDocumentRecord _current;
+		private PersonneDocumentRecord _original;
 		private Object _backup;
 		#region IEditableObject
 		public void BeginEdit() {
@@ -84,6 +85,7 @@ namespace SyvoRio.Models.Data {
 						if (s != null) s(reader, row);
 						row.Validate();
 						row.IsDirty = false;
+						row._original = row._current;
 						list.Add(row);
 					}
 					Deployment.Current.Dispatcher.BeginInvoke(() => callback(list));
@@ -102,9 +104,11 @@ namespace SyvoRio.Models.Data {
 				if (RowState == RowState.Detached)
 					command.CommandText = @"INSERT INTO " + RealTableName + @" (`document_id`,`personne_id`,`visibility`) VALUES (" + _current.DocumentId.ToSql() + @","+ _current.PersonneId.ToSql() + @","+ _current.Visibility.ToSql() + @")";
 				else 
-					command.CommandText = @"UPDATE " + RealTableName + @" SET `document_id`=" + _current.DocumentId.ToSql() + @",`personne_id`=" + _current.PersonneId.ToSql() + @",`visibility`=" + _current.Visibility.ToSql() + @" WHERE `document_id` = " + _current.DocumentId.ToSql() + @" AND `personne_id` = " + _current.PersonneId.ToSql();
+					command.CommandText = @"UPDATE " + RealTableName + @" SET `document_id`=" + _current.DocumentId.ToSql() + @",`personne_id`=" + _current.PersonneId.ToSql() + @",`visibility`=" + _current.Visibility.ToSql() + @" WHERE `document_id` = " + _original.DocumentId.ToSql() + @" AND `personne_id` = " + _original.PersonneId.ToSql();
+				var saved = _current;
 				command.ExecuteNonQuery(result => {
 					result.ReadResult();
+					_original = saved;
 					RowState = RowState.Inserted;
 					IsProcessing = false;
 					IsDirty = false;
@@ -201,6 +205,7 @@ namespace SyvoRio.Models.Data {
 			Validate();
 		}
 		private PersonneLangueRecord _current;
+		private PersonneLangueRecord _original;
 		private Object _backup;
 		#region IEditableObject
 		public void BeginEdit() {
@@ -255,6 +260,7 @@ namespace SyvoRio.Models.Data {
 						if (s != null) s(reader, row);
 						row.Validate();
 						row.IsDirty = false;
+						row._original = row._current;
 						list.Add(row);
 					}
 					Deployment.Current.Dispatcher.BeginInvoke(() => callback(list));
@@ -273,9 +279,11 @@ namespace SyvoRio.Models.Data {
 				if (RowState == RowState.Detached)
 					command.CommandText = @"INSERT INTO " + RealTableName + @" (`langue_id`,`personne_id`,`principal`) VALUES (" + _current.LangueId.ToSql() + @","+ _current.PersonneId.ToSql() + @","+ _current.Principal.ToSql() + @")";
 				else 
-					command.CommandText = @"UPDATE " + RealTableName + @" SET `langue_id`=" + _current.LangueId.ToSql() + @",`personne_id`=" + _current.PersonneId.ToSql() + @",`principal`=" + _current.Principal.ToSql() + @" WHERE `langue_id` = " + _current.LangueId.ToSql() + @" AND `personne_id` = " + _current.PersonneId.ToSql();
+					command.CommandText = @"UPDATE " + RealTableName + @" SET `langue_id`=" + _current.LangueId.ToSql() + @",`personne_id`=" + _current.PersonneId.ToSql() + @",`principal`=" + _current.Principal.ToSql() + @" WHERE `langue_id` = " + _original.LangueId.ToSql() + @" AND `personne_id` = " + _original.PersonneId.ToSql();
+				var saved = _current;
 				command.ExecuteNonQuery(result => {
 					result.ReadResult();
+					_original = saved;
 					RowState = RowState.Inserted;
 					IsProcessing = false;
 					IsDirty = false;
