@@ -37,7 +37,7 @@ namespace SyvoRio.Models.Data {
 					Nom = ((string)data.Element("nom")).Trim(),
 					Email = ((string)data.Element("email_id")).Trim(),
 					Personne = (string)data.Element("personne_id")
-				});
+				}).ToList();
 
 				fDestinataireDataset.Items = rows;
 
