@@ -16,6 +16,7 @@ namespace SyvoRio.Models.Data
         public const int FieldCount = 31;
         public const string SelectClause = "SELECT t.bc_id,t.debut,t.dimanche,t.fin,t.heure_debut,t.heure_debut_dim,t.heure_debut_jeu,t.heure_debut_lun,t.heure_debut_mar,t.heure_debut_mer,t.heure_debut_sam,t.heure_debut_ven,t.heure_fin,t.heure_fin_dim,t.heure_fin_jeu,t.heure_fin_lun,t.heure_fin_mar,t.heure_fin_mer,t.heure_fin_sam,t.heure_fin_ven,t.id,t.import_key,t.jeudi,t.lundi,t.mardi,t.mercredi,t.note,t.personne_id,t.raison_dispo_id,t.samedi,t.vendredi";
         private object _backup;
+        private bool _backupIsDirty;
         private DispoLongTermeRecord _current;
 
         public static string TableName;
@@ -37,6 +38,7 @@ namespace SyvoRio.Models.Data
         public void BeginEdit()
         {
             _backup = _current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
         
@@ -46,7 +48,7 @@ namespace SyvoRio.Models.Data
             {
                 _current = (DispoLongTermeRecord)_backup;
                 _backup = null;
-                IsDirty = false;
+                IsDirty = _backupIsDirty;
                 Validate();
                 OnNotify("");
             }
