@@ -383,8 +383,8 @@ namespace SyvoRio.Models.Data {
 			try {
 				XDocument xmlSource = XDocument.Parse(xml);
 				List<DocumentRow> list = new List<DocumentRow>();
-				fList = new List<DocumentRow>();
-				IEnumerable<DocumentRow> rows = xmlSource.Descendants("data").Select(data => new DocumentRow(fList) {
+				List<DocumentRow> loaded = new List<DocumentRow>();
+				IEnumerable<DocumentRow> rows = xmlSource.Descendants("data").Select(data => new DocumentRow(loaded) {
 					FileName = ((string)data.Element("file_name")).Trim(),
 					Size = ((string)data.Element("size")).Trim(),
 					Type = ((string)data.Element("type")).Trim(),
@@ -401,10 +401,13 @@ namespace SyvoRio.Models.Data {
 				list = rows.ToList<DocumentRow>();
 				foreach (DocumentRow row in list) {
 					row.Modified = false;
-					fList.Add(row);
+					loaded.Add(row);
 				}
-
-			} catch { }
+				fList = loaded;
+			} catch (Exception ex) {
+				System.Diagnostics.Debug.WriteLine(ex);
+				fList = new List<DocumentRow>();
+			}
 			if (fDataLoaded != null)
 				fDataLoaded(fList);
 
