@@ -18,6 +18,8 @@ namespace SyvoRio.Models.Data
 
     private DocumentationTexteRecord _current;
 
+    private string _originalDocumentationId;
+
     public static string TableName;
 
     public static string RealTableName;
@@ -116,6 +118,7 @@ namespace SyvoRio.Models.Data
               action(webReader, documentationTexteRow);
             documentationTexteRow.Validate();
             documentationTexteRow.IsDirty = false;
+            documentationTexteRow._originalDocumentationId = documentationTexteRow._current.DocumentationId;
             list.Add(documentationTexteRow);
           }
         }
@@ -142,9 +145,11 @@ namespace SyvoRio.Models.Data
       else
       {
         this.IsProcessing = true;
-        new WebCommand() { CommandText = (this.RowState != RowState.Detached ? "UPDATE " + DocumentationTexteRow.RealTableName + " SET `documentation_id`=" + (object) this._current.DocumentationId.ToSql() + ",`texte`=" + (object) this._current.Texte.ToSql() + " WHERE `documentation_id` = " + (object) this._current.DocumentationId.ToSql() : "INSERT INTO " + DocumentationTexteRow.RealTableName + " (`documentation_id`,`texte`) VALUES (" + (object) this._current.DocumentationId.ToSql() + "," + (object) this._current.Texte.ToSql() + ")") }.ExecuteNonQuery((Action<WebResult<int>>) (result =>
+        string savedDocumentationId = this._current.DocumentationId;
+        new WebCommand() { CommandText = (this.RowState != RowState.Detached ? "UPDATE " + DocumentationTexteRow.RealTableName + " SET `documentation_id`=" + (object) this._current.DocumentationId.ToSql() + ",`texte`=" + (object) this._current.Texte.ToSql() + " WHERE `documentation_id` = " + (object) (this._originalDocumentationId ?? this._current.DocumentationId).ToSql() : "INSERT INTO " + DocumentationTexteRow.RealTableName + " (`documentation_id`,`texte`) VALUES (" + (object) this._current.DocumentationId.ToSql() + "," + (object) this._current.Texte.ToSql() + ")") }.ExecuteNonQuery((Action<WebResult<int>>) (result =>
         {
           result.ReadResult();
+          this._originalDocumentationId = savedDocumentationId;
           this.RowState = RowState.Inserted;
           this.IsProcessing = false;
           this.IsDirty = false;
