@@ -29,6 +29,7 @@ namespace SyvoRio.Models.Data
             }
             catch
             {
+                if (fDataLoaded != null) fDataLoaded();
             }
         }
 
@@ -39,8 +40,8 @@ namespace SyvoRio.Models.Data
             try
             {
                 XDocument doc = XDocument.Parse(xml);
-                // The query is deferred, so the casts and Trim calls run when Items is enumerated,
-                // outside this try. A missing id, domaine or type element then throws.
+                // The query is materialized here, so the casts and Trim calls run inside this try.
+                // A missing id, domaine or type element then throws here.
                 var data = from item in doc.Descendants("data")
                            select new DomaineValeurOldRow()
                            {
@@ -50,7 +51,7 @@ namespace SyvoRio.Models.Data
                                Type = (int)item.Element("type"),
                                Description = item.Element("description").Value.Trim(),
                            };
-                fDomaineValeurDataset.Items = data;
+                fDomaineValeurDataset.Items = data.ToList();
             }
             catch
             {
