@@ -46,6 +46,10 @@ namespace SyvoRio.Models.Data
 		/// Current values of the record.
 		/// </summary>
 		private EducatriceDiplomeRecord _current;
+		/// <summary>
+		/// Values of the record as last loaded or saved.
+		/// </summary>
+		private EducatriceDiplomeRecord _original;
 		public void BeginEdit()
 		{
 			_backup = _current;
@@ -136,6 +140,7 @@ namespace SyvoRio.Models.Data
 			                  				          	};
 			                  				if (selector != null) selector(reader, row);
 			                  				row.Validate();
+			                  				row._original = row._current;
 			                  				row.IsDirty = false;
 			                  				list.Add(row);
 			                  			}
@@ -166,15 +171,17 @@ namespace SyvoRio.Models.Data
 			}
 			IsProcessing = true;
 			var cmd = new WebCommand();
+			var saved = _current;
 			if (RowState == RowState.Detached)
 				cmd.CommandText = ("INSERT INTO " + RealTableName + " (`date`,`diplome_id`,`personne_id`,`statut`) VALUES (" +     _current.Date.ToSql() + "," +     _current.DiplomeId.ToSql() + "," +     _current.PersonneId.ToSql() + "," +     _current.Statut.ToSql() + ")");
 			else
 		
 				cmd.CommandText = ("UPDATE " + RealTableName + " SET `date`=" +_current.Date.ToSql() +",`diplome_id`=" +_current.DiplomeId.ToSql() +",`personne_id`=" +_current.PersonneId.ToSql() +",`statut`=" +_current.Statut.ToSql() +
-								   " WHERE `diplome_id` = " + _current.DiplomeId.ToSql() + " AND `personne_id` = " + _current.PersonneId.ToSql());
+								   " WHERE `diplome_id` = " + _original.DiplomeId.ToSql() + " AND `personne_id` = " + _original.PersonneId.ToSql());
 			cmd.ExecuteNonQuery(delegate(WebResult<int> result){ 
 				result.ReadResult();
 				RowState = SyvoRio.Models.Data.RowState.Inserted;
+				_original = saved;
 				IsProcessing = false;
 				IsDirty = false;
 				if(callback != null) callback();
