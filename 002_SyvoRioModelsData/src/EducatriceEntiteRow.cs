@@ -46,6 +46,10 @@ namespace SyvoRio.Models.Data
 		/// Current values of the record.
 		/// </summary>
 		private EducatriceEntiteRecord _current;
+		/// <summary>
+		/// Values of the record as last loaded from or saved to the database.
+		/// </summary>
+		private EducatriceEntiteRecord _original;
 		public void BeginEdit()
 		{
 			_backup = _current;
@@ -136,6 +140,7 @@ namespace SyvoRio.Models.Data
 			                  				if (selector != null) selector(reader, row);
 			                  				row.Validate();
 			                  				row.IsDirty = false;
+			                  				row._original = row._current;
 			                  				list.Add(row);
 			                  			}
 			                  		}
@@ -170,10 +175,12 @@ namespace SyvoRio.Models.Data
 			else
 		
 				cmd.CommandText = ("UPDATE " + RealTableName + " SET `entite_id`=" +_current.EntiteId.ToSql() +",`import_key`=" +_current.ImportKey.ToSql() +",`personne_id`=" +_current.PersonneId.ToSql() +
-								   " WHERE `entite_id` = " + _current.EntiteId.ToSql() + " AND `personne_id` = " + _current.PersonneId.ToSql());
+								   " WHERE `entite_id` = " + _original.EntiteId.ToSql() + " AND `personne_id` = " + _original.PersonneId.ToSql());
+			var saved = _current;
 			cmd.ExecuteNonQuery(delegate(WebResult<int> result){ 
 				result.ReadResult();
 				RowState = SyvoRio.Models.Data.RowState.Inserted;
+				_original = saved;
 				IsProcessing = false;
 				IsDirty = false;
 				if(callback != null) callback();
