@@ -32,6 +32,9 @@ namespace SyvoRio.Models.Data
 
         EducatriceFonctionRecord _current;
 
+        /// <summary> Holds the values of the row as last read from or written to the database. </summary>
+        EducatriceFonctionRecord _original;
+
         ///<summary> Constructs a new instance and validates itself.</summary>
         public EducatriceFonctionRow()
         {
@@ -147,6 +150,7 @@ namespace SyvoRio.Models.Data
 
                         row.Validate();
                         row.IsDirty = false;
+                        row._original = row._current;
                         list.Add(row);
                     }
                 }
@@ -184,11 +188,13 @@ namespace SyvoRio.Models.Data
     _current.DateEvaluation.ToSql() + "," + _current.DernierChangementEchelon.ToSql() + "," + _current.Echelon.ToSql() + "," + _current.FonctionId.ToSql() + "," + _current.HeureExperience.ToSql() + "," + _current.Mapaq.ToSql() + "," + _current.PersonneId.ToSql() + "," + _current.ProbationComplete.ToSql() + "," + _current.Qualifie.ToSql() + "," + _current.Rappel.ToSql() + "," + _current.StatutEmploiId.ToSql() + "," + _current.TauxFacturationId.ToSql() + "," + _current.TauxHoraire.ToSql() + ")";
 
                 } else {
-                    command.CommandText = "UPDATE " + RealTableName + " SET `date_evaluation`=" + _current.DateEvaluation.ToSql() + ",`dernier_changement_echelon`=" + _current.DernierChangementEchelon.ToSql() + ",`echelon`=" + _current.Echelon.ToSql() + ",`fonction_id`=" + _current.FonctionId.ToSql() + ",`heure_experience`=" + _current.HeureExperience.ToSql() + ",`mapaq`=" + _current.Mapaq.ToSql() + ",`personne_id`=" + _current.PersonneId.ToSql() + ",`probation_complete`=" + _current.ProbationComplete.ToSql() + ",`qualifie`=" + _current.Qualifie.ToSql() + ",`rappel`=" + _current.Rappel.ToSql() + ",`statut_emploi_id`=" + _current.StatutEmploiId.ToSql() + ",`taux_facturation_id`=" + _current.TauxFacturationId.ToSql() + ",`taux_horaire`=" + _current.TauxHoraire.ToSql() + " WHERE `fonction_id` = " + _current.FonctionId.ToSql() + " AND `personne_id` = " + _current.PersonneId.ToSql();
+                    command.CommandText = "UPDATE " + RealTableName + " SET `date_evaluation`=" + _current.DateEvaluation.ToSql() + ",`dernier_changement_echelon`=" + _current.DernierChangementEchelon.ToSql() + ",`echelon`=" + _current.Echelon.ToSql() + ",`fonction_id`=" + _current.FonctionId.ToSql() + ",`heure_experience`=" + _current.HeureExperience.ToSql() + ",`mapaq`=" + _current.Mapaq.ToSql() + ",`personne_id`=" + _current.PersonneId.ToSql() + ",`probation_complete`=" + _current.ProbationComplete.ToSql() + ",`qualifie`=" + _current.Qualifie.ToSql() + ",`rappel`=" + _current.Rappel.ToSql() + ",`statut_emploi_id`=" + _current.StatutEmploiId.ToSql() + ",`taux_facturation_id`=" + _current.TauxFacturationId.ToSql() + ",`taux_horaire`=" + _current.TauxHoraire.ToSql() + " WHERE `fonction_id` = " + _original.FonctionId.ToSql() + " AND `personne_id` = " + _original.PersonneId.ToSql();
                 }
+                var saved = _current;
                 command.ExecuteNonQuery(result => {
                     result.ReadResult();
 
+                    _original = saved;
                     RowState = RowState.Inserted;
                     IsProcessing = false;
                     IsDirty = false;
