@@ -21,6 +21,8 @@ namespace SyvoRio.Models.Data
 
 		private object _backup;
 
+		private EducatriceGroupeAgeRecord _original;
+
 		public static string TableName;
 
 		public static string RealTableName;
@@ -123,6 +125,7 @@ namespace SyvoRio.Models.Data
 							selector(reader, row);
 						row.Validate();
 						row.IsDirty = false;
+						row._original = row._current;
 						list.Add(row);
 					}
 				}
@@ -152,16 +155,18 @@ namespace SyvoRio.Models.Data
 			this.IsProcessing = true;
             
 			WebCommand cmd = new WebCommand();
+			EducatriceGroupeAgeRecord saved = _current;
 
 			if (this.RowState == RowState.Detached)
 				cmd.CommandText = @"INSERT INTO " + RealTableName + @" (`groupe_age_id`,`personne_id`) VALUES (" + _current.GroupeAgeId.ToSql() + @"," + _current.PersonneId.ToSql() + @")";
 			else
-				cmd.CommandText = @"UPDATE " + RealTableName + @" SET `groupe_age_id`=" + _current.GroupeAgeId.ToSql() + @",`personne_id`=" + _current.PersonneId.ToSql() + @" WHERE `groupe_age_id` = " + _current.GroupeAgeId.ToSql() + @" AND `personne_id` = " + _current.PersonneId.ToSql() + @"";
+				cmd.CommandText = @"UPDATE " + RealTableName + @" SET `groupe_age_id`=" + _current.GroupeAgeId.ToSql() + @",`personne_id`=" + _current.PersonneId.ToSql() + @" WHERE `groupe_age_id` = " + _original.GroupeAgeId.ToSql() + @" AND `personne_id` = " + _original.PersonneId.ToSql() + @"";
 			
 			cmd.ExecuteNonQuery(result =>
 			{
 				result.ReadResult();
 				this.RowState = RowState.Inserted;
+				this._original = saved;
 
 				this.IsProcessing = false;
 				this.IsDirty = false;
