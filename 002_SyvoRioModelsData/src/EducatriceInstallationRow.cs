@@ -19,6 +19,8 @@ namespace SyvoRio.Models.Data
 
 		private EducatriceInstallationRecord _current;
 
+		private EducatriceInstallationRecord _original;
+
 		private object _backup;
 
 		public static string TableName;
@@ -122,6 +124,7 @@ namespace SyvoRio.Models.Data
 						};
 						if (selector != null)
 							selector(reader, row);
+						row._original = row._current;
 						row.Validate();
 						row.IsDirty = false;
 						list.Add(row);
@@ -152,17 +155,19 @@ namespace SyvoRio.Models.Data
             
 			this.IsProcessing = true;
             
+			EducatriceInstallationRecord saved = _current;
 			WebCommand cmd = new WebCommand();
 
 			if (this.RowState == RowState.Detached)
 				cmd.CommandText = @"INSERT INTO " + RealTableName + @" (`demande_conge`,`installation_id`,`personne_id`) VALUES (" + _current.DemandeConge.ToSql() + @"," + _current.InstallationId.ToSql() + @"," + _current.PersonneId.ToSql() + @")";
 			else
-				cmd.CommandText = @"UPDATE " + RealTableName + @" SET `demande_conge`=" + _current.DemandeConge.ToSql() + @",`installation_id`=" + _current.InstallationId.ToSql() + @",`personne_id`=" + _current.PersonneId.ToSql() + @" WHERE `installation_id` = " + _current.InstallationId.ToSql() + @" AND `personne_id` = " + _current.PersonneId.ToSql() + @"";
+				cmd.CommandText = @"UPDATE " + RealTableName + @" SET `demande_conge`=" + _current.DemandeConge.ToSql() + @",`installation_id`=" + _current.InstallationId.ToSql() + @",`personne_id`=" + _current.PersonneId.ToSql() + @" WHERE `installation_id` = " + _original.InstallationId.ToSql() + @" AND `personne_id` = " + _original.PersonneId.ToSql() + @"";
 			
 			cmd.ExecuteNonQuery(result =>
 			{
 				result.ReadResult();
 				this.RowState = RowState.Inserted;
+				this._original = saved;
 
 				this.IsProcessing = false;
 				this.IsDirty = false;
