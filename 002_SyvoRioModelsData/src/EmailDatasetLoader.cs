@@ -28,6 +28,7 @@ namespace SyvoRio.Models.Data
             }
             catch
             {
+                if (fDataLoaded != null) fDataLoaded();
             }
         }
         private EmailDataset fEmailDataset;
@@ -36,9 +37,9 @@ namespace SyvoRio.Models.Data
             try
             {
                 XDocument doc = XDocument.Parse(xml);
-                // The query is deferred, so the rows are built when Items is enumerated, outside
-                // this try. Missing id or person elements cast to null. Missing name, message or
-                // subject elements, or a missing date or statut, throw at that point.
+                // The rows are built once, inside this try, before Items is set. Missing id or
+                // person elements cast to null. Missing name, message or subject elements, or a
+                // missing date or statut, throw here and are caught below.
                 var data = from item in doc.Descendants("data")
                            select new EmailOldRow()
                            {
@@ -52,7 +53,7 @@ namespace SyvoRio.Models.Data
 		                       Statut = (int)item.Element("statut"),
 		                       Sujet = item.Element("sujet").Value.Trim(),
                            };
-                fEmailDataset.Items = data;
+                fEmailDataset.Items = data.ToList();
             }
             catch
             {
