@@ -44,6 +44,7 @@ namespace SyvoRio.Models.Data
         }
 
         object _backup;
+        bool _backupIsDirty;
         EmailTemplateRecord _current;
 
         #endregion
@@ -65,7 +66,11 @@ namespace SyvoRio.Models.Data
         /// </summary>
         public void BeginEdit()
         {
+            if (_backup != null)
+                return;
+
             _backup = _current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
 
@@ -79,7 +84,7 @@ namespace SyvoRio.Models.Data
 
             _current = (EmailTemplateRecord)_backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             OnNotify("");
         }
