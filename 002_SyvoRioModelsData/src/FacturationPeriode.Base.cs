@@ -41,6 +41,7 @@ namespace SyvoRio.Models.Data
 		public void BeginEdit() 
 		{
 			this._backup = this._current; 
+			this._backupIsDirty = this.IsDirty;
 			base.OnBeginEdit();
 		}
 
@@ -50,7 +51,7 @@ namespace SyvoRio.Models.Data
 				return;
 			this._current = (FacturationPeriodeRecord)this._backup;
 			this._backup = null;
-			this.IsDirty = false;
+			this.IsDirty = this._backupIsDirty;
 			this.Validate();
 			OnNotify("");
 		}
@@ -328,6 +329,7 @@ Statut = reader.IsDbNull(7) ? (int?)null : reader.GetInt32(7),
 
 		private FacturationPeriodeRecord _current;
 		private object _backup;
+		private bool _backupIsDirty;
 		public static string TableName;
 		public static string RealTableName;
 
