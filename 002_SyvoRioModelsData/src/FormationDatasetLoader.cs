@@ -26,6 +26,8 @@ namespace SyvoRio.Models.Data
             }
             catch
             {
+                if (fDataLoaded != null)
+                    fDataLoaded();
             }
         }
 
