@@ -8,6 +8,7 @@ using System.Windows;
 namespace SyvoRio.Models.Data {
     public class FraisRow : Row, IEditableObject {
         public void BeginEdit() {
+            if (_backup != null) return;
             _backup = _current;
             OnBeginEdit();
         }
