@@ -18,6 +18,7 @@ namespace SyvoRio.Models.Data
 
 		private object _backup;
 		private FieldSecurityBcRecord _current;
+		private FieldSecurityBcRecord _original;
 
 		static FieldSecurityBcRow()
 		{
@@ -110,6 +111,7 @@ namespace SyvoRio.Models.Data
 													selector(reader, item);
 												item.Validate();
 												item.IsDirty = false;
+												item._original = item._current;
 
 												list.Add(item);
 											}
@@ -136,19 +138,21 @@ namespace SyvoRio.Models.Data
 			IsProcessing = true;
 			var command = new WebCommand();
 
+			var saved = _current;
 			if (RowState == RowState.Detached)
 			{
 				command.CommandText = "INSERT INTO " + RealTableName + " (`bc_id`,`field_security_profile_id`) VALUES (" + _current.BcId.ToSql() + "," + _current.FieldSecurityProfileId.ToSql() + ")";
 			}
 			else
 			{
-				command.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() + ",`field_security_profile_id`=" + _current.FieldSecurityProfileId.ToSql() + " WHERE `bc_id` = " + _current.BcId.ToSql() + " AND `field_security_profile_id` = " + _current.FieldSecurityProfileId.ToSql();
+				command.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() + ",`field_security_profile_id`=" + _current.FieldSecurityProfileId.ToSql() + " WHERE `bc_id` = " + _original.BcId.ToSql() + " AND `field_security_profile_id` = " + _original.FieldSecurityProfileId.ToSql();
 					
 			}
 			command.ExecuteNonQuery(result =>
 				{
 					result.ReadResult();
 					RowState = RowState.Inserted; // no longer detached
+					_original = saved;
 					IsProcessing = false;
 					IsDirty = false;
 					if (callback != null) callback();
