@@ -14,6 +14,7 @@ namespace SyvoRio.Models.Data
         public const string SelectClause = "SELECT t.debut,t.fin,t.fonction_id,t.horairecode_id,t.horaire_base_id,t.horaire_base_modele_copie_id,t.horaire_base_modele_id,t.id,t.installation_id,t.jour,t.mf_id,t.pause_non_remu,t.personne_id,t.remplacant_id,t.semaine";
 
         private object _backup;
+        private bool _backupIsDirty;
 		private HoraireBaseModeleRecord _current;
 
 	    public HoraireBaseModeleRow()
@@ -23,6 +24,7 @@ namespace SyvoRio.Models.Data
 		public void BeginEdit()
         {
 			_backup = _current;
+			_backupIsDirty = IsDirty;
 			OnBeginEdit();
         }
         public void CancelEdit()
@@ -31,7 +33,7 @@ namespace SyvoRio.Models.Data
 				return;
 			_current = (HoraireBaseModeleRecord)_backup;
 			_backup = null;
-			IsDirty = false;
+			IsDirty = _backupIsDirty;
             Validate();
 			OnNotify("");
         }
