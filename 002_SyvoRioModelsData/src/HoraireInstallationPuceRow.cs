@@ -34,6 +34,11 @@ namespace SyvoRio.Models.Data
         /// </summary>
         object _backup = null;
 
+        /// <summary>
+        /// IsDirty as it was when BeginEdit ran; CancelEdit restores it together with _backup.
+        /// </summary>
+        bool _backupIsDirty;
+
         private struct HoraireInstallationPuceRecord
         {
             public int BcId;
@@ -65,6 +70,7 @@ namespace SyvoRio.Models.Data
             // The record is a struct, so this assignment boxes a snapshot that later setters
             // cannot change.
             _backup = _current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
 
@@ -75,7 +81,7 @@ namespace SyvoRio.Models.Data
                 return;
             _current = (HoraireInstallationPuceRecord)_backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             // An empty property name notifies bindings that every property may have changed.
             OnNotify("");
@@ -100,7 +106,8 @@ namespace SyvoRio.Models.Data
             {
                 // ReadResult is called before the state changes so a failed command does not mark
                 // the row Deleted.
-                result.ReadResult();
+                try { result.ReadResult(); }
+                catch { IsProcessing = false; throw; }
                 RowState = RowState.Deleted;
                 IsProcessing = false;
                 IsDirty = false;
@@ -223,7 +230,8 @@ namespace SyvoRio.Models.Data
                 + " WHERE `id` = " + _current.Id.ToSql();
                 cmd.ExecuteNonQuery(result =>
                 {
-                    result.ReadResult();
+                    try { result.ReadResult(); }
+                    catch { IsProcessing = false; throw; }
                     RowState = RowState.Inserted;
                     IsProcessing = false;
                     IsDirty = false;
