@@ -68,6 +68,8 @@ namespace SyvoRio.Models.Data
 		
         public void BeginEdit()
         {
+            if (_backup != null)
+                return;
 			_backup = _current;
             OnBeginEdit();
         }
