@@ -36,6 +36,7 @@ namespace SyvoRio.Models.Data
         public void BeginEdit()
         {
             this._backup = this._current;
+            this._backupIsDirty = this.IsDirty;
             this.OnBeginEdit();
         }
 
@@ -50,7 +51,7 @@ namespace SyvoRio.Models.Data
             this._current = (HoraireRotationRecord)this._backup;
             this._backup = null;
 
-            this.IsDirty = false;
+            this.IsDirty = this._backupIsDirty;
             this.Validate();
             this.OnNotify(String.Empty);
         }
@@ -307,6 +308,11 @@ namespace SyvoRio.Models.Data
         /// Construct backup object
         /// </summary>
         private object _backup;
+
+        /// <summary>
+        /// Dirty state when the edit began
+        /// </summary>
+        private bool _backupIsDirty;
 
         /// <summary>
         /// Table name
