@@ -537,7 +537,7 @@ namespace SyvoRio.Models.Data
 		#region " ByBcEnfant "
 		public static void LoadEnfantAsync(int bc, Action<List<HorairecodeRow>> callback)    {
 			var rowLoader = new RowLoader<HorairecodeRow> {
-				Sql = " FROM " + TableName + " WHERE type = 2 and bc_id IN (" + bc.ToSql() + ",-1) GROUP BY t.Code ORDER BY bc_id DESC"
+				Sql = " FROM " + TableName + " WHERE type = 2 and (bc_id = " + bc.ToSql() + " OR (bc_id = -1 AND NOT EXISTS (SELECT 1 FROM " + RealTableName + " h WHERE h.type = 2 AND h.bc_id = " + bc.ToSql() + " AND h.code = t.code))) GROUP BY t.Code ORDER BY bc_id DESC"
 			};
 			LoadAsync(callback, rowLoader);
 		}
