@@ -26,6 +26,7 @@ public  class ImportCacheRow : Row, IEditableObject
 public const int FieldCount = 6;
 
 private object _backup;
+private bool _backupIsDirty;
 private ImportCacheRecord _current;
 
 public static string TableName;
@@ -342,7 +343,11 @@ LoadAsync(callback, rowLoader);
 
 public void BeginEdit()
 {
+if (_backup == null)
+{
 _backup = _current;
+_backupIsDirty = IsDirty;
+}
 OnBeginEdit();
 }
 
@@ -352,7 +357,7 @@ if (_backup == null)
 return;
 _current = (ImportCacheRecord)_backup;
 _backup = null;
-IsDirty = false;
+IsDirty = _backupIsDirty;
 Validate();
 OnNotify("");
 }
