@@ -19,6 +19,7 @@ namespace SyvoRio.Models.Data
                                            "t.type_import,t.where_clause";
 
         private object _backup;
+        private bool _backupIsDirty;
         private ImportTableCfgRecord _current;
 
         public static String TableName = "import_table_cfg t";
@@ -31,6 +32,7 @@ namespace SyvoRio.Models.Data
         public void BeginEdit()
         {
             _backup = _current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
 
@@ -40,7 +42,7 @@ namespace SyvoRio.Models.Data
                 return;
             _current = (ImportTableCfgRecord)_backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             this.Validate();
             this.OnNotify("");
         }
