@@ -16,6 +16,7 @@ namespace SyvoRio.Models.Data
         public void BeginEdit()
 		{
             _backup = _current;
+            _backupDirty = IsDirty;
             OnBeginEdit();
         }
 		protected override void OnBeginEdit()
@@ -27,7 +28,7 @@ namespace SyvoRio.Models.Data
 	        if (_backup == null) return;
 	        _current = (InstallationContactRecord) _backup;
 	        _backup = null;
-            IsDirty = false;
+            IsDirty = _backupDirty;
 	        Validate();
             OnNotify("");
         }
@@ -159,6 +160,7 @@ namespace SyvoRio.Models.Data
         public static string TableName = "installation_contact t";
 		public static string RealTableName = "installation_contact";
         private object _backup;
+        private bool _backupDirty;
         private struct InstallationContactRecord
         {
             public int? AccesWeb;
