@@ -17,6 +17,10 @@ namespace SyvoRio.Models.Data
 		
 		private InstallationEducatriceRecord _current;
 		
+		private InstallationEducatriceRecord? _original;
+		
+		private bool _backupDirty;
+		
 		public static string TableName;
 		
 		public static string RealTableName;
@@ -38,6 +42,7 @@ namespace SyvoRio.Models.Data
 		public void BeginEdit()
 		{
 			_backup = _current;
+			_backupDirty = IsDirty;
 			OnBeginEdit();
 		}
 	 
@@ -47,7 +52,7 @@ namespace SyvoRio.Models.Data
 			if (_backup == null) return;
 			_current = (InstallationEducatriceRecord)_backup;
 			_backup = null;
-			IsDirty = false;	
+			IsDirty = _backupDirty;	
 			Validate();		
 			OnNotify("");
 
@@ -127,6 +132,7 @@ namespace SyvoRio.Models.Data
 							if(selector != null) selector(reader, o);
 							o.Validate();
 							o.IsDirty = false;
+							o._original = o._current;
 							list.Add(o);
 						}
 					}		    
@@ -149,6 +155,7 @@ namespace SyvoRio.Models.Data
 				return;
 			} 
 			IsProcessing = true;
+			var saved = _current;
 			var command = new WebCommand();
 			if(RowState == RowState.Detached)
 			{
@@ -158,7 +165,7 @@ namespace SyvoRio.Models.Data
 			{
 				command.CommandText = "UPDATE " + RealTableName + 
 				" SET `date_modif`=" + _current.DateModif.ToSql()+",`installation_id`=" + _current.InstallationId.ToSql()+",`personne_id`=" + _current.PersonneId.ToSql()+",`type`=" + _current.Type.ToSql()+
-				" WHERE `installation_id` = " + _current.InstallationId.ToSql() + " AND `personne_id` = " + _current.PersonneId.ToSql();
+				" WHERE `installation_id` = " + (_original ?? _current).InstallationId.ToSql() + " AND `personne_id` = " + (_original ?? _current).PersonneId.ToSql();
 			}
 			command.ExecuteNonQuery(
 				result =>
@@ -166,6 +173,7 @@ namespace SyvoRio.Models.Data
 					result.ReadResult();
 					// because reset all the fields bindings RowState should be set before
 					RowState = RowState.Inserted;
+					_original = saved;
 					IsProcessing = false;
 					IsDirty = false;
 					if (callback != null) callback();
