@@ -21,7 +21,9 @@ namespace SyvoRio.Models.Data
 		#region Fields
 
 		private object _backup;
+		private bool _backupDirty;
 		private InstallationFonctionRecord _current;
+		private InstallationFonctionRecord _original;
 
 		#endregion
 
@@ -48,6 +50,7 @@ namespace SyvoRio.Models.Data
 		public void BeginEdit()
 		{
 			_backup = _current;
+			_backupDirty = IsDirty;
 			OnBeginEdit();
 		}
 
@@ -57,7 +60,7 @@ namespace SyvoRio.Models.Data
 				return;
 			_current = (InstallationFonctionRecord)_backup;
 			_backup = null;
-			IsDirty = false;
+			IsDirty = _backupDirty;
 			Validate();
 			OnNotify("");
 		}
@@ -137,6 +140,7 @@ namespace SyvoRio.Models.Data
 						if (selector != null) selector(reader, item);
 						item.Validate();
 						item.IsDirty = false;
+						item._original = item._current;
 						list.Add(item);
 					}
 				}
@@ -162,6 +166,7 @@ namespace SyvoRio.Models.Data
 				return;
 			}
 			IsProcessing = true;
+			var saved = _current;
 			var cmd = new WebCommand();
 			if (RowState == RowState.Detached)
 			{
@@ -170,6 +175,7 @@ namespace SyvoRio.Models.Data
 				cmd.ExecuteNonQuery(result =>
 				{
 					result.ReadResult();
+					_original = saved;
 					RowState = RowState.Inserted;
 					IsProcessing = false;
 					IsDirty = false;
@@ -180,11 +186,12 @@ namespace SyvoRio.Models.Data
 
 			cmd.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() + ",`code_paie`=" + _current.CodePaie.ToSql() +
 				",`fonction_id`=" + _current.FonctionId.ToSql() + ",`installation_id`=" + _current.InstallationId.ToSql() + "" +
-				" WHERE `fonction_id` = " + _current.FonctionId.ToSql() + " AND `installation_id` = " + _current.InstallationId.ToSql()
+				" WHERE `fonction_id` = " + _original.FonctionId.ToSql() + " AND `installation_id` = " + _original.InstallationId.ToSql()
 				;
 			cmd.ExecuteNonQuery(result =>
 			{
 				result.ReadResult();
+				_original = saved;
 				RowState = RowState.Inserted;
 				IsProcessing = false;
 				IsDirty = false;
