@@ -64,6 +64,8 @@ namespace SyvoRio.Models.Data
 #region Implementation of IEditableObject
             private JiraDocumentRecord _current;
             private object _backup;
+            private string _originalDocumentId;
+            private int _originalJiraId;
 
             /// <summary>
             /// Starting from now any notify will be stocked until EndEdit
@@ -168,6 +170,8 @@ namespace SyvoRio.Models.Data
                                                   selector(r, row);
                                                   row.Validate();
                                                   row.IsDirty = false;
+                                                  row._originalDocumentId = row._current.DocumentId;
+                                                  row._originalJiraId = row._current.JiraId;
                                                   list.Add(row);
                                               }
                                           }
@@ -203,6 +207,8 @@ namespace SyvoRio.Models.Data
                 }
 
                 IsProcessing = true;
+                var savedDocumentId = _current.DocumentId;
+                var savedJiraId = _current.JiraId;
                 var cmd = new WebCommand();
                 if (RowState == RowState.Detached)
                 {
@@ -218,8 +224,8 @@ namespace SyvoRio.Models.Data
                     cmd.CommandText =
                         "UPDATE " + RealTableName + " SET `document_id`=" + _current.DocumentId.ToSql()
                         +",`jira_id`=" + _current.JiraId.ToSql()
-                                 + " WHERE `document_id` = " + (_current.DocumentId).ToSql() 
-                                 + " AND `jira_id` = " + (_current.JiraId).ToSql() 
+                                 + " WHERE `document_id` = " + (_originalDocumentId).ToSql() 
+                                 + " AND `jira_id` = " + (_originalJiraId).ToSql() 
                                  ;
                 }
 
@@ -228,6 +234,8 @@ namespace SyvoRio.Models.Data
                                         {
                                             result.ReadResult();
                                             RowState = RowState.Inserted;
+                                            _originalDocumentId = savedDocumentId;
+                                            _originalJiraId = savedJiraId;
                                             IsProcessing = false;
                                             IsDirty = false;
                                             if (callback != null)
