@@ -61,6 +61,7 @@ namespace SyvoRio.Models.Data
 #region Implementation of IEditableObject
             private JiraVoteRecord _current;
             private object _backup;
+            private bool _backupIsDirty;
 
             /// <summary>
             /// Starting from now any notify will be stocked until EndEdit
@@ -69,6 +70,7 @@ namespace SyvoRio.Models.Data
             public void BeginEdit()
             {
                 _backup = _current;
+                _backupIsDirty = IsDirty;
                 OnBeginEdit();
             }
 
@@ -85,7 +87,7 @@ namespace SyvoRio.Models.Data
 
                 _current = (JiraVoteRecord) _backup;
                 _backup = null;
-                IsDirty = false;
+                IsDirty = _backupIsDirty;
                 Validate();
                 OnNotify("");
             }
