@@ -30,6 +30,10 @@ namespace SyvoRio.Models.Data
     /// </summary>
     private LogHoraireRecord _current;
     /// <summary>
+    /// Id of the row as stored in the table, used to target UPDATE statements.
+    /// </summary>
+    private int _originalId;
+    /// <summary>
     /// Table name with the " t" alias, used in SELECT statements. RealTableName has no alias and is
     /// used by INSERT, UPDATE and DELETE.
     /// </summary>
@@ -126,6 +130,7 @@ namespace SyvoRio.Models.Data
               Message = reader.IsDbNull(3) ? null : reader.GetString(3),
               Timestamp = reader.IsDbNull(4) ? (DateTime?)null : reader.GetDateTime(4),
             };
+            newRow._originalId = newRow._current.Id;
             var arg = newRow;
             // The selector can fill extra state from the same reader row before validation runs.
             if (selector != null) selector(reader, arg);
@@ -154,13 +159,14 @@ namespace SyvoRio.Models.Data
       if (this.RowState == SyvoRio.Models.Data.RowState.Detached)
         command.CommandText = "INSERT INTO " + LogHoraireRow.RealTableName + " (`bc_id`,`email`,`id`,`message`,`timestamp`) VALUES (" + SyvoRio.Helpers.Extensions.ToSql(this._current.BcId) + "," + SyvoRio.Helpers.Extensions.ToSql(this._current.Email) + "," + SyvoRio.Helpers.Extensions.ToSql(this._current.Id)+ "," + SyvoRio.Helpers.Extensions.ToSql(this._current.Message) + "," + SyvoRio.Helpers.Extensions.ToSql(this._current.Timestamp)+ ");SELECT LAST_INSERT_ID();";
       else
-        command.CommandText = "UPDATE " + LogHoraireRow.RealTableName + " SET `bc_id`=" + SyvoRio.Helpers.Extensions.ToSql(this._current.BcId) + ",`email`=" + SyvoRio.Helpers.Extensions.ToSql(this._current.Email) + ",`id`=" + SyvoRio.Helpers.Extensions.ToSql(this._current.Id)+ ",`message`=" + SyvoRio.Helpers.Extensions.ToSql(this._current.Message) + ",`timestamp`=" + SyvoRio.Helpers.Extensions.ToSql(this._current.Timestamp)+ " WHERE " + "`id` = " + SyvoRio.Helpers.Extensions.ToSql(this._current.Id);
+        command.CommandText = "UPDATE " + LogHoraireRow.RealTableName + " SET `bc_id`=" + SyvoRio.Helpers.Extensions.ToSql(this._current.BcId) + ",`email`=" + SyvoRio.Helpers.Extensions.ToSql(this._current.Email) + ",`id`=" + SyvoRio.Helpers.Extensions.ToSql(this._current.Id)+ ",`message`=" + SyvoRio.Helpers.Extensions.ToSql(this._current.Message) + ",`timestamp`=" + SyvoRio.Helpers.Extensions.ToSql(this._current.Timestamp)+ " WHERE " + "`id` = " + SyvoRio.Helpers.Extensions.ToSql(this._originalId);
       if (this.RowState == SyvoRio.Models.Data.RowState.Detached)
         command.ExecuteScalar((result) =>
         {
           // Uses the Id setter, so the new key raises a change notification. The lines after it
           // then clear the dirty flag that the setter raised.
           this.Id = Convert.ToInt32(result.ReadResult());
+          this._originalId = this._current.Id;
           this.RowState = SyvoRio.Models.Data.RowState.Inserted;
           this.IsProcessing = false;
           this.IsDirty = false;
@@ -170,6 +176,7 @@ namespace SyvoRio.Models.Data
         command.ExecuteNonQuery((result) =>
         {
           result.ReadResult();
+          this._originalId = this._current.Id;
           // After an update the row keeps the Inserted state, which means it exists in the table.
           this.RowState = SyvoRio.Models.Data.RowState.Inserted;
           this.IsProcessing = false;
