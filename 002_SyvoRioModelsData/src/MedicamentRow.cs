@@ -27,6 +27,14 @@ namespace SyvoRio.Models.Data
     /// </summary>
     private MedicamentRecord _current;
     /// <summary>
+    /// Conserve l'état "modifié" de la ligne au moment de BeginEdit.
+    /// </summary>
+    private bool _backupIsDirty;
+    /// <summary>
+    /// Conserve l'identifiant de l'enregistrement tel qu'il est stocké dans la table.
+    /// </summary>
+    private int _originalId;
+    /// <summary>
     /// Table name with the " t" alias, used in SELECT statements. RealTableName has no alias and is
     /// used by INSERT, UPDATE and DELETE.
     /// </summary>
@@ -47,6 +55,7 @@ namespace SyvoRio.Models.Data
     {
       // Boxing copies the struct, so CancelEdit can restore every field as it was at this point.
       this._backup = this._current;
+      this._backupIsDirty = this.IsDirty;
       this.OnBeginEdit();
     }
     public void CancelEdit()
@@ -56,7 +65,7 @@ namespace SyvoRio.Models.Data
       this._current = (MedicamentRecord)this._backup;
 
       this._backup = null;
-      this.IsDirty = false;
+      this.IsDirty = this._backupIsDirty;
       this.Validate();
       this.OnNotify("");
     }
@@ -114,6 +123,7 @@ namespace SyvoRio.Models.Data
               Description = reader.IsDbNull(1) ? null : reader.GetString(1),
               Id = reader.GetInt32(2),
             };
+            newRow._originalId = newRow._current.Id;
             var arg = newRow;
             if (selector != null) selector(reader, arg);
             arg.Validate();
@@ -143,13 +153,15 @@ namespace SyvoRio.Models.Data
       if (this.RowState == SyvoRio.Models.Data.RowState.Detached)
         command.CommandText = "INSERT INTO " + MedicamentRow.RealTableName + " (`bc_id`,`description`,`id`) VALUES (" + SyvoRio.Helpers.Extensions.ToSql(this._current.BcId) + "," + SyvoRio.Helpers.Extensions.ToSql(this._current.Description) + "," + SyvoRio.Helpers.Extensions.ToSql(this._current.Id)+ ");SELECT LAST_INSERT_ID();";
       else
-        command.CommandText = "UPDATE " + MedicamentRow.RealTableName + " SET `bc_id`=" + SyvoRio.Helpers.Extensions.ToSql(this._current.BcId) + ",`description`=" + SyvoRio.Helpers.Extensions.ToSql(this._current.Description) + ",`id`=" + SyvoRio.Helpers.Extensions.ToSql(this._current.Id)+ " WHERE " + "`id` = " + SyvoRio.Helpers.Extensions.ToSql(this._current.Id);
+        command.CommandText = "UPDATE " + MedicamentRow.RealTableName + " SET `bc_id`=" + SyvoRio.Helpers.Extensions.ToSql(this._current.BcId) + ",`description`=" + SyvoRio.Helpers.Extensions.ToSql(this._current.Description) + ",`id`=" + SyvoRio.Helpers.Extensions.ToSql(this._current.Id)+ " WHERE " + "`id` = " + SyvoRio.Helpers.Extensions.ToSql(this._originalId);
+      var savedId = this._current.Id;
       if (this.RowState == SyvoRio.Models.Data.RowState.Detached)
         command.ExecuteScalar((result) =>
         {
           // Uses the Id setter, which raises a change notification. The dirty flag it sets is
           // cleared just below.
           this.Id = Convert.ToInt32(result.ReadResult());
+          this._originalId = this.Id;
           this.RowState = SyvoRio.Models.Data.RowState.Inserted;
           this.IsProcessing = false;
           this.IsDirty = false;
@@ -159,6 +171,7 @@ namespace SyvoRio.Models.Data
         command.ExecuteNonQuery((result) =>
         {
           result.ReadResult();
+          this._originalId = savedId;
           this.RowState = SyvoRio.Models.Data.RowState.Inserted;
           this.IsProcessing = false;
           this.IsDirty = false;
