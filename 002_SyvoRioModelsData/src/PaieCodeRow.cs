@@ -24,6 +24,7 @@ namespace SyvoRio.Models.Data
         public const String SelectClause = "SELECT t.archived,t.bc_id,t.description,t.id,t.import_key";
 
         Object _backup;
+        Boolean _backupDirty;
         PaieCodeRecord _current;
         
         /// <summary>
@@ -49,6 +50,7 @@ namespace SyvoRio.Models.Data
         public void BeginEdit()
         {
             _backup = _current;
+            _backupDirty = IsDirty;
             OnBeginEdit();
         }
 
@@ -62,7 +64,7 @@ namespace SyvoRio.Models.Data
 
             _current = (PaieCodeRecord)_backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupDirty;
             Validate();
             OnNotify(String.Empty);
         }
