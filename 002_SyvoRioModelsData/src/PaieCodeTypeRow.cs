@@ -20,6 +20,7 @@ namespace SyvoRio.Models.Data
 		#region Fields
 
 		private object _backup;
+		private bool _backupIsDirty;
 		private PaieCodeTypeRecord _current;
 
 		#endregion
@@ -53,6 +54,7 @@ namespace SyvoRio.Models.Data
 		public void BeginEdit()
 		{
 			_backup = _current;
+			_backupIsDirty = IsDirty;
 			OnBeginEdit();
 		}
 
@@ -62,7 +64,7 @@ namespace SyvoRio.Models.Data
 				return;
 			_current = (PaieCodeTypeRecord)_backup;
 			_backup = null;
-			IsDirty = false;
+			IsDirty = _backupIsDirty;
 			Validate();
 			OnNotify("");
 		}
