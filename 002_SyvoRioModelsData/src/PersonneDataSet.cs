@@ -729,6 +729,8 @@ namespace SyvoRio.Models.Data
                     // Reset new
                     if (personne.NewRow)
                         fSelectedIndex = -1;
+                    else
+                        fSelectedIndex = 0;
 
                     this.Update(personne);
 
