@@ -26,6 +26,7 @@ Validate();
 public void BeginEdit()
 {
 _backup = _current;
+_backupIsDirty = IsDirty;
 OnBeginEdit();
 }
 public void CancelEdit()
@@ -34,7 +35,7 @@ if (_backup == null)
 return;
 _current = (PersonneTelephoneTypeRecord)_backup;
 _backup = null;
-IsDirty = false;
+IsDirty = _backupIsDirty;
 Validate();
 OnNotify("");
 }
@@ -43,6 +44,8 @@ public void EndEdit()
 _backup = null;
 }
 private object _backup;
+private bool _backupIsDirty;
+private string _originalPersonneId;
 private PersonneTelephoneTypeRecord _current;
 #region Properties
 [Display(AutoGenerateField = false)]
@@ -179,6 +182,7 @@ command.ExecuteReader(result =>
       var item = new PersonneTelephoneTypeRow();
       item.RowState = RowState.Inserted;
       item._current.PersonneId = reader.GetString(0);
+      item._originalPersonneId = item._current.PersonneId;
       item._current.Telephone1TypeId = reader.IsDbNull(1) ? null : (System.Nullable<int>)reader.GetInt32(1);
       item._current.Telephone2TypeId = reader.IsDbNull(2) ? null : (System.Nullable<int>)reader.GetInt32(2);
       item._current.Telephone3TypeId = reader.IsDbNull(3) ? null : (System.Nullable<int>)reader.GetInt32(3);
@@ -243,9 +247,11 @@ command.CommandText = "INSERT INTO " + RealTableName + " (`personne_id`,`telepho
 +(SyvoRio.Helpers.Extensions.ToSql(_current.Telephone2TypeId)+(","
 +(SyvoRio.Helpers.Extensions.ToSql(_current.Telephone3TypeId)+(","
 +(SyvoRio.Helpers.Extensions.ToSql(_current.Telephone4TypeId)+")")))))))));
+var savedPersonneId = _current.PersonneId;
 command.ExecuteNonQuery(result => 
 {
 result.ReadResult();
+_originalPersonneId = savedPersonneId;
 RowState = RowState.Inserted;
 IsProcessing = false;
 IsDirty = false;
@@ -256,10 +262,12 @@ callback();
 }
 else
 {
-command.CommandText = "UPDATE " + RealTableName + " SET `personne_id`="+SyvoRio.Helpers.Extensions.ToSql(_current.PersonneId)+",`telephone1_type_id`="+SyvoRio.Helpers.Extensions.ToSql(_current.Telephone1TypeId)+",`telephone2_type_id`="+SyvoRio.Helpers.Extensions.ToSql(_current.Telephone2TypeId)+",`telephone3_type_id`="+SyvoRio.Helpers.Extensions.ToSql(_current.Telephone3TypeId)+",`telephone4_type_id`="+SyvoRio.Helpers.Extensions.ToSql(_current.Telephone4TypeId)+" WHERE `personne_id` = "+SyvoRio.Helpers.Extensions.ToSql(_current.PersonneId);
+command.CommandText = "UPDATE " + RealTableName + " SET `personne_id`="+SyvoRio.Helpers.Extensions.ToSql(_current.PersonneId)+",`telephone1_type_id`="+SyvoRio.Helpers.Extensions.ToSql(_current.Telephone1TypeId)+",`telephone2_type_id`="+SyvoRio.Helpers.Extensions.ToSql(_current.Telephone2TypeId)+",`telephone3_type_id`="+SyvoRio.Helpers.Extensions.ToSql(_current.Telephone3TypeId)+",`telephone4_type_id`="+SyvoRio.Helpers.Extensions.ToSql(_current.Telephone4TypeId)+" WHERE `personne_id` = "+SyvoRio.Helpers.Extensions.ToSql(_originalPersonneId ?? _current.PersonneId);
+var savedPersonneId = _current.PersonneId;
 command.ExecuteNonQuery(result => 
 {
 result.ReadResult();
+_originalPersonneId = savedPersonneId;
 RowState = RowState.Inserted;
 IsProcessing = false;
 IsDirty = false;
