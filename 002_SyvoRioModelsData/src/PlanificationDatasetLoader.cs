@@ -51,8 +51,8 @@ namespace SyvoRio.Models.Data
             try
             {
                 XDocument xDoc = XDocument.Parse(xml);
-                // The query is lazy: rows are built, and bad values throw, only when Items is
-                // enumerated, outside this try block.
+                // The query is lazy: rows are built, and bad values throw, when it is
+                // materialized below, inside this try block.
                 IEnumerable<PlanificationRow> result = from data in xDoc.Descendants("data")
                                                           select new PlanificationRow
                                                           {
@@ -62,7 +62,7 @@ namespace SyvoRio.Models.Data
                                                               Personne = (string) data.Element("personne_id"),
                                                               Activite = ((string) data.Element("activite_id")).Trim()
                                                           };
-                fPlanificationDataset.Items = result;
+                fPlanificationDataset.Items = result.ToList();
             }
             catch { }
             // Raised even when parsing failed, so listeners cannot tell a successful load from an
