@@ -17,6 +17,8 @@ namespace SyvoRio.Models.Data
 
     private System.Object _backup;
 
+    private System.Boolean _backupIsDirty;
+
     private PresenceRecord _current;
 
     public static System.String TableName = @"presence t";
@@ -89,6 +91,7 @@ namespace SyvoRio.Models.Data
     public void BeginEdit()
     {
       _backup = _current;
+      _backupIsDirty = IsDirty;
       base.OnBeginEdit();
     }
 
@@ -97,7 +100,7 @@ namespace SyvoRio.Models.Data
       if(_backup == null)return;
       _current = (PresenceRecord) _backup;
       _backup = null;
-      IsDirty = false;
+      IsDirty = _backupIsDirty;
       Validate();
       OnNotify("");
     }
