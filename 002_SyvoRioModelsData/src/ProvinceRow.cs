@@ -36,6 +36,7 @@ namespace SyvoRio.Models.Data
 
         private object _backup;
         private ProvinceRecord _current;
+        private int _originalId;
 
         public ProvinceRow()
         {
@@ -127,6 +128,7 @@ namespace SyvoRio.Models.Data
                         if (selector != null) selector(reader, t);
                         t.Validate();
                         t.IsDirty = false;
+                        t._originalId = t._current.Id;
                         list.Add(t);
                     }
                 }
@@ -162,6 +164,7 @@ namespace SyvoRio.Models.Data
                 command.ExecuteScalar(result =>
                 {
                     Id = Convert.ToInt32(result.ReadResult());
+                    _originalId = Id;
                     RowState = RowState.Inserted;
                     IsProcessing = false;
                     IsDirty = false;
@@ -176,10 +179,11 @@ namespace SyvoRio.Models.Data
                     ",`id`=" + _current.Id.ToSql() + 
                     ",`nom`=" + _current.Nom.ToSql() + 
                     ",`pays_id`=" + _current.PaysId.ToSql() + 
-                    " WHERE `id` = " + _current.Id.ToSql();
+                    " WHERE `id` = " + _originalId.ToSql();
                 command.ExecuteNonQuery(result =>
                 {
                     result.ReadResult();
+                    _originalId = _current.Id;
                     RowState = RowState.Inserted;
                     IsProcessing = false;
                     IsDirty = false;
