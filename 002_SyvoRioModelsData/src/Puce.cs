@@ -22,6 +22,7 @@ public static  string TableName = "puce t";
 public static  string RealTableName = "puce";
 public static  string Prefix;
 private  string ajc;
+private  string _savedId;
 public PuceRow()
 {
 Validate();
@@ -119,6 +120,7 @@ selector(reader, row);
 
 row.Validate();
 row.IsDirty = false;
+row._savedId = row._current.Id;
 list.Add(row);
 }
 
@@ -160,6 +162,7 @@ else
 {
 IsProcessing = true;
 var command = new WebCommand();
+var savedId = _current.Id;
 if (RowState == RowState.Detached)
 {
 //puce
@@ -167,13 +170,14 @@ command.CommandText = "INSERT INTO " + RealTableName + " (`bc_id`,`code`,`date`,
 }
 else
 {
-command.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() + ",`code`=" + _current.Code.ToSql() + ",`date`=" + _current.Date.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`installation_id`=" + _current.InstallationId.ToSql() + ",`ip`=" + _current.Ip.ToSql() + ",`server`=" + _current.Server.ToSql() + ",`type`=" + _current.Type.ToSql() + " WHERE `id` = " + _current.Id.ToSql();
+command.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() + ",`code`=" + _current.Code.ToSql() + ",`date`=" + _current.Date.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`installation_id`=" + _current.InstallationId.ToSql() + ",`ip`=" + _current.Ip.ToSql() + ",`server`=" + _current.Server.ToSql() + ",`type`=" + _current.Type.ToSql() + " WHERE `id` = " + (_savedId ?? _current.Id).ToSql();
 }
 
 command.ExecuteNonQuery(result =>
 {
 result.ReadResult();
 RowState = RowState.Inserted;
+_savedId = savedId;
 IsProcessing = false;
 IsDirty = false;
 if (callback != null)
@@ -571,7 +575,7 @@ callback();
 public static  void UpdateIpAndInstallationAsync(int bcId,string oldIp,string newIp, int? oldInstallation, int? newInstallation, Action callback)
 {
 var command = new WebCommand { CommandText = "UPDATE puce SET"
-+ "`ip`=" + newIp.ToSql() + ",`installation_id`=" + newInstallation.ToSql() + " WHERE `bc_id` = " + bcId.ToSql() + " AND `ip` = " + oldIp.ToSql() + " AND `installation_id` = " + oldInstallation.ToSql() + "" };
++ "`ip`=" + newIp.ToSql() + ",`installation_id`=" + newInstallation.ToSql() + " WHERE `bc_id` = " + bcId.ToSql() + " AND `ip` <=> " + oldIp.ToSql() + " AND `installation_id` <=> " + oldInstallation.ToSql() + "" };
 command.ExecuteNonQuery(result =>
 {
 if (callback != null)
