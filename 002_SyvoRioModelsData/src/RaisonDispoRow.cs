@@ -125,6 +125,7 @@ namespace SyvoRio.Models.Data
                                         Id = reader.GetInt32(2),
                                         ImportKey = reader.IsDbNull(3) ? null : reader.GetString(3)
                                     };
+                                row._storedId = row._current.Id;
                                 var currentRow = row;
                                 if (selector != null)
                                     selector(reader, currentRow);
@@ -176,6 +177,7 @@ namespace SyvoRio.Models.Data
                                 // The trailing LAST_INSERT_ID query makes the scalar result the
                                 // new key, which replaces whatever Id was sent in the INSERT.
                                 _current.Id = Convert.ToInt32(result.ReadResult());
+                                _storedId = _current.Id;
                                 RowState = RowState.Inserted;
                                 IsProcessing = false;
                                 IsDirty = false;
@@ -185,16 +187,18 @@ namespace SyvoRio.Models.Data
                 }
                 else
                 {
-                    // The WHERE uses the current Id, the same value written to `id`, so the key
-                    // column is matched against the new value.
+                    // The WHERE uses the Id the row was loaded or last saved with, so the key
+                    // column is matched against the stored value.
+                    var savedId = _current.Id;
                     cmd1.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() +
                                            ",`description`=" + _current.Description.ToSql() + ",`id`=" + _current.Id.ToSql() +
                                            ",`import_key`=" + _current.ImportKey.ToSql() + " WHERE `id` = " +
-                                           _current.Id.ToSql();
+                                           _storedId.ToSql();
                     cmd1.ExecuteNonQuery(
                         result =>
                             {
                                 result.ReadResult();
+                                _storedId = savedId;
                                 RowState = RowState.Inserted;
                                 IsProcessing = false;
                                 IsDirty = false;
@@ -309,6 +313,7 @@ namespace SyvoRio.Models.Data
 
         private Object _backup;
         private RaisonDispoRecord _current;
+        private int _storedId;
         public static string TableName;
         public static string RealTableName;
         /// <summary>
