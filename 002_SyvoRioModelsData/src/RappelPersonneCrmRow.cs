@@ -68,6 +68,7 @@ namespace SyvoRio.Models.Data {
 							selector(reader, r);
 						r.Validate();
 						r.IsDirty = false;
+						r._original = r._current;
 						list.Add(r);
 					}
 				}
@@ -99,6 +100,10 @@ namespace SyvoRio.Models.Data {
 		/// The actual record.
 		/// </summary>
 		RappelPersonneCrmRecord _current;
+		/// <summary>
+		/// The record as last read from or written to the database.
+		/// </summary>
+		RappelPersonneCrmRecord? _original;
 		#region Clone and Editing
 		object _backup;
 		
@@ -142,15 +147,18 @@ namespace SyvoRio.Models.Data {
 			}
 			IsProcessing = true;
 			var cmd = new WebCommand();
+			var saved = _current;
+			var key = _original ?? _current;
 			if(RowState == RowState.Detached)
 				cmd.CommandText = "INSERT INTO " + RealTableName + " (`key_value`,`last_sent`,`personne_id`,`rappel_id`) " +
 					"VALUES (" + _current.KeyValue.ToSql() + "," + _current.LastSent.ToSql() + "," + _current.PersonneId.ToSql() + "," + _current.RappelId.ToSql() + ")";
 			else
 				cmd.CommandText = "UPDATE " + RealTableName + " SET " +
-					"`key_value`=" + _current.KeyValue.ToSql() + ",`last_sent`=" + _current.LastSent.ToSql() + ",`personne_id`=" + _current.PersonneId.ToSql() + ",`rappel_id`=" + _current.RappelId.ToSql() + " WHERE `key_value` = " + _current.KeyValue.ToSql() + " AND `personne_id` = " + _current.PersonneId.ToSql() + " AND `rappel_id` = " + _current.RappelId.ToSql() + "";
+					"`key_value`=" + _current.KeyValue.ToSql() + ",`last_sent`=" + _current.LastSent.ToSql() + ",`personne_id`=" + _current.PersonneId.ToSql() + ",`rappel_id`=" + _current.RappelId.ToSql() + " WHERE `key_value` = " + key.KeyValue.ToSql() + " AND `personne_id` = " + key.PersonneId.ToSql() + " AND `rappel_id` = " + key.RappelId.ToSql() + "";
 			cmd.ExecuteNonQuery(result => {
 				result.ReadResult();
 				RowState = RowState.Inserted;
+				_original = saved;
 				IsProcessing = false;
 				IsDirty = false;
 				if(callback != null) callback();
