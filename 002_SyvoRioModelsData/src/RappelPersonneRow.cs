@@ -21,6 +21,8 @@ public class RappelPersonneRow : Row, IEditableObject
 
     private RappelPersonneRecord _current;
 
+    private RappelPersonneRecord _original;
+
     public static string TableName;
 
     public static string RealTableName;
@@ -261,6 +263,7 @@ public class RappelPersonneRow : Row, IEditableObject
         }
 
         IsProcessing = true;
+        var saved = _current;
         var cmd = new WebCommand();
         if (RowState == Models.Data.RowState.Detached)
         {
@@ -268,13 +271,14 @@ public class RappelPersonneRow : Row, IEditableObject
         }
         else
         {
-            cmd.CommandText = "UPDATE " + RealTableName + " SET `contexte`=" + _current.Contexte.ToSql() + ",`email_id`=" + _current.EmailId.ToSql() + ",`key_value`=" + _current.KeyValue.ToSql() + ",`last_sent`=" + _current.LastSent.ToSql() + ",`message_id`=" + _current.MessageId.ToSql() + ",`personne_id`=" + _current.PersonneId.ToSql() + ",`provenance`=" + _current.Provenance.ToSql() + ",`rappel_id`=" + _current.RappelId.ToSql() + " WHERE `key_value` = " + _current.KeyValue.ToSql() + " AND `personne_id` = " + _current.PersonneId.ToSql() + " AND `rappel_id` = " + _current.RappelId.ToSql();
+            cmd.CommandText = "UPDATE " + RealTableName + " SET `contexte`=" + _current.Contexte.ToSql() + ",`email_id`=" + _current.EmailId.ToSql() + ",`key_value`=" + _current.KeyValue.ToSql() + ",`last_sent`=" + _current.LastSent.ToSql() + ",`message_id`=" + _current.MessageId.ToSql() + ",`personne_id`=" + _current.PersonneId.ToSql() + ",`provenance`=" + _current.Provenance.ToSql() + ",`rappel_id`=" + _current.RappelId.ToSql() + " WHERE `key_value` = " + _original.KeyValue.ToSql() + " AND `personne_id` = " + _original.PersonneId.ToSql() + " AND `rappel_id` = " + _original.RappelId.ToSql();
         }
 
         cmd.ExecuteNonQuery(result =>
         {
             result.ReadResult();
             RowState = Models.Data.RowState.Inserted;
+            _original = saved;
             IsProcessing = false;
             IsDirty = false;
             if (callback != null) callback();
@@ -326,6 +330,7 @@ public class RappelPersonneRow : Row, IEditableObject
                         Provenance = dr.IsDbNull(6) ? null : dr.GetString(6),
                         RappelId = dr.GetInt32(7)
                     };
+                    row._original = row._current;
                     if (selector != null) selector(dr, row);
                     row.Validate();
                     row.IsDirty = false;
