@@ -116,6 +116,11 @@ namespace SyvoRio.Models.Data
         /// </summary>
         private object _backup;
 
+        /// <summary>
+        /// Dirty state of the row when the backup was taken
+        /// </summary>
+        private bool _backupIsDirty;
+
         // Setup some information about table names and SELECT command
 		public static string TableName;
         public static string RealTableName;
@@ -141,6 +146,7 @@ namespace SyvoRio.Models.Data
 			// RappelRecord is a struct, so this assignment boxes a copy. Later setter changes to
 			// _current do not touch the snapshot, which is what lets CancelEdit restore it.
 			_backup = _current;
+			_backupIsDirty = IsDirty;
             OnBeginEdit();
 		}
 
@@ -154,9 +160,9 @@ namespace SyvoRio.Models.Data
             if (_backup == null) return;
             _current = (RappelRecord)_backup;
             _backup = null;
-			// The row is marked clean even if it was already dirty before BeginEdit. Unsaved
-			// changes made before the edit began are then no longer seen by SaveAsync.
-			IsDirty = false;
+			// The row gets back the dirty state it had when BeginEdit was called, so unsaved
+			// changes made before the edit began are still seen by SaveAsync.
+			IsDirty = _backupIsDirty;
 			// The record was swapped wholesale without going through the setters, so errors are
 			// rebuilt here instead of field by field.
 			Validate();
@@ -288,7 +294,7 @@ namespace SyvoRio.Models.Data
                         list.Add(row);
                     }
                 }
-                Deployment.Current.Dispatcher.BeginInvoke(() => callback(list));
+                if (callback != null) Deployment.Current.Dispatcher.BeginInvoke(() => callback(list));
             });
         }
 
