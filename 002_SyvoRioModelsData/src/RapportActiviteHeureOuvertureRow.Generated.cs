@@ -33,6 +33,7 @@ namespace SyvoRio.Models.Data
 		public void BeginEdit()
 		{
 			_backup = _current;
+			_backupIsDirty = IsDirty;
 
 			OnBeginEdit();
 		}
@@ -44,7 +45,7 @@ namespace SyvoRio.Models.Data
 
 			_current = (RapportActiviteHeureOuvertureRecord)_backup;
 			_backup = null;
-			IsDirty = false;
+			IsDirty = _backupIsDirty;
 			Validate();
 			OnNotify("");
 		}
@@ -199,6 +200,7 @@ namespace SyvoRio.Models.Data
 		}
 		
 		private object _backup;
+		private bool _backupIsDirty;
 		RapportActiviteHeureOuvertureRecord _current;
 		
 
