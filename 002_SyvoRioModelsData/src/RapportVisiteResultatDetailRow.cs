@@ -42,6 +42,11 @@ namespace SyvoRio.Models.Data {
 		private object _backup = null;
 
 		/// <summary>
+		/// The dirty state saved when the edition process began.
+		/// </summary>
+		private bool _backupIsDirty = false;
+
+		/// <summary>
 		/// The current data manager, which references every column value of this row.
 		/// </summary>
 		private RapportVisiteResultatDetailRecord _current;
@@ -68,7 +73,10 @@ namespace SyvoRio.Models.Data {
 		/// Saves the original data manager temporarly.
 		/// </summary>
 		public void BeginEdit() {
-			_backup = _current;
+			if (_backup == null) {
+				_backup = _current;
+				_backupIsDirty = IsDirty;
+			}
 			OnBeginEdit();
 		}
 
@@ -80,7 +88,7 @@ namespace SyvoRio.Models.Data {
 				return;
 			_current = (RapportVisiteResultatDetailRecord) _backup;
 			_backup = null;
-			IsDirty = false;
+			IsDirty = _backupIsDirty;
 			Validate();
 			OnNotify("");
 		}
