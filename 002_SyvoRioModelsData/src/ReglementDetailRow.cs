@@ -22,6 +22,7 @@ namespace SyvoRio.Models.Data
 				"SELECT t.code,t.description,t.id,t.reglement_section_id";
 
 		private object _backup;
+		private bool _backupIsDirty;
 		private ReglementDetailRecord _current;
 
 		#region Constructor
@@ -59,6 +60,7 @@ namespace SyvoRio.Models.Data
 		public void BeginEdit()
 		{
 			_backup = _current;
+			_backupIsDirty = IsDirty;
 			OnBeginEdit();
 		}
 		
@@ -70,7 +72,7 @@ namespace SyvoRio.Models.Data
 			
 			_current = (ReglementDetailRecord) _backup;
 			_backup = null;
-			IsDirty = false;
+			IsDirty = _backupIsDirty;
 			Validate();
 			OnNotify("");
 		}
