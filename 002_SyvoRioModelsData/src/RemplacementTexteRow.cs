@@ -23,14 +23,17 @@ namespace SyvoRio.Models.Data
         #region Instance
 
         private RemplacementTexteRecord _current;
+        private Int32 _originalId;
 
         #region IEditableObject
 
         private object _backup;
+        private bool _backupIsDirty;
 
         public void BeginEdit()
         {
             _backup = _current;
+            _backupIsDirty = IsDirty;
             base.OnBeginEdit();
         }
 
@@ -40,7 +43,7 @@ namespace SyvoRio.Models.Data
 
             _current = (RemplacementTexteRecord)_backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             OnNotify("");
         }
@@ -117,6 +120,7 @@ namespace SyvoRio.Models.Data
 
                         row.Validate();
                         row.IsDirty = false;
+                        row._originalId = row._current.RemplacementId;
                         list.Add(row);
                     }
                 }
@@ -162,12 +166,13 @@ namespace SyvoRio.Models.Data
                 cmd.CommandText = "UPDATE "
                         + RealTableName
                         + " SET `remplacement_id`=" + _current.RemplacementId.ToSql() + ",`texte`="
-                        + _current.Texte.ToSql() + " WHERE `remplacement_id` = " + _current.RemplacementId.ToSql();
+                        + _current.Texte.ToSql() + " WHERE `remplacement_id` = " + _originalId.ToSql();
             }
             cmd.ExecuteNonQuery(result =>
             {
                 result.ReadResult();
                 RowState = RowState.Inserted;
+                _originalId = _current.RemplacementId;
 
                 IsProcessing = false;
                 IsDirty = false;
