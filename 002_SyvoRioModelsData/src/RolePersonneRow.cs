@@ -36,7 +36,9 @@ namespace SyvoRio.Models.Data
             public string Nom { get; set; }
         }
         private object _backup = null;
+        private bool _backupDirty;
         private RolePersonneRecord _current;
+        private RolePersonneRecord _original;
 
         public static string TableName = "role_personne t";
         public static string RealTableName = "role_personne";
@@ -126,6 +128,7 @@ namespace SyvoRio.Models.Data
         public void BeginEdit()
         {
             _backup = _current;
+            _backupDirty = IsDirty;
             OnBeginEdit();
         }
 
@@ -137,7 +140,7 @@ namespace SyvoRio.Models.Data
             // Unboxing yields the copy that was taken at BeginEdit.
             _current = (RolePersonneRecord)_backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupDirty;
             Validate();
             OnNotify("");
         }
@@ -214,6 +217,7 @@ namespace SyvoRio.Models.Data
                                                         }
                                       };
                         if (selector != null) selector(reader, row);
+                        row._original = row._current;
 
                         row.Validate();
                         // IsDirty is cleared after Validate, so a loaded row starts clean even if
@@ -269,15 +273,17 @@ namespace SyvoRio.Models.Data
                 }
                 else
                 {                    
-                    // The WHERE clause uses the same current key values that are written in SET.
-                    cmd.CommandText = "UPDATE " + RealTableName + " SET `description`=" + _current.Description.ToSql() + ",`personne_id`=" + _current.PersonneId.ToSql() + ",`role_id`=" + _current.RoleId.ToSql() + " WHERE `personne_id` = " + _current.PersonneId.ToSql() + " AND `role_id` = " + _current.RoleId.ToSql();
+                    // The WHERE clause uses the key values last loaded or saved, so a changed key is found.
+                    cmd.CommandText = "UPDATE " + RealTableName + " SET `description`=" + _current.Description.ToSql() + ",`personne_id`=" + _current.PersonneId.ToSql() + ",`role_id`=" + _current.RoleId.ToSql() + " WHERE `personne_id` = " + _original.PersonneId.ToSql() + " AND `role_id` = " + _original.RoleId.ToSql();
                     
                 }
                     // Inserts and updates share one completion handler, and both leave the row
                     // Inserted and clean.
+                    var saved = _current;
                     cmd.ExecuteNonQuery(result =>
                     {
                         result.ReadResult();
+                        _original = saved;
                         this.RowState = SyvoRio.Models.Data.RowState.Inserted;
                         IsProcessing = false;
                         IsDirty = false;
