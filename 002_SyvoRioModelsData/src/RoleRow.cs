@@ -39,6 +39,7 @@ namespace SyvoRio.Models.Data
             public bool Selected;
         }
         private object _backup = null;
+        private bool _backupDirty;
         private RoleRecord _current;
 
         public static string TableName = "role t";
@@ -198,6 +199,7 @@ namespace SyvoRio.Models.Data
             // RoleRecord is a struct, so this boxes a copy. Later changes to _current do not reach
             // the snapshot.
             _backup = _current;
+            _backupDirty = IsDirty;
             OnBeginEdit();
         }
 
@@ -208,7 +210,7 @@ namespace SyvoRio.Models.Data
 
             _current = (RoleRecord)_backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupDirty;
             Validate();
             // An empty property name tells listeners that every property may have changed.
             OnNotify("");
