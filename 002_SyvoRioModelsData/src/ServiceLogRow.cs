@@ -11,10 +11,10 @@ namespace SyvoRio.Models.Data
     {
 		public const int FieldCount = 7;        
 		public const string SelectClause = "SELECT t.bc_id,t.date,t.id,t.message,t.public_key,t.serveur,t.service_log_message_id";
-        public void BeginEdit() { _backup = _current; OnBeginEdit(); }
+        public void BeginEdit() { _backup = _current; _backupDirty = IsDirty; OnBeginEdit(); }
         public void CancelEdit() 
         { 
-			if (_backup == null) return; _current = (ServiceLogRecord)_backup; _backup = null; IsDirty = false;
+			if (_backup == null) return; _current = (ServiceLogRecord)_backup; _backup = null; IsDirty = _backupDirty;
 			Validate();
 			OnNotify("");
 		}
@@ -184,6 +184,7 @@ namespace SyvoRio.Models.Data
 		
 			
 		object _backup;
+		bool _backupDirty;
 		ServiceLogRecord _current;
 		struct ServiceLogRecord
         {
