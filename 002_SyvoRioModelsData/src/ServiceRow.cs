@@ -34,6 +34,7 @@ namespace SyvoRio.Models.Data
         public void BeginEdit()
         {
             _backup = _current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
     
@@ -42,7 +43,7 @@ namespace SyvoRio.Models.Data
             if (_backup == null) return;
             _current = (ServiceRecord)_backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             OnNotify("");
         }    
@@ -501,6 +502,7 @@ namespace SyvoRio.Models.Data
         }
 
         private object _backup;
+        private bool _backupIsDirty;
         
         
         private ServiceRecord _current;
