@@ -33,10 +33,12 @@ namespace SyvoRio.Models.Data {
             public Nullable<int> Used;
         }
         private Object _backup;
+        private bool _backupDirty;
         private StatutRecord _current;
 
         public void BeginEdit() {
             _backup = _current;
+            _backupDirty = IsDirty;
             OnBeginEdit();
         }
         public void CancelEdit() {
@@ -44,7 +46,7 @@ namespace SyvoRio.Models.Data {
                 return;
             _current = (StatutRecord)_backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupDirty;
             Validate();
             OnNotify("");
         }
