@@ -28,6 +28,7 @@ namespace SyvoRio.Models.Data
 
         private object _backup;
         private SuiviDateTemplateRecord _current;
+        private SuiviDateTemplateRecord _original;
 
         public static string TableName;
         public static string RealTableName;
@@ -115,6 +116,7 @@ namespace SyvoRio.Models.Data
 
                                                   row.Validate();
                                                   row.IsDirty = false;
+                                                  row._original = row._current;
                                                   list.Add(row);
                                               }
                                           }
@@ -149,6 +151,7 @@ namespace SyvoRio.Models.Data
 
             IsProcessing = true;
 
+            var saved = _current;
             var command = new WebCommand();
 
             if(RowState == RowState.Detached)
@@ -158,6 +161,7 @@ namespace SyvoRio.Models.Data
                                             {
                                                 result.ReadResult();
                                                 RowState = RowState.Inserted;
+                                                _original = saved;
 
                                                 IsProcessing = false;
                                                 IsDirty = false;
@@ -168,12 +172,13 @@ namespace SyvoRio.Models.Data
             }
             else
             {
-                command.CommandText = "UPDATE " + RealTableName + " SET `suivi_date_id`=" + _current.SuiviDateId.ToSql() + ",`suivi_template_id`=" + _current.SuiviTemplateId.ToSql() + " WHERE `suivi_date_id` = " + _current.SuiviDateId.ToSql() + " AND `suivi_template_id` = " + _current.SuiviTemplateId.ToSql();
+                command.CommandText = "UPDATE " + RealTableName + " SET `suivi_date_id`=" + _current.SuiviDateId.ToSql() + ",`suivi_template_id`=" + _current.SuiviTemplateId.ToSql() + " WHERE `suivi_date_id` = " + _original.SuiviDateId.ToSql() + " AND `suivi_template_id` = " + _original.SuiviTemplateId.ToSql();
                 command.ExecuteNonQuery(result =>
                                              {
                                                  result.ReadResult();
 
                                                  RowState = RowState.Inserted;
+                                                 _original = saved;
                                                  IsProcessing = false;
                                                  IsDirty = false;
 
