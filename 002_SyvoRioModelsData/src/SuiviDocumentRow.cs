@@ -29,6 +29,11 @@ namespace SyvoRio.Models.Data
 
     private SuiviDocumentRecord _current;
 
+    /// <summary>
+    /// Copy of the record as last loaded or saved; its keys identify the stored row on update.
+    /// </summary>
+    private SuiviDocumentRecord _original;
+
     public static string TableName;
 
     public static string RealTableName;
@@ -181,6 +186,7 @@ namespace SyvoRio.Models.Data
   		      // Cleared last, as the selector may set properties that would otherwise mark a
   		      // freshly loaded row as changed.
   		      row.IsDirty = false;
+  		      row._original = row._current;
   		      list.Add(row);
   		    }
   		  }
@@ -224,12 +230,12 @@ namespace SyvoRio.Models.Data
       }
       else
       {
-        // The WHERE uses the current key values, so changing a key and saving matches the new
-        // values rather than the stored row.
+        // The WHERE uses the key values as last loaded or saved, so a changed key still matches
+        // the stored row.
         cmd.CommandText = @"UPDATE " + RealTableName + " SET " + 
           "`document_id`=" + _current.DocumentId.ToSql() + "," +
           "`suivi_date_id`=" + _current.SuiviDateId.ToSql() +  
-          " WHERE `document_id` = " + _current.DocumentId.ToSql() + " AND `suivi_date_id` = " + _current.SuiviDateId.ToSql();
+          " WHERE `document_id` = " + _original.DocumentId.ToSql() + " AND `suivi_date_id` = " + _original.SuiviDateId.ToSql();
       }
       
       cmd.ExecuteNonQuery(result =>
@@ -238,6 +244,7 @@ namespace SyvoRio.Models.Data
           result.ReadResult();
         
         RowState = RowState.Inserted;
+        _original = _current;
         IsProcessing = false;
         IsDirty = false;
         if (callback != null)
