@@ -101,7 +101,15 @@ namespace SyvoRio.Models.Data
                                     };
             insertCommand.ExecuteNonQuery(result =>
                                               {
-                                                  result.ReadResult(); // to manage exception
+                                                  try
+                                                  {
+                                                      result.ReadResult(); // to manage exception
+                                                  }
+                                                  catch
+                                                  {
+                                                      IsProcessing = false;
+                                                      throw;
+                                                  }
 
                                                   RowState = RowState.Deleted;
                                                   IsProcessing = false;
@@ -281,7 +289,15 @@ namespace SyvoRio.Models.Data
 
                 insertCommand.ExecuteNonQuery(result =>
                 {
-                    result.ReadResult(); // to manage exception
+                    try
+                    {
+                        result.ReadResult(); // to manage exception
+                    }
+                    catch
+                    {
+                        IsProcessing = false;
+                        throw;
+                    }
 
                     RowState = RowState.Inserted;
                     IsProcessing = false;
