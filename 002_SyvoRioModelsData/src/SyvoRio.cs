@@ -19,6 +19,8 @@ namespace SyvoRio.Models.Data
 		public const string SelectClause = @"SELECT t.date_debut,t.date_fin,t.mf_id,t.note,t.personne_id,t.statut";
 		private object _Backup;
 		private PersonneMfRecord _Current;
+		private PersonneMfRecord _Original;
+		private bool _BackupIsDirty;
 		public static string TableName; 
 		public static string RealTableName; 
 		
@@ -46,6 +48,7 @@ namespace SyvoRio.Models.Data
 		public void BeginEdit()
 		{
 			_Backup = _Current;
+			_BackupIsDirty = IsDirty;
 			OnBeginEdit();
 		}
 
@@ -55,7 +58,7 @@ namespace SyvoRio.Models.Data
 				return;
 			_Current = (PersonneMfRecord)_Backup;
 			_Backup = null;
-			IsDirty = false;
+			IsDirty = _BackupIsDirty;
 			Validate();
 			OnNotify("");
 		}
@@ -109,6 +112,7 @@ namespace SyvoRio.Models.Data
 						var row = new PersonneMfRow() { RowState = RowState.Inserted, _Current = new PersonneMfRecord {DateDebut = rdr.IsDbNull(0) ? (@DateTime?)null : rdr.GetDateTime(0), DateFin = rdr.IsDbNull(1) ? (@DateTime?)null : rdr.GetDateTime(1), MfId = rdr.GetString(2), Note = rdr.IsDbNull(3) ? null : rdr.GetString(3), PersonneId = rdr.GetString(4), Statut = rdr.GetInt32(5)}};
 if (func != null)
 								func(rdr, row);
+						row._Original = row._Current;
 						row.Validate();
 						row.IsDirty = false;
 						list.Add(row);
@@ -143,11 +147,13 @@ if (func != null)
 			if (RowState == RowState.Detached)
 				log.CommandText = "INSERT INTO " + RealTableName + " (`date_debut`,`date_fin`,`mf_id`,`note`,`personne_id`,`statut`) VALUES (" + _Current.DateDebut.ToSql() + "," + _Current.DateFin.ToSql() + "," + _Current.MfId.ToSql() + "," + _Current.Note.ToSql() + "," + _Current.PersonneId.ToSql() + "," + _Current.Statut.ToSql() + ")";
 			else
-				log.CommandText = "UPDATE " + RealTableName + " SET `date_debut`=" + _Current.DateDebut.ToSql() + ",`date_fin`=" + _Current.DateFin.ToSql() + ",`mf_id`=" + _Current.MfId.ToSql() + ",`note`=" + _Current.Note.ToSql() + ",`personne_id`=" + _Current.PersonneId.ToSql() + ",`statut`=" + _Current.Statut.ToSql() + " WHERE `mf_id` = " + _Current.MfId.ToSql() + " AND `personne_id` = " + _Current.PersonneId.ToSql() + "";
+				log.CommandText = "UPDATE " + RealTableName + " SET `date_debut`=" + _Current.DateDebut.ToSql() + ",`date_fin`=" + _Current.DateFin.ToSql() + ",`mf_id`=" + _Current.MfId.ToSql() + ",`note`=" + _Current.Note.ToSql() + ",`personne_id`=" + _Current.PersonneId.ToSql() + ",`statut`=" + _Current.Statut.ToSql() + " WHERE `mf_id` = " + _Original.MfId.ToSql() + " AND `personne_id` = " + _Original.PersonneId.ToSql() + "";
+			var saved = _Current;
  			log.ExecuteNonQuery(result =>
 			{
 				result.ReadResult();
 				RowState = RowState.Inserted;
+				_Original = saved;
 				IsProcessing = false;
 				IsDirty = false;
 				if (callback != null)
@@ -309,6 +315,7 @@ if (func != null)
 		public const string SelectClause = @"SELECT t.personne_id,t.texte";
 		private object _Backup;
 		private PersonneTexteRecord _Current;
+		private PersonneTexteRecord _Original;
 		public static string TableName; 
 		public static string RealTableName; 
 		
@@ -396,6 +403,7 @@ if (func != null)
 if (func != null)
 								func(rdr, row);
 						row.OnLoaded();
+						row._Original = row._Current;
 						row.Validate();
 						row.IsDirty = false;
 						list.Add(row);
@@ -430,11 +438,13 @@ if (func != null)
 			if (RowState == RowState.Detached)
 				log.CommandText = "INSERT INTO " + RealTableName + " (`personne_id`,`texte`) VALUES (" + _Current.PersonneId.ToSql() + "," + _Current.Texte.ToSql() + ")";
 			else
-				log.CommandText = "UPDATE " + RealTableName + " SET `personne_id`=" + _Current.PersonneId.ToSql() + ",`texte`=" + _Current.Texte.ToSql() + " WHERE `personne_id` = " + _Current.PersonneId.ToSql() + "";
+				log.CommandText = "UPDATE " + RealTableName + " SET `personne_id`=" + _Current.PersonneId.ToSql() + ",`texte`=" + _Current.Texte.ToSql() + " WHERE `personne_id` = " + _Original.PersonneId.ToSql() + "";
+			var saved = _Current;
  			log.ExecuteNonQuery(result =>
 			{
 				result.ReadResult();
 				RowState = RowState.Inserted;
+				_Original = saved;
 				IsProcessing = false;
 				IsDirty = false;
 				if (callback != null)
