@@ -59,6 +59,7 @@ namespace SyvoRio.Models.Data
                         if (selector != null) selector(reader, row);
                         row.Validate();
                         row.IsDirty = false;
+                        row._original = row._current;
                         list.Add(row);
                     }
                     // Because Deployment.Current.Dispatcher.BeginInvoke it's highly probable that the caller is 
@@ -105,6 +106,10 @@ namespace SyvoRio.Models.Data
         /// The current record buffer.
         /// </summary>
         private TableauPersonneRecord _current;
+        /// <summary>
+        /// The record values as last read from or written to the data base.
+        /// </summary>
+        private TableauPersonneRecord? _original;
 
         /// <summary>
         /// The structure of TableauPersonneRow record.
@@ -196,11 +201,14 @@ namespace SyvoRio.Models.Data
             }
             IsProcessing = true;
             var webCommand = new WebCommand();
+            var original = _original ?? _current;
+            var saved = _current;
             if (RowState == RowState.Detached) webCommand.CommandText = "INSERT INTO " + RealTableName + " (`personne_id`,`tableau_id`) VALUES (" + _current.PersonneId.ToSql() + "," + _current.TableauId.ToSql() + ")";
-            else webCommand.CommandText = "UPDATE " + RealTableName + " SET `personne_id`=" + _current.PersonneId.ToSql() + ",`tableau_id`=" + _current.TableauId.ToSql() + " WHERE `personne_id` = " + _current.PersonneId.ToSql() + " AND `tableau_id` = " + _current.TableauId.ToSql() + "";
+            else webCommand.CommandText = "UPDATE " + RealTableName + " SET `personne_id`=" + _current.PersonneId.ToSql() + ",`tableau_id`=" + _current.TableauId.ToSql() + " WHERE `personne_id` = " + original.PersonneId.ToSql() + " AND `tableau_id` = " + original.TableauId.ToSql() + "";
             webCommand.ExecuteNonQuery(result => {
                 result.ReadResult();
                 RowState = RowState.Inserted;
+                _original = saved;
                 IsProcessing = false;
                 IsDirty = false;
                 if (callback != null) {
