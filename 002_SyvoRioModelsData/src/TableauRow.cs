@@ -53,10 +53,12 @@ namespace SyvoRio.Models.Data
 
 		TableauRecord _current;
 		object _backup;
+		bool _backupIsDirty;
 
 		public void BeginEdit()
 		{
 			_backup = _current;
+			_backupIsDirty = IsDirty;
 			OnBeginEdit();
 		}
 
@@ -66,7 +68,7 @@ namespace SyvoRio.Models.Data
 			if (_backup == null) return;
 			_current = (TableauRecord)_backup;
 			_backup = null;
-			IsDirty = false;
+			IsDirty = _backupIsDirty;
 			Validate();
 			OnNotify("");
 		}
