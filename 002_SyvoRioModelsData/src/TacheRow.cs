@@ -16,6 +16,7 @@ namespace SyvoRio.Models.Data
         public void BeginEdit()
         {
             _backup = _current;
+            _backupIsDirty = IsDirty;
             base.OnBeginEdit();
         }
 
@@ -24,7 +25,7 @@ namespace SyvoRio.Models.Data
             if (_backup == null) return;
             _current = (TacheRecord)_backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             OnNotify("");
         }
@@ -165,6 +166,7 @@ namespace SyvoRio.Models.Data
             public String ImportKey;
         }
         private object _backup;
+        private bool _backupIsDirty;
         private TacheRecord _current;
         
         public TacheRow()
