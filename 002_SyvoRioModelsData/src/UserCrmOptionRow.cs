@@ -16,6 +16,7 @@ namespace SyvoRio.Models.Data {
       
       private UserCrmOptionRecord _current;
       private object _backup;
+      private string _originalPersonneId;
       
       
       #endregion
@@ -87,6 +88,7 @@ namespace SyvoRio.Models.Data {
                            PersonneId = rd.GetString(1),
                            TypeImpression = rd.IsDbNull(2) ? null : (int?)rd.GetInt32(2),
                   };
+                  r._originalPersonneId = r._current.PersonneId;
                   if(selector != null) selector(rd, r);
                   r.Validate();
                   r.IsDirty = false;
@@ -124,12 +126,13 @@ namespace SyvoRio.Models.Data {
                   + " SET `installation_id`=" + _current.InstallationId.ToSql() 
                   + ",`personne_id`=" + _current.PersonneId.ToSql() 
                   + ",`type_impression`=" + _current.TypeImpression.ToSql() 
-                  + " WHERE `personne_id` = " + _current.PersonneId.ToSql()
+                  + " WHERE `personne_id` = " + _originalPersonneId.ToSql()
                   ;            
             }
             cm.ExecuteNonQuery(result => {
                   result.ReadResult();
                   this.RowState = RowState.Inserted;
+                  _originalPersonneId = _current.PersonneId;
                   IsProcessing = false;
                   IsDirty = false;
                   if(callback != null) callback();
