@@ -45,7 +45,7 @@ namespace SyvoRio.Models.Data
             {
                 var xmlDoc = XDocument.Parse(xml);
 
-                IEnumerable<PersonRow> PersonRow = from data
+                IEnumerable<PersonRow> PersonRow = (from data
                                               in xmlDoc.Descendants("data")
                                               select new PersonRow()
                                               {
@@ -91,7 +91,7 @@ namespace SyvoRio.Models.Data
                                                   DateEmbauche = (data.Element("date_embauche").Value != "" ? (DateTime?)data.Element("date_embauche") : (DateTime?)null),
                                                   EmailActif = Convert.ToInt32(((string)data.Element("email_actif")).Trim())==1,
                                                   DateNaissance = new DateTime?(data.Element("date_naissance").Value != "" ? (DateTime)data.Element("date_naissance") : DateTime.MinValue)
-                                              };
+                                              }).ToList();
                 fPersonneDataset.Items = PersonRow;
                 fPersonneDataset.MemoryItems.Clear();
                 foreach (PersonRow p in PersonRow)
