@@ -240,7 +240,7 @@ namespace SyvoRio.Models.Data {
                                     join `installation` `i` ON ((`i`.`id` = `e`.`installation_id`)))
                                     LEFT OUTER JOIN horairecode hc ON hc.id = h.horairecode_id
                                 where
-                                    (`h`.`statut` = 2) and h.bc_id = {0} AND hc.code != 'C'
+                                    (`h`.`statut` = 2) and h.bc_id = {0} AND (hc.code IS NULL OR hc.code != 'C')
                                     and ( {1} = -1 or i.id = {1} and i.statut = 208)
                                     and `e`.statut = 208
                                 and `h`.`start_time` >= curdate() and h.start_time < date_add(curDate(), interval 1 day)
