@@ -783,7 +783,7 @@ namespace SyvoRio.Models.Data
         {            
             try
             {
-                // Parsing is the only step here that can fail before the assignment below. Any
+                // Parsing and building the rows can fail before the assignment below. Any
                 // exception leaves fVisiteMFDataset.Items unchanged and still lets DataLoaded run.
                 System.Xml.Linq.XDocument xdoc = System.Xml.Linq.XDocument.Parse(xml);
                 // One row is built for each "data" element at any depth. An absent child element
@@ -805,10 +805,9 @@ namespace SyvoRio.Models.Data
                         RSG = (string)data.Element("rsg_id")
                     };
 
-                // Items receives the unevaluated query, not a list. The XML is walked and each row
-                // is built again every time Items is enumerated. A bad date or number in the XML
-                // then throws at that later point, outside this try block.
-                this.fVisiteMFDataset.Items = query;
+                // Items receives a list built once here. A bad date or number in the XML throws
+                // during that build, inside this try block.
+                this.fVisiteMFDataset.Items = query.ToList();
             }
             catch
             {
