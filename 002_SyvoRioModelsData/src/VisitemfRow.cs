@@ -628,6 +628,7 @@ namespace SyvoRio.Models.Data
             int? oldValue = Convert.ToInt32(value);
             if (this._current.Type == oldValue) return;
             this._current.Type = oldValue;
+            this.IsDirty = true;
             this.OnNotify("Categorie");
         }
     }
