@@ -14,6 +14,7 @@ namespace SyvoRio.Models.Data {
         public const string SelectClause = "SELECT t.suivi_date_id,t.visitemf_id";
         private object _backup;
         private VisitemfSuiviDateRecord _current;
+        private VisitemfSuiviDateRecord _original;
         public void BeginEdit()
         {
             _backup = _current;
@@ -81,6 +82,7 @@ namespace SyvoRio.Models.Data {
                     {
                         var row = new VisitemfSuiviDateRow(); row.RowState = RowState.Inserted;
                         row._current = new VisitemfSuiviDateRecord {  SuiviDateId = reader.GetString(0),  VisitemfId = reader.GetString(1) };
+                        row._original = row._current;
                         if(selector!=null)selector(reader, row);
                         row.Validate();
                         row.IsDirty = false; list.Add(row);
@@ -106,14 +108,16 @@ namespace SyvoRio.Models.Data {
             }
             IsProcessing = true;
             var cmd = new WebCommand();
+            var saved = _current;
             if (RowState == RowState.Detached)
                 cmd.CommandText = "INSERT INTO " + RealTableName + " (`suivi_date_id`,`visitemf_id`) VALUES (" + _current.SuiviDateId.ToSql() + "," + _current.VisitemfId.ToSql() + ")";
             else
-                cmd.CommandText = "UPDATE " + RealTableName + " SET `suivi_date_id`=" + _current.SuiviDateId.ToSql() + ",`visitemf_id`=" + _current.VisitemfId.ToSql() + " WHERE `suivi_date_id` = " + _current.SuiviDateId.ToSql() + " AND `visitemf_id` = " + _current.VisitemfId.ToSql() + "";
+                cmd.CommandText = "UPDATE " + RealTableName + " SET `suivi_date_id`=" + _current.SuiviDateId.ToSql() + ",`visitemf_id`=" + _current.VisitemfId.ToSql() + " WHERE `suivi_date_id` = " + _original.SuiviDateId.ToSql() + " AND `visitemf_id` = " + _original.VisitemfId.ToSql() + "";
            
             cmd.ExecuteNonQuery(delegate(WebResult<int> result)
             {
                 var count = result.ReadResult();
+                _original = saved;
                 RowState = RowState.Inserted;
                 IsProcessing = false;
                 IsDirty = false;
