@@ -36,6 +36,7 @@ namespace SyvoRio.Models.Data
         }
 
         private object _backup;
+        private bool _backupIsDirty;
         private AllDatesRecord _current;
         private DateTime _originalDate;
 
@@ -59,7 +60,9 @@ namespace SyvoRio.Models.Data
 
         public void BeginEdit()
         {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
 
@@ -69,7 +72,7 @@ namespace SyvoRio.Models.Data
 
             _current = (AllDatesRecord)_backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             OnNotify("");
         }

@@ -33,7 +33,9 @@ namespace SyvoRio.Models.Data
 
         public void BeginEdit()
         {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
 
@@ -43,7 +45,7 @@ namespace SyvoRio.Models.Data
             {
                 _current = (AllergiePersonneRecord) _backup;
                 _backup = null;
-                IsDirty = false;
+                IsDirty = _backupIsDirty;
                 Validate();
                 OnNotify("");
             }
@@ -381,6 +383,7 @@ namespace SyvoRio.Models.Data
         }
 
         object _backup;
+        bool _backupIsDirty;
         AllergiePersonneRecord _current;
         public static string TableName;
         public static string RealTableName;    }

@@ -33,7 +33,9 @@ namespace SyvoRio.Models.Data
 
         public void BeginEdit()
         {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
 
@@ -43,7 +45,7 @@ namespace SyvoRio.Models.Data
             {
                 _current = (AllergieRecord) _backup;
                 _backup = null;
-                IsDirty = false;
+                IsDirty = _backupIsDirty;
                 Validate();
                 OnNotify("");
             }
@@ -331,6 +333,7 @@ namespace SyvoRio.Models.Data
         }
 
         object _backup;
+        bool _backupIsDirty;
         AllergieRecord _current;
         public static string TableName;
         public static string RealTableName;    }

@@ -16,6 +16,7 @@ namespace SyvoRio.Models.Data {
         // private current values
         private AppelRaisonRecord _current;
         private object _backup;
+        private bool _backupIsDirty;
         public const int FieldCount = 3;
         public const string SelectClause = "SELECT t.bc_id,t.description,t.id";
         public static string TableName;
@@ -32,7 +33,9 @@ namespace SyvoRio.Models.Data {
         }
         // Starts an edit transaction.
         public void BeginEdit() {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
             this.OnBeginEdit();
         }
 
@@ -42,7 +45,7 @@ namespace SyvoRio.Models.Data {
                 return;
             _current = (AppelRaisonRecord)_backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             this.OnNotify("");
         }

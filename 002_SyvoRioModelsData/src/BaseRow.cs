@@ -13,6 +13,7 @@ namespace SyvoRio.Models.Data
         public const string SelectClause = "SELECT t.bc_id,t.code,t.description,t.id,t.statut";
 
         private object _backup;
+        private bool _backupIsDirty;
 		private BaseRecord _current;
         private int _originalId;
 
@@ -32,7 +33,9 @@ namespace SyvoRio.Models.Data
 
         public void BeginEdit()
         {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
 
             OnBeginEdit();
         }
@@ -47,7 +50,7 @@ namespace SyvoRio.Models.Data
             _current = (BaseRecord)_backup;
 
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
 
             Validate();
             OnNotify("");

@@ -13,6 +13,7 @@ namespace SyvoRio.Models.Data
         public const string SelectClause = "SELECT t.id,t.import_database_cfg_id,t.name";
 
         private object _backup;
+        private bool _backupIsDirty;
         private BcRemoteAccessDatabaseParamRecord _current;
         public static string TableName = "bc_remote_access_database_param t";
         public static string RealTableName = "bc_remote_access_database_param";
@@ -108,7 +109,9 @@ namespace SyvoRio.Models.Data
 
 		public void BeginEdit()
 		{
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
 			OnBeginEdit();
 		}
 
@@ -118,7 +121,7 @@ namespace SyvoRio.Models.Data
                 return;
             _current = (BcRemoteAccessDatabaseParamRecord)_backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             OnNotify("");
         }

@@ -13,6 +13,7 @@ namespace SyvoRio.Models.Data
         public const string SelectClause = "SELECT t.bc_remote_access_database_id,t.bc_remote_access_database_param_id,t.valeur";
 
         private object _backup;
+        private bool _backupIsDirty;
         private BcRemoteAccessDatabaseParamValeurRecord _current;
         public static string TableName = "bc_remote_access_database_param_valeur t";
         public static string RealTableName = "bc_remote_access_database_param_valeur";
@@ -107,7 +108,9 @@ namespace SyvoRio.Models.Data
 
 		public void BeginEdit()
 		{
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
 			OnBeginEdit();
 		}
 
@@ -117,7 +120,7 @@ namespace SyvoRio.Models.Data
                 return;
             _current = (BcRemoteAccessDatabaseParamValeurRecord)_backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             OnNotify("");
         }

@@ -16,7 +16,9 @@ namespace SyvoRio.Models.Data
         #region " BeginEdit "
         public void BeginEdit()
         {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
         #endregion
@@ -28,7 +30,7 @@ namespace SyvoRio.Models.Data
             {
                 _current = (BcRemoteAccessDatabaseRecord)_backup;
                 _backup = null;
-                IsDirty = false;
+                IsDirty = _backupIsDirty;
                 Validate();
                 OnNotify("");
             }
@@ -342,6 +344,7 @@ namespace SyvoRio.Models.Data
 
         #region " Fields "
         object _backup;
+        bool _backupIsDirty;
         BcRemoteAccessDatabaseRecord _current;
         struct BcRemoteAccessDatabaseRecord
         {

@@ -20,6 +20,7 @@ namespace SyvoRio.Models.Data
         }
 		
         private object _backup;
+        private bool _backupIsDirty;
         private BcRemoteAccessPassRecord _current;
         private int _originalId;
 
@@ -39,7 +40,9 @@ namespace SyvoRio.Models.Data
 
         public void BeginEdit()
         {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
 
@@ -48,7 +51,7 @@ namespace SyvoRio.Models.Data
             if (_backup == null) return;
             _current = (BcRemoteAccessPassRecord) _backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             OnNotify("");
         }

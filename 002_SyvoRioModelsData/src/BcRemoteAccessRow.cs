@@ -64,10 +64,13 @@ namespace SyvoRio.Models.Data
 
         private BcRemoteAccessRecord _current;
         private object _backup;
+        private bool _backupIsDirty;
 
         public void BeginEdit()
         {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
 
@@ -76,7 +79,7 @@ namespace SyvoRio.Models.Data
 			if (_backup == null) return;
             _current = (BcRemoteAccessRecord)_backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             OnNotify(string.Empty);
         }

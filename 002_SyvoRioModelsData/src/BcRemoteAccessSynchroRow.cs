@@ -79,7 +79,9 @@ namespace SyvoRio.Models.Data
         /// </summary>
         public void BeginEdit()
         {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
         /// <summary>
@@ -90,7 +92,7 @@ namespace SyvoRio.Models.Data
             if (_backup == null) return;
             _current = (BcRemoteAccessSynchroRecord)_backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             OnNotify("");
         }
@@ -106,6 +108,7 @@ namespace SyvoRio.Models.Data
         /// The backup buffer
         /// </summary>
         private object _backup;
+        private bool _backupIsDirty;
         /// <summary>
         /// The current record buffer.
         /// </summary>

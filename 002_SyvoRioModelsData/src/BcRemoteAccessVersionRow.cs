@@ -26,6 +26,7 @@ namespace SyvoRio.Models.Data
 
 
         private object _backup;
+        private bool _backupIsDirty;
 
         public static string TableName = "bc_remote_access_version" + " t";
  
@@ -144,7 +145,9 @@ namespace SyvoRio.Models.Data
 
         public void BeginEdit()
         {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
 
@@ -153,7 +156,7 @@ namespace SyvoRio.Models.Data
             if (_backup == null) return;
             _current = (BcRemoteAccessVersionRecord)_backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             OnNotify("");
         }

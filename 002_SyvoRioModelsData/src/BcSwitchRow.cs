@@ -45,15 +45,18 @@ namespace SyvoRio.Models.Data
 
         // Editing backup
         private object _backup;
+        private bool _backupIsDirty;
         // Data table record
         private BcSwitchRecord _current;
         
         public void BeginEdit()
         {
+            if (_backup != null) return;
             // _current is a struct, so this assignment copies all field values into the boxed
             // backup; later property sets change only _current, leaving the snapshot intact for
             // CancelEdit.
             _backup = _current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
 
@@ -66,7 +69,7 @@ namespace SyvoRio.Models.Data
             // the edit is undone too.
             _current = (BcSwitchRecord) _backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             // An empty property name tells bound controls that every property may have changed,
             // which is needed because all fields were replaced together.

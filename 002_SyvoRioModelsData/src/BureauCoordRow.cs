@@ -16,6 +16,7 @@ namespace SyvoRio.Models.Data
 		public static string RealTableName = @"bureau_coord";
 
 		private object _backup = null;
+		private bool _backupIsDirty;
 		private BureauCoordRecord _current;
 
 		public BureauCoordRow()
@@ -25,7 +26,9 @@ namespace SyvoRio.Models.Data
 
 		public void BeginEdit()
 		{
+			if (_backup != null) return;
 			_backup = _current;
+			_backupIsDirty = IsDirty;
 			OnBeginEdit();
 		}
 
@@ -36,7 +39,7 @@ namespace SyvoRio.Models.Data
 
 			_current = (BureauCoordRecord)_backup;
 			_backup = null;
-			IsDirty = false;
+			IsDirty = _backupIsDirty;
 			Validate();
 			OnNotify(String.Empty);
 		}

@@ -19,6 +19,7 @@ namespace SyvoRio.Models.Data
 		public static string TableName = "candidature t";
 		public static string RealTableName = "candidature";
 		private object _backup = null;
+		private bool _backupIsDirty;
 		private CandidatureRecord _current;
 		public static readonly string[] CandidatureStatutDescriptions = new string[] {ApplicationStrings.Nouveau,ApplicationStrings.Annule,ApplicationStrings.EnAttente,ApplicationStrings.EnProcessus,ApplicationStrings.Reconnu,ApplicationStrings.EnTraitement,ApplicationStrings.Refuse};
 		public static readonly string[] CandidatureMilieuTypeDescriptions = new string[] {ApplicationStrings.Simple,ApplicationStrings.Double};
@@ -28,7 +29,9 @@ namespace SyvoRio.Models.Data
 		}
 		public void BeginEdit()
 		{
+			if (_backup != null) return;
 			_backup = _current;
+			_backupIsDirty = IsDirty;
 			OnBeginEdit();
 		}
 		public void CancelEdit()
@@ -37,7 +40,7 @@ namespace SyvoRio.Models.Data
 				return;
 			_current = (CandidatureRecord)_backup;
 			_backup = null;
-			IsDirty = false;
+			IsDirty = _backupIsDirty;
 			Validate();
 			OnNotify("");
 		}

@@ -30,10 +30,13 @@ namespace SyvoRio.Models.Data
         }
 
         private object _backup;
+        private bool _backupIsDirty;
 
         public void BeginEdit()
         {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
 
             OnBeginEdit();
         }
@@ -45,7 +48,7 @@ namespace SyvoRio.Models.Data
 
             _current = (CommunicationRecord)_backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             OnNotify("");
         }

@@ -24,6 +24,7 @@ namespace SyvoRio.Models.Data
 
 
         private object _backup;
+        private bool _backupIsDirty;
 
         public static string TableName = "contrat_parent" + " t";
  
@@ -115,7 +116,9 @@ namespace SyvoRio.Models.Data
 
         public void BeginEdit()
         {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
 
@@ -124,7 +127,7 @@ namespace SyvoRio.Models.Data
             if (_backup == null) return;
             _current = (ContratParentRecord)_backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             OnNotify("");
         }

@@ -18,6 +18,7 @@ namespace SyvoRio.Models.Data
 		public const int FieldCount = 62;
 		public const string SelectClause = @"SELECT t.annexe_a,t.annexe_b,t.annexe_c,t.annexe_d,t.autre_horaire,t.bc_id,t.calendrier_semaine_debut_id,t.calendrier_semaine_fin_id,t.clsc,t.code_age,t.csg_manuel,t.csg_statut,t.date_debut,t.date_fin,t.date_modif_csg,t.date_premier_versement,t.date_resiliation,t.debut_dimanche,t.debut_jeudi,t.debut_lundi,t.debut_mardi,t.debut_mercredi,t.debut_samedi,t.debut_vendredi,t.document_regie_interne,t.ecp,t.exemption_paiement_base,t.fin_dimanche,t.fin_jeudi,t.fin_lundi,t.fin_mardi,t.fin_mercredi,t.fin_samedi,t.fin_vendredi,t.handicape,t.id,t.id_csg,t.import_key,t.imp_montant_annuel,t.imp_montant_semaine,t.imp_nb_presence,t.installation_id,t.mesure_transitoire,t.mf_id,t.modalite_paiement,t.mode_paiement,t.nombre_pages,t.note,t.note_horaire,t.parent_autre_id,t.parent_id,t.pcr,t.periodicite,t.personne_id,t.place_remplacant,t.plage,t.plus_20_jours,t.poupon,t.precision_frequentation,t.remplacant,t.scolaire,t.use_calendar";
 		object _backup;
+		bool _backupIsDirty;
 
 		private struct ContratRecord
 		{
@@ -120,7 +121,9 @@ namespace SyvoRio.Models.Data
 		/// </summary>
 		public void BeginEdit()
 		{
+			if (_backup != null) return;
 			_backup = _current;
+			_backupIsDirty = IsDirty;
 			OnBeginEdit();
 		}
 
@@ -138,7 +141,7 @@ namespace SyvoRio.Models.Data
 
 			_current = (ContratRecord)_backup;
 			_backup = null;
-			IsDirty = false;
+			IsDirty = _backupIsDirty;
 			Validate();
 			OnNotify("");
 		}

@@ -36,6 +36,7 @@ namespace SyvoRio.Models.Data
         }
         
         private object _backup;
+        private bool _backupIsDirty;
         private CovidQuestionnaireAlerteRecord _current;
 
         public  static string TableName = "covid_questionnaire_alerte t";
@@ -95,7 +96,9 @@ namespace SyvoRio.Models.Data
 
         public void BeginEdit()
         {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
 
@@ -104,7 +107,7 @@ namespace SyvoRio.Models.Data
             if (_backup == null) return;
             _current = (CovidQuestionnaireAlerteRecord) _backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             OnNotify("");
         }

@@ -17,6 +17,7 @@ namespace SyvoRio.Models.Data
     public class CovidQuestionnaireQuestionRow : Row, IEditableObject
     {
         private object _backup;
+        private bool _backupIsDirty;
         private CovidQuestionnaireQuestionRecord _current;
         private String _originalId;
 
@@ -52,7 +53,9 @@ namespace SyvoRio.Models.Data
 
         public void BeginEdit()
         {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
 
@@ -61,7 +64,7 @@ namespace SyvoRio.Models.Data
             if (_backup == null) return;
             _current = (CovidQuestionnaireQuestionRecord) _backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             OnNotify("");
         }

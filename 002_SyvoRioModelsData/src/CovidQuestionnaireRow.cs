@@ -36,6 +36,7 @@ public const int FieldCount = 22;
 public const string SelectClause = "SELECT t.attente_test,t.bc_id,t.date,t.id,t.lettre_sante_publique,t.medicament_temperature,t.personne_formulaire_id,t.personne_id,t.question_1,t.question_10,t.question_2,t.question_3,t.question_4,t.question_5,t.question_6,t.question_7,t.question_8,t.question_9,t.symptome,t.temperature,t.test_positif,t.voyage";
 
 private object _backup;
+private bool _backupIsDirty;
  private CovidQuestionnaireRecord _current;
  public static void LoadAsync(
 	 int bcId,
@@ -97,7 +98,9 @@ public CovidQuestionnaireRow()
  }
  public void BeginEdit()
  {
+     if (_backup != null) return;
      _backup = _current;
+     _backupIsDirty = IsDirty;
      OnBeginEdit();
  }
  public void CancelEdit()
@@ -106,7 +109,7 @@ public CovidQuestionnaireRow()
      {
          _current = (CovidQuestionnaireRecord)_backup;
          _backup = null;
-         IsDirty = false;
+         IsDirty = _backupIsDirty;
          Validate();
          OnNotify("");
      }

@@ -17,6 +17,7 @@ namespace SyvoRio.Models.Data
                                            "t.id" + "";
 
         object _backup;
+        bool _backupIsDirty;
 
         CritereRechercheRecord _current;
 
@@ -78,7 +79,9 @@ namespace SyvoRio.Models.Data
 
         public void BeginEdit()
         {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
 
@@ -87,7 +90,7 @@ namespace SyvoRio.Models.Data
             if (_backup == null) return;
             _current = (CritereRechercheRecord)_backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             OnNotify("");
         }

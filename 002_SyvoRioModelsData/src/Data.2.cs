@@ -36,6 +36,7 @@ namespace SyvoRio.Models.Data
 		}
 		
 		private object _backup;
+		private bool _backupIsDirty;
 		private PresenceFtHoraireRecord _current;
 		private PresenceFtHoraireRecord _original;
 		
@@ -44,9 +45,11 @@ namespace SyvoRio.Models.Data
 		/// 
 		public void BeginEdit()
 		{
+			if (_backup != null) return;
 			// This snapshots the values as they are when the edit begins. A second BeginEdit
 			// without an EndEdit or CancelEdit replaces the earlier snapshot.
 			_backup = _current;
+			_backupIsDirty = IsDirty;
 			OnBeginEdit();
 		}
 
@@ -63,7 +66,7 @@ namespace SyvoRio.Models.Data
 			_backup = null;
 			// The restored values count as unchanged, so IsDirty is cleared even if the row was
 			// dirty before the edit began.
-			IsDirty = false;
+			IsDirty = _backupIsDirty;
 			Validate();
 			// An empty property name signals that every property may have changed, so bound
 			// controls refresh all fields.
@@ -359,6 +362,7 @@ namespace SyvoRio.Models.Data
 		/// 
 		public void BeginEdit()
 		{
+			if (_backup != null) return;
 			_backup = _current;
 			_backupIsDirty = IsDirty;
 			OnBeginEdit();

@@ -36,6 +36,7 @@ namespace SyvoRio.Models.Data
 
 		private RappelSuiviUserCrmRecord _current;
 		private object _backup;
+		private bool _backupIsDirty;
 
 		public RappelSuiviUserCrmRow() : base()
 		{
@@ -51,7 +52,7 @@ namespace SyvoRio.Models.Data
 			_current = (RappelSuiviUserCrmRecord) _backup;
 			_backup = null;
 
-			IsDirty = false;
+			IsDirty = _backupIsDirty;
 
 			Validate();
 			OnNotify("");	
@@ -59,7 +60,9 @@ namespace SyvoRio.Models.Data
 
 		public void BeginEdit()
 		{
+			if (_backup != null) return;
 			_backup = _current;
+			_backupIsDirty = IsDirty;
 			base.OnBeginEdit();
 		}
 
@@ -395,6 +398,7 @@ namespace SyvoRio.Models.Data
 
 		private RapportVisiteRecord _current;
 		private object _backup;
+		private bool _backupIsDirty;
 
 		public RapportVisiteRow() : base()
 		{
@@ -410,7 +414,7 @@ namespace SyvoRio.Models.Data
 			_current = (RapportVisiteRecord) _backup;
 			_backup = null;
 
-			IsDirty = false;
+			IsDirty = _backupIsDirty;
 
 			Validate();
 			OnNotify("");	
@@ -418,7 +422,9 @@ namespace SyvoRio.Models.Data
 
 		public void BeginEdit()
 		{
+			if (_backup != null) return;
 			_backup = _current;
+			_backupIsDirty = IsDirty;
 			base.OnBeginEdit();
 		}
 

@@ -14,6 +14,7 @@ namespace SyvoRio.Models.Data
 		#region Members
 
 		private object _backup;
+		private bool _backupIsDirty;
 		private JiraComposanteRecord _current;
 		public const int FieldCount = 3;
 		public const string SelectClause = @"SELECT t.description,t.id,t.produit";
@@ -125,7 +126,9 @@ namespace SyvoRio.Models.Data
 
 		public void BeginEdit()
 		{
+			if (_backup != null) return;
 			_backup = _current;
+			_backupIsDirty = IsDirty;
 			OnBeginEdit();
 		}
 
@@ -135,7 +138,7 @@ namespace SyvoRio.Models.Data
 			{
 				_current = (JiraComposanteRecord)_backup;
 				_backup = null;
-				IsDirty= false;
+				IsDirty = _backupIsDirty;
 				Validate();
 				OnNotify("");
 			}
@@ -317,6 +320,7 @@ namespace SyvoRio.Models.Data
 		#region Members
 
 		private object _backup;
+		private bool _backupIsDirty;
 		private JiraDetailRecord _current;
 		public const int FieldCount = 10;
 		public const string SelectClause = @"SELECT t.a,t.date,t.de,t.email_id,t.id,t.jira_id,t.message,t.notified,t.sujet,t.type";
@@ -591,7 +595,9 @@ namespace SyvoRio.Models.Data
 
 		public void BeginEdit()
 		{
+			if (_backup != null) return;
 			_backup = _current;
+			_backupIsDirty = IsDirty;
 			OnBeginEdit();
 		}
 
@@ -601,7 +607,7 @@ namespace SyvoRio.Models.Data
 			{
 				_current = (JiraDetailRecord)_backup;
 				_backup = null;
-				IsDirty= false;
+				IsDirty = _backupIsDirty;
 				Validate();
 				OnNotify("");
 			}

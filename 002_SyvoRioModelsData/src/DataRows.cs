@@ -32,16 +32,19 @@ namespace SyvoRio.Models.Data {
 		private PersonneDocumentRecord _current;
 		private PersonneDocumentRecord _original;
 		private Object _backup;
+		private bool _backupIsDirty;
 		#region IEditableObject
 		public void BeginEdit() {
+			if (_backup != null) return;
 			_backup = _current;
+			_backupIsDirty = IsDirty;
 			OnBeginEdit();
 		}
 		public void CancelEdit() {
 			if (_backup == null) return;
 			_current = (PersonneDocumentRecord)_backup;
 			_backup = null;
-			IsDirty = false;
+			IsDirty = _backupIsDirty;
 			Validate();
 			OnNotify("");
 		}
@@ -207,16 +210,19 @@ namespace SyvoRio.Models.Data {
 		private PersonneLangueRecord _current;
 		private PersonneLangueRecord _original;
 		private Object _backup;
+		private bool _backupIsDirty;
 		#region IEditableObject
 		public void BeginEdit() {
+			if (_backup != null) return;
 			_backup = _current;
+			_backupIsDirty = IsDirty;
 			OnBeginEdit();
 		}
 		public void CancelEdit() {
 			if (_backup == null) return;
 			_current = (PersonneLangueRecord)_backup;
 			_backup = null;
-			IsDirty = false;
+			IsDirty = _backupIsDirty;
 			Validate();
 			OnNotify("");
 		}

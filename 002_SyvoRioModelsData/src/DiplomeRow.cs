@@ -24,6 +24,7 @@ namespace SyvoRio.Models.Data {
 		public const string SelectClause = "SELECT t.bc_id,t.description,t.id,t.import_key";
 
 		private object _backup;
+		private bool _backupIsDirty;
 		private DiplomeRecord _current;
 
 		public static string TableName;
@@ -39,14 +40,16 @@ namespace SyvoRio.Models.Data {
 		}
 
 		public void BeginEdit() {
-			_backup = _current; OnBeginEdit();
+			if (_backup != null) return;
+			_backup = _current;
+			_backupIsDirty = IsDirty; OnBeginEdit();
 		}
 
 		public void CancelEdit() {
 			if(_backup == null) return;
 			_current = (DiplomeRecord) _backup;
 			_backup = null;
-			IsDirty = false;
+			IsDirty = _backupIsDirty;
 			Validate();
 			OnNotify("");
 		}

@@ -20,6 +20,7 @@ namespace SyvoRio.Models.Data {
         public const string SelectClause = @"SELECT t.debut,t.description,t.end_time,t.fin,t.id,t.personne_id,t.start_time,t.type,t.urgence";
 
         private object _backup;
+        private bool _backupIsDirty;
         private DispoRecord _current;
         public static string TableName;
         public static string RealTableName;
@@ -34,7 +35,9 @@ namespace SyvoRio.Models.Data {
         }
 
         public void BeginEdit() {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
             base.OnBeginEdit();
         }
 
@@ -42,7 +45,7 @@ namespace SyvoRio.Models.Data {
             if (_backup != null) {
                 _current = (DispoRecord)_backup;
                 _backup = null;
-                IsDirty = false;
+                IsDirty = _backupIsDirty;
                 Validate();
                 OnNotify("");
             }

@@ -33,6 +33,7 @@ namespace SyvoRio.Models.Data
         public const string SelectClause = "SELECT t.classement,t.documentation_id,t.personne_id";
         
         private object _backup;
+        private bool _backupIsDirty;
         
         private DocumentationClassementRecord _current;
 
@@ -60,7 +61,9 @@ namespace SyvoRio.Models.Data
         /// </summary>
         public void BeginEdit()
         {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
         
@@ -73,7 +76,7 @@ namespace SyvoRio.Models.Data
             {
                 _current = ((DocumentationClassementRecord)_backup);
                 _backup = null;
-                IsDirty = false;
+                IsDirty = _backupIsDirty;
                 Validate();
                 OnNotify("");
             }

@@ -34,6 +34,7 @@ namespace SyvoRio.Models.Data
         public const string SelectClause = "SELECT t.documentation_id,t.document_id";
         
         private object _backup;
+        private bool _backupIsDirty;
         
         private DocumentationDocumentRecord _current;
 
@@ -61,7 +62,9 @@ namespace SyvoRio.Models.Data
         /// </summary>
         public void BeginEdit()
         {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
         
@@ -74,7 +77,7 @@ namespace SyvoRio.Models.Data
             {
                 _current = ((DocumentationDocumentRecord)_backup);
                 _backup = null;
-                IsDirty = false;
+                IsDirty = _backupIsDirty;
                 Validate();
                 OnNotify("");
             }

@@ -16,6 +16,7 @@ namespace SyvoRio.Models.Data
 		public static string RealTableName = "documentation";
 
 		private object _backup;
+		private bool _backupIsDirty;
 		private DocumentationRecord _current;
 
 		private struct DocumentationRecord
@@ -41,7 +42,9 @@ namespace SyvoRio.Models.Data
 
 		public void BeginEdit()
 		{
+			if (_backup != null) return;
 			_backup = _current;
+			_backupIsDirty = IsDirty;
 			base.OnBeginEdit();
 		}
 
@@ -50,7 +53,7 @@ namespace SyvoRio.Models.Data
 			if (_backup == null) return;
 			_current = (DocumentationRecord)_backup;
 			_backup = null;
-			IsDirty = false;
+			IsDirty = _backupIsDirty;
 			Validate();
 			OnNotify("");
 		}

@@ -15,6 +15,7 @@ namespace SyvoRio.Models.Data
     public const string SelectClause = "SELECT t.documentation_id,t.texte";
 
     private object _backup;
+    private bool _backupIsDirty;
 
     private DocumentationTexteRecord _current;
 
@@ -37,7 +38,9 @@ namespace SyvoRio.Models.Data
 
     public void BeginEdit()
     {
+      if (this._backup != null) return;
       this._backup = this._current;
+      this._backupIsDirty = this.IsDirty;
       this.OnBeginEdit();
     }
 
@@ -47,7 +50,7 @@ namespace SyvoRio.Models.Data
         return;
       this._current = (DocumentationTexteRecord) this._backup;
       this._backup = null;
-      this.IsDirty = false;
+      this.IsDirty = this._backupIsDirty;
       this.Validate();
       ((Row) this).OnNotify("");
     }

@@ -29,7 +29,9 @@ namespace SyvoRio.Models.Data
 
         public void BeginEdit()
         {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
 
@@ -38,7 +40,7 @@ namespace SyvoRio.Models.Data
             if (_backup == null) return;
             _current = (DocumentsRecord)_backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             OnNotify("");
         }
@@ -235,6 +237,7 @@ namespace SyvoRio.Models.Data
         }
 
         private Object _backup;
+        private bool _backupIsDirty;
 		private struct DocumentsRecord
 		{
             public string BcId;

@@ -12,6 +12,7 @@ namespace SyvoRio.Models.Data
         public const int FieldCount = 6;
         public const string SelectClause = "SELECT t.bc_id,t.color,t.description,t.domaine,t.id,t.type";
         private object _backup;
+        private bool _backupIsDirty;
         private DomainevaleurRecord _current;
         public static string TableName;
         public static string RealTableName;
@@ -28,7 +29,9 @@ namespace SyvoRio.Models.Data
         
         public void BeginEdit()
         {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
         
@@ -37,7 +40,7 @@ namespace SyvoRio.Models.Data
             if (_backup == null) return;
             _current = (DomainevaleurRecord)_backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             OnNotify("");
         }

@@ -13,6 +13,7 @@ namespace SyvoRio.Models.Data
 		public const string SelectClause = "SELECT t.cumul,t.date_cumul,t.fonction_id,t.personne_id,t.syndicat_id";
         private EducatriceAncienneteRecord _current;
         private object _backup;
+        private bool _backupIsDirty;
 
         public static string TableName = "educatrice_anciennete t";
         public static string RealTableName = "educatrice_anciennete";
@@ -35,7 +36,9 @@ namespace SyvoRio.Models.Data
 
         public void BeginEdit()
         {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
             base.OnBeginEdit();
         }
 
@@ -44,7 +47,7 @@ namespace SyvoRio.Models.Data
             if (_backup == null) return;
             _current = (EducatriceAncienneteRow.EducatriceAncienneteRecord)_backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             OnNotify("");
         }

@@ -42,6 +42,7 @@ namespace SyvoRio.Models.Data
 		/// Backup of the record when editing.
 		/// </summary>
 		private object _backup;
+		private bool _backupIsDirty;
 		/// <summary>
 		/// Current values of the record.
 		/// </summary>
@@ -52,7 +53,9 @@ namespace SyvoRio.Models.Data
 		private EducatriceDiplomeRecord _original;
 		public void BeginEdit()
 		{
+			if (_backup != null) return;
 			_backup = _current;
+			_backupIsDirty = IsDirty;
 			OnBeginEdit();
 		}
 		public void CancelEdit()
@@ -61,7 +64,7 @@ namespace SyvoRio.Models.Data
 				return;
 			_current = (EducatriceDiplomeRecord)_backup;
 			_backup = null;
-			IsDirty = false;
+			IsDirty = _backupIsDirty;
 			Validate();
 			OnNotify("");
 		}

@@ -29,6 +29,7 @@ namespace SyvoRio.Models.Data
         /// and restores the record on <a href="http://msdn.microsoft.com/en-US/library/system.componentmodel.ieditableobject.canceledit.aspx">CancelEdit</a>.
         /// </summary>
         private object _backup;
+        private bool _backupIsDirty;
 
         EducatriceFonctionRecord _current;
 
@@ -47,7 +48,9 @@ namespace SyvoRio.Models.Data
         /// </summary>
         public void BeginEdit()
         {
+            if (this._backup != null) return;
             this._backup = this._current;
+            this._backupIsDirty = this.IsDirty;
         }
 
         /// <summary> Restores initial values on <a href="http://msdn.microsoft.com/en-US/library/system.componentmodel.ieditableobject.canceledit.aspx">CancelEdit</a>.</summary>
@@ -58,7 +61,7 @@ namespace SyvoRio.Models.Data
 
             this._current = (EducatriceFonctionRecord)_backup;
             this._backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             OnNotify("");
         }

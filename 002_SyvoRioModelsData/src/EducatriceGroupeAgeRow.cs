@@ -20,6 +20,7 @@ namespace SyvoRio.Models.Data
 		private EducatriceGroupeAgeRecord _current;
 
 		private object _backup;
+		private bool _backupIsDirty;
 
 		private EducatriceGroupeAgeRecord _original;
 
@@ -40,7 +41,9 @@ namespace SyvoRio.Models.Data
 
 		public void BeginEdit()
 		{
+			if (_backup != null) return;
 			_backup = _current;
+			_backupIsDirty = IsDirty;
 			OnBeginEdit();
 		}
 
@@ -51,7 +54,7 @@ namespace SyvoRio.Models.Data
 
 			_current = (EducatriceGroupeAgeRecord)_backup;
 			_backup = null;
-			IsDirty = false;
+			IsDirty = _backupIsDirty;
 			Validate();
 			OnNotify("");
 		}

@@ -22,6 +22,7 @@ namespace SyvoRio.Models.Data
 		private EducatriceInstallationRecord _original;
 
 		private object _backup;
+		private bool _backupIsDirty;
 
 		public static string TableName;
 
@@ -40,7 +41,9 @@ namespace SyvoRio.Models.Data
 
 		public void BeginEdit()
 		{
+			if (_backup != null) return;
 			_backup = _current;
+			_backupIsDirty = IsDirty;
 			OnBeginEdit();
 		}
 
@@ -51,7 +54,7 @@ namespace SyvoRio.Models.Data
 
 			_current = (EducatriceInstallationRecord)_backup;
 			_backup = null;
-			IsDirty = false;
+			IsDirty = _backupIsDirty;
 			Validate();
 			OnNotify("");
 		}

@@ -20,7 +20,9 @@ namespace SyvoRio.Models.Data
         #region IEditableObject
     	public void BeginEdit()
     	{
+    		if (_backup != null) return;
     		_backup = _current;
+    		_backupIsDirty = IsDirty;
     		OnBeginEdit();
     	}
     	public void CancelEdit()
@@ -29,7 +31,7 @@ namespace SyvoRio.Models.Data
     			return;
     		_current = (EducatricePuceRecord)_backup;
     		_backup = null;
-			IsDirty = false;
+			IsDirty = _backupIsDirty;
 			Validate();
 	    	OnNotify("");
     	}
@@ -236,6 +238,7 @@ namespace SyvoRio.Models.Data
 				public string PuceId;
 			}
 		private object _backup;
+		private bool _backupIsDirty;
 		private EducatricePuceRecord _current;
         #endregion
     }

@@ -20,7 +20,9 @@ namespace SyvoRio.Models.Data
         #region IEditableObject
     	public void BeginEdit()
     	{
+    		if (_backup != null) return;
     		_backup = _current;
+    		_backupIsDirty = IsDirty;
     		OnBeginEdit();
     	}
     	public void CancelEdit()
@@ -29,7 +31,7 @@ namespace SyvoRio.Models.Data
     			return;
     		_current = (EducatriceRegionRecord)_backup;
     		_backup = null;
-			IsDirty = false;
+			IsDirty = _backupIsDirty;
 			Validate();
 	    	OnNotify("");
     	}
@@ -200,6 +202,7 @@ namespace SyvoRio.Models.Data
 				public int RegionId;
 			}
 		private object _backup;
+		private bool _backupIsDirty;
 		private EducatriceRegionRecord _current;
         #endregion
     }

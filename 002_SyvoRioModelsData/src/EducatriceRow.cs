@@ -11,6 +11,7 @@ namespace SyvoRio.Models.Data
 	public class EducatriceRow : Row, IEditableObject
 	{
 		private object _backup;
+		private bool _backupIsDirty;
 
 		private EducatriceRow.EducatriceRecord _current;
 
@@ -31,7 +32,9 @@ namespace SyvoRio.Models.Data
 
 		public void BeginEdit()
 		{
+			if (this._backup != null) return;
 			this._backup = (object)this._current;
+			this._backupIsDirty = this.IsDirty;
 			this.OnBeginEdit();
 		}
 
@@ -41,7 +44,7 @@ namespace SyvoRio.Models.Data
 				return;
 			this._current = (EducatriceRow.EducatriceRecord)this._backup;
 			this._backup = (object)null;
-			this.IsDirty = false;
+			this.IsDirty = this._backupIsDirty;
 			this.Validate();
 			this.OnNotify("");
 		}

@@ -20,7 +20,9 @@ namespace SyvoRio.Models.Data
         #region IEditableObject
     	public void BeginEdit()
     	{
+    		if (_backup != null) return;
     		_backup = _current;
+    		_backupIsDirty = IsDirty;
     		OnBeginEdit();
     	}
     	public void CancelEdit()
@@ -29,7 +31,7 @@ namespace SyvoRio.Models.Data
     			return;
     		_current = (EducatriceTacheRecord)_backup;
     		_backup = null;
-			IsDirty = false;
+			IsDirty = _backupIsDirty;
 			Validate();
 	    	OnNotify("");
     	}
@@ -205,6 +207,7 @@ namespace SyvoRio.Models.Data
 				public int TacheId;
 			}
 		private object _backup;
+		private bool _backupIsDirty;
 		private EducatriceTacheRecord _current;
         #endregion
     }

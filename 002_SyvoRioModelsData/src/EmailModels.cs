@@ -36,6 +36,7 @@ public class EmailAbonnementRow : Row, IEditableObject
 	public const string SelectClause = "SELECT t.bc_id,t.courriel,t.database,t.date_annulation,t.debut,t.email_id,t.fin,t.id,t.key";
 
 	private object _backup;
+	private bool _backupIsDirty;
 	private EmailAbonnementRecord _current;
 
 	/// <summary>
@@ -85,7 +86,9 @@ public class EmailAbonnementRow : Row, IEditableObject
 
 	public void BeginEdit()
 	{
+		if (_backup != null) return;
 		_backup = _current;
+		_backupIsDirty = IsDirty;
 		OnBeginEdit();
 	}
 
@@ -96,7 +99,7 @@ public class EmailAbonnementRow : Row, IEditableObject
 
 		_current = (EmailAbonnementRecord)_backup;
 		_backup = null;
-		IsDirty = false;
+		IsDirty = _backupIsDirty;
 		Validate();
 		OnNotify("");
 	}
@@ -432,6 +435,7 @@ public class EmailDocumentRow : Row, IEditableObject
 	public const string SelectClause = "SELECT t.attachment_type,t.document_id,t.email_id";
 
 	private object _backup;
+	private bool _backupIsDirty;
 	private EmailDocumentRecord _current;
 
 	/// <summary>
@@ -468,7 +472,9 @@ public class EmailDocumentRow : Row, IEditableObject
 
 	public void BeginEdit()
 	{
+		if (_backup != null) return;
 		_backup = _current;
+		_backupIsDirty = IsDirty;
 		OnBeginEdit();
 	}
 
@@ -479,7 +485,7 @@ public class EmailDocumentRow : Row, IEditableObject
 
 		_current = (EmailDocumentRecord)_backup;
 		_backup = null;
-		IsDirty = false;
+		IsDirty = _backupIsDirty;
 		Validate();
 		OnNotify("");
 	}

@@ -10,6 +10,7 @@ namespace SyvoRio.Models.Data
 	public class EmailRow : Row, IEditableObject
     {
 		private object _backup;
+		private bool _backupIsDirty;
 		private EmailRecord _current;
         
 		public static string TableName;
@@ -36,7 +37,9 @@ namespace SyvoRio.Models.Data
 
         public void BeginEdit()
         {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
 
@@ -47,7 +50,7 @@ namespace SyvoRio.Models.Data
 
 			_current = (EmailRecord)_backup;
             _backup  = null;
-            IsDirty  = false;
+            IsDirty = _backupIsDirty;
 			Validate();
 			OnNotify(string.Empty);
         }

@@ -40,6 +40,7 @@ namespace SyvoRio.Models.Data
         }
 
         private object _backup;
+        private bool _backupIsDirty;
         private EnfantRecord _current;
 
         [Display(AutoGenerateField = false)]
@@ -389,7 +390,9 @@ namespace SyvoRio.Models.Data
 
         public void BeginEdit()
         {
+            if (this._backup != null) return;
             this._backup = this._current;
+            this._backupIsDirty = this.IsDirty;
             this.OnBeginEdit();
         }
 
@@ -398,7 +401,7 @@ namespace SyvoRio.Models.Data
             if (this._backup == null) return;
             this._current = (EnfantRecord)this._backup;
             this._backup = null;
-            this.IsDirty = false;
+            this.IsDirty = this._backupIsDirty;
             this.Validate();
             this.OnNotify("");
         }

@@ -21,6 +21,7 @@ namespace SyvoRio.Models.Data
 #endregion
         EntiteRecord _current;
         object _backup;
+        bool _backupIsDirty;
 
         public EntiteRow(): base()
         {
@@ -29,7 +30,9 @@ namespace SyvoRio.Models.Data
 
         public void BeginEdit()
         {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
 
@@ -40,7 +43,7 @@ namespace SyvoRio.Models.Data
 
             _current = (EntiteRecord) _backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
 
             Validate();
             OnNotify("");

@@ -22,6 +22,7 @@ namespace SyvoRio.Models.Data
 		public const int FieldCount = 8;
 		public const string SelectClause = "SELECT t.action,t.date,t.error,t.event,t.id,t.input,t.puce_id,t.tableau_id";
 		object _backup;
+		bool _backupIsDirty;
 		EvenementAccesRecord _current;
 		public static string TableName, RealTableName;
 
@@ -38,7 +39,9 @@ namespace SyvoRio.Models.Data
 
 		public void BeginEdit()
 		{
+			if (_backup != null) return;
 			_backup = _current;
+			_backupIsDirty = IsDirty;
 			OnBeginEdit();
 		}
 
@@ -48,7 +51,7 @@ namespace SyvoRio.Models.Data
 			{
 				_current = (EvenementAccesRecord)_backup;
 				_backup = null;
-				IsDirty = false;
+				IsDirty = _backupIsDirty;
 				Validate();
 				OnNotify("");
 			}

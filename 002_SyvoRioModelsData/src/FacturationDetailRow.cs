@@ -16,6 +16,7 @@ namespace SyvoRio.Models.Data
     public class FacturationDetailRow : Row, System.ComponentModel.IEditableObject
     {
         private object _backup;
+        private bool _backupIsDirty;
         private FacturationDetailRecord _current;
 
         public FacturationDetailRow()
@@ -25,7 +26,9 @@ namespace SyvoRio.Models.Data
 
         public void BeginEdit()
         {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
 
@@ -46,7 +49,7 @@ namespace SyvoRio.Models.Data
                 return;
             _current = (FacturationDetailRecord)_backup;
             _backup = null;
-            this.IsDirty = false;
+            this.IsDirty = this._backupIsDirty;
             this.Validate();
             this.OnNotify("");
         }

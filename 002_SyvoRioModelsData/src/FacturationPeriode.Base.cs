@@ -40,6 +40,7 @@ namespace SyvoRio.Models.Data
 
 		public void BeginEdit() 
 		{
+			if (this._backup != null) return;
 			this._backup = this._current; 
 			this._backupIsDirty = this.IsDirty;
 			base.OnBeginEdit();

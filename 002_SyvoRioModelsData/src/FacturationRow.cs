@@ -29,7 +29,9 @@ namespace SyvoRio.Models.Data
 
 		public void BeginEdit()
 		{
+			if (_backup != null) return;
 			_backup = _current;
+			_backupIsDirty = IsDirty;
 			OnBeginEdit();
 		}
 
@@ -43,7 +45,7 @@ namespace SyvoRio.Models.Data
 			_current = (FacturationRecord)_backup;
 			_backup = null;
 
-			IsDirty = false;
+			IsDirty = _backupIsDirty;
 			Validate();
 			OnNotify("");
 		}
@@ -681,5 +683,6 @@ namespace SyvoRio.Models.Data
 
 		private FacturationRecord _current;
 		private object _backup;
+		private bool _backupIsDirty;
 	}
 }

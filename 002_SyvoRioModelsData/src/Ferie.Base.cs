@@ -40,7 +40,9 @@ namespace SyvoRio.Models.Data
 
 		public void BeginEdit() 
 		{
-			this._backup = this._current; 
+			if (this._backup != null) return;
+			this._backup = this._current;
+			this._backupIsDirty = this.IsDirty; 
 			base.OnBeginEdit();
 		}
 
@@ -50,7 +52,7 @@ namespace SyvoRio.Models.Data
 				return;
 			this._current = (FerieRecord)this._backup;
 			this._backup = null;
-			this.IsDirty = false;
+			this.IsDirty = this._backupIsDirty;
 			this.Validate();
 			OnNotify("");
 		}
@@ -256,6 +258,7 @@ Id = reader.GetInt32(3),
 
 		private FerieRecord _current;
 		private object _backup;
+		private bool _backupIsDirty;
 		public static string TableName;
 		public static string RealTableName;
 

@@ -18,6 +18,7 @@ namespace SyvoRio.Models.Data
 		public const string SelectClause = "SELECT t.field_name,t.field_security_profile_id,t.id,t.mode,t.table_name";
 		
 		private object _backup;
+		private bool _backupIsDirty;
 		private FieldSecurityRecord _current;
 
 		static FieldSecurityRow()
@@ -34,7 +35,9 @@ namespace SyvoRio.Models.Data
 
 		public void BeginEdit()
 		{
+			if (_backup != null) return;
 			_backup = _current;
+			_backupIsDirty = IsDirty;
 			this.OnBeginEdit();
 		}
 
@@ -44,7 +47,7 @@ namespace SyvoRio.Models.Data
 			{
 				_current = (FieldSecurityRecord) _backup;
 				_backup = null;
-				IsDirty = false;
+				IsDirty = _backupIsDirty;
 				
 				Validate();
 				OnNotify(String.Empty);

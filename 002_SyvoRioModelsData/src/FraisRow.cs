@@ -10,13 +10,14 @@ namespace SyvoRio.Models.Data {
         public void BeginEdit() {
             if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
         public void CancelEdit() {
             if (_backup == null) return;
             _current = (FraisRecord)_backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             OnNotify("");
         }
@@ -200,6 +201,7 @@ namespace SyvoRio.Models.Data {
         protected override void OnBeginEdit() {
         }
         private object _backup;
+        private bool _backupIsDirty;
         public static string RealTableName;
         static FraisRow() {
             TableName = "frais t";

@@ -17,6 +17,7 @@ namespace SyvoRio.Models.Data
 		public const string SelectClause = "SELECT t.bc_id,t.field_security_profile_id";
 
 		private object _backup;
+		private bool _backupIsDirty;
 		private FieldSecurityBcRecord _current;
 		private FieldSecurityBcRecord _original;
 
@@ -34,7 +35,9 @@ namespace SyvoRio.Models.Data
 
 		public void BeginEdit()
 		{
+			if (_backup != null) return;
 			_backup = _current;
+			_backupIsDirty = IsDirty;
 			this.OnBeginEdit();
 		}
 
@@ -44,7 +47,7 @@ namespace SyvoRio.Models.Data
 			{
 				_current = (FieldSecurityBcRecord) _backup;
 				_backup = null;
-				IsDirty = false;
+				IsDirty = _backupIsDirty;
 				
 				Validate();
 				OnNotify(String.Empty);

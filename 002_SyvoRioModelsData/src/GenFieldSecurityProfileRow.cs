@@ -18,6 +18,7 @@ namespace SyvoRio.Models.Data
 		public const string SelectClause = "SELECT t.description,t.id";
 		
 		private object _backup;
+		private bool _backupIsDirty;
 		private FieldSecurityProfileRecord _current;
 
 		static FieldSecurityProfileRow()
@@ -34,7 +35,9 @@ namespace SyvoRio.Models.Data
 
 		public void BeginEdit()
 		{
+			if (_backup != null) return;
 			_backup = _current;
+			_backupIsDirty = IsDirty;
 			this.OnBeginEdit();
 		}
 
@@ -44,7 +47,7 @@ namespace SyvoRio.Models.Data
 			{
 				_current = (FieldSecurityProfileRecord) _backup;
 				_backup = null;
-				IsDirty = false;
+				IsDirty = _backupIsDirty;
 				
 				Validate();
 				OnNotify(String.Empty);

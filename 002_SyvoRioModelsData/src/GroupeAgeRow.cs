@@ -20,6 +20,7 @@ namespace SyvoRio.Models.Data
 		public const string SelectClause = "SELECT t.age_max,t.age_min,t.bc_id,t.description,t.id,t.import_key,t.ratio";
 
 		private object _backup;
+		private bool _backupIsDirty;
 
 		private GroupeAgeRecord _current;
 
@@ -60,7 +61,9 @@ namespace SyvoRio.Models.Data
 
 		public void BeginEdit()
 		{
+			if (this._backup != null) return;
 			this._backup = this._current;
+			this._backupIsDirty = this.IsDirty;
 			this.OnBeginEdit();
 		}
 
@@ -71,7 +74,7 @@ namespace SyvoRio.Models.Data
 				return;
 			this._current = (GroupeAgeRecord)this._backup;
 			this._backup = null;
-			this.IsDirty = false;
+			this.IsDirty = this._backupIsDirty;
 			this.Validate();
 			this.OnNotify("");
 		}

@@ -20,6 +20,7 @@ namespace SyvoRio.Models.Data
 		public const string SelectClause = "SELECT t.bc_id,t.id,t.nom,t.personne_id,t.status";
 
 		private object _backup;
+		private bool _backupIsDirty;
 
 		private GroupeContactRecord _current;
 
@@ -56,7 +57,9 @@ namespace SyvoRio.Models.Data
 
 		public void BeginEdit()
 		{
+			if (this._backup != null) return;
 			this._backup = this._current;
+			this._backupIsDirty = this.IsDirty;
 			this.OnBeginEdit();
 		}
 
@@ -67,7 +70,7 @@ namespace SyvoRio.Models.Data
 				return;
 			this._current = (GroupeContactRecord)this._backup;
 			this._backup = null;
-			this.IsDirty = false;
+			this.IsDirty = this._backupIsDirty;
 			this.Validate();
 			this.OnNotify("");
 		}

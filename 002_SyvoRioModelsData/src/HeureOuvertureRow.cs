@@ -87,6 +87,7 @@ namespace SyvoRio.Models.Data
 			public string SamediDesc;
 		}
 		private object _backup;
+		private bool _backupIsDirty;
 		private HeureOuvertureRow.HeureOuvertureRecord _current;
 		static HeureOuvertureRow()
 		{
@@ -101,7 +102,9 @@ namespace SyvoRio.Models.Data
 		}
 		public void BeginEdit()
 		{
+			if (this._backup != null) return;
 			this._backup = this._current;
+			this._backupIsDirty = this.IsDirty;
 			base.OnBeginEdit();
 		}
 		public void CancelEdit()
@@ -112,7 +115,7 @@ namespace SyvoRio.Models.Data
 			}
 			this._current = (HeureOuvertureRow.HeureOuvertureRecord)this._backup;
 			this._backup = null;
-			base.IsDirty = false;
+			base.IsDirty = _backupIsDirty;
 			this.Validate();
 			base.OnNotify("");
 		}

@@ -34,10 +34,13 @@ namespace SyvoRio.Models.Data
         }
         private HoraireBaseEmployeRecord _current;
         private object _backup;
+        private bool _backupIsDirty;
 
         public void BeginEdit()
         {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
 
@@ -47,7 +50,7 @@ namespace SyvoRio.Models.Data
                 return;
             _current = (HoraireBaseEmployeRecord)_backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             this.Validate();
             this.OnNotify(String.Empty);
         }

@@ -12,6 +12,7 @@ namespace SyvoRio.Models.Data
         public const int FieldCount = 16;
         public const string SelectClause = "SELECT t.cycle_horaire,t.debut,t.dimanche,t.fin,t.horairecode_id,t.horaire_base_id,t.id,t.jeudi,t.lundi,t.mardi,t.mercredi,t.remplacant_abs_id,t.remplacant_id,t.rotation,t.samedi,t.vendredi";
         private object _backup;
+        private bool _backupIsDirty;
         private HoraireBaseTacheRecord _current;
         public static string TableName = "horaire_base_tache t";
         public static string RealTableName = "horaire_base_tache";
@@ -27,7 +28,9 @@ namespace SyvoRio.Models.Data
 
         public void BeginEdit()
         {
+            if (this._backup != null) return;
             this._backup = this._current;
+            this._backupIsDirty = this.IsDirty;
             this.OnBeginEdit();
         }
 
@@ -37,7 +40,7 @@ namespace SyvoRio.Models.Data
             {
                 this._current = (HoraireBaseTacheRecord)this._backup;
                 this._backup = null;
-                this.IsDirty = false;
+                this.IsDirty = this._backupIsDirty;
                 this.Validate();
                 this.OnNotify("");
             }

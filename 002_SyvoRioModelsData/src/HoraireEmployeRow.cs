@@ -30,9 +30,12 @@ namespace SyvoRio.Models.Data
     }
 
     private object _backup = null;
+    private bool _backupIsDirty;
     public void BeginEdit()
     {
+        if (_backup != null) return;
         _backup = _current;
+        _backupIsDirty = IsDirty;
         OnBeginEdit();
     }
 
@@ -42,7 +45,7 @@ namespace SyvoRio.Models.Data
         {
             _current = (HoraireEmployeRecord)_backup;
             _backup = null;
-            base.IsDirty = false;
+            base.IsDirty = _backupIsDirty;
 	        Validate();
 
             OnNotify("");

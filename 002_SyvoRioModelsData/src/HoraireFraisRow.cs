@@ -43,11 +43,14 @@ namespace SyvoRio.Models.Data
 		}
 
 		object _backup;
+		bool _backupIsDirty;
 		HoraireFraisRecord _current;
 
 		public void BeginEdit()
 		{
+			if (_backup != null) return;
 			_backup = _current;
+			_backupIsDirty = IsDirty;
 			OnBeginEdit();
 		}
 
@@ -58,7 +61,7 @@ namespace SyvoRio.Models.Data
 			_current = (HoraireFraisRecord)_backup;
 			_backup = null;
 
-			IsDirty = false;
+			IsDirty = _backupIsDirty;
 			Validate();
 			OnNotify("");
 		}

@@ -67,6 +67,7 @@ namespace SyvoRio.Models.Data
 
         public void BeginEdit()
         {
+            if (_backup != null) return;
             // The record is a struct, so this assignment boxes a snapshot that later setters
             // cannot change.
             _backup = _current;

@@ -13,6 +13,7 @@ namespace SyvoRio.Models.Data
 		public const int FieldCount = 17;
 		public const string SelectClause = "SELECT t.bc_id,t.debut,t.defaut_employe,t.defaut_parent,t.description,t.dimanche,t.fin,t.id,t.installation_id,t.jeudi,t.lundi,t.mardi,t.mercredi,t.modified,t.samedi,t.tableau_id,t.vendredi";
 		private object _backup;
+		private bool _backupIsDirty;
 		private struct HoraireInstallationRecord
 		{
 			public int BcId;
@@ -51,7 +52,9 @@ namespace SyvoRio.Models.Data
 		}
 		public void BeginEdit()
 		{
+			if (_backup != null) return;
 			_backup = _current;
+			_backupIsDirty = IsDirty;
 			OnBeginEdit();
 		}
 		public void CancelEdit()
@@ -59,7 +62,7 @@ namespace SyvoRio.Models.Data
 			if (_backup == null) return ;
 			_current = (HoraireInstallationRecord)_backup;
 			_backup = null;
-			IsDirty = false;
+			IsDirty = _backupIsDirty;
 			Validate();
 			OnNotify("");
 		}

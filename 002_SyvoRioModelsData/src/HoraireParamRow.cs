@@ -23,6 +23,7 @@ namespace SyvoRio.Models.Data
         public const string SelectClause = @"SELECT t.bc_id,t.debut_cycle,t.horaire_cycle";
 
         object _backup = null;
+        bool _backupIsDirty;
 
         private struct HoraireParamRecord
         {
@@ -47,9 +48,11 @@ namespace SyvoRio.Models.Data
 
         public void BeginEdit()
         {
+            if (_backup != null) return;
             // Boxes a copy of the struct so CancelEdit can restore the values as they were before
             // editing.
             _backup = _current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
 
@@ -59,7 +62,7 @@ namespace SyvoRio.Models.Data
                 return;
             _current = (HoraireParamRecord)_backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             OnNotify("");
         }

@@ -41,6 +41,7 @@ namespace SyvoRio.Models.Data
         #region Variables
 
         object _backup;
+        bool _backupIsDirty;
 		
 		HorairePeriodeRecord _current;
         
@@ -71,6 +72,7 @@ namespace SyvoRio.Models.Data
             if (_backup != null)
                 return;
 			_backup = _current;
+			_backupIsDirty = IsDirty;
             OnBeginEdit();
         }
 
@@ -81,7 +83,7 @@ namespace SyvoRio.Models.Data
 
 			_current = (HorairePeriodeRecord)_backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             OnEditCancelled();
             Validate();            
             OnNotify("");

@@ -35,6 +35,7 @@ namespace SyvoRio.Models.Data
         /// </summary>
         public void BeginEdit()
         {
+            if (this._backup != null) return;
             this._backup = this._current;
             this._backupIsDirty = this.IsDirty;
             this.OnBeginEdit();

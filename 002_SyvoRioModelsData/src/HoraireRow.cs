@@ -17,6 +17,7 @@ namespace SyvoRio.Models.Data
         public const string SelectClause = "SELECT t.ajustement,t.ajustement_employe,t.approuve_cpe,t.approuve_employe,t.bc_id,t.debut,t.debut_reel,t.debut_repas,t.description,t.end_time,t.fin,t.fin_reel,t.fin_repas,t.fonction_id,t.frais1_cpe,t.frais1_employe,t.horairecode_exc_id,t.horairecode_id,t.horairecode_prec_id,t.horaire_base_id,t.horaire_base_lie_id,t.horaire_employe_id,t.horaire_employe_rempl_id,t.horaire_id,t.horaire_periode_id,t.horaire_rempl_id,t.horaire_tache_id,t.id,t.installation_id,t.mf_id,t.mod,t.note_cpe,t.note_employe,t.pause,t.pause_reel,t.pause_reel_time,t.personne_id,t.remplacement_id,t.service_id,t.start_time,t.statut_horaire,t.type";
 
         private object _backup;
+        private bool _backupIsDirty;
         HoraireRecord _current;
 
         public static string TableName = "horaire t";
@@ -38,7 +39,9 @@ namespace SyvoRio.Models.Data
 
         public void BeginEdit()
         {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
         public void CancelEdit()
@@ -47,7 +50,7 @@ namespace SyvoRio.Models.Data
             {
                 _current = (HoraireRecord)_backup;
                 _backup = null;
-                IsDirty = false;
+                IsDirty = _backupIsDirty;
                 Validate();
                 OnNotify(String.Empty);
             }

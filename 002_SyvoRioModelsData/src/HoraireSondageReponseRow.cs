@@ -41,6 +41,7 @@ namespace SyvoRio.Models.Data
 		}
 
         private object _backup;
+        private bool _backupIsDirty;
         private HoraireSondageReponseRecord _current;
 
         public static string TableName;
@@ -59,7 +60,9 @@ namespace SyvoRio.Models.Data
 
         public void BeginEdit()
         {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
 
@@ -68,7 +71,7 @@ namespace SyvoRio.Models.Data
             if (_backup == null) return;
             _current = (HoraireSondageReponseRecord) _backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             OnNotify("");
         }

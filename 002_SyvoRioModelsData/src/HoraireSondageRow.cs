@@ -35,7 +35,9 @@ namespace SyvoRio.Models.Data
         /// </summary>
         public void BeginEdit()
         {
+            if (this._backup != null) return;
             this._backup = this._current;
+            this._backupIsDirty = this.IsDirty;
             this.OnBeginEdit();
         }
 
@@ -50,7 +52,7 @@ namespace SyvoRio.Models.Data
             this._current = (HoraireSondageRecord)this._backup;
             this._backup = null;
 
-            this.IsDirty = false;
+            this.IsDirty = this._backupIsDirty;
             this.Validate();
             this.OnNotify(String.Empty);
         }
@@ -412,6 +414,7 @@ namespace SyvoRio.Models.Data
         /// Construct backup object
         /// </summary>
         private object _backup;
+        private bool _backupIsDirty;
 
         /// <summary>
         /// Table name

@@ -24,6 +24,7 @@ public  class HoraireTacheRow : Row, IEditableObject
 public const int FieldCount = 5;
 
 private object _backup;
+private bool _backupIsDirty;
 private HoraireTacheRecord _current;
 
 public static string TableName;
@@ -301,7 +302,9 @@ LoadAsync(callback, rowLoader);
 
 public void BeginEdit()
 {
+if (_backup != null) return;
 _backup = _current;
+_backupIsDirty = IsDirty;
 OnBeginEdit();
 }
 
@@ -311,7 +314,7 @@ if (_backup == null)
 return;
 _current = (HoraireTacheRecord)_backup;
 _backup = null;
-IsDirty = false;
+IsDirty = _backupIsDirty;
 Validate();
 OnNotify("");
 }

@@ -14,6 +14,7 @@ namespace SyvoRio.Models.Data
 		public const int FieldCount = 20;
 		public const string SelectClause = "SELECT t.bc_id,t.code,t.code_paie,t.color,t.defaut_presence,t.demande_conge,t.description,t.dispo,t.font_color,t.horairecode_ft_id,t.id,t.paie_code_id,t.paie_code_type_id,t.remplace,t.rempl_avantage,t.show_horaire,t.show_presence,t.tache_presence,t.transfert_ft,t.type";
 		private object _backup;
+		private bool _backupIsDirty;
 		private HorairecodeRecord _current;
 		public static string TableName = "horairecode t";
 		public static string RealTableName = "horairecode";
@@ -53,7 +54,9 @@ namespace SyvoRio.Models.Data
 
 		public void BeginEdit()
 		{
+			if (_backup != null) return;
 			_backup = _current;
+			_backupIsDirty = IsDirty;
 			OnBeginEdit();
 		}
 
@@ -62,7 +65,7 @@ namespace SyvoRio.Models.Data
 			if (_backup == null) return;
 			_current = (HorairecodeRecord)_backup;
 			_backup = null;
-			IsDirty = false;
+			IsDirty = _backupIsDirty;
 			Validate(); OnNotify("");
 		}
 

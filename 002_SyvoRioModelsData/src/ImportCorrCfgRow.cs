@@ -32,6 +32,7 @@ namespace SyvoRio.Models.Data {
         public static string RealTableName;
 
         private object _backup;
+        private bool _backupIsDirty;
         private ImportCorrCfgRecord _current;
 
         /// <summary>
@@ -58,9 +59,11 @@ namespace SyvoRio.Models.Data {
         /// </summary>
         public void BeginEdit()
         {
+            if (_backup != null) return;
             // Boxing the struct snapshots all four fields; a later BeginEdit without EndEdit or
             // CancelEdit overwrites the snapshot with the already edited values.
             _backup = _current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
 
@@ -79,7 +82,7 @@ namespace SyvoRio.Models.Data {
             // touched that copy.
             _current = (ImportCorrCfgRecord)_backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             // An empty property name signals that every property may have changed, since all
             // fields were replaced together.

@@ -16,6 +16,7 @@ namespace SyvoRio.Models.Data
 		public const string SelectClause = "SELECT t.bc_id,t.detail,t.id,t.import_date,t.key_value,t.sql_statement,t.status,t.type";
 
 		private object _backup;
+		private bool _backupIsDirty;
 		private ImportLogRecord _current;
 
 		public static string TableName;
@@ -34,7 +35,9 @@ namespace SyvoRio.Models.Data
 
 		public void BeginEdit()
 		{
+			if (_backup != null) return;
 			_backup = _current;
+			_backupIsDirty = IsDirty;
 			OnBeginEdit();
 		}
 
@@ -45,7 +48,7 @@ namespace SyvoRio.Models.Data
 
 			_current = (ImportLogRecord) _backup;
 			_backup = null;
-			IsDirty = false;
+			IsDirty = _backupIsDirty;
 			Validate();
 			OnNotify("");
 		}

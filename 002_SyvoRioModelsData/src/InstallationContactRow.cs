@@ -15,6 +15,7 @@ namespace SyvoRio.Models.Data
 
         public void BeginEdit()
 		{
+            if (_backup != null) return;
             _backup = _current;
             _backupDirty = IsDirty;
             OnBeginEdit();

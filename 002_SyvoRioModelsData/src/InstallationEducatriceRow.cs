@@ -41,6 +41,7 @@ namespace SyvoRio.Models.Data
 		// Begin Edit
 		public void BeginEdit()
 		{
+			if (_backup != null) return;
 			_backup = _current;
 			_backupDirty = IsDirty;
 			OnBeginEdit();

@@ -14,6 +14,7 @@ namespace SyvoRio.Models.Data
 		public const string SelectClause = "SELECT t.defaut_horaire,t.defaut_remplacement,t.description,t.frais_id,t.id,t.installation_id,t.valeur";
 		
 		private object _backup;
+		private bool _backupIsDirty;
 		
 		private InstallationFraisRecord _current;
 		
@@ -37,7 +38,9 @@ namespace SyvoRio.Models.Data
 		// Begin Edit
 		public void BeginEdit()
 		{
+			if (_backup != null) return;
 			_backup = _current;
+			_backupIsDirty = IsDirty;
 			OnBeginEdit();
 		}
 	 
@@ -47,7 +50,7 @@ namespace SyvoRio.Models.Data
 			if (_backup == null) return;
 			_current = (InstallationFraisRecord)_backup;
 			_backup = null;
-			IsDirty = false;	
+			IsDirty = _backupIsDirty;	
 			Validate();		
 			OnNotify("");
 

@@ -12,7 +12,9 @@ namespace SyvoRio.Models.Data
 		}
 		public void BeginEdit()
         {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
 			OnBeginEdit();
         }
 
@@ -21,7 +23,7 @@ namespace SyvoRio.Models.Data
             if (_backup == null) return;
             _current = (InstallationTexteRecord) _backup;
             _backup = null;
-			IsDirty = false;
+			IsDirty = _backupIsDirty;
             Validate();
     		OnNotify("");
         }
@@ -54,6 +56,7 @@ namespace SyvoRio.Models.Data
 			+ "t.texte";
 	
 		private object _backup;
+		private bool _backupIsDirty;
 		private InstallationTexteRecord _current;
         public static string TableName = "installation_texte t";
         public static string RealTableName = "installation_texte";

@@ -64,6 +64,7 @@ namespace SyvoRio.Models.Data
 #region Implementation of IEditableObject
             private JiraDocumentRecord _current;
             private object _backup;
+            private bool _backupIsDirty;
             private string _originalDocumentId;
             private int _originalJiraId;
 
@@ -73,7 +74,9 @@ namespace SyvoRio.Models.Data
             /// </summary>
             public void BeginEdit()
             {
+                if (_backup != null) return;
                 _backup = _current;
+                _backupIsDirty = IsDirty;
                 OnBeginEdit();
             }
 
@@ -90,7 +93,7 @@ namespace SyvoRio.Models.Data
 
                 _current = (JiraDocumentRecord) _backup;
                 _backup = null;
-                IsDirty = false;
+                IsDirty = _backupIsDirty;
                 Validate();
                 OnNotify("");
             }

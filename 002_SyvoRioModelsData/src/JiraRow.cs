@@ -23,6 +23,7 @@ namespace SyvoRio.Models.Data
 	    public const string SelectClause = "SELECT t.bc_id,t.case_closed,t.composante,t.date,t.date_rappel,t.description,t.email_user,t.id,t.jira,t.jira_composante_id,t.jira_id,t.jira_resolution,t.niveau2,t.note_interne,t.personne_id,t.personne_support_id,t.priorite,t.produit,t.public,t.read,t.resolution,t.sprint_id,t.sprint_updated,t.status,t.sujet,t.timer,t.timestamp,t.type_demande";
 	    
         private Object _backup;
+        private bool _backupIsDirty;
         private JiraRecord _current;
         public static string TableName = "jira t";
         public static string RealTableName = "jira";
@@ -34,7 +35,9 @@ namespace SyvoRio.Models.Data
 
         public void BeginEdit()
         {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
             base.OnBeginEdit();
         }
 
@@ -43,7 +46,7 @@ namespace SyvoRio.Models.Data
             if (_backup == null) return;
             _current = (JiraRecord)_backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             OnNotify(string.Empty);
         }

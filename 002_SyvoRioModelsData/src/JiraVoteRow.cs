@@ -69,6 +69,7 @@ namespace SyvoRio.Models.Data
             /// </summary>
             public void BeginEdit()
             {
+                if (_backup != null) return;
                 _backup = _current;
                 _backupIsDirty = IsDirty;
                 OnBeginEdit();

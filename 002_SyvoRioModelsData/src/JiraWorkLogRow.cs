@@ -17,6 +17,7 @@ namespace SyvoRio.Models.Data
         public const string SelectClause = @"SELECT t.date,t.description,t.id,t.jira_id,t.statut,t.timer";
         
         private object _backup;
+        private bool _backupIsDirty;
         
         private JiraWorkLogRecord _current;
         
@@ -37,7 +38,9 @@ namespace SyvoRio.Models.Data
         
         public void BeginEdit()
         {
+            if (this._backup != null) return;
             this._backup = _current;
+            this._backupIsDirty = this.IsDirty;
             this.OnBeginEdit();
         }
         
@@ -49,7 +52,7 @@ namespace SyvoRio.Models.Data
             }
             this._current = ((JiraWorkLogRecord)(_backup));
             this._backup = null;
-            this.IsDirty = false;
+            this.IsDirty = this._backupIsDirty;
             this.Validate();
             this.OnNotify("");
         }

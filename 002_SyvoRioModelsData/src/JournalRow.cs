@@ -12,6 +12,7 @@ namespace SyvoRio.Models.Data
 		public const string SelectClause = "SELECT t.activite_exterieur,t.activite_exterieur_note,t.alimentation,t.alimentation_note,t.date_journal,t.email_id,t.fait,t.humeur,t.humeur_note,t.id,t.interaction,t.interaction_note,t.note,t.participation,t.participation_note,t.personne_id,t.responsable_id,t.selle,t.selle_note,t.sommeil,t.sommeil_note";
 
 		private object _backup;
+		private bool _backupIsDirty;
 		private JournalRecord _current;
 
 		public static string TableName;
@@ -30,7 +31,9 @@ namespace SyvoRio.Models.Data
 
 		public void BeginEdit()
 		{
+			if (_backup != null) return;
 			_backup = _current;
+			_backupIsDirty = IsDirty;
 			OnBeginEdit();
 		}
 
@@ -41,7 +44,7 @@ namespace SyvoRio.Models.Data
 
 			_current = (JournalRecord)_backup;
 			_backup = null;
-			IsDirty = false;
+			IsDirty = _backupIsDirty;
 			Validate();
 			OnNotify("");
 		}

@@ -11,6 +11,7 @@ namespace SyvoRio.Models.Data {
         public const int FieldCount = 4;
         public const string SelectClause = "SELECT t.bc_id,t.description,t.ID,t.import_key";
         object _backup;
+        bool _backupIsDirty;
         LangueRecord _current;
         public static string TableName; 
         public static string RealTableName; 
@@ -24,7 +25,9 @@ namespace SyvoRio.Models.Data {
             
         }
         public void BeginEdit() {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
         public void CancelEdit() {
@@ -32,7 +35,7 @@ namespace SyvoRio.Models.Data {
                 return;
             _current = ((LangueRecord)_backup);
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             OnNotify("");
         }

@@ -64,6 +64,7 @@ namespace SyvoRio.Models.Data {
             "synchro_secourisme"
 ;
         private object _backup;
+        private bool _backupIsDirty;
         /// <summary>
         /// The record is a struct, so assigning it copies every field. BeginEdit relies on this:
         /// boxing _current into _backup takes a snapshot that later property sets cannot alter.
@@ -90,9 +91,11 @@ namespace SyvoRio.Models.Data {
         //  IEditableObject
         // ==========================================================================
         public void BeginEdit() {
+            if (_backup != null) return;
             // Each call replaces the snapshot, so calling BeginEdit twice makes CancelEdit roll
             // back only to the second call, not the first.
             _backup = _current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
 
@@ -106,7 +109,7 @@ namespace SyvoRio.Models.Data {
             _backup = null;
             // The row counts as clean after a cancel even if it was dirty before BeginEdit, since
             // the snapshot does not keep the dirty flag.
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             OnNotify("");
         }

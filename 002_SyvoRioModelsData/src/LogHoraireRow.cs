@@ -25,6 +25,7 @@ namespace SyvoRio.Models.Data
     /// Conserve une copie de l'enregistrement en cours d'acquisition.
     /// </summary>
     private object _backup;
+    private bool _backupIsDirty;
     /// <summary>
     /// Conserve l'état courant de la ligne.
     /// </summary>
@@ -55,7 +56,9 @@ namespace SyvoRio.Models.Data
     /// </summary>
     public void BeginEdit()
     {
+      if (this._backup != null) return;
       this._backup = this._current;
+      this._backupIsDirty = this.IsDirty;
       this.OnBeginEdit();
     }
     public void CancelEdit()
@@ -65,7 +68,7 @@ namespace SyvoRio.Models.Data
       this._current = (LogHoraireRecord)this._backup;
 
       this._backup = null;
-      this.IsDirty = false;
+      this.IsDirty = this._backupIsDirty;
       this.Validate();
       // An empty property name tells bindings to refresh every property after the restore.
       this.OnNotify("");

@@ -28,9 +28,12 @@ public class MedicamentPersonneRow: Row, IEditableObject {
 	}
 #region IEdittableObject Members
 	private object _backup;
+	private bool _backupIsDirty;
 
 	public void BeginEdit() {
+		if (_backup != null) return;
 		_backup = _current;
+		_backupIsDirty = IsDirty;
 		OnBeginEdit();
 	}
 	public void CancelEdit() {
@@ -38,7 +41,7 @@ public class MedicamentPersonneRow: Row, IEditableObject {
 			return;
 		_current = (MedicamentPersonneRecord)_backup;
 		_backup = null;
-		IsDirty = false;
+		IsDirty = _backupIsDirty;
 		Validate();
 		OnNotify("");
 	}

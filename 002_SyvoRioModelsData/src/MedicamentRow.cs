@@ -53,6 +53,7 @@ namespace SyvoRio.Models.Data
 
     public void BeginEdit()
     {
+      if (this._backup != null) return;
       // Boxing copies the struct, so CancelEdit can restore every field as it was at this point.
       this._backup = this._current;
       this._backupIsDirty = this.IsDirty;

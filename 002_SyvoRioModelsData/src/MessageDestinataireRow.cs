@@ -15,6 +15,7 @@ namespace SyvoRio.Models.Data
     public class MessageDestinataireRow : Row, IEditableObject
     {
         private object _backup;
+        private bool _backupIsDirty;
         private MessageDestinataireRecord _current;
         public const int FieldCount = 14;
         public const string SelectClause = "SELECT t.answer,t.bc_id,t.body_final,t.date_answered,t.date_invoiced,t.date_sent,t.from,t.invoiced,t.message_id,t.personne_id,t.statut,t.to,t.twilio_message_id,t.twilio_statut";
@@ -28,7 +29,9 @@ namespace SyvoRio.Models.Data
 
         public void BeginEdit()
         {
+            if (this._backup != null) return;
             this._backup = this._current;
+            this._backupIsDirty = this.IsDirty;
             base.OnBeginEdit();
         }
 
@@ -38,7 +41,7 @@ namespace SyvoRio.Models.Data
             {
                 this._current = (MessageDestinataireRecord) this._backup;
                 this._backup = null;
-                base.IsDirty = false;
+                base.IsDirty = _backupIsDirty;
                 this.Validate();
                 base.OnNotify("");
             }

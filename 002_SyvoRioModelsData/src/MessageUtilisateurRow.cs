@@ -24,6 +24,7 @@ namespace SyvoRio.Models.Data
         public const String SelectClause = "SELECT t.date,t.id,t.img_link,t.link,t.message,t.titre";
 
         Object _backup;
+        bool _backupIsDirty;
         MessageUtilisateurRecord _current;
         
         /// <summary>
@@ -48,7 +49,9 @@ namespace SyvoRio.Models.Data
         /// </summary>
         public void BeginEdit()
         {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
 
@@ -62,7 +65,7 @@ namespace SyvoRio.Models.Data
 
             _current = (MessageUtilisateurRecord)_backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             OnNotify(String.Empty);
         }

@@ -49,6 +49,7 @@ namespace SyvoRio.Models.Data
         /// </summary>
         public void BeginEdit()
         {
+            if (_backup != null) return;
             _backup = _current;
             _backupDirty = IsDirty;
             OnBeginEdit();

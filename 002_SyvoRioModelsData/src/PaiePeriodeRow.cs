@@ -36,6 +36,7 @@ namespace SyvoRio.Models.Data
                 private PaiePeriodeRecord _current;
 
                 private Object _backup;
+                private bool _backupIsDirty;
 
                 public PaiePeriodeRow()
                 {
@@ -44,7 +45,9 @@ namespace SyvoRio.Models.Data
 
                 public void BeginEdit()
                 {
+                        if (_backup != null) return;
                         _backup = _current;
+                        _backupIsDirty = IsDirty;
                         OnBeginEdit();
                 }
 
@@ -55,7 +58,7 @@ namespace SyvoRio.Models.Data
 
                         _current = (PaiePeriodeRecord)_backup;
                         _backup = null;
-                        IsDirty = false;
+                        IsDirty = _backupIsDirty;
                         Validate();
                         OnNotify("");
                 }

@@ -34,6 +34,7 @@ namespace SyvoRio.Models.Data
         }
 
         private object _backup;
+        private bool _backupIsDirty;
         private PaysRecord _current;
 
         public PaysRow()
@@ -43,7 +44,9 @@ namespace SyvoRio.Models.Data
 
         public void BeginEdit()
         {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
 
@@ -52,7 +55,7 @@ namespace SyvoRio.Models.Data
             if (_backup == null) return;
             _current = (PaysRecord)_backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             OnNotify("");
         }

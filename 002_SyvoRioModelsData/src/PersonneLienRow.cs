@@ -15,6 +15,7 @@ namespace SyvoRio.Models.Data
 		public const int FieldCount = 9;
 		public const string SelectClause = "SELECT t.aut_venir_chercher,t.contact_urgence,t.csg_statut,t.date_modif,t.id_csg,t.personne_id,t.personne_liee_id,t.type,t.type_lien";
 		object _backup;
+		bool _backupIsDirty;
 		PersonneLienRecord _current;
 		
 		#region FromClause
@@ -42,7 +43,9 @@ namespace SyvoRio.Models.Data
 		
 		public void BeginEdit()
 		{
+			if (_backup != null) return;
 			_backup = this._current;
+			_backupIsDirty = IsDirty;
 			this.OnBeginEdit();
 		}
 		
@@ -53,7 +56,7 @@ namespace SyvoRio.Models.Data
 			this._current = (PersonneLienRecord)_backup;
 			this._backup = null;
 		
-			this.IsDirty = false;
+			this.IsDirty = this._backupIsDirty;
 			this.Validate();
 			this.OnNotify("");
 		}

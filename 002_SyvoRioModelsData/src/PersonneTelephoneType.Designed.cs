@@ -25,6 +25,7 @@ Validate();
 }
 public void BeginEdit()
 {
+if (_backup != null) return;
 _backup = _current;
 _backupIsDirty = IsDirty;
 OnBeginEdit();

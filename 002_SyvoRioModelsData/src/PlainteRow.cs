@@ -13,6 +13,7 @@ namespace SyvoRio.Models.Data
 		public const string SelectClause = "SELECT t.attente,t.bc_id,t.date,t.demarche_description,t.demarche_effectue,t.description,t.email,t.id,t.mf_id,t.nom,t.note,t.prenom,t.statut,t.sujet,t.telephone,t.type";
 
 		private object _backup;
+		private bool _backupIsDirty;
 		private PlainteRecord _current;
 
 		public static string TableName = "plainte t";
@@ -40,7 +41,9 @@ namespace SyvoRio.Models.Data
 
 		public void BeginEdit()
 		{
+			if (_backup != null) return;
 			_backup = _current;
+			_backupIsDirty = IsDirty;
 			OnBeginEdit();
 		}
 
@@ -49,7 +52,7 @@ namespace SyvoRio.Models.Data
 			if (_backup == null) return;
 			_current = (PlainteRecord)_backup;
 			_backup = null;
-			IsDirty = false;
+			IsDirty = _backupIsDirty;
 			Validate();
 			OnNotify("");
 		}

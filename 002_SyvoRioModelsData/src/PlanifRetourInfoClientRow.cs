@@ -28,6 +28,7 @@ namespace SyvoRio.Models.Data
         }
 
         private object _backup = null;
+        private bool _backupIsDirty;
         private PlanifRetourInfoClientRecord _current;
         
         public PlanifRetourInfoClientRow()
@@ -37,7 +38,9 @@ namespace SyvoRio.Models.Data
         
         public void BeginEdit()
         {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
         
@@ -46,7 +49,7 @@ namespace SyvoRio.Models.Data
             if (_backup == null) return;
             _current = (PlanifRetourInfoClientRecord)_backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             OnNotify("");
         }

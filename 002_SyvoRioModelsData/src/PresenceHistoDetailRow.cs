@@ -19,7 +19,9 @@ namespace SyvoRio.Models.Data {
         }
 
         public void BeginEdit() {
+            if (_backup != null) return;
             _backup = this._current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
 
@@ -28,7 +30,7 @@ namespace SyvoRio.Models.Data {
                 return;
             this._current = (PresenceHistoDetailRecord)this._backup;
             this._backup = null;
-            this.IsDirty = false;
+            this.IsDirty = this._backupIsDirty;
             Validate();
             this.OnNotify("");
         }
@@ -454,6 +456,7 @@ namespace SyvoRio.Models.Data {
         #endregion
 
         private object _backup;
+        private bool _backupIsDirty;
         private PresenceHistoDetailRecord _current;
 
         private struct PresenceHistoDetailRecord {

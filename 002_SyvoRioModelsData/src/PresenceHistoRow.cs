@@ -13,6 +13,7 @@ namespace SyvoRio.Models.Data
         public const int FieldCount = 21;
         public const string SelectClause = "SELECT t.bc_id,t.date_histo,t.date_imported,t.date_load,t.end_time,t.export_csg,t.groupe_age_id,t.horairecode_id,t.horaire_id,t.id,t.imported,t.installation_id,t.installation_puce_id,t.ip,t.lieu_id,t.mf_id,t.personne_id,t.service_id,t.start_time,t.statut,t.systeme";
         private object _backup;
+        private bool _backupIsDirty;
         private PresenceHistoRecord _current;
 
         public static string TableName = "presence_histo t";
@@ -32,7 +33,9 @@ namespace SyvoRio.Models.Data
 
         public void BeginEdit()
         {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
 
@@ -42,7 +45,7 @@ namespace SyvoRio.Models.Data
 
             _current = (PresenceHistoRecord)_backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             OnNotify("");
         }

@@ -44,11 +44,14 @@ namespace SyvoRio.Models.Data
 			Validate();
 		}
 		object _backup;
+		bool _backupIsDirty;
 		public void BeginEdit()
 		{
+			if (_backup != null) return;
 			// _current is a struct, so boxing it here stores a snapshot. Later setter calls do not
 			// change the backup.
 			_backup = this._current;
+			_backupIsDirty = IsDirty;
 			this.OnBeginEdit();
 		}
 
@@ -59,7 +62,7 @@ namespace SyvoRio.Models.Data
 			
 			this._current = (PresencePeriodeRecord)this._backup;
 			this._backup = null;
-			this.IsDirty = false;
+			this.IsDirty = this._backupIsDirty;
 			this.Validate();
 			// An empty property name tells bindings that every property may have changed.
 			this.OnNotify("");

@@ -90,6 +90,7 @@ namespace SyvoRio.Models.Data
 
     public void BeginEdit()
     {
+      if (_backup != null) return;
       _backup = _current;
       _backupIsDirty = IsDirty;
       base.OnBeginEdit();

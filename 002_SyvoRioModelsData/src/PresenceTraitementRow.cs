@@ -104,6 +104,7 @@ namespace SyvoRio.Models.Data{
 
         private PresenceTraitementRecord _current;
         private object _backup;
+        private bool _backupIsDirty;
         public const int FieldCount = 7;
         public const string SelectClause = "SELECT t.bc_id,t.date,t.duree,t.id,t.installation_id,t.ip,t.puce_id";
         public static string TableName;
@@ -117,13 +118,13 @@ namespace SyvoRio.Models.Data{
 
         #region Methods
 			
-		public void BeginEdit() { _backup = _current; OnBeginEdit(); }
+		public void BeginEdit() { if (_backup != null) return; _backup = _current; _backupIsDirty = IsDirty; OnBeginEdit(); }
 
         public void CancelEdit() {
             if (_backup == null) return;
 			_current = (PresenceTraitementRecord)_backup;
 			_backup = null;
-			IsDirty = false;
+			IsDirty = _backupIsDirty;
 			// re-validate with old data
 			Validate();
 			OnNotify("");

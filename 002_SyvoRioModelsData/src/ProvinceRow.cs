@@ -35,6 +35,7 @@ namespace SyvoRio.Models.Data
         }
 
         private object _backup;
+        private bool _backupIsDirty;
         private ProvinceRecord _current;
         private int _originalId;
 
@@ -45,7 +46,9 @@ namespace SyvoRio.Models.Data
 
         public void BeginEdit()
         {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
 
@@ -54,7 +57,7 @@ namespace SyvoRio.Models.Data
             if (_backup == null) return;
             _current = (ProvinceRecord)_backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             OnNotify("");
         }

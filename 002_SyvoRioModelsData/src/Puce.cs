@@ -17,6 +17,7 @@ public class PuceRow : Row, System.ComponentModel.IEditableObject
     public const  int FieldCount = 8;
 public const  string SelectClause = "SELECT t.bc_id,t.code,t.date,t.id,t.installation_id,t.ip,t.server,t.type";
 private  object _backup;
+private  bool _backupIsDirty;
 private  PuceRecord _current;
 public static  string TableName = "puce t";
 public static  string RealTableName = "puce";
@@ -29,7 +30,9 @@ Validate();
 }
 public  void BeginEdit()
 {
+if (_backup != null) return;
 _backup = _current;
+_backupIsDirty = IsDirty;
 OnBeginEdit();
 }
 public  void CancelEdit()
@@ -41,7 +44,7 @@ return; //to avoid double call
 
 _current = (PuceRecord)_backup;
 _backup = null;
-IsDirty = false;
+IsDirty = _backupIsDirty;
 Validate();
 OnNotify("");
 }

@@ -25,9 +25,11 @@ namespace SyvoRio.Models.Data
 
         public void BeginEdit()
         {
+            if (_backup != null) return;
             // Assigning the struct to an object field boxes a copy, so later setter changes to
             // _current leave this snapshot untouched.
             _backup = _current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
 
@@ -40,7 +42,7 @@ namespace SyvoRio.Models.Data
             // cancel do nothing.
             _current = (RaisonDispoRecord)_backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             // An empty property name tells bindings that every property may have changed.
             OnNotify("");
@@ -312,6 +314,7 @@ namespace SyvoRio.Models.Data
         }
 
         private Object _backup;
+        private bool _backupIsDirty;
         private RaisonDispoRecord _current;
         private int _storedId;
         public static string TableName;

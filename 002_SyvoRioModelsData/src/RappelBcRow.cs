@@ -16,6 +16,7 @@ namespace SyvoRio.Models.Data
 		public static string TableName;
 		public static string RealTableName;
 		private object _backup;
+		private bool _backupIsDirty;
 		private int _origBcId;
 		private int _origRappelId;
 
@@ -32,7 +33,9 @@ namespace SyvoRio.Models.Data
 
 		public void BeginEdit()
 		{
+			if (_backup != null) return;
 			_backup = _current;
+			_backupIsDirty = IsDirty;
 			base.OnBeginEdit();
 		}
 
@@ -41,7 +44,7 @@ namespace SyvoRio.Models.Data
 			if (_backup == null) return;
 			_current = (RappelBcRecord)_backup;
 			_backup = null;
-			IsDirty = false;
+			IsDirty = _backupIsDirty;
 			Validate();
 			OnNotify("");
 		}

@@ -106,9 +106,12 @@ namespace SyvoRio.Models.Data {
 		RappelPersonneCrmRecord? _original;
 		#region Clone and Editing
 		object _backup;
+		bool _backupIsDirty;
 		
 		public void BeginEdit() {
+			if (_backup != null) return;
 			_backup = _current;
+			_backupIsDirty = IsDirty;
 			OnBeginEdit();
 		}
 
@@ -117,7 +120,7 @@ namespace SyvoRio.Models.Data {
 				return;
 			_current = (RappelPersonneCrmRecord)_backup;
 			_backup = null;
-			IsDirty = false;
+			IsDirty = _backupIsDirty;
 			Validate();
 			OnNotify("");
 		}

@@ -18,6 +18,7 @@ public class RappelPersonneRow : Row, IEditableObject
     public const string SelectClause = @"SELECT t.contexte,t.email_id,t.key_value,t.last_sent,t.message_id,t.personne_id,t.provenance,t.rappel_id";
 
     private object _backup;
+    private bool _backupIsDirty;
 
     private RappelPersonneRecord _current;
 
@@ -202,7 +203,9 @@ public class RappelPersonneRow : Row, IEditableObject
 
     public void BeginEdit()
     {
+        if (_backup != null) return;
         _backup = _current;
+        _backupIsDirty = IsDirty;
         OnBeginEdit();
     }
 
@@ -211,7 +214,7 @@ public class RappelPersonneRow : Row, IEditableObject
         if (_backup == null) return;
         _current = (RappelPersonneRecord)_backup;
         _backup = null;
-        IsDirty = false;
+        IsDirty = _backupIsDirty;
         Validate();
         OnNotify("");
     }

@@ -143,6 +143,7 @@ namespace SyvoRio.Models.Data
         /// </summary>
         public void BeginEdit()
         {
+			if (_backup != null) return;
 			// RappelRecord is a struct, so this assignment boxes a copy. Later setter changes to
 			// _current do not touch the snapshot, which is what lets CancelEdit restore it.
 			_backup = _current;

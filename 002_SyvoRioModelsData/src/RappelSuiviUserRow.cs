@@ -95,9 +95,12 @@ namespace SyvoRio.Models.Data {
 		RappelSuiviUserRecord _current;
 		#region Clone and Editing
 		object _backup;
+		bool _backupIsDirty;
 		
 		public void BeginEdit() {
+			if (_backup != null) return;
 			_backup = _current;
+			_backupIsDirty = IsDirty;
 			OnBeginEdit();
 		}
 
@@ -106,7 +109,7 @@ namespace SyvoRio.Models.Data {
 				return;
 			_current = (RappelSuiviUserRecord)_backup;
 			_backup = null;
-			IsDirty = false;
+			IsDirty = _backupIsDirty;
 			Validate();
 			OnNotify("");
 		}

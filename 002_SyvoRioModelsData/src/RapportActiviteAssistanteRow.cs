@@ -7,7 +7,9 @@ namespace SyvoRio.Models.Data
 		#region IEditableObject Members
 
 		public void BeginEdit() {
+			if (_backup != null) return;
 			_backup = _current;
+			_backupIsDirty = IsDirty;
 			OnBeginEdit();
 		}
 
@@ -16,7 +18,7 @@ namespace SyvoRio.Models.Data
 				return;
 			_current = (RapportActiviteAssistanteRecord)_backup;
 			_backup = null;
-			IsDirty = false;
+			IsDirty = _backupIsDirty;
 			Validate();
 			OnNotify("");
 		}
@@ -139,6 +141,7 @@ namespace SyvoRio.Models.Data
 		}
 		
 		object _backup;
+		bool _backupIsDirty;
 
 		RapportActiviteAssistanteRecord _current;
 		

@@ -32,7 +32,9 @@ namespace SyvoRio.Models.Data
 
 		public void BeginEdit()
 		{
+			if (_backup != null) return;
 			_backup = _current;
+			_backupIsDirty = IsDirty;
 
 			OnBeginEdit();
 		}
@@ -44,7 +46,7 @@ namespace SyvoRio.Models.Data
 
 			_current = (RapportActiviteHeureOuvertureTypeRecord)_backup;
 			_backup = null;
-			IsDirty = false;
+			IsDirty = _backupIsDirty;
 			Validate();
 			OnNotify("");
 		}
@@ -202,6 +204,7 @@ namespace SyvoRio.Models.Data
 		}
 		
 		private object _backup;
+		private bool _backupIsDirty;
 		RapportActiviteHeureOuvertureTypeRecord _current;
 		
 

@@ -11,6 +11,7 @@ namespace SyvoRio.Models.Data
 		public const string SelectClause = "SELECT t.candidature_id,t.dateCandidature,t.id,t.nom,t.prenom,t.rapport_activite_id,t.statut";
 
 		private object _backup;
+		private bool _backupIsDirty;
 		private RapportActiviteRequeranteRecord _current;
 
 		public static string TableName = "rapport_activite_requerante t";
@@ -46,7 +47,9 @@ namespace SyvoRio.Models.Data
 
 		public void BeginEdit()
 		{
+			if (_backup != null) return;
 			_backup = _current;
+			_backupIsDirty = IsDirty;
 			base.OnBeginEdit();
 		}
 
@@ -57,7 +60,7 @@ namespace SyvoRio.Models.Data
 		
 			_current = (RapportActiviteRequeranteRecord)_backup;
 			_backup = null;
-			IsDirty = false;
+			IsDirty = _backupIsDirty;
 			Validate();
 			OnNotify("");
 		}

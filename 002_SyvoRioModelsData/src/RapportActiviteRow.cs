@@ -32,6 +32,7 @@ namespace SyvoRio.Models.Data
         #region Member Variables
 
         private object _backup;
+        private bool _backupIsDirty;
         private RapportActiviteRecord _current;
         public static string TableName = "rapport_activite t";
         public static string RealTableName = "rapport_activite";
@@ -56,7 +57,9 @@ namespace SyvoRio.Models.Data
 
         public void BeginEdit()
         {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
 
@@ -68,7 +71,7 @@ namespace SyvoRio.Models.Data
             }
             _current = (RapportActiviteRecord)_backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             OnNotify("");
         }

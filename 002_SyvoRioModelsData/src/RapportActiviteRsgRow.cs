@@ -19,6 +19,7 @@ namespace SyvoRio.Models.Data
             "SELECT t.date_cessation,t.date_debut_bc,t.date_fin_bc,t.date_reconnaissance,t.date_suspension,t.id,t.logo,t.mf_id,t.nom,t.personne_id,t.place_total,t.prenom,t.rapport_activite_id,t.reconnu,t.sexe,t.statut";
 
         private object _backup;
+        private bool _backupIsDirty;
         private RapportActiviteRsgRecord _current;
 
         static RapportActiviteRsgRow()
@@ -344,7 +345,9 @@ namespace SyvoRio.Models.Data
 
         public void BeginEdit()
         {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
 
@@ -353,7 +356,7 @@ namespace SyvoRio.Models.Data
             if (_backup == null) return;
             _current = (RapportActiviteRsgRecord)_backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             OnNotify("");
         }

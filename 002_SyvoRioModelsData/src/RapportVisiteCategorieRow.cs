@@ -24,6 +24,7 @@ namespace SyvoRio.Models.Data
         
         private RapportVisiteCategorieRecord _current;
         private object _backup;
+        private bool _backupIsDirty;
         
         static RapportVisiteCategorieRow()
         {
@@ -39,7 +40,9 @@ namespace SyvoRio.Models.Data
 
         public void BeginEdit()
         {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
 
@@ -50,7 +53,7 @@ namespace SyvoRio.Models.Data
 
             _current = (RapportVisiteCategorieRecord)_backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             OnNotify("");
         }

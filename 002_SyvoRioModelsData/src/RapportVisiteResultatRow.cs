@@ -270,7 +270,9 @@ namespace SyvoRio.Models.Data
 
         public void BeginEdit()
         {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
 
@@ -279,7 +281,7 @@ namespace SyvoRio.Models.Data
             if (_backup == null) return;
             _current = (RapportVisiteResultatRecord)_backup;
             _backup = null;
-            this.IsDirty = false;
+            this.IsDirty = this._backupIsDirty;
             Validate();
             OnNotify("");
         }
@@ -456,6 +458,7 @@ namespace SyvoRio.Models.Data
 		#region Data
 		
 			private object _backup;
+			private bool _backupIsDirty;
 			private RapportVisiteResultatRecord _current;	
         #endregion		
 

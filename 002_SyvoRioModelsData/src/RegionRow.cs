@@ -12,6 +12,7 @@ namespace SyvoRio.Models.Data
         public const string SelectClause = "SELECT t.bc_id,t.description,t.id,t.import_key";
 
         private object _backup;
+        private bool _backupIsDirty;
         private RegionRecord _current;
 
         public static string TableName;
@@ -28,7 +29,9 @@ namespace SyvoRio.Models.Data
         }
         public void BeginEdit()
         {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
             base.OnBeginEdit();
         }
         public void CancelEdit()
@@ -38,7 +41,7 @@ namespace SyvoRio.Models.Data
 
             _current = (RegionRecord)_backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             OnNotify("");
         }

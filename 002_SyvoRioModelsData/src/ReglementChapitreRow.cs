@@ -22,6 +22,7 @@ namespace SyvoRio.Models.Data
 				"SELECT t.code,t.description,t.id,t.reglement_id";
 
 		private object _backup;
+		private bool _backupIsDirty;
 		private ReglementChapitreRecord _current;
 
 		#region Constructor
@@ -58,7 +59,9 @@ namespace SyvoRio.Models.Data
 		/// <inheritdoc />
 		public void BeginEdit()
 		{
+			if (_backup != null) return;
 			_backup = _current;
+			_backupIsDirty = IsDirty;
 			OnBeginEdit();
 		}
 		
@@ -70,7 +73,7 @@ namespace SyvoRio.Models.Data
 			
 			_current = (ReglementChapitreRecord) _backup;
 			_backup = null;
-			IsDirty = false;
+			IsDirty = _backupIsDirty;
 			Validate();
 			OnNotify("");
 		}

@@ -59,6 +59,7 @@ namespace SyvoRio.Models.Data
 		/// <inheritdoc />
 		public void BeginEdit()
 		{
+			if (_backup != null) return;
 			_backup = _current;
 			_backupIsDirty = IsDirty;
 			OnBeginEdit();

@@ -12,6 +12,7 @@ namespace SyvoRio.Models.Data
         public const string SelectClause = "SELECT t.code,t.date_debut,t.date_fin,t.description,t.id";
 
         private object _backup;
+        private bool _backupIsDirty;
         private ReglementRecord _current;
 
         public static string TableName;
@@ -28,7 +29,9 @@ namespace SyvoRio.Models.Data
         }
         public void BeginEdit()
         {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
             base.OnBeginEdit();
         }
         public void CancelEdit()
@@ -38,7 +41,7 @@ namespace SyvoRio.Models.Data
 
             _current = (ReglementRecord)_backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             OnNotify("");
         }

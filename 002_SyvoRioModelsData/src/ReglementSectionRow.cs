@@ -135,6 +135,7 @@ namespace SyvoRio.Models.Data
 		}
 
 		private object _backup;
+		private bool _backupIsDirty;
 
 		private ReglementSectionRecord _current;
 
@@ -229,7 +230,9 @@ namespace SyvoRio.Models.Data
 
 		public void BeginEdit()
 		{
+		    if (_backup != null) return;
 		    _backup = _current;
+		    _backupIsDirty = IsDirty;
 		    OnBeginEdit();
 		}
 
@@ -239,7 +242,7 @@ namespace SyvoRio.Models.Data
 		        return;
 		    _current = (ReglementSectionRecord)_backup;
 		    _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
 			Validate();
 			OnNotify("");
 		}

@@ -27,10 +27,13 @@ namespace SyvoRio.Models.Data
         #region IEditableObject
 
         private object _backup;
+        private bool _backupIsDirty;
 
         public void BeginEdit()
         {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
             base.OnBeginEdit();
         }
 
@@ -40,7 +43,7 @@ namespace SyvoRio.Models.Data
 
             _current = (RemplacementFraisRecord)_backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             OnNotify("");
         }

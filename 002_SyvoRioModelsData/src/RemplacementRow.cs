@@ -21,6 +21,7 @@ namespace SyvoRio.Models.Data
         public const int FieldCount = 22;
         public const string SelectClause = "SELECT t.bc_id,t.confirmation_installation,t.confirmation_personne,t.conf_inst_date,t.conf_pers_date,t.date,t.date_creation,t.date_modification,t.fonction_id,t.groupe_age_id,t.id,t.installation_id,t.modification,t.note,t.note_client,t.personne_creation_id,t.personne_id,t.personne_modification_id,t.qualifie,t.statut,t.tache_id,t.voiture_requise";
         private object _backup;
+        private bool _backupIsDirty;
         public static string TableName = "remplacement t";
         public static string RealTableName = "remplacement";
 
@@ -82,7 +83,9 @@ namespace SyvoRio.Models.Data
 
         public void BeginEdit()
         {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
 
@@ -92,7 +95,7 @@ namespace SyvoRio.Models.Data
 
             _current = (RemplacementRecord)_backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             OnNotify("");
         }

@@ -196,6 +196,7 @@ namespace SyvoRio.Models.Data
 
         public void BeginEdit()
         {
+            if (_backup != null) return;
             // RoleRecord is a struct, so this boxes a copy. Later changes to _current do not reach
             // the snapshot.
             _backup = _current;

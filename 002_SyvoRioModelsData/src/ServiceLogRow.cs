@@ -11,7 +11,7 @@ namespace SyvoRio.Models.Data
     {
 		public const int FieldCount = 7;        
 		public const string SelectClause = "SELECT t.bc_id,t.date,t.id,t.message,t.public_key,t.serveur,t.service_log_message_id";
-        public void BeginEdit() { _backup = _current; _backupDirty = IsDirty; OnBeginEdit(); }
+        public void BeginEdit() { if (_backup != null) return; _backup = _current; _backupDirty = IsDirty; OnBeginEdit(); }
         public void CancelEdit() 
         { 
 			if (_backup == null) return; _current = (ServiceLogRecord)_backup; _backup = null; IsDirty = _backupDirty;

@@ -31,7 +31,9 @@ namespace SyvoRio.Models.Data
 
         public void BeginEdit()
         {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
             this.OnBeginEdit();
         }
 
@@ -41,7 +43,7 @@ namespace SyvoRio.Models.Data
                 return;
             _current = (StatutEmploiRecord)_backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             this.Validate();
             OnNotify(string.Empty);
         }
@@ -250,6 +252,7 @@ namespace SyvoRio.Models.Data
 
         private StatutEmploiRecord _current;
         private object _backup;
+        private bool _backupIsDirty;
 
         private struct StatutEmploiRecord
         {

@@ -37,6 +37,7 @@ namespace SyvoRio.Models.Data {
         private StatutRecord _current;
 
         public void BeginEdit() {
+            if (_backup != null) return;
             _backup = _current;
             _backupDirty = IsDirty;
             OnBeginEdit();

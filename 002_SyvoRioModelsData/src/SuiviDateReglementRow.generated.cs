@@ -29,6 +29,7 @@ namespace SyvoRio.Models.Data
         }
 
         private object _backup;
+        private bool _backupIsDirty;
         private SuiviDateReglementRecord _current;
 
         public static string TableName;
@@ -41,7 +42,9 @@ namespace SyvoRio.Models.Data
 
         public void BeginEdit()
         {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
 
@@ -52,7 +55,7 @@ namespace SyvoRio.Models.Data
 
             _current = (SuiviDateReglementRecord)_backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             OnNotify("");
         }

@@ -18,6 +18,7 @@ namespace SyvoRio.Models.Data
         public const int FieldCount = 34;
 		public const string SelectClause = "SELECT t.bc_email_id,t.bc_id,t.date,t.date_d,t.date_reelle,t.date_reelle_calc,t.date_reelle_d,t.date_statut,t.document_id,t.id,t.installation_id,t.job,t.mf_id,t.modifie_le,t.note,t.note2,t.note3,t.note4,t.note5,t.no_article,t.parent_id,t.personne_id,t.rappel_count,t.rappel_counter,t.rsg_email_id,t.suivi_id,t.suivi_type_calc,t.traiter,t.type1,t.unique,t.usager_id,t.value,t.visibilite,t.Watchguard";
         object _backup;
+        bool _backupIsDirty;
         SuiviDateRecord _current;
         public static string TableName = "suivi_date t";
         public static string RealTableName = "suivi_date";
@@ -554,7 +555,9 @@ namespace SyvoRio.Models.Data
         #region Methods
         public void BeginEdit()
 		{
+			if (_backup != null) return;
 			_backup = _current;
+			_backupIsDirty = IsDirty;
 			OnBeginEdit();
         }
         public void CancelEdit()
@@ -562,7 +565,7 @@ namespace SyvoRio.Models.Data
 			if (_backup == null) return;
 			_current = (SuiviDateRecord)_backup;
 			_backup = null;
-			IsDirty = false;
+			IsDirty = _backupIsDirty;
 			Validate();
             OnNotify("");
         }

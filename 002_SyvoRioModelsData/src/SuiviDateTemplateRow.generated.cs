@@ -27,6 +27,7 @@ namespace SyvoRio.Models.Data
         }
 
         private object _backup;
+        private bool _backupIsDirty;
         private SuiviDateTemplateRecord _current;
         private SuiviDateTemplateRecord _original;
 
@@ -40,7 +41,9 @@ namespace SyvoRio.Models.Data
 
         public void BeginEdit()
         {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
 
@@ -51,7 +54,7 @@ namespace SyvoRio.Models.Data
 
             _current = (SuiviDateTemplateRecord)_backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             OnNotify("");
         }

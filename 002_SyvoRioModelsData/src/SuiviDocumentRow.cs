@@ -26,6 +26,7 @@ namespace SyvoRio.Models.Data
     /// Boxed copy of the record struct taken in BeginEdit; null means no edit is open.
     /// </summary>
     private object _backup;
+    private bool _backupIsDirty;
 
     private SuiviDocumentRecord _current;
 
@@ -74,7 +75,9 @@ namespace SyvoRio.Models.Data
     
     public void BeginEdit()
     {
+      if (_backup != null) return;
       _backup = _current;
+      _backupIsDirty = IsDirty;
       OnBeginEdit();
     }
 
@@ -86,7 +89,7 @@ namespace SyvoRio.Models.Data
         
       _current = (SuiviDocumentRecord)_backup;
       _backup = null;
-      IsDirty = false;
+      IsDirty = _backupIsDirty;
       Validate();
       // An empty property name tells bindings that every property may have changed.
       OnNotify("");

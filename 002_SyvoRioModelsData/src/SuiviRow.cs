@@ -57,6 +57,7 @@ namespace SyvoRio.Models.Data
 
         private SuiviRecord _current;
         private object _backup;
+        private bool _backupIsDirty;
 
         public static string TableName;
         public static string RealTableName;
@@ -74,7 +75,9 @@ namespace SyvoRio.Models.Data
 
         public void BeginEdit()
         {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
         public void CancelEdit()
@@ -84,7 +87,7 @@ namespace SyvoRio.Models.Data
 
             _current = (SuiviRecord)_backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
 
             Validate();
             OnNotify("");

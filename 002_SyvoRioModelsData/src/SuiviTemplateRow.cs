@@ -18,6 +18,7 @@ namespace SyvoRio.Models.Data
     public const string SelectClause = @"SELECT t.bc_id,t.id,t.suivi_id,t.texte,t.titre,t.type";
 
     private object _backup;
+    private bool _backupIsDirty;
 
     private SuiviTemplateRecord _current;
 
@@ -62,7 +63,9 @@ namespace SyvoRio.Models.Data
     
     public void BeginEdit()
     {
+      if (_backup != null) return;
       _backup = _current;
+      _backupIsDirty = IsDirty;
       OnBeginEdit();
     }
 
@@ -73,7 +76,7 @@ namespace SyvoRio.Models.Data
         
       _current = (SuiviTemplateRecord)_backup;
       _backup = null;
-      IsDirty = false;
+      IsDirty = _backupIsDirty;
       Validate();
       OnNotify("");
     }

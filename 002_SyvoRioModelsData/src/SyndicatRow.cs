@@ -17,6 +17,7 @@ namespace SyvoRio.Models.Data
         public static string TableName;
         public static string RealTableName;
         private Object _backup;
+        private bool _backupIsDirty;
         private SyndicatRecord _current;
         
         static SyndicatRow()
@@ -32,7 +33,9 @@ namespace SyvoRio.Models.Data
 
         public void BeginEdit()
         {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
             base.OnBeginEdit();
         }
         
@@ -41,7 +44,7 @@ namespace SyvoRio.Models.Data
             if (_backup == null) return;	
             _current = (SyndicatRecord)_backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             OnNotify("");
         }

@@ -23,10 +23,13 @@ namespace SyvoRio.Models.Data {
 public class RapportVisiteDetailRow : Row, System.ComponentModel.IEditableObject {
 	#region DB
 	private object _backup;
+	private bool _backupIsDirty;
 	private RapportVisiteDetailRecord _current;
 	public void BeginEdit()
 	{
+		if (_backup != null) return;
 		_backup = _current;
+		_backupIsDirty = IsDirty;
 		OnBeginEdit();
 	}
 
@@ -37,7 +40,7 @@ public class RapportVisiteDetailRow : Row, System.ComponentModel.IEditableObject
 			
 		_current = (RapportVisiteDetailRecord)_backup;
 		_backup = null;
-		IsDirty = false;
+		IsDirty = _backupIsDirty;
 		Validate();
 		OnNotify("");
 	}
@@ -376,10 +379,13 @@ public class RapportVisiteDetailRow : Row, System.ComponentModel.IEditableObject
 public class RapportVisiteReponseRow : Row, System.ComponentModel.IEditableObject {
 	#region DB
 	private object _backup;
+	private bool _backupIsDirty;
 	private RapportVisiteReponseRecord _current;
 	public void BeginEdit()
 	{
+		if (_backup != null) return;
 		_backup = _current;
+		_backupIsDirty = IsDirty;
 		OnBeginEdit();
 	}
 
@@ -390,7 +396,7 @@ public class RapportVisiteReponseRow : Row, System.ComponentModel.IEditableObjec
 			
 		_current = (RapportVisiteReponseRecord)_backup;
 		_backup = null;
-		IsDirty = false;
+		IsDirty = _backupIsDirty;
 		Validate();
 		OnNotify("");
 	}

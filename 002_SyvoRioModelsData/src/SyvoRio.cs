@@ -47,6 +47,7 @@ namespace SyvoRio.Models.Data
 		
 		public void BeginEdit()
 		{
+			if (_Backup != null) return;
 			_Backup = _Current;
 			_BackupIsDirty = IsDirty;
 			OnBeginEdit();
@@ -314,6 +315,7 @@ if (func != null)
 		public const int FieldCount = 2;
 		public const string SelectClause = @"SELECT t.personne_id,t.texte";
 		private object _Backup;
+		private bool _backupIsDirty;
 		private PersonneTexteRecord _Current;
 		private PersonneTexteRecord _Original;
 		public static string TableName; 
@@ -338,7 +340,9 @@ if (func != null)
 		
 		public void BeginEdit()
 		{
+			if (_Backup != null) return;
 			_Backup = _Current;
+			_backupIsDirty = IsDirty;
 			OnBeginEdit();
 		}
 
@@ -348,7 +352,7 @@ if (func != null)
 				return;
 			_Current = (PersonneTexteRecord)_Backup;
 			_Backup = null;
-			IsDirty = false;
+			IsDirty = _backupIsDirty;
 			Validate();
 			OnNotify("");
 		}

@@ -276,8 +276,11 @@ namespace SyvoRio.Models.Data {
         #endregion
         #region IEditableObject interface
         private Object _backup;
+        private bool _backupIsDirty;
         public void BeginEdit() {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
         public void CancelEdit() {
@@ -285,7 +288,7 @@ namespace SyvoRio.Models.Data {
 
             _current = (TableauPanneRecord) _backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             OnNotify("");
         }

@@ -75,7 +75,9 @@ namespace SyvoRio.Models.Data
         /// </summary>
         public void BeginEdit()
         {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
         /// <summary>
@@ -86,7 +88,7 @@ namespace SyvoRio.Models.Data
             if (_backup == null) return;
             _current = (TableauPersonneRecord)_backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             OnNotify("");
         }
@@ -102,6 +104,7 @@ namespace SyvoRio.Models.Data
         /// The backup buffer
         /// </summary>
         private object _backup;
+        private bool _backupIsDirty;
         /// <summary>
         /// The current record buffer.
         /// </summary>

@@ -16,7 +16,9 @@ namespace SyvoRio.Models.Data
 
         public void BeginEdit()
         {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
             base.OnBeginEdit();
         }
 
@@ -25,7 +27,7 @@ namespace SyvoRio.Models.Data
             if (_backup == null) return;
             _current = (TableauPresenceRecord)_backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             OnNotify("");
         }
@@ -171,6 +173,7 @@ namespace SyvoRio.Models.Data
             public String Server;
         }
         private object _backup;
+        private bool _backupIsDirty;
         private TableauPresenceRecord _current;
         
         public TableauPresenceRow()

@@ -25,7 +25,9 @@ Validate();
 }
 public void BeginEdit()
 {
+if (_backup != null) return;
 _backup = _current;
+_backupIsDirty = IsDirty;
 OnBeginEdit();
 }
 public void CancelEdit()
@@ -34,7 +36,7 @@ if (_backup == null)
 return;
 _current = (TauxFacturationRecord)_backup;
 _backup = null;
-IsDirty = false;
+IsDirty = _backupIsDirty;
 Validate();
 OnNotify("");
 }
@@ -43,6 +45,7 @@ public void EndEdit()
 _backup = null;
 }
 private object _backup;
+private bool _backupIsDirty;
 private TauxFacturationRecord _current;
 
 #region Properties

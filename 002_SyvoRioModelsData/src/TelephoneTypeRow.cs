@@ -16,6 +16,7 @@ namespace SyvoRio.Models.Data
     public const string SelectClause = @"SELECT t.description,t.id";
 
     private System.Object _backup;
+    private bool _backupIsDirty;
 
     private TelephoneTypeRecord _current;
 
@@ -40,7 +41,9 @@ namespace SyvoRio.Models.Data
 
     public void BeginEdit()
     {
+      if (_backup != null) return;
       _backup = _current;
+      _backupIsDirty = IsDirty;
       base.OnBeginEdit();
     }
 
@@ -49,7 +52,7 @@ namespace SyvoRio.Models.Data
       if(_backup == null)return;
       _current = (TelephoneTypeRecord) _backup;
       _backup = null;
-      IsDirty = false;
+      IsDirty = _backupIsDirty;
       Validate();
       OnNotify("");
     }

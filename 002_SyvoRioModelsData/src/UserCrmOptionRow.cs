@@ -16,6 +16,7 @@ namespace SyvoRio.Models.Data {
       
       private UserCrmOptionRecord _current;
       private object _backup;
+      private bool _backupIsDirty;
       private string _originalPersonneId;
       
       
@@ -27,7 +28,9 @@ namespace SyvoRio.Models.Data {
       #endregion
       #region IEditableObject
       public void BeginEdit() {
+         if (_backup != null) return;
          _backup = _current;
+         _backupIsDirty = IsDirty;
          OnBeginEdit();
       }
       
@@ -35,7 +38,7 @@ namespace SyvoRio.Models.Data {
          if(_backup == null) return;
          _current = (UserCrmOptionRecord)_backup;
          _backup = null;
-         IsDirty = false;
+         IsDirty = _backupIsDirty;
          Validate();
          OnNotify("");
       }

@@ -38,6 +38,7 @@ namespace SyvoRio.Models.Data
         ;
 
         private object _backup;
+        private bool _backupIsDirty;
 
         private UserOptionRecord _current;
 
@@ -53,7 +54,9 @@ namespace SyvoRio.Models.Data
 
         public void BeginEdit()
         {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
 
@@ -65,7 +68,7 @@ namespace SyvoRio.Models.Data
             _current = (UserOptionRecord)_backup;
             _backup = null;
 
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
 
             Validate();
 

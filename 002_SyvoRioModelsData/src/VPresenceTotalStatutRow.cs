@@ -13,10 +13,13 @@ namespace SyvoRio.Models.Data {
         public const int FieldCount=5;
         public const string SelectClause = "SELECT t.bc_id,t.compte,t.installation,t.installation_id,t.statut";
         private object _backup;
+        private bool _backupIsDirty;
         private VPresenceTotalStatutRecord _current;
         public void BeginEdit()
         {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
         public void CancelEdit()
@@ -24,7 +27,7 @@ namespace SyvoRio.Models.Data {
             if (_backup == null) return;
             _current = (VPresenceTotalStatutRecord)_backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             OnNotify("");
         }

@@ -17,6 +17,7 @@ namespace SyvoRio.Models.Data
         public static string RealTableName;
         private VRappelSuiviRecord _current;
         private object _backup;
+        private bool _backupIsDirty;
 
         static VRappelSuiviRow()
         {
@@ -42,7 +43,9 @@ namespace SyvoRio.Models.Data
 
         public void BeginEdit()
         {
+            if (_backup != null) return;
             _backup = (object)_current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
 
@@ -53,7 +56,7 @@ namespace SyvoRio.Models.Data
 
             _current = (VRappelSuiviRecord)_backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             OnNotify("");
         }

@@ -17,6 +17,7 @@ namespace SyvoRio.Models.Data
         public static string RealTableName;
         private VSecteurRecord _current;
         private object _backup;
+        private bool _backupIsDirty;
 
         static VSecteurRow()
         {
@@ -36,7 +37,9 @@ namespace SyvoRio.Models.Data
 
         public void BeginEdit()
         {
+            if (_backup != null) return;
             _backup = (object)_current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
 
@@ -47,7 +50,7 @@ namespace SyvoRio.Models.Data
 
             _current = (VSecteurRecord)_backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             OnNotify("");
         }

@@ -26,6 +26,7 @@ namespace SyvoRio.Models.Data {
         public static string RealTableName;
         
         private object _backup;
+        private bool _backupIsDirty;
 
         private CritereRechercheUserRow.CritereRechercheUserRecord _current;
 
@@ -48,7 +49,9 @@ namespace SyvoRio.Models.Data {
         /// Begins the element edit.
         /// </summary>
         public void BeginEdit() {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
             base.OnBeginEdit();
         }
 
@@ -61,7 +64,7 @@ namespace SyvoRio.Models.Data {
 
             _current = (CritereRechercheUserRow.CritereRechercheUserRecord)_backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             OnNotify("");
         }
@@ -303,6 +306,7 @@ namespace SyvoRio.Models.Data {
         public static string RealTableName;
         
         private object _backup;
+        private bool _backupIsDirty;
 
         private DestinataireRow.DestinataireRecord _current;
 
@@ -325,7 +329,9 @@ namespace SyvoRio.Models.Data {
         /// Begins the element edit.
         /// </summary>
         public void BeginEdit() {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
             base.OnBeginEdit();
         }
 
@@ -338,7 +344,7 @@ namespace SyvoRio.Models.Data {
 
             _current = (DestinataireRow.DestinataireRecord)_backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             OnNotify("");
         }

@@ -150,10 +150,13 @@ namespace SyvoRio.Models.Data
         /// EndEdit or CancelEdit.
         /// </summary>
         object _backup;
+        bool _backupIsDirty;
 
         public void BeginEdit()
         {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
 
@@ -167,7 +170,7 @@ namespace SyvoRio.Models.Data
             _backup = null;
             // This assumes the row was clean when BeginEdit was called, because any earlier
             // changes lose their dirty flag here.
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             // An empty property name tells bindings that every property changed, so the restored
             // values all refresh.
@@ -492,10 +495,13 @@ namespace SyvoRio.Models.Data
 
         #region Implémentation IEditableObject
         object _backup;
+        bool _backupIsDirty;
 
         public void BeginEdit()
         {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
 
@@ -508,7 +514,7 @@ namespace SyvoRio.Models.Data
             _backup = null;
             // Restoring assumes the row was clean at BeginEdit, because the dirty flag is cleared
             // without checking.
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             // An empty name refreshes every bound property.
             OnNotify("");

@@ -24,6 +24,7 @@ namespace SyvoRio.Models.Data
 		public const string SelectClause = "SELECT t.bc_id,t.debut,t.fin,t.id,t.import_key,t.ladate,t.ladate_fin,t.note,t.note2,t.personne_id,t.rsg_id,t.statut,t.type";
 
 		private object _backup;
+		private bool _backupIsDirty;
 		private VisitemfRecord _current;
 
         public VisitemfRow()
@@ -55,7 +56,9 @@ namespace SyvoRio.Models.Data
 		}
     public void BeginEdit()
     {
+        if (this._backup != null) return;
         this._backup = this._current;
+        this._backupIsDirty = this.IsDirty;
         this.OnBeginEdit();
     }
     [Display(AutoGenerateField = false)]
@@ -78,7 +81,7 @@ namespace SyvoRio.Models.Data
         if(this._backup == null) return;
         this._current =  (VisitemfRecord)this._backup;
         this._backup = null;
-        this.IsDirty = false;
+        this.IsDirty = this._backupIsDirty;
         this.Validate();
         this.OnNotify("");
     }

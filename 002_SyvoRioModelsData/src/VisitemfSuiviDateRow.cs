@@ -13,11 +13,14 @@ namespace SyvoRio.Models.Data {
         public const int FieldCount=2;
         public const string SelectClause = "SELECT t.suivi_date_id,t.visitemf_id";
         private object _backup;
+        private bool _backupIsDirty;
         private VisitemfSuiviDateRecord _current;
         private VisitemfSuiviDateRecord _original;
         public void BeginEdit()
         {
+            if (_backup != null) return;
             _backup = _current;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
         public void CancelEdit()
@@ -25,7 +28,7 @@ namespace SyvoRio.Models.Data {
             if (_backup == null) return;
             _current = (VisitemfSuiviDateRecord)_backup;
             _backup = null;
-            IsDirty = false;
+            IsDirty = _backupIsDirty;
             Validate();
             OnNotify("");
         }
