@@ -233,7 +233,7 @@ namespace SyvoRio.Models.Data
             if (SelectedIndex > 0)
                 SelectedIndex -= 1;
             else
-                SelectedIndex = 0;
+                SelectedIndex = Math.Min(0, Count - 1);
         }
 
         public override void Delete()

@@ -173,7 +173,7 @@ namespace SyvoRio.Models.Data
         {
             if (SelectedIndex > 0) SelectedIndex -= 1;
             else 
-                SelectedIndex = 0;
+                SelectedIndex = Math.Min(0, Count - 1);
         }
 
         public override void Delete()
@@ -552,7 +552,7 @@ namespace SyvoRio.Models.Data
         {
             if (SelectedIndex > 0) SelectedIndex -= 1;
             else
-                SelectedIndex = 0;
+                SelectedIndex = Math.Min(0, Count - 1);
         }
 
         public override void Delete()

@@ -197,7 +197,7 @@ namespace SyvoRio.Models.Data
       if (this.SelectedIndex > 0)
         this.SelectedIndex -= 1;
       else
-        this.SelectedIndex = 0;
+        this.SelectedIndex = Math.Min(0, this.Count - 1);
     }
 
     public override void Delete()

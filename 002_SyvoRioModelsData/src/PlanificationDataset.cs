@@ -120,7 +120,7 @@ namespace SyvoRio.Models.Data
             if (SelectedIndex > 0)
                 SelectedIndex = SelectedIndex - 1;
             else
-                SelectedIndex = 0;
+                SelectedIndex = Math.Min(0, Count - 1);
 
         }
 
