@@ -73,6 +73,7 @@ namespace SyvoRio.Models.Data
             }
             catch
             {
+                fList = new List<CustomFieldDetail>();
             }
             if (fDataLoaded != null)
                 fDataLoaded(fList);

@@ -54,7 +54,7 @@ namespace SyvoRio.Models.Data
                     Description = ((String)data.Element("description")).Trim()
                 });
                 
-                fEnsembleDataset.Items = query;
+                fEnsembleDataset.Items = query.ToList();
             }
             catch
             {

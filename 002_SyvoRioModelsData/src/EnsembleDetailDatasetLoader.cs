@@ -52,7 +52,7 @@ namespace SyvoRio.Models.Data
                     Time     = Convert.ToInt32(((String)data.Element("time")).Trim())
                 });
                 
-                fEnsembleDetailDataset.Items = query;
+                fEnsembleDetailDataset.Items = query.ToList();
             }
             catch
             {

@@ -62,18 +62,15 @@ namespace SyvoRio.Models.Data
             try
             {
                 XDocument parsedQuery = XDocument.Parse(xml);
-                var query = from data in parsedQuery.Descendants("data")
+                var query = (from data in parsedQuery.Descendants("data")
                             select new SuiviDateOldRow
                             {
                                 // The explicit int cast throws when an element is missing or not
-                                // an integer; the catch then leaves MemoryItems partly filled and
-                                // skips ResetAllChanges.
+                                // an integer; the catch then leaves the dataset as it was.
                                 Traiter = (int)data.Element("traiter"),
                                 Compte = (int)data.Element("compte")
-                            };
+                            }).ToList();
 
-                // Items holds a deferred query, so each enumeration re-parses the XML and builds
-                // new row objects, distinct from those copied into MemoryItems below.
                 fFormationRecueDataset.Items = query;
 
                 fFormationRecueDataset.MemoryItems.Clear();

@@ -78,11 +78,9 @@ namespace SyvoRio.Models.Data
                 XDocument doc = XDocument.Parse(xml);
 
                 // Delegate for converting the nodes into item object
-                var query = from data in doc.Descendants("data")
+                var query = (from data in doc.Descendants("data")
                             select new VisiteMemRow
                             {
-                                // The query is lazy: each enumeration re-reads the XML, so Items
-                                // and MemoryItems hold separately built row objects.
                                 id = (string)data.Element("id"),
                                 Nom = ((string)data.Element("nom")).Trim(),
                                 Statut = Convert.ToInt32(((string)data.Element("statut")).Trim()),
@@ -91,7 +89,7 @@ namespace SyvoRio.Models.Data
                                 VilleDesc = ((string)data.Element("ville")).Trim(),
                                 Renouv = ConvertStringToDate((string)data.Element("renouv")),
                                 DateReconnaissance = data.Element("date_reconnaissance").Value != "" ? (DateTime)data.Element("date_reconnaissance") : DateTime.MinValue,
-                            };
+                            }).ToList();
 
                 // assignment to the Items property forces the PropertyChanged event to be raised
                 // the DataGrid will use this event to refresh its content
