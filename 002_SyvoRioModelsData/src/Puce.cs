@@ -565,7 +565,7 @@ callback();
 public static  void UpdateServerAsync(int bcId, string oldServerName, string newServerName, Action callback)
 {
 var command = new WebCommand { CommandText = "UPDATE puce SET"
-+ "`server`=" + newServerName.ToSql() + " WHERE `bc_id` = " + bcId.ToSql() + " AND `server` = " + oldServerName.ToSql() + "" };
++ "`server`=" + newServerName.ToSql() + " WHERE `bc_id` = " + bcId.ToSql() + " AND `server` <=> " + oldServerName.ToSql() + "" };
 command.ExecuteNonQuery(result =>
 {
 if (callback != null)
