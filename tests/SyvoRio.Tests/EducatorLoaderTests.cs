@@ -107,6 +107,11 @@ public class EducatorLoaderTests
         Assert.Equal(new[] { "CON-F1:7600:2", "CON-F1:7601:1", "CON-F2:7600:1" }, appel.Select(r => r.PersonneId + ":" + r.FonctionId + ":" + r.OrdreListeRappel).OrderBy(s => s));
         Assert.Equal("CON-F3", Assert.Single(TestEnv.Wait<List<EducatriceFonctionRow>>(cb => EducatriceFonctionRow.LoadAsync(7600, 209, cb))).PersonneId);
         Assert.Equal(new[] { "Permanent", "Temporaire" }, TestEnv.Wait<List<StatutEmploiRow>>(cb => StatutEmploiRow.LoadAsync(7600, cb)).Select(s => s.Description).OrderBy(s => s));
+
+        var f3 = Assert.Single(TestEnv.Wait<List<EducatriceFonctionRow>>(cb => EducatriceFonctionRow.LoadAsync("CON-F3", cb)));
+        f3.FonctionId = 7601;
+        TestEnv.Wait(done => f3.SaveAsync(done));
+        Assert.Equal("7601", TestEnv.Scalar("SELECT GROUP_CONCAT(fonction_id) FROM educatrice_fonction WHERE personne_id = 'CON-F3'")?.ToString());
     }
 
     [Fact]

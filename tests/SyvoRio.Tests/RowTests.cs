@@ -43,6 +43,14 @@ public class RowTests
         Assert.False(row.IsDirty);
         Assert.False(row.HasErrors);
         Assert.Contains("", changed);
+
+        row.Description = "modifiée";
+        row.BeginEdit();
+        row.Code = "B";
+        row.BeginEdit();
+        row.CancelEdit();
+        Assert.Equal(("A", "modifiée"), (row.Code, row.Description));
+        Assert.True(row.IsDirty);
     }
 
     [Fact]
