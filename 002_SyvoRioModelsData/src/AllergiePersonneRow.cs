@@ -123,6 +123,7 @@ namespace SyvoRio.Models.Data
                                                   }
                                                   row.Validate();
                                                   row.IsDirty = false;
+                                                  row._original = row._current;
                                                   list.Add(row);
                                               }
                                          }
@@ -174,6 +175,7 @@ namespace SyvoRio.Models.Data
                 command.ExecuteScalar(result =>
                                           {
                                               Id = Convert.ToInt32(result.ReadResult());
+                                              _original = _current;
                                               RowState = RowState.Inserted;
                                               IsProcessing = false;
                                               IsDirty = false;
@@ -192,11 +194,13 @@ namespace SyvoRio.Models.Data
                                       + Extensions.ToSql(_current.Note) + ",`personne_id`="
                                       + Extensions.ToSql(_current.PersonneId) + ",`severite_id`="
                                       + Extensions.ToSql(_current.SeveriteId) + " WHERE `id` = "
-                                      + Extensions.ToSql(_current.Id) + "";
+                                      + Extensions.ToSql(_original.Id) + "";
 
+                var saved = _current;
                 command.ExecuteNonQuery(result =>
                                      {
                                                     result.ReadResult();
+                                                    _original = saved;
                                                     RowState = RowState.Inserted;
                                                     IsProcessing = false;
                                                     IsDirty = false;
@@ -385,6 +389,7 @@ namespace SyvoRio.Models.Data
         object _backup;
         bool _backupIsDirty;
         AllergiePersonneRecord _current;
+        AllergiePersonneRecord _original;
         public static string TableName;
         public static string RealTableName;    }
 }

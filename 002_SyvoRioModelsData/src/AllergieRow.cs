@@ -123,6 +123,7 @@ namespace SyvoRio.Models.Data
                                                   }
                                                   row.Validate();
                                                   row.IsDirty = false;
+                                                  row._original = row._current;
                                                   list.Add(row);
                                               }
                                          }
@@ -172,6 +173,7 @@ namespace SyvoRio.Models.Data
                 command.ExecuteScalar(result =>
                                           {
                                               Id = Convert.ToInt32(result.ReadResult());
+                                              _original = _current;
                                               RowState = RowState.Inserted;
                                               IsProcessing = false;
                                               IsDirty = false;
@@ -188,11 +190,13 @@ namespace SyvoRio.Models.Data
                                       + Extensions.ToSql(_current.Description) + ",`id`="
                                       + Extensions.ToSql(_current.Id) + ",`import_key`="
                                       + Extensions.ToSql(_current.ImportKey) + " WHERE `id` = "
-                                      + Extensions.ToSql(_current.Id) + "";
+                                      + Extensions.ToSql(_original.Id) + "";
 
+                var saved = _current;
                 command.ExecuteNonQuery(result =>
                                      {
                                                     result.ReadResult();
+                                                    _original = saved;
                                                     RowState = RowState.Inserted;
                                                     IsProcessing = false;
                                                     IsDirty = false;
@@ -335,6 +339,7 @@ namespace SyvoRio.Models.Data
         object _backup;
         bool _backupIsDirty;
         AllergieRecord _current;
+        AllergieRecord _original;
         public static string TableName;
         public static string RealTableName;    }
 }

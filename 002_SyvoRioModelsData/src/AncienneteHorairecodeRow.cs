@@ -39,6 +39,7 @@ namespace SyvoRio.Models.Data
         private object _backup;
         private bool _backupIsDirty;
         private AncienneteHorairecodeRecord _current;
+        private AncienneteHorairecodeRecord _original;
 
         public static string TableName;
         public static string RealTableName;
@@ -139,6 +140,7 @@ namespace SyvoRio.Models.Data
 
                         row.Validate();
                         row.IsDirty = false;
+                        row._original = row._current;
                         list.Add(row);
                     }
                 }
@@ -175,6 +177,7 @@ namespace SyvoRio.Models.Data
                     command.ExecuteScalar(result => 
                     { 
                         Id = Convert.ToInt32(result.ReadResult()); 
+                        _original = _current;
                         RowState = RowState.Inserted; 
                         IsProcessing = false;
                         IsDirty = false;
@@ -188,10 +191,12 @@ namespace SyvoRio.Models.Data
                         Extensions.ToSql(_current.DateFin) + ",`horairecode_id`=" +
                         Extensions.ToSql(_current.HorairecodeId) + ",`id`=" +
                         Extensions.ToSql(_current.Id) + ",`syndicat_id`=" +
-                        Extensions.ToSql(_current.SyndicatId) + " WHERE `id` = " + Extensions.ToSql(_current.Id);
+                        Extensions.ToSql(_current.SyndicatId) + " WHERE `id` = " + Extensions.ToSql(_original.Id);
+                    var saved = _current;
                     command.ExecuteNonQuery(result => 
                     { 
                         result.ReadResult();
+                        _original = saved;
 
                         RowState = RowState.Inserted; 
                         IsProcessing = false;

@@ -15,6 +15,7 @@ namespace SyvoRio.Models.Data {
 
         // private current values
         private AppelRaisonRecord _current;
+        private AppelRaisonRecord _original;
         private object _backup;
         private bool _backupIsDirty;
         public const int FieldCount = 3;
@@ -106,6 +107,7 @@ namespace SyvoRio.Models.Data {
                             selector(reader, item);
                         item.Validate();
                         item.IsDirty = false;
+                        item._original = item._current;
                         list.Add(item);
                     }
                 }
@@ -149,6 +151,7 @@ namespace SyvoRio.Models.Data {
                 cmd.ExecuteScalar((result) => {
                     var k = result.ReadResult();
                     this.Id = Convert.ToInt32(k);
+                    _original = _current;
                     this.RowState = RowState.Inserted;
                     this.IsProcessing = false;
                     this.IsDirty = false;
@@ -158,9 +161,11 @@ namespace SyvoRio.Models.Data {
             }
             else {
                 cmd.CommandText =
-                    "UPDATE " + AppelRaisonRow.RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() + ",`description`=" + _current.Description.ToSql() + ",`id`=" + _current.Id.ToSql() + " WHERE `id` = " + _current.Id.ToSql();
+                    "UPDATE " + AppelRaisonRow.RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() + ",`description`=" + _current.Description.ToSql() + ",`id`=" + _current.Id.ToSql() + " WHERE `id` = " + _original.Id.ToSql();
+                var saved = _current;
                 cmd.ExecuteNonQuery((result) => {
                     var k = result.ReadResult();
+                    _original = saved;
                     this.RowState = RowState.Inserted;
                     this.IsProcessing = false;
                     this.IsDirty = false;

@@ -17,6 +17,7 @@ namespace SyvoRio.Models.Data
         object _backup;
         bool _backupDirty;
         AppelRemplacementRecord _current;
+        AppelRemplacementRecord _original;
         public const int FieldCount = 12;
         public const string SelectClause = "SELECT t.appel_raison_id,t.date,t.date_remplacement,t.debut_remplacement,t.fin_remplacement,t.horaire_id,t.id,t.note,t.personne_id,t.personne_rempl_id,t.remplacement_id,t.statut";
         public static string TableName = "appel_remplacement t";
@@ -117,6 +118,7 @@ namespace SyvoRio.Models.Data
                             selector(r, w);
                         w.Validate();
                         w.IsDirty = false;
+                        w._original = w._current;
                         list.Add(w);
                     }
                 }
@@ -148,6 +150,7 @@ namespace SyvoRio.Models.Data
                     cmd.ExecuteScalar((result) =>
                     {
                         _current.Id = Convert.ToInt32(result.ReadResult());
+                        _original = _current;
                         RowState = RowState.Inserted;
                         IsProcessing = false;
                         IsDirty = false;
@@ -157,10 +160,12 @@ namespace SyvoRio.Models.Data
                 }
                 else
                 {
-                    cmd.CommandText = "UPDATE " + RealTableName + " SET `appel_raison_id`=" + _current.AppelRaisonId.ToSql() + ",`date`=" + _current.Date.ToSql() + ",`date_remplacement`=" + _current.DateRemplacement.ToSql() + ",`debut_remplacement`=" + _current.DebutRemplacement.ToSql() + ",`fin_remplacement`=" + _current.FinRemplacement.ToSql() + ",`horaire_id`=" + _current.HoraireId.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`note`=" + _current.Note.ToSql() + ",`personne_id`=" + _current.PersonneId.ToSql() + ",`personne_rempl_id`=" + _current.PersonneRemplId.ToSql() + ",`remplacement_id`=" + _current.RemplacementId.ToSql() + ",`statut`=" + _current.Statut.ToSql() + " WHERE `id` = " + _current.Id.ToSql() + "";
+                    cmd.CommandText = "UPDATE " + RealTableName + " SET `appel_raison_id`=" + _current.AppelRaisonId.ToSql() + ",`date`=" + _current.Date.ToSql() + ",`date_remplacement`=" + _current.DateRemplacement.ToSql() + ",`debut_remplacement`=" + _current.DebutRemplacement.ToSql() + ",`fin_remplacement`=" + _current.FinRemplacement.ToSql() + ",`horaire_id`=" + _current.HoraireId.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`note`=" + _current.Note.ToSql() + ",`personne_id`=" + _current.PersonneId.ToSql() + ",`personne_rempl_id`=" + _current.PersonneRemplId.ToSql() + ",`remplacement_id`=" + _current.RemplacementId.ToSql() + ",`statut`=" + _current.Statut.ToSql() + " WHERE `id` = " + _original.Id.ToSql() + "";
+                    var saved = _current;
                     cmd.ExecuteNonQuery(result =>
                         {
                             result.ReadResult();
+                            _original = saved;
                             RowState = RowState.Inserted;
                             IsProcessing = false;
                             IsDirty = false;

@@ -15,6 +15,7 @@ namespace SyvoRio.Models.Data
         private object _backup;
         private bool _backupIsDirty;
         private BcRemoteAccessDatabaseParamRecord _current;
+        private BcRemoteAccessDatabaseParamRecord _original;
         public static string TableName = "bc_remote_access_database_param t";
         public static string RealTableName = "bc_remote_access_database_param";
 
@@ -181,6 +182,7 @@ namespace SyvoRio.Models.Data
                 command.ExecuteScalar((result) => 
                 { 
                     Id = Convert.ToInt32(result.ReadResult());
+                    _original = _current;
                     RowState = RowState.Inserted;
                     IsProcessing = false;
                     IsDirty = false;
@@ -189,10 +191,12 @@ namespace SyvoRio.Models.Data
             }
             else
             {
-                command.CommandText = "UPDATE " + RealTableName + " SET `id`=" + _current.Id.ToSql()+ ",`import_database_cfg_id`=" + _current.ImportDatabaseCfgId.ToSql()+ ",`name`=" + _current.Name.ToSql() + " WHERE `id` = " + _current.Id.ToSql();
+                command.CommandText = "UPDATE " + RealTableName + " SET `id`=" + _current.Id.ToSql()+ ",`import_database_cfg_id`=" + _current.ImportDatabaseCfgId.ToSql()+ ",`name`=" + _current.Name.ToSql() + " WHERE `id` = " + _original.Id.ToSql();
+                var saved = _current;
                 command.ExecuteNonQuery((result) => 
                 { 
                     result.ReadResult();
+                    _original = saved;
                     RowState = RowState.Inserted;
                     IsProcessing = false;
                     IsDirty = false;
@@ -258,6 +262,7 @@ namespace SyvoRio.Models.Data
                                 selector.Invoke(reader, row);
                             row.Validate();
                             row.IsDirty = false;
+                            row._original = row._current;
                             list.Add(row);
                         }
                     }

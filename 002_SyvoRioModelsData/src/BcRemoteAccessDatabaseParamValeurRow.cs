@@ -15,6 +15,7 @@ namespace SyvoRio.Models.Data
         private object _backup;
         private bool _backupIsDirty;
         private BcRemoteAccessDatabaseParamValeurRecord _current;
+        private BcRemoteAccessDatabaseParamValeurRecord _original;
         public static string TableName = "bc_remote_access_database_param_valeur t";
         public static string RealTableName = "bc_remote_access_database_param_valeur";
 
@@ -177,9 +178,11 @@ namespace SyvoRio.Models.Data
             if (RowState == global::SyvoRio.Models.Data.RowState.Detached)
             { 
                 command.CommandText = "INSERT INTO " + RealTableName + " (`bc_remote_access_database_id`,`bc_remote_access_database_param_id`,`valeur`) VALUES (" + _current.BcRemoteAccessDatabaseId.ToSql()+ "," + _current.BcRemoteAccessDatabaseParamId.ToSql()+ "," + _current.Valeur.ToSql() + ")"; 
+                var saved = _current;
                 command.ExecuteNonQuery((result) => 
                 { 
                     result.ReadResult();
+                    _original = saved;
                     RowState = RowState.Inserted;
                     IsProcessing = false;
                     IsDirty = false;
@@ -188,10 +191,12 @@ namespace SyvoRio.Models.Data
             }
             else
             {
-                command.CommandText = "UPDATE " + RealTableName + " SET `bc_remote_access_database_id`=" + _current.BcRemoteAccessDatabaseId.ToSql()+ ",`bc_remote_access_database_param_id`=" + _current.BcRemoteAccessDatabaseParamId.ToSql()+ ",`valeur`=" + _current.Valeur.ToSql() + " WHERE `bc_remote_access_database_id` = " + _current.BcRemoteAccessDatabaseId.ToSql() + " AND `bc_remote_access_database_param_id` = " + _current.BcRemoteAccessDatabaseParamId.ToSql();
+                command.CommandText = "UPDATE " + RealTableName + " SET `bc_remote_access_database_id`=" + _current.BcRemoteAccessDatabaseId.ToSql()+ ",`bc_remote_access_database_param_id`=" + _current.BcRemoteAccessDatabaseParamId.ToSql()+ ",`valeur`=" + _current.Valeur.ToSql() + " WHERE `bc_remote_access_database_id` = " + _original.BcRemoteAccessDatabaseId.ToSql() + " AND `bc_remote_access_database_param_id` = " + _original.BcRemoteAccessDatabaseParamId.ToSql();
+                var saved = _current;
                 command.ExecuteNonQuery((result) => 
                 { 
                     result.ReadResult();
+                    _original = saved;
                     RowState = RowState.Inserted;
                     IsProcessing = false;
                     IsDirty = false;
@@ -257,6 +262,7 @@ namespace SyvoRio.Models.Data
                                 selector.Invoke(reader, row);
                             row.Validate();
                             row.IsDirty = false;
+                            row._original = row._current;
                             list.Add(row);
                         }
                     }

@@ -118,6 +118,7 @@ namespace SyvoRio.Models.Data
                                 selector(reader, row);
                             row.Validate();
                             row.IsDirty = false;
+                            row._original = row._current;
                             list.Add(row);
                         }
                     }
@@ -156,6 +157,7 @@ namespace SyvoRio.Models.Data
                 command.ExecuteScalar(result =>
                     {
                         Id = Convert.ToInt32(result.ReadResult());
+                        _original = _current;
                         RowState = RowState.Inserted;
                         IsProcessing = false;
                         IsDirty = false;
@@ -164,10 +166,12 @@ namespace SyvoRio.Models.Data
                     });
                 return;
             }
-            command.CommandText = "UPDATE " + RealTableName + " SET `active`=" + _current.Active.ToSql() + ",`bc_remote_access_id`=" + _current.BcRemoteAccessId.ToSql() + ",`force`=" + _current.Force.ToSql() + ",`force_param`=" + _current.ForceParam.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`import_database_cfg_id`=" + _current.ImportDatabaseCfgId.ToSql() + ",`last_update`=" + _current.LastUpdate.ToSql() + ",`ordre`=" + _current.Ordre.ToSql() + " WHERE `id` = "+_current.Id.ToSql();
+            command.CommandText = "UPDATE " + RealTableName + " SET `active`=" + _current.Active.ToSql() + ",`bc_remote_access_id`=" + _current.BcRemoteAccessId.ToSql() + ",`force`=" + _current.Force.ToSql() + ",`force_param`=" + _current.ForceParam.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`import_database_cfg_id`=" + _current.ImportDatabaseCfgId.ToSql() + ",`last_update`=" + _current.LastUpdate.ToSql() + ",`ordre`=" + _current.Ordre.ToSql() + " WHERE `id` = "+_original.Id.ToSql();
+            var saved = _current;
             command.ExecuteNonQuery(result =>
                 {
                     result.ReadResult();
+                    _original = saved;
                     RowState = RowState.Inserted;
                     IsProcessing = false;
                     IsDirty = false;
@@ -346,6 +350,7 @@ namespace SyvoRio.Models.Data
         object _backup;
         bool _backupIsDirty;
         BcRemoteAccessDatabaseRecord _current;
+        BcRemoteAccessDatabaseRecord _original;
         struct BcRemoteAccessDatabaseRecord
         {
             public bool Active;

@@ -63,6 +63,7 @@ namespace SyvoRio.Models.Data
         }
 
         private BcRemoteAccessRecord _current;
+        private BcRemoteAccessRecord _original;
         private object _backup;
         private bool _backupIsDirty;
 
@@ -216,6 +217,7 @@ namespace SyvoRio.Models.Data
                             selector(reader, row);
                         row.Validate();
                         row.IsDirty = false;
+                        row._original = row._current;
                         list.Add(row);
                     }
                 }
@@ -321,6 +323,7 @@ _current.User.ToSql()+
                 cmd.ExecuteScalar((result) =>
                 {
                     Id = Convert.ToInt32(result.ReadResult());
+                    _original = _current;
                     RowState = RowState.Inserted;
                     IsProcessing = false;
                     IsDirty = false;
@@ -405,11 +408,13 @@ _current.UpdateUpdaterRequired.ToSql()+
 ",`user`="+
 _current.User.ToSql()+
 " WHERE `id` = "+
-_current.Id.ToSql()+
+_original.Id.ToSql()+
 "";
+                var saved = _current;
                 cmd.ExecuteNonQuery((result) =>
                 {
                     result.ReadResult();
+                    _original = saved;
                     RowState = RowState.Inserted;
                 
                     IsProcessing = false;

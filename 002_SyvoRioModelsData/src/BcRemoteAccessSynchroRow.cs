@@ -64,6 +64,7 @@ namespace SyvoRio.Models.Data
                         if (selector != null) selector(reader, row);
                         row.Validate();
                         row.IsDirty = false;
+                        row._original = row._current;
                         list.Add(row);
                     }
                     // Because Deployment.Current.Dispatcher.BeginInvoke it's highly probable that the caller is 
@@ -113,6 +114,8 @@ namespace SyvoRio.Models.Data
         /// The current record buffer.
         /// </summary>
         private BcRemoteAccessSynchroRecord _current;
+        /// <summary> Holds the values of the row as last read from or written to the database. </summary>
+        private BcRemoteAccessSynchroRecord _original;
 
         /// <summary>
         /// The structure of BcRemoteAccessSynchroRow record.
@@ -243,6 +246,7 @@ namespace SyvoRio.Models.Data
                 webCommand.CommandText = "INSERT INTO " + RealTableName + " (`bc_remote_access_database_id`,`code`,`date_asked`,`date_done`,`enfant`,`id`,`statut`) VALUES (" + _current.BcRemoteAccessDatabaseId.ToSql() + "," + _current.Code.ToSql() + "," + _current.DateAsked.ToSql() + "," + _current.DateDone.ToSql() + "," + _current.Enfant.ToSql() + "," + _current.Id.ToSql() + "," + _current.Statut.ToSql() + ");SELECT LAST_INSERT_ID();";
                 webCommand.ExecuteScalar(result => {
                     _current.Id = Convert.ToInt32(result.ReadResult());
+                    _original = _current;
                     RowState = RowState.Inserted;
                     IsProcessing = false;
                     IsDirty = false;
@@ -251,9 +255,11 @@ namespace SyvoRio.Models.Data
                     }
                 });
             } else {
-                webCommand.CommandText = "UPDATE " + RealTableName + " SET `bc_remote_access_database_id`=" + _current.BcRemoteAccessDatabaseId.ToSql() + ",`code`=" + _current.Code.ToSql() + ",`date_asked`=" + _current.DateAsked.ToSql() + ",`date_done`=" + _current.DateDone.ToSql() + ",`enfant`=" + _current.Enfant.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`statut`=" + _current.Statut.ToSql() + " WHERE `id` = " + _current.Id.ToSql() + "";
+                webCommand.CommandText = "UPDATE " + RealTableName + " SET `bc_remote_access_database_id`=" + _current.BcRemoteAccessDatabaseId.ToSql() + ",`code`=" + _current.Code.ToSql() + ",`date_asked`=" + _current.DateAsked.ToSql() + ",`date_done`=" + _current.DateDone.ToSql() + ",`enfant`=" + _current.Enfant.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`statut`=" + _current.Statut.ToSql() + " WHERE `id` = " + _original.Id.ToSql() + "";
+                var saved = _current;
                 webCommand.ExecuteNonQuery(result => {
                     result.ReadResult();
+                    _original = saved;
                     RowState = RowState.Inserted;
                     IsProcessing = false;
                     IsDirty = false;

@@ -33,6 +33,7 @@ namespace SyvoRio.Models.Data
         public static string RealTableName = "bc_remote_access_version";
 
         private BcRemoteAccessVersionRecord _current;
+        private BcRemoteAccessVersionRecord _original;
  
         [Display(AutoGenerateField = false)]
         public int? BcRemoteAccessId
@@ -233,6 +234,7 @@ namespace SyvoRio.Models.Data
                         if (selector != null) selector(reader, rowAdded);
                         rowAdded.Validate();
                         rowAdded.IsDirty = false;
+                        rowAdded._original = rowAdded._current;
                         list.Add(rowAdded);
                     }
                 }
@@ -269,6 +271,7 @@ namespace SyvoRio.Models.Data
                 cmd.ExecuteScalar(result =>
                 {
                     Id = Convert.ToInt32(result.ReadResult());
+                    _original = _current;
                     RowState = RowState.Inserted;
                     IsProcessing = false;
                     IsDirty = false;
@@ -279,10 +282,12 @@ namespace SyvoRio.Models.Data
                 });
                 return;
             }
-            cmd.CommandText = "UPDATE " + RealTableName + " SET `bc_remote_access_id`=" + _current.BcRemoteAccessId.ToSql() + ",`date_installation`=" + _current.DateInstallation.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`version`=" + _current.Version.ToSql() + " WHERE `id` = " + _current.Id.ToSql();
+            cmd.CommandText = "UPDATE " + RealTableName + " SET `bc_remote_access_id`=" + _current.BcRemoteAccessId.ToSql() + ",`date_installation`=" + _current.DateInstallation.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`version`=" + _current.Version.ToSql() + " WHERE `id` = " + _original.Id.ToSql();
+            var saved = _current;
             cmd.ExecuteNonQuery(result =>
             {
                 result.ReadResult();
+                _original = saved;
                 RowState = RowState.Inserted;
                 IsProcessing = false;
 				IsDirty = false;

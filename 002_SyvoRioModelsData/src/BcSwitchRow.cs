@@ -48,6 +48,8 @@ namespace SyvoRio.Models.Data
         private bool _backupIsDirty;
         // Data table record
         private BcSwitchRecord _current;
+        /// <summary> Holds the values of the row as last read from or written to the database. </summary>
+        private BcSwitchRecord _original;
         
         public void BeginEdit()
         {
@@ -177,6 +179,7 @@ namespace SyvoRio.Models.Data
                         // a selector may use setters; clearing IsDirty here makes a freshly loaded
                         // row count as unchanged.
                         row.IsDirty = false;
+                        row._original = row._current;
                         list.Add(row);
                     }
                     // The callback is posted to the UI dispatcher; an empty result still calls it,
@@ -222,10 +225,12 @@ namespace SyvoRio.Models.Data
             // match SelectClause and FieldCount.
             command.CommandText = this.RowState == RowState.Detached
                 ? "INSERT INTO " + RealTableName + " (`absence_sms_remplacement`,`assurance_manuelle`,`bc_id`,`copie_horaire_exception`,`filtre_presence_covid_19`,`import_test`,`is_presence_history_activated`,`legacy_presence_send`,`liste_rappel_calendrier`,`log_savechanges_activated`,`modif_contact`,`modif_contrat`,`modif_enfant`,`modif_horaire_abs_avance`,`old_contact_system`,`parent_in_cahier`,`rapport_occupation`,`send_presence_parallel`,`show_bureau_ft`,`show_presence_duration`,`sms`) VALUES (" + _current.AbsenceSmsRemplacement.ToSql() + "," + _current.AssuranceManuelle.ToSql() + "," + _current.BcId.ToSql() + "," + _current.CopieHoraireException.ToSql() + "," + _current.FiltrePresenceCovid19.ToSql() + "," + _current.ImportTest.ToSql() + "," + _current.IsPresenceHistoryActivated.ToSql() + "," + _current.LegacyPresenceSend.ToSql() + "," + _current.ListeRappelCalendrier.ToSql() + "," + _current.LogSavechangesActivated.ToSql() + "," + _current.ModifContact.ToSql() + "," + _current.ModifContrat.ToSql() + "," + _current.ModifEnfant.ToSql() + "," + _current.ModifHoraireAbsAvance.ToSql() + "," + _current.OldContactSystem.ToSql() + "," + _current.ParentInCahier.ToSql() + "," + _current.RapportOccupation.ToSql() + "," + _current.SendPresenceParallel.ToSql() + "," + _current.ShowBureauFt.ToSql() + "," + _current.ShowPresenceDuration.ToSql() + "," + _current.Sms.ToSql() + ")"
-                : "UPDATE " + RealTableName + " SET `absence_sms_remplacement`=" + _current.AbsenceSmsRemplacement.ToSql() + ",`assurance_manuelle`=" + _current.AssuranceManuelle.ToSql() + ",`bc_id`=" + _current.BcId.ToSql() + ",`copie_horaire_exception`=" + _current.CopieHoraireException.ToSql() + ",`filtre_presence_covid_19`=" + _current.FiltrePresenceCovid19.ToSql() + ",`import_test`=" + _current.ImportTest.ToSql() + ",`is_presence_history_activated`=" + _current.IsPresenceHistoryActivated.ToSql() + ",`legacy_presence_send`=" + _current.LegacyPresenceSend.ToSql() + ",`liste_rappel_calendrier`=" + _current.ListeRappelCalendrier.ToSql() + ",`log_savechanges_activated`=" + _current.LogSavechangesActivated.ToSql() + ",`modif_contact`=" + _current.ModifContact.ToSql() + ",`modif_contrat`=" + _current.ModifContrat.ToSql() + ",`modif_enfant`=" + _current.ModifEnfant.ToSql() + ",`modif_horaire_abs_avance`=" + _current.ModifHoraireAbsAvance.ToSql() + ",`old_contact_system`=" + _current.OldContactSystem.ToSql() + ",`parent_in_cahier`=" + _current.ParentInCahier.ToSql() + ",`rapport_occupation`=" + _current.RapportOccupation.ToSql() + ",`send_presence_parallel`=" + _current.SendPresenceParallel.ToSql() + ",`show_bureau_ft`=" + _current.ShowBureauFt.ToSql() + ",`show_presence_duration`=" + _current.ShowPresenceDuration.ToSql() + ",`sms`=" + _current.Sms.ToSql() + " WHERE `bc_id` = " + _current.BcId.ToSql();
+                : "UPDATE " + RealTableName + " SET `absence_sms_remplacement`=" + _current.AbsenceSmsRemplacement.ToSql() + ",`assurance_manuelle`=" + _current.AssuranceManuelle.ToSql() + ",`bc_id`=" + _current.BcId.ToSql() + ",`copie_horaire_exception`=" + _current.CopieHoraireException.ToSql() + ",`filtre_presence_covid_19`=" + _current.FiltrePresenceCovid19.ToSql() + ",`import_test`=" + _current.ImportTest.ToSql() + ",`is_presence_history_activated`=" + _current.IsPresenceHistoryActivated.ToSql() + ",`legacy_presence_send`=" + _current.LegacyPresenceSend.ToSql() + ",`liste_rappel_calendrier`=" + _current.ListeRappelCalendrier.ToSql() + ",`log_savechanges_activated`=" + _current.LogSavechangesActivated.ToSql() + ",`modif_contact`=" + _current.ModifContact.ToSql() + ",`modif_contrat`=" + _current.ModifContrat.ToSql() + ",`modif_enfant`=" + _current.ModifEnfant.ToSql() + ",`modif_horaire_abs_avance`=" + _current.ModifHoraireAbsAvance.ToSql() + ",`old_contact_system`=" + _current.OldContactSystem.ToSql() + ",`parent_in_cahier`=" + _current.ParentInCahier.ToSql() + ",`rapport_occupation`=" + _current.RapportOccupation.ToSql() + ",`send_presence_parallel`=" + _current.SendPresenceParallel.ToSql() + ",`show_bureau_ft`=" + _current.ShowBureauFt.ToSql() + ",`show_presence_duration`=" + _current.ShowPresenceDuration.ToSql() + ",`sms`=" + _current.Sms.ToSql() + " WHERE `bc_id` = " + _original.BcId.ToSql();
+            var saved = _current;
             command.ExecuteNonQuery(result=>
             {
                 result.ReadResult();
+                _original = saved;
                 // After a successful write the row counts as stored, so the next save becomes an
                 // UPDATE instead of a second INSERT.
                 RowState = RowState.Inserted;

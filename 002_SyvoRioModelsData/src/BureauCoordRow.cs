@@ -18,6 +18,7 @@ namespace SyvoRio.Models.Data
 		private object _backup = null;
 		private bool _backupIsDirty;
 		private BureauCoordRecord _current;
+		private BureauCoordRecord _original;
 
 		public BureauCoordRow()
 		{
@@ -145,6 +146,7 @@ namespace SyvoRio.Models.Data
 
 						row.Validate();
 						row.IsDirty = false;
+						row._original = row._current;
 
 						list.Add(row);
 					}
@@ -180,6 +182,7 @@ namespace SyvoRio.Models.Data
 					command.ExecuteScalar(result => 
 					{
 						Id = Convert.ToInt32(result.ReadResult());
+						_original = _current;
 						
 						RowState = RowState.Inserted;
 
@@ -192,10 +195,12 @@ namespace SyvoRio.Models.Data
 				}
 				else
 				{
-					command.CommandText = @"UPDATE " + RealTableName + @" SET `adresse`=" + _current.Adresse.ToSql() + @",`assiduite_id`=" + _current.AssiduiteId.ToSql() + @",`association_id`=" + _current.AssociationId.ToSql() + @",`bc_assoc_id`=" + _current.BcAssocId.ToSql() + @",`code_postal`=" + _current.CodePostal.ToSql() + @",`connection_string`=" + _current.ConnectionString.ToSql() + @",`contact_id`=" + _current.ContactId.ToSql() + @",`CRM_KEY`=" + _current.CRMKEY.ToSql() + @",`database_name`=" + _current.DatabaseName.ToSql() + @",`date_visite`=" + _current.DateVisite.ToSql() + @",`frequence_synchro`=" + _current.FrequenceSynchro.ToSql() + @",`frequence_tableau_scan`=" + _current.FrequenceTableauScan.ToSql() + @",`hosts_tableau`=" + _current.HostsTableau.ToSql() + @",`id`=" + _current.Id.ToSql() + @",`import_computer`=" + _current.ImportComputer.ToSql() + @",`import_database_cfg_id`=" + _current.ImportDatabaseCfgId.ToSql() + @",`indicatif1`=" + _current.Indicatif1.ToSql() + @",`ip`=" + _current.Ip.ToSql() + @",`last_synchro`=" + _current.LastSynchro.ToSql() + @",`lattitude`=" + _current.Lattitude.ToSql() + @",`longitude`=" + _current.Longitude.ToSql() + @",`mois_debut_visite`=" + _current.MoisDebutVisite.ToSql() + @",`nom`=" + _current.Nom.ToSql() + @",`password`=" + _current.Password.ToSql() + @",`pays_id`=" + _current.PaysId.ToSql() + @",`presence_allow_edit`=" + _current.PresenceAllowEdit.ToSql() + @",`presence_change_delay`=" + _current.PresenceChangeDelay.ToSql() + @",`province_id`=" + _current.ProvinceId.ToSql() + @",`public_key`=" + _current.PublicKey.ToSql() + @",`reclamation_id`=" + _current.ReclamationId.ToSql() + @",`refresh_affichage_presence`=" + _current.RefreshAffichagePresence.ToSql() + @",`schema_bd`=" + _current.SchemaBd.ToSql() + @",`server`=" + _current.Server.ToSql() + @",`synchro_trace`=" + _current.SynchroTrace.ToSql() + @",`tel1part1`=" + _current.Tel1Part1.ToSql() + @",`tel1part2`=" + _current.Tel1Part2.ToSql() + @",`Test`=" + _current.Test.ToSql() + @",`type`=" + _current.Type.ToSql() + @",`user`=" + _current.User.ToSql() + @",`ville`=" + _current.Ville.ToSql() + @",`ville_id`=" + _current.VilleId.ToSql() + @" WHERE `id` = " + _current.Id.ToSql();
+					command.CommandText = @"UPDATE " + RealTableName + @" SET `adresse`=" + _current.Adresse.ToSql() + @",`assiduite_id`=" + _current.AssiduiteId.ToSql() + @",`association_id`=" + _current.AssociationId.ToSql() + @",`bc_assoc_id`=" + _current.BcAssocId.ToSql() + @",`code_postal`=" + _current.CodePostal.ToSql() + @",`connection_string`=" + _current.ConnectionString.ToSql() + @",`contact_id`=" + _current.ContactId.ToSql() + @",`CRM_KEY`=" + _current.CRMKEY.ToSql() + @",`database_name`=" + _current.DatabaseName.ToSql() + @",`date_visite`=" + _current.DateVisite.ToSql() + @",`frequence_synchro`=" + _current.FrequenceSynchro.ToSql() + @",`frequence_tableau_scan`=" + _current.FrequenceTableauScan.ToSql() + @",`hosts_tableau`=" + _current.HostsTableau.ToSql() + @",`id`=" + _current.Id.ToSql() + @",`import_computer`=" + _current.ImportComputer.ToSql() + @",`import_database_cfg_id`=" + _current.ImportDatabaseCfgId.ToSql() + @",`indicatif1`=" + _current.Indicatif1.ToSql() + @",`ip`=" + _current.Ip.ToSql() + @",`last_synchro`=" + _current.LastSynchro.ToSql() + @",`lattitude`=" + _current.Lattitude.ToSql() + @",`longitude`=" + _current.Longitude.ToSql() + @",`mois_debut_visite`=" + _current.MoisDebutVisite.ToSql() + @",`nom`=" + _current.Nom.ToSql() + @",`password`=" + _current.Password.ToSql() + @",`pays_id`=" + _current.PaysId.ToSql() + @",`presence_allow_edit`=" + _current.PresenceAllowEdit.ToSql() + @",`presence_change_delay`=" + _current.PresenceChangeDelay.ToSql() + @",`province_id`=" + _current.ProvinceId.ToSql() + @",`public_key`=" + _current.PublicKey.ToSql() + @",`reclamation_id`=" + _current.ReclamationId.ToSql() + @",`refresh_affichage_presence`=" + _current.RefreshAffichagePresence.ToSql() + @",`schema_bd`=" + _current.SchemaBd.ToSql() + @",`server`=" + _current.Server.ToSql() + @",`synchro_trace`=" + _current.SynchroTrace.ToSql() + @",`tel1part1`=" + _current.Tel1Part1.ToSql() + @",`tel1part2`=" + _current.Tel1Part2.ToSql() + @",`Test`=" + _current.Test.ToSql() + @",`type`=" + _current.Type.ToSql() + @",`user`=" + _current.User.ToSql() + @",`ville`=" + _current.Ville.ToSql() + @",`ville_id`=" + _current.VilleId.ToSql() + @" WHERE `id` = " + _original.Id.ToSql();
+					var saved = _current;
 					command.ExecuteNonQuery(result =>
 					{
 						result.ReadResult();
+						_original = saved;
 
 						RowState = RowState.Inserted;
 

@@ -21,6 +21,7 @@ namespace SyvoRio.Models.Data
 		private object _backup = null;
 		private bool _backupIsDirty;
 		private CandidatureRecord _current;
+		private CandidatureRecord _original;
 		public static readonly string[] CandidatureStatutDescriptions = new string[] {ApplicationStrings.Nouveau,ApplicationStrings.Annule,ApplicationStrings.EnAttente,ApplicationStrings.EnProcessus,ApplicationStrings.Reconnu,ApplicationStrings.EnTraitement,ApplicationStrings.Refuse};
 		public static readonly string[] CandidatureMilieuTypeDescriptions = new string[] {ApplicationStrings.Simple,ApplicationStrings.Double};
 		public CandidatureRow()
@@ -150,6 +151,7 @@ namespace SyvoRio.Models.Data
 								selector(reader, r);
 							r.Validate();
 							r.IsDirty = false;
+							r._original = r._current;
 						list.Add(r);
 					}
 				}
@@ -192,6 +194,7 @@ namespace SyvoRio.Models.Data
 						result=>
 						{
 							_current.Id = Convert.ToInt32(result.ReadResult());
+							_original = _current;
 							RowState = RowState.Inserted;
 							IsProcessing = false;
 							IsDirty = false;
@@ -200,10 +203,12 @@ namespace SyvoRio.Models.Data
 						});
 				break;
 				default: // have bean updated -> update
-					c.CommandText = "UPDATE " + RealTableName + " SET `actuallyOfferService`="+_current.ActuallyOfferService.ToSql()+",`address`="+_current.Address.ToSql()+",`addressIp`="+_current.AddressIp.ToSql()+",`bc_id`="+_current.BcId.ToSql()+",`birthday`="+_current.Birthday.ToSql()+",`classAService`="+_current.ClassAService.ToSql()+",`classBService`="+_current.ClassBService.ToSql()+",`classCService`="+_current.ClassCService.ToSql()+",`dateCandidature`="+_current.DateCandidature.ToSql()+",`desiredChilds`="+_current.DesiredChilds.ToSql()+",`desiredDate`="+_current.DesiredDate.ToSql()+",`eMail`="+_current.EMail.ToSql()+",`empechement`="+_current.Empechement.ToSql()+",`firstName`="+_current.FirstName.ToSql()+",`friday`="+_current.Friday.ToSql()+",`fridayEndTime`="+_current.FridayEndTime.ToSql()+",`fridayStartTime`="+_current.FridayStartTime.ToSql()+",`fumeur`="+_current.Fumeur.ToSql()+",`id`="+_current.Id.ToSql()+",`langue_id`="+_current.LangueId.ToSql()+",`lastName`="+_current.LastName.ToSql()+",`milieu_type`="+_current.MilieuType.ToSql()+",`monday`="+_current.Monday.ToSql()+",`mondayEndTime`="+_current.MondayEndTime.ToSql()+",`mondayStartTime`="+_current.MondayStartTime.ToSql()+",`note`="+_current.Note.ToSql()+",`noteAdmin`="+_current.NoteAdmin.ToSql()+",`numberOfChildsAtHome`="+_current.NumberOfChildsAtHome.ToSql()+",`pcr`="+_current.Pcr.ToSql()+",`phoneHome`="+_current.PhoneHome.ToSql()+",`phoneMobile`="+_current.PhoneMobile.ToSql()+",`postalCode`="+_current.PostalCode.ToSql()+",`saturday`="+_current.Saturday.ToSql()+",`saturdayEndTime`="+_current.SaturdayEndTime.ToSql()+",`saturdayStartTime`="+_current.SaturdayStartTime.ToSql()+",`secourisme`="+_current.Secourisme.ToSql()+",`secteur`="+_current.Secteur.ToSql()+",`statut`="+_current.Statut.ToSql()+",`sunday`="+_current.Sunday.ToSql()+",`sundayEndTime`="+_current.SundayEndTime.ToSql()+",`sundayStartTime`="+_current.SundayStartTime.ToSql()+",`thursday`="+_current.Thursday.ToSql()+",`thursdayEndTime`="+_current.ThursdayEndTime.ToSql()+",`thursdayStartTime`="+_current.ThursdayStartTime.ToSql()+",`town`="+_current.Town.ToSql()+",`tuesday`="+_current.Tuesday.ToSql()+",`tuesdayEndTime`="+_current.TuesdayEndTime.ToSql()+",`tuesdayStartTime`="+_current.TuesdayStartTime.ToSql()+",`wednesday`="+_current.Wednesday.ToSql()+",`wednesdayEndTime`="+_current.WednesdayEndTime.ToSql()+",`wednesdayStartTime`="+_current.WednesdayStartTime.ToSql()+",`why`="+_current.Why.ToSql()+" WHERE `id` = " + _current.Id.ToSql();
+					c.CommandText = "UPDATE " + RealTableName + " SET `actuallyOfferService`="+_current.ActuallyOfferService.ToSql()+",`address`="+_current.Address.ToSql()+",`addressIp`="+_current.AddressIp.ToSql()+",`bc_id`="+_current.BcId.ToSql()+",`birthday`="+_current.Birthday.ToSql()+",`classAService`="+_current.ClassAService.ToSql()+",`classBService`="+_current.ClassBService.ToSql()+",`classCService`="+_current.ClassCService.ToSql()+",`dateCandidature`="+_current.DateCandidature.ToSql()+",`desiredChilds`="+_current.DesiredChilds.ToSql()+",`desiredDate`="+_current.DesiredDate.ToSql()+",`eMail`="+_current.EMail.ToSql()+",`empechement`="+_current.Empechement.ToSql()+",`firstName`="+_current.FirstName.ToSql()+",`friday`="+_current.Friday.ToSql()+",`fridayEndTime`="+_current.FridayEndTime.ToSql()+",`fridayStartTime`="+_current.FridayStartTime.ToSql()+",`fumeur`="+_current.Fumeur.ToSql()+",`id`="+_current.Id.ToSql()+",`langue_id`="+_current.LangueId.ToSql()+",`lastName`="+_current.LastName.ToSql()+",`milieu_type`="+_current.MilieuType.ToSql()+",`monday`="+_current.Monday.ToSql()+",`mondayEndTime`="+_current.MondayEndTime.ToSql()+",`mondayStartTime`="+_current.MondayStartTime.ToSql()+",`note`="+_current.Note.ToSql()+",`noteAdmin`="+_current.NoteAdmin.ToSql()+",`numberOfChildsAtHome`="+_current.NumberOfChildsAtHome.ToSql()+",`pcr`="+_current.Pcr.ToSql()+",`phoneHome`="+_current.PhoneHome.ToSql()+",`phoneMobile`="+_current.PhoneMobile.ToSql()+",`postalCode`="+_current.PostalCode.ToSql()+",`saturday`="+_current.Saturday.ToSql()+",`saturdayEndTime`="+_current.SaturdayEndTime.ToSql()+",`saturdayStartTime`="+_current.SaturdayStartTime.ToSql()+",`secourisme`="+_current.Secourisme.ToSql()+",`secteur`="+_current.Secteur.ToSql()+",`statut`="+_current.Statut.ToSql()+",`sunday`="+_current.Sunday.ToSql()+",`sundayEndTime`="+_current.SundayEndTime.ToSql()+",`sundayStartTime`="+_current.SundayStartTime.ToSql()+",`thursday`="+_current.Thursday.ToSql()+",`thursdayEndTime`="+_current.ThursdayEndTime.ToSql()+",`thursdayStartTime`="+_current.ThursdayStartTime.ToSql()+",`town`="+_current.Town.ToSql()+",`tuesday`="+_current.Tuesday.ToSql()+",`tuesdayEndTime`="+_current.TuesdayEndTime.ToSql()+",`tuesdayStartTime`="+_current.TuesdayStartTime.ToSql()+",`wednesday`="+_current.Wednesday.ToSql()+",`wednesdayEndTime`="+_current.WednesdayEndTime.ToSql()+",`wednesdayStartTime`="+_current.WednesdayStartTime.ToSql()+",`why`="+_current.Why.ToSql()+" WHERE `id` = " + _original.Id.ToSql();
+					var saved = _current;
 					c.ExecuteNonQuery(result=>
 					{
 						result.ReadResult();
+						_original = saved;
 						RowState = RowState.Inserted;
 						IsProcessing = false;
 						IsDirty = false;

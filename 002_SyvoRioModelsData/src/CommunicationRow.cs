@@ -133,6 +133,7 @@ namespace SyvoRio.Models.Data
                             selector(reader, row);
                         row.Validate();
                         row.IsDirty = false;
+                        row._original = row._current;
                         list.Add(row);
                     }
                 }
@@ -172,6 +173,7 @@ namespace SyvoRio.Models.Data
                     command.ExecuteScalar(delegate(WebResult<object> result)
                     {
                         _current.Id = Convert.ToInt32(result.ReadResult());
+                        _original = _current;
                         RowState = RowState.Inserted;
                         IsProcessing = false;
                         IsDirty = false;
@@ -184,11 +186,13 @@ namespace SyvoRio.Models.Data
                     command.CommandText =
                         "UPDATE " + RealTableName +
                         " SET `date`=" + _current.Date.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`titre`=" + _current.Titre.ToSql() + ",`type`=" + _current.Type.ToSql() + ",`url`=" + _current.Url.ToSql() +
-                        " WHERE `id` = " + _current.Id.ToSql();
+                        " WHERE `id` = " + _original.Id.ToSql();
 
+                    var saved = _current;
                     command.ExecuteNonQuery(delegate(WebResult<Int32> result)
                     {
                         result.ReadResult();
+                        _original = saved;
                         RowState = RowState.Inserted;
                         IsProcessing = false;
                         IsDirty = false;
@@ -374,6 +378,7 @@ namespace SyvoRio.Models.Data
         #endregion
 
         private CommunicationRecord _current;
+        private CommunicationRecord _original;
 
         private struct CommunicationRecord
         {

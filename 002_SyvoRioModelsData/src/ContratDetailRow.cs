@@ -41,6 +41,8 @@ namespace SyvoRio.Models.Data
 
 		private object _backup;
 		private ContratDetailRecord _current;
+		/// <summary> Holds the values of the row as last read from or written to the database. </summary>
+		private ContratDetailRecord _original;
 		private bool _backupIsDirty;
 
 		public void BeginEdit()
@@ -182,6 +184,7 @@ namespace SyvoRio.Models.Data
 			if (selector != null) selector(reader, row);
 			row.Validate();
 			row.IsDirty = false;
+			row._original = row._current;
 			list.Add(row);
 					}
 				}
@@ -211,6 +214,7 @@ namespace SyvoRio.Models.Data
 				command.ExecuteScalar(result =>
 				{
 					Id = Convert.ToInt32(result.ReadResult());
+					_original = _current;
 					RowState = RowState.Inserted;
 					IsProcessing = false;
 					IsDirty = false;
@@ -220,10 +224,12 @@ namespace SyvoRio.Models.Data
 			}
 			else
 			{
-				command.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() + ",`contrat_id`=" + _current.ContratId.ToSql() + ",`debut_dimanche`=" + _current.DebutDimanche.ToSql() + ",`debut_jeudi`=" + _current.DebutJeudi.ToSql() + ",`debut_lundi`=" + _current.DebutLundi.ToSql() + ",`debut_mardi`=" + _current.DebutMardi.ToSql() + ",`debut_mercredi`=" + _current.DebutMercredi.ToSql() + ",`debut_samedi`=" + _current.DebutSamedi.ToSql() + ",`debut_vendredi`=" + _current.DebutVendredi.ToSql() + ",`dimanche`=" + _current.Dimanche.ToSql() + ",`dimanche_ecp`=" + _current.DimancheEcp.ToSql() + ",`dimanche_type`=" + _current.DimancheType.ToSql() + ",`fin_dimanche`=" + _current.FinDimanche.ToSql() + ",`fin_jeudi`=" + _current.FinJeudi.ToSql() + ",`fin_lundi`=" + _current.FinLundi.ToSql() + ",`fin_mardi`=" + _current.FinMardi.ToSql() + ",`fin_mercredi`=" + _current.FinMercredi.ToSql() + ",`fin_samedi`=" + _current.FinSamedi.ToSql() + ",`fin_vendredi`=" + _current.FinVendredi.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`import_key`=" + _current.ImportKey.ToSql() + ",`installation_id`=" + _current.InstallationId.ToSql() + ",`jeudi`=" + _current.Jeudi.ToSql() + ",`jeudi_ecp`=" + _current.JeudiEcp.ToSql() + ",`jeudi_type`=" + _current.JeudiType.ToSql() + ",`lundi`=" + _current.Lundi.ToSql() + ",`lundi_ecp`=" + _current.LundiEcp.ToSql() + ",`lundi_type`=" + _current.LundiType.ToSql() + ",`mardi`=" + _current.Mardi.ToSql() + ",`mardi_ecp`=" + _current.MardiEcp.ToSql() + ",`mardi_type`=" + _current.MardiType.ToSql() + ",`mercredi`=" + _current.Mercredi.ToSql() + ",`mercredi_ecp`=" + _current.MercrediEcp.ToSql() + ",`mercredi_type`=" + _current.MercrediType.ToSql() + ",`mf_id`=" + _current.MfId.ToSql() + ",`note`=" + _current.Note.ToSql() + ",`periode1_dimanche`=" + _current.Periode1Dimanche.ToSql() + ",`periode1_jeudi`=" + _current.Periode1Jeudi.ToSql() + ",`periode1_lundi`=" + _current.Periode1Lundi.ToSql() + ",`periode1_mardi`=" + _current.Periode1Mardi.ToSql() + ",`periode1_mercredi`=" + _current.Periode1Mercredi.ToSql() + ",`periode1_samedi`=" + _current.Periode1Samedi.ToSql() + ",`periode1_vendredi`=" + _current.Periode1Vendredi.ToSql() + ",`periode2_dimanche`=" + _current.Periode2Dimanche.ToSql() + ",`periode2_jeudi`=" + _current.Periode2Jeudi.ToSql() + ",`periode2_lundi`=" + _current.Periode2Lundi.ToSql() + ",`periode2_mardi`=" + _current.Periode2Mardi.ToSql() + ",`periode2_mercredi`=" + _current.Periode2Mercredi.ToSql() + ",`periode2_samedi`=" + _current.Periode2Samedi.ToSql() + ",`periode2_vendredi`=" + _current.Periode2Vendredi.ToSql() + ",`samedi`=" + _current.Samedi.ToSql() + ",`samedi_ecp`=" + _current.SamediEcp.ToSql() + ",`samedi_type`=" + _current.SamediType.ToSql() + ",`semaine`=" + _current.Semaine.ToSql() + ",`service_id`=" + _current.ServiceId.ToSql() + ",`vendredi`=" + _current.Vendredi.ToSql() + ",`vendredi_ecp`=" + _current.VendrediEcp.ToSql() + ",`vendredi_type`=" + _current.VendrediType.ToSql() + " WHERE `id` = " + _current.Id.ToSql();
+				command.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() + ",`contrat_id`=" + _current.ContratId.ToSql() + ",`debut_dimanche`=" + _current.DebutDimanche.ToSql() + ",`debut_jeudi`=" + _current.DebutJeudi.ToSql() + ",`debut_lundi`=" + _current.DebutLundi.ToSql() + ",`debut_mardi`=" + _current.DebutMardi.ToSql() + ",`debut_mercredi`=" + _current.DebutMercredi.ToSql() + ",`debut_samedi`=" + _current.DebutSamedi.ToSql() + ",`debut_vendredi`=" + _current.DebutVendredi.ToSql() + ",`dimanche`=" + _current.Dimanche.ToSql() + ",`dimanche_ecp`=" + _current.DimancheEcp.ToSql() + ",`dimanche_type`=" + _current.DimancheType.ToSql() + ",`fin_dimanche`=" + _current.FinDimanche.ToSql() + ",`fin_jeudi`=" + _current.FinJeudi.ToSql() + ",`fin_lundi`=" + _current.FinLundi.ToSql() + ",`fin_mardi`=" + _current.FinMardi.ToSql() + ",`fin_mercredi`=" + _current.FinMercredi.ToSql() + ",`fin_samedi`=" + _current.FinSamedi.ToSql() + ",`fin_vendredi`=" + _current.FinVendredi.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`import_key`=" + _current.ImportKey.ToSql() + ",`installation_id`=" + _current.InstallationId.ToSql() + ",`jeudi`=" + _current.Jeudi.ToSql() + ",`jeudi_ecp`=" + _current.JeudiEcp.ToSql() + ",`jeudi_type`=" + _current.JeudiType.ToSql() + ",`lundi`=" + _current.Lundi.ToSql() + ",`lundi_ecp`=" + _current.LundiEcp.ToSql() + ",`lundi_type`=" + _current.LundiType.ToSql() + ",`mardi`=" + _current.Mardi.ToSql() + ",`mardi_ecp`=" + _current.MardiEcp.ToSql() + ",`mardi_type`=" + _current.MardiType.ToSql() + ",`mercredi`=" + _current.Mercredi.ToSql() + ",`mercredi_ecp`=" + _current.MercrediEcp.ToSql() + ",`mercredi_type`=" + _current.MercrediType.ToSql() + ",`mf_id`=" + _current.MfId.ToSql() + ",`note`=" + _current.Note.ToSql() + ",`periode1_dimanche`=" + _current.Periode1Dimanche.ToSql() + ",`periode1_jeudi`=" + _current.Periode1Jeudi.ToSql() + ",`periode1_lundi`=" + _current.Periode1Lundi.ToSql() + ",`periode1_mardi`=" + _current.Periode1Mardi.ToSql() + ",`periode1_mercredi`=" + _current.Periode1Mercredi.ToSql() + ",`periode1_samedi`=" + _current.Periode1Samedi.ToSql() + ",`periode1_vendredi`=" + _current.Periode1Vendredi.ToSql() + ",`periode2_dimanche`=" + _current.Periode2Dimanche.ToSql() + ",`periode2_jeudi`=" + _current.Periode2Jeudi.ToSql() + ",`periode2_lundi`=" + _current.Periode2Lundi.ToSql() + ",`periode2_mardi`=" + _current.Periode2Mardi.ToSql() + ",`periode2_mercredi`=" + _current.Periode2Mercredi.ToSql() + ",`periode2_samedi`=" + _current.Periode2Samedi.ToSql() + ",`periode2_vendredi`=" + _current.Periode2Vendredi.ToSql() + ",`samedi`=" + _current.Samedi.ToSql() + ",`samedi_ecp`=" + _current.SamediEcp.ToSql() + ",`samedi_type`=" + _current.SamediType.ToSql() + ",`semaine`=" + _current.Semaine.ToSql() + ",`service_id`=" + _current.ServiceId.ToSql() + ",`vendredi`=" + _current.Vendredi.ToSql() + ",`vendredi_ecp`=" + _current.VendrediEcp.ToSql() + ",`vendredi_type`=" + _current.VendrediType.ToSql() + " WHERE `id` = " + _original.Id.ToSql();
+				var saved = _current;
 				command.ExecuteNonQuery(result =>
 				{
 					result.ReadResult();
+					_original = saved;
 					RowState = RowState.Inserted;
 					IsProcessing = false;
 					IsDirty = false;

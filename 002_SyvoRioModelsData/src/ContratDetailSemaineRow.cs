@@ -30,6 +30,7 @@ namespace SyvoRio.Models.Data
         bool _backupIsDirty;
 
         ContratDetailSemaineRecord _current;
+        ContratDetailSemaineRecord _original;
 
         [Display(AutoGenerateField = false)]
         public System.Nullable<int> ContratDetailId
@@ -365,6 +366,7 @@ namespace SyvoRio.Models.Data
                             if (_loader != null) _loader(reader, row);
                             row.Validate();
                             row.IsDirty = false;
+                            row._original = row._current;
 
                             list.Add(row);
                         }
@@ -412,6 +414,7 @@ namespace SyvoRio.Models.Data
                 cmd.ExecuteScalar(result =>
                               {
                                   Id = Convert.ToInt32(result.ReadResult());
+                                  _original = _current;
 
                                   RowState = RowState.Inserted;
                                   IsProcessing = false;
@@ -434,10 +437,12 @@ namespace SyvoRio.Models.Data
                     ",`samedi`=" + _current.Samedi.ToSql() +
                     ",`semaine`=" + _current.Semaine.ToSql() +
                     ",`vendredi`=" + _current.Vendredi.ToSql() +
-                    " WHERE `id` = " + _current.Id.ToSql();
+                    " WHERE `id` = " + _original.Id.ToSql();
+                var saved = _current;
                 cmd.ExecuteNonQuery(result =>
                               {
                                   result.ReadResult();
+                                  _original = saved;
 
                                   RowState = RowState.Inserted;
                                   IsProcessing = false;

@@ -87,6 +87,7 @@ namespace SyvoRio.Models.Data
 		}
 
 		private ContratRecord _current;
+		private ContratRecord _original;
 		public static string TableName = "contrat t";
 		public static string RealTableName = "contrat";
 
@@ -343,6 +344,7 @@ namespace SyvoRio.Models.Data
 
 						row.Validate();
 						row.IsDirty = false;
+						row._original = row._current;
 						list.Add(row);
 					}
 				}
@@ -401,6 +403,7 @@ namespace SyvoRio.Models.Data
 					cmd.ExecuteScalar((result) =>
 					{
 						Id = Convert.ToInt32(result.ReadResult());
+						_original = _current;
 						RowState = SyvoRio.Models.Data.RowState.Inserted;
 						IsProcessing = false;
 						IsDirty = false;
@@ -474,11 +477,13 @@ namespace SyvoRio.Models.Data
 						+ ",`remplacant`=" + _current.Remplacant.ToSql()
 						+ ",`scolaire`=" + _current.Scolaire.ToSql()
 						+ ",`use_calendar`=" + _current.UseCalendar.ToSql()
-						+ " WHERE `id` = " + _current.Id.ToSql();
+						+ " WHERE `id` = " + _original.Id.ToSql();
 
+					var saved = _current;
 					cmd.ExecuteNonQuery((result) =>
 					{
 						result.ReadResult();
+						_original = saved;
 						RowState = SyvoRio.Models.Data.RowState.Inserted;
 						IsProcessing = false;
 						IsDirty = false;

@@ -38,6 +38,7 @@ namespace SyvoRio.Models.Data
         private object _backup;
         private bool _backupIsDirty;
         private CovidQuestionnaireAlerteRecord _current;
+        private CovidQuestionnaireAlerteRecord _original;
 
         public  static string TableName = "covid_questionnaire_alerte t";
         public  static string RealTableName = "covid_questionnaire_alerte";
@@ -179,6 +180,7 @@ namespace SyvoRio.Models.Data
                         if (selector != null) selector(r, row);
                         row.Validate();
                         row.IsDirty = false;
+                        row._original = row._current;
                         list.Add(row);
                     }
                 }
@@ -230,6 +232,7 @@ namespace SyvoRio.Models.Data
                 cmd.ExecuteScalar(result =>
                 {
                     _current.Id = Convert.ToInt32(result.ReadResult());
+                    _original = _current;
                 
                     RowState = RowState.Inserted;
                     IsProcessing = false;
@@ -251,11 +254,13 @@ namespace SyvoRio.Models.Data
                      + ",`personne_id`=" + _current.PersonneId.ToSql()
                      + ",`samedi`=" + _current.Samedi.ToSql()
                      + ",`vendredi`=" + _current.Vendredi.ToSql()
-                     + " WHERE `id` = " + _current.Id.ToSql();
+                     + " WHERE `id` = " + _original.Id.ToSql();
                     
+                var saved = _current;
                 cmd.ExecuteNonQuery(result =>
                 {
                     result.ReadResult();
+                    _original = saved;
                     RowState = RowState.Inserted;
                     IsProcessing = false;
                     IsDirty = false;

@@ -38,6 +38,7 @@ public const string SelectClause = "SELECT t.attente_test,t.bc_id,t.date,t.id,t.
 private object _backup;
 private bool _backupIsDirty;
  private CovidQuestionnaireRecord _current;
+ private CovidQuestionnaireRecord _original;
  public static void LoadAsync(
 	 int bcId,
 	 DateTime? startDate,
@@ -180,6 +181,7 @@ protected override void OnBeginEdit()
                     selector(r, row);
                 row.Validate();
                 row.IsDirty = false;
+                row._original = row._current;
                 list.Add(row);
             }
         }
@@ -240,6 +242,7 @@ protected override void OnBeginEdit()
          command.ExecuteScalar(result =>
      {
      Id = Convert.ToInt32(result.ReadResult());
+     _original = _current;
           RowState = RowState.Inserted;
      IsProcessing = false;
      IsDirty = false;
@@ -249,10 +252,12 @@ protected override void OnBeginEdit()
      }
      else
      {
-         command.CommandText = "UPDATE " + RealTableName + " SET `attente_test`=" + _current.AttenteTest.ToSql() + ",`bc_id`=" + _current.BcId.ToSql() + ",`date`=" + _current.Date.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`lettre_sante_publique`=" + _current.LettreSantePublique.ToSql() + ",`medicament_temperature`=" + _current.MedicamentTemperature.ToSql() + ",`personne_formulaire_id`=" + _current.PersonneFormulaireId.ToSql() + ",`personne_id`=" + _current.PersonneId.ToSql() + ",`question_1`=" + _current.Question1.ToSql() + ",`question_10`=" + _current.Question10.ToSql() + ",`question_2`=" + _current.Question2.ToSql() + ",`question_3`=" + _current.Question3.ToSql() + ",`question_4`=" + _current.Question4.ToSql() + ",`question_5`=" + _current.Question5.ToSql() + ",`question_6`=" + _current.Question6.ToSql() + ",`question_7`=" + _current.Question7.ToSql() + ",`question_8`=" + _current.Question8.ToSql() + ",`question_9`=" + _current.Question9.ToSql() + ",`symptome`=" + _current.Symptome.ToSql() + ",`temperature`=" + _current.Temperature.ToSql() + ",`test_positif`=" + _current.TestPositif.ToSql() + ",`voyage`=" + _current.Voyage.ToSql() + " WHERE `id` = " + _current.Id.ToSql();
+         command.CommandText = "UPDATE " + RealTableName + " SET `attente_test`=" + _current.AttenteTest.ToSql() + ",`bc_id`=" + _current.BcId.ToSql() + ",`date`=" + _current.Date.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`lettre_sante_publique`=" + _current.LettreSantePublique.ToSql() + ",`medicament_temperature`=" + _current.MedicamentTemperature.ToSql() + ",`personne_formulaire_id`=" + _current.PersonneFormulaireId.ToSql() + ",`personne_id`=" + _current.PersonneId.ToSql() + ",`question_1`=" + _current.Question1.ToSql() + ",`question_10`=" + _current.Question10.ToSql() + ",`question_2`=" + _current.Question2.ToSql() + ",`question_3`=" + _current.Question3.ToSql() + ",`question_4`=" + _current.Question4.ToSql() + ",`question_5`=" + _current.Question5.ToSql() + ",`question_6`=" + _current.Question6.ToSql() + ",`question_7`=" + _current.Question7.ToSql() + ",`question_8`=" + _current.Question8.ToSql() + ",`question_9`=" + _current.Question9.ToSql() + ",`symptome`=" + _current.Symptome.ToSql() + ",`temperature`=" + _current.Temperature.ToSql() + ",`test_positif`=" + _current.TestPositif.ToSql() + ",`voyage`=" + _current.Voyage.ToSql() + " WHERE `id` = " + _original.Id.ToSql();
+     var saved = _current;
      command.ExecuteNonQuery(result =>
      {
      result.ReadResult();
+     _original = saved;
           RowState = RowState.Inserted;
      IsProcessing = false;
      IsDirty = false;

@@ -20,6 +20,7 @@ namespace SyvoRio.Models.Data
         bool _backupIsDirty;
 
         CritereRechercheRecord _current;
+        CritereRechercheRecord _original;
 
         [Display(AutoGenerateField = false)]
         public string Description
@@ -166,6 +167,7 @@ namespace SyvoRio.Models.Data
                             if (_loader != null) _loader(reader, row);
                             row.Validate();
                             row.IsDirty = false;
+                            row._original = row._current;
 
                             list.Add(row);
                         }
@@ -204,6 +206,7 @@ namespace SyvoRio.Models.Data
                 cmd.ExecuteScalar(result =>
                               {
                                   Id = Convert.ToInt32(result.ReadResult());
+                                  _original = _current;
 
                                   RowState = RowState.Inserted;
                                   IsProcessing = false;
@@ -217,10 +220,12 @@ namespace SyvoRio.Models.Data
                     "UPDATE " + RealTableName + " SET " +
                     "`description`=" + _current.Description.ToSql() +
                     ",`id`=" + _current.Id.ToSql() +
-                    " WHERE `id` = " + _current.Id.ToSql();
+                    " WHERE `id` = " + _original.Id.ToSql();
+                var saved = _current;
                 cmd.ExecuteNonQuery(result =>
                               {
                                   result.ReadResult();
+                                  _original = saved;
 
                                   RowState = RowState.Inserted;
                                   IsProcessing = false;

@@ -35,6 +35,7 @@ namespace SyvoRio.Models.Data
 		#region CTors
 
 		private RappelSuiviUserCrmRecord _current;
+		private RappelSuiviUserCrmRecord _original;
 		private object _backup;
 		private bool _backupIsDirty;
 
@@ -149,6 +150,7 @@ namespace SyvoRio.Models.Data
 							read(reader, row);
 						row.Validate();
 						row.IsDirty = false;
+						row._original = row._current;
 						list.Add(row);
 					}
 				}
@@ -191,6 +193,7 @@ namespace SyvoRio.Models.Data
 				cmd.ExecuteScalar(result =>
 				{
 					_current.Id = Convert.ToInt32(result.ReadResult());
+					_original = _current;
 					RowState = RowState.Inserted;
 					IsProcessing = false;
 					IsDirty = false;
@@ -205,10 +208,12 @@ namespace SyvoRio.Models.Data
 					"`personne_id`=" + _current.PersonneId.ToSql() + "," + 
 					"`rappel`=" + _current.Rappel.ToSql() + "," + 
 					"`suivi_id`=" + _current.SuiviId.ToSql() +
-					" WHERE `id` = " + _current.Id.ToSql();
+					" WHERE `id` = " + _original.Id.ToSql();
+				var saved = _current;
 				cmd.ExecuteNonQuery(result =>
 				{
 					result.ReadResult();
+					_original = saved;
 					RowState = RowState.Inserted;
 					IsProcessing = false;
 					IsDirty = false;
@@ -397,6 +402,7 @@ namespace SyvoRio.Models.Data
 		#region CTors
 
 		private RapportVisiteRecord _current;
+		private RapportVisiteRecord _original;
 		private object _backup;
 		private bool _backupIsDirty;
 
@@ -511,6 +517,7 @@ namespace SyvoRio.Models.Data
 							read(reader, row);
 						row.Validate();
 						row.IsDirty = false;
+						row._original = row._current;
 						list.Add(row);
 					}
 				}
@@ -553,6 +560,7 @@ namespace SyvoRio.Models.Data
 				cmd.ExecuteScalar(result =>
 				{
 					_current.Id = Convert.ToInt32(result.ReadResult());
+					_original = _current;
 					RowState = RowState.Inserted;
 					IsProcessing = false;
 					IsDirty = false;
@@ -567,10 +575,12 @@ namespace SyvoRio.Models.Data
 					"`description`=" + _current.Description.ToSql() + "," + 
 					"`id`=" + _current.Id.ToSql() + "," + 
 					"`statut`=" + _current.Statut.ToSql() +
-					" WHERE `id` = " + _current.Id.ToSql();
+					" WHERE `id` = " + _original.Id.ToSql();
+				var saved = _current;
 				cmd.ExecuteNonQuery(result =>
 				{
 					result.ReadResult();
+					_original = saved;
 					RowState = RowState.Inserted;
 					IsProcessing = false;
 					IsDirty = false;

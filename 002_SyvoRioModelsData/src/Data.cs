@@ -16,6 +16,7 @@ namespace SyvoRio.Models.Data
 		private object _backup;
 		private bool _backupIsDirty;
 		private JiraComposanteRecord _current;
+		private JiraComposanteRecord _original;
 		public const int FieldCount = 3;
 		public const string SelectClause = @"SELECT t.description,t.id,t.produit";
 		public static string TableName;
@@ -219,6 +220,7 @@ namespace SyvoRio.Models.Data
 						}
 						r.Validate();
 					    r.IsDirty = false;
+					    r._original = r._current;
 						list.Add(r);
 					}
 				}
@@ -257,6 +259,7 @@ namespace SyvoRio.Models.Data
 				result =>
 				{
 					Id = Convert.ToInt32(result.ReadResult());
+					_original = _current;
 					RowState = RowState.Inserted;
 					IsProcessing = false;
 					IsDirty = false;
@@ -268,11 +271,13 @@ namespace SyvoRio.Models.Data
 			}
 			else
 			{
-				cmd.CommandText = @"UPDATE " + RealTableName + " SET `description`=" + _current.Description.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`produit`=" + _current.Produit.ToSql() + " WHERE `id` = " + _current.Id.ToSql();
+				cmd.CommandText = @"UPDATE " + RealTableName + " SET `description`=" + _current.Description.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`produit`=" + _current.Produit.ToSql() + " WHERE `id` = " + _original.Id.ToSql();
+				var saved = _current;
 				cmd.ExecuteNonQuery(
 				result =>
 				{
 					result.ReadResult();
+					_original = saved;
 					RowState = RowState.Inserted;
 					IsProcessing = false;
 					IsDirty = false;
@@ -322,6 +327,7 @@ namespace SyvoRio.Models.Data
 		private object _backup;
 		private bool _backupIsDirty;
 		private JiraDetailRecord _current;
+		private JiraDetailRecord _original;
 		public const int FieldCount = 10;
 		public const string SelectClause = @"SELECT t.a,t.date,t.de,t.email_id,t.id,t.jira_id,t.message,t.notified,t.sujet,t.type";
 		public static string TableName;
@@ -695,6 +701,7 @@ namespace SyvoRio.Models.Data
 						}
 						r.Validate();
 					    r.IsDirty = false;
+					    r._original = r._current;
 						list.Add(r);
 					}
 				}
@@ -733,6 +740,7 @@ namespace SyvoRio.Models.Data
 				result =>
 				{
 					Id = Convert.ToInt32(result.ReadResult());
+					_original = _current;
 					RowState = RowState.Inserted;
 					IsProcessing = false;
 					IsDirty = false;
@@ -744,11 +752,13 @@ namespace SyvoRio.Models.Data
 			}
 			else
 			{
-				cmd.CommandText = @"UPDATE " + RealTableName + " SET `a`=" + _current.A.ToSql() + ",`date`=" + _current.Date.ToSql() + ",`de`=" + _current.De.ToSql() + ",`email_id`=" + _current.EmailId.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`jira_id`=" + _current.JiraId.ToSql() + ",`message`=" + _current.Message.ToSql() + ",`notified`=" + _current.Notified.ToSql() + ",`sujet`=" + _current.Sujet.ToSql() + ",`type`=" + _current.Type.ToSql() + " WHERE `id` = " + _current.Id.ToSql();
+				cmd.CommandText = @"UPDATE " + RealTableName + " SET `a`=" + _current.A.ToSql() + ",`date`=" + _current.Date.ToSql() + ",`de`=" + _current.De.ToSql() + ",`email_id`=" + _current.EmailId.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`jira_id`=" + _current.JiraId.ToSql() + ",`message`=" + _current.Message.ToSql() + ",`notified`=" + _current.Notified.ToSql() + ",`sujet`=" + _current.Sujet.ToSql() + ",`type`=" + _current.Type.ToSql() + " WHERE `id` = " + _original.Id.ToSql();
+				var saved = _current;
 				cmd.ExecuteNonQuery(
 				result =>
 				{
 					result.ReadResult();
+					_original = saved;
 					RowState = RowState.Inserted;
 					IsProcessing = false;
 					IsDirty = false;

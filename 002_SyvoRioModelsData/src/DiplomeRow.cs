@@ -26,6 +26,7 @@ namespace SyvoRio.Models.Data {
 		private object _backup;
 		private bool _backupIsDirty;
 		private DiplomeRecord _current;
+		private DiplomeRecord _original;
 
 		public static string TableName;
 		public static string RealTableName;
@@ -104,6 +105,7 @@ namespace SyvoRio.Models.Data {
 							selector(reader, row);
 						row.Validate();
 						row.IsDirty = false;
+						row._original = row._current;
 						list.Add(row);
 					}
 				}
@@ -129,6 +131,7 @@ namespace SyvoRio.Models.Data {
 					_current.ImportKey.ToSql()+");SELECT LAST_INSERT_ID();";
 				command.ExecuteScalar(result => {
 					Id = Convert.ToInt32(result.ReadResult());
+					_original = _current;
 					RowState = RowState.Inserted;
 					IsProcessing = false;
 					IsDirty = false;
@@ -140,9 +143,11 @@ namespace SyvoRio.Models.Data {
 					_current.BcId.ToSql()+",`description`="+
 					_current.Description.ToSql()+",`id`="+
 					_current.Id.ToSql()+",`import_key`="+
-					_current.ImportKey.ToSql()+" WHERE `id` = "+_current.Id.ToSql();
+					_current.ImportKey.ToSql()+" WHERE `id` = "+_original.Id.ToSql();
+				var saved = _current;
 				command.ExecuteNonQuery(result => {
 					result.ReadResult();
+					_original = saved;
 					RowState = RowState.Inserted;
 					IsProcessing = false;
 					IsDirty = false;

@@ -18,6 +18,7 @@ namespace SyvoRio.Models.Data
         private object _backup;
         private bool _backupIsDirty;
         private DispoLongTermeRecord _current;
+        private DispoLongTermeRecord _original;
 
         public static string TableName;
         public static string RealTableName;
@@ -157,6 +158,7 @@ namespace SyvoRio.Models.Data
                             selector(r, row);
                         row.Validate();
                         row.IsDirty = false;
+                        row._original = row._current;
                         list.Add(row);
                     }
                 }
@@ -201,6 +203,7 @@ namespace SyvoRio.Models.Data
                 command.ExecuteScalar(result =>
                                           {
                                               _current.Id = Convert.ToInt32(result.ReadResult());
+                                              _original = _current;
                                               RowState = RowState.Inserted;
                                               IsProcessing = false;
                                               IsDirty = false;
@@ -210,10 +213,12 @@ namespace SyvoRio.Models.Data
             }
             else
             {
-            command.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() + ",`debut`=" + _current.Debut.ToSql() + ",`dimanche`=" + _current.Dimanche.ToSql() + ",`fin`=" + _current.Fin.ToSql() + ",`heure_debut`=" + _current.HeureDebut.ToSql() + ",`heure_debut_dim`=" + _current.HeureDebutDim.ToSql() + ",`heure_debut_jeu`=" + _current.HeureDebutJeu.ToSql() + ",`heure_debut_lun`=" + _current.HeureDebutLun.ToSql() + ",`heure_debut_mar`=" + _current.HeureDebutMar.ToSql() + ",`heure_debut_mer`=" + _current.HeureDebutMer.ToSql() + ",`heure_debut_sam`=" + _current.HeureDebutSam.ToSql() + ",`heure_debut_ven`=" + _current.HeureDebutVen.ToSql() + ",`heure_fin`=" + _current.HeureFin.ToSql() + ",`heure_fin_dim`=" + _current.HeureFinDim.ToSql() + ",`heure_fin_jeu`=" + _current.HeureFinJeu.ToSql() + ",`heure_fin_lun`=" + _current.HeureFinLun.ToSql() + ",`heure_fin_mar`=" + _current.HeureFinMar.ToSql() + ",`heure_fin_mer`=" + _current.HeureFinMer.ToSql() + ",`heure_fin_sam`=" + _current.HeureFinSam.ToSql() + ",`heure_fin_ven`=" + _current.HeureFinVen.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`import_key`=" + _current.ImportKey.ToSql() + ",`jeudi`=" + _current.Jeudi.ToSql() + ",`lundi`=" + _current.Lundi.ToSql() + ",`mardi`=" + _current.Mardi.ToSql() + ",`mercredi`=" + _current.Mercredi.ToSql() + ",`note`=" + _current.Note.ToSql() + ",`personne_id`=" + _current.PersonneId.ToSql() + ",`raison_dispo_id`=" + _current.RaisonDispoId.ToSql() + ",`samedi`=" + _current.Samedi.ToSql() + ",`vendredi`=" + _current.Vendredi.ToSql() + " WHERE `id` = " + _current.Id.ToSql();
+            command.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() + ",`debut`=" + _current.Debut.ToSql() + ",`dimanche`=" + _current.Dimanche.ToSql() + ",`fin`=" + _current.Fin.ToSql() + ",`heure_debut`=" + _current.HeureDebut.ToSql() + ",`heure_debut_dim`=" + _current.HeureDebutDim.ToSql() + ",`heure_debut_jeu`=" + _current.HeureDebutJeu.ToSql() + ",`heure_debut_lun`=" + _current.HeureDebutLun.ToSql() + ",`heure_debut_mar`=" + _current.HeureDebutMar.ToSql() + ",`heure_debut_mer`=" + _current.HeureDebutMer.ToSql() + ",`heure_debut_sam`=" + _current.HeureDebutSam.ToSql() + ",`heure_debut_ven`=" + _current.HeureDebutVen.ToSql() + ",`heure_fin`=" + _current.HeureFin.ToSql() + ",`heure_fin_dim`=" + _current.HeureFinDim.ToSql() + ",`heure_fin_jeu`=" + _current.HeureFinJeu.ToSql() + ",`heure_fin_lun`=" + _current.HeureFinLun.ToSql() + ",`heure_fin_mar`=" + _current.HeureFinMar.ToSql() + ",`heure_fin_mer`=" + _current.HeureFinMer.ToSql() + ",`heure_fin_sam`=" + _current.HeureFinSam.ToSql() + ",`heure_fin_ven`=" + _current.HeureFinVen.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`import_key`=" + _current.ImportKey.ToSql() + ",`jeudi`=" + _current.Jeudi.ToSql() + ",`lundi`=" + _current.Lundi.ToSql() + ",`mardi`=" + _current.Mardi.ToSql() + ",`mercredi`=" + _current.Mercredi.ToSql() + ",`note`=" + _current.Note.ToSql() + ",`personne_id`=" + _current.PersonneId.ToSql() + ",`raison_dispo_id`=" + _current.RaisonDispoId.ToSql() + ",`samedi`=" + _current.Samedi.ToSql() + ",`vendredi`=" + _current.Vendredi.ToSql() + " WHERE `id` = " + _original.Id.ToSql();
+                var saved = _current;
                 command.ExecuteNonQuery(result =>
                                             {
                                                 result.ReadResult();
+                                                _original = saved;
                                                 RowState = RowState.Inserted;
                                                 IsProcessing = false;
                                                 IsDirty = false;

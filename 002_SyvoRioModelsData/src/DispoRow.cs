@@ -22,6 +22,7 @@ namespace SyvoRio.Models.Data {
         private object _backup;
         private bool _backupIsDirty;
         private DispoRecord _current;
+        private DispoRecord _original;
         public static string TableName;
         public static string RealTableName;
 
@@ -106,6 +107,7 @@ namespace SyvoRio.Models.Data {
                         if (selector != null) selector(reader, r);
                         r.Validate();
                         r.IsDirty = false;
+                        r._original = r._current;
                         list.Add(r);
                     }
                 }
@@ -130,6 +132,7 @@ namespace SyvoRio.Models.Data {
                 command.CommandText = "INSERT INTO " + RealTableName + " (`debut`,`description`,`end_time`,`fin`,`id`,`personne_id`,`start_time`,`type`,`urgence`) VALUES (" + _current.Debut.ToSql() + "," + _current.Description.ToSql() + "," + _current.EndTime.ToSql() + "," + _current.Fin.ToSql() + "," + _current.Id.ToSql() + "," + _current.PersonneId.ToSql() + "," + _current.StartTime.ToSql() + "," + _current.Type.ToSql() + "," + _current.Urgence.ToSql() + ");SELECT LAST_INSERT_ID();";
                 command.ExecuteScalar(result => {
                     Id = Convert.ToInt32(result.ReadResult());
+                    _original = _current;
                     RowState = RowState.Inserted;
                     IsProcessing = false;
                     IsDirty = false;
@@ -137,9 +140,11 @@ namespace SyvoRio.Models.Data {
                 });
 
             } else {
-                command.CommandText = "UPDATE " + RealTableName + " SET `debut`=" + _current.Debut.ToSql() + ",`description`=" + _current.Description.ToSql() + ",`end_time`=" + _current.EndTime.ToSql() + ",`fin`=" + _current.Fin.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`personne_id`=" + _current.PersonneId.ToSql() + ",`start_time`=" + _current.StartTime.ToSql() + ",`type`=" + _current.Type.ToSql() + ",`urgence`=" + _current.Urgence.ToSql() + " WHERE `id` = " + _current.Id.ToSql();
+                command.CommandText = "UPDATE " + RealTableName + " SET `debut`=" + _current.Debut.ToSql() + ",`description`=" + _current.Description.ToSql() + ",`end_time`=" + _current.EndTime.ToSql() + ",`fin`=" + _current.Fin.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`personne_id`=" + _current.PersonneId.ToSql() + ",`start_time`=" + _current.StartTime.ToSql() + ",`type`=" + _current.Type.ToSql() + ",`urgence`=" + _current.Urgence.ToSql() + " WHERE `id` = " + _original.Id.ToSql();
+                var saved = _current;
                 command.ExecuteNonQuery(result => {
                     result.ReadResult();
+                    _original = saved;
                     RowState = RowState.Inserted;
                     IsProcessing = false;
                     IsDirty = false;

@@ -36,6 +36,8 @@ namespace SyvoRio.Models.Data
         private bool _backupIsDirty;
         
         private DocumentationClassementRecord _current;
+        /// <summary> Holds the values of the row as last read from or written to the database. </summary>
+        private DocumentationClassementRecord _original;
 
         public static string TableName;
 
@@ -154,6 +156,7 @@ namespace SyvoRio.Models.Data
                             selector(r, row);
                         row.Validate();
                         row.IsDirty = false;
+                        row._original = row._current;
                         // ajoute la ligne à la liste
                         list.Add(row);
                     }
@@ -196,12 +199,14 @@ namespace SyvoRio.Models.Data
             if (RowState == RowState.Detached)
                 command.CommandText = "INSERT INTO " + RealTableName + " (`classement`,`documentation_id`,`personne_id`) VALUES (" + _current.Classement.ToSql() + "," + _current.DocumentationId.ToSql() + "," + _current.PersonneId.ToSql() + ")";
             else
-                command.CommandText = "UPDATE " + RealTableName + " SET `classement`=" + _current.Classement.ToSql() + ",`documentation_id`=" + _current.DocumentationId.ToSql() + ",`personne_id`=" + _current.PersonneId.ToSql() + " WHERE `documentation_id` = " + _current.DocumentationId.ToSql() + " AND `personne_id` = " + _current.PersonneId.ToSql();
+                command.CommandText = "UPDATE " + RealTableName + " SET `classement`=" + _current.Classement.ToSql() + ",`documentation_id`=" + _current.DocumentationId.ToSql() + ",`personne_id`=" + _current.PersonneId.ToSql() + " WHERE `documentation_id` = " + _original.DocumentationId.ToSql() + " AND `personne_id` = " + _original.PersonneId.ToSql();
 
+            var saved = _current;
             command.ExecuteNonQuery(result =>
             {
                 // traite le résultat de la requête d'exécution
                 result.ReadResult();
+                _original = saved;
                 RowState = RowState.Inserted;
                 IsProcessing = false;
                 IsDirty = false;

@@ -37,6 +37,8 @@ namespace SyvoRio.Models.Data
         private bool _backupIsDirty;
         
         private DocumentationDocumentRecord _current;
+        /// <summary> Holds the values of the row as last read from or written to the database. </summary>
+        private DocumentationDocumentRecord _original;
 
         public static string TableName;
 
@@ -155,6 +157,7 @@ namespace SyvoRio.Models.Data
                             selector(r, row);
                         row.Validate();
                         row.IsDirty = false;
+                        row._original = row._current;
                         // ajoute la ligne à la liste
                         list.Add(row);
                     }
@@ -197,12 +200,14 @@ namespace SyvoRio.Models.Data
             if (RowState == RowState.Detached)
                 command.CommandText = "INSERT INTO " + RealTableName + " (`documentation_id`,`document_id`) VALUES (" + _current.DocumentationId.ToSql() + "," + _current.DocumentId.ToSql() + ")";
             else
-                command.CommandText = "UPDATE " + RealTableName + " SET `documentation_id`=" + _current.DocumentationId.ToSql() + ",`document_id`=" + _current.DocumentId.ToSql() + " WHERE `documentation_id` = " + _current.DocumentationId.ToSql() + " AND `document_id` = " + _current.DocumentId.ToSql();
+                command.CommandText = "UPDATE " + RealTableName + " SET `documentation_id`=" + _current.DocumentationId.ToSql() + ",`document_id`=" + _current.DocumentId.ToSql() + " WHERE `documentation_id` = " + _original.DocumentationId.ToSql() + " AND `document_id` = " + _original.DocumentId.ToSql();
 
+            var saved = _current;
             command.ExecuteNonQuery(result =>
             {
                 // traite le résultat de la requête d'exécution
                 result.ReadResult();
+                _original = saved;
                 RowState = RowState.Inserted;
                 IsProcessing = false;
                 IsDirty = false;

@@ -18,6 +18,7 @@ namespace SyvoRio.Models.Data
 		private object _backup;
 		private bool _backupIsDirty;
 		private DocumentationRecord _current;
+		private DocumentationRecord _original;
 
 		private struct DocumentationRecord
 		{
@@ -290,11 +291,13 @@ namespace SyvoRio.Models.Data
 					",`type`=" + _current.Type.ToSql() +
 					",`url`=" + _current.Url.ToSql() +
 					",`visibility`=" + _current.Visibility.ToSql() +
-					" WHERE `id` = " + _current.Id.ToSql();
+					" WHERE `id` = " + _original.Id.ToSql();
 			}
+			var saved = _current;
 			command.ExecuteNonQuery(result =>
 			{
 				result.ReadResult();
+				_original = saved;
 				RowState = RowState.Inserted;
 				IsProcessing = false;
 				IsDirty = false;
@@ -353,6 +356,7 @@ namespace SyvoRio.Models.Data
 						if (selector != null) selector(reader, row);
 						row.Validate();
 						row.IsDirty = false;
+						row._original = row._current;
 						list.Add(row);
 					}
 				}

@@ -127,6 +127,7 @@ namespace SyvoRio.Models.Data
                             selector(reader, item);
                         item.Validate();
                         item.IsDirty = false;
+                        item._original = item._current;
                         list.Add(item);
                     }
 
@@ -195,12 +196,14 @@ namespace SyvoRio.Models.Data
                     + ",`suivi_id`=" + _current.SuiviId.ToSql() 
                     + ",`type`=" + _current.Type.ToSql() 
                     + ",`usager_id`=" + _current.UsagerId.ToSql() 
-                    + " WHERE `id` = " + _current.Id.ToSql();
+                    + " WHERE `id` = " + _original.Id.ToSql();
             }
 
+            var saved = _current;
             cmd.ExecuteNonQuery(result =>
             {
                 result.ReadResult();
+                _original = saved;
                 RowState = RowState.Inserted;
                 IsProcessing = false;
                 IsDirty = false;
@@ -255,6 +258,7 @@ namespace SyvoRio.Models.Data
             public string UsagerId;
 		}
 		private DocumentsRecord _current;
+		private DocumentsRecord _original;
 
         [Display(AutoGenerateField = false)]
         public global::System.String BcId

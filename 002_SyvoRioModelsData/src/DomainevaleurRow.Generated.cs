@@ -14,6 +14,7 @@ namespace SyvoRio.Models.Data
         private object _backup;
         private bool _backupIsDirty;
         private DomainevaleurRecord _current;
+        private DomainevaleurRecord _original;
         public static string TableName;
         public static string RealTableName;
         static DomainevaleurRow()
@@ -109,6 +110,7 @@ namespace SyvoRio.Models.Data
                         if (selector != null) selector(reader, current);
                         current.Validate();
                         current.IsDirty = false;
+                        current._original = current._current;
                         list.Add(current);
                     }
                 }
@@ -143,6 +145,7 @@ namespace SyvoRio.Models.Data
                                 _current.BcId.ToSql() + "," + _current.Color.ToSql() + "," + _current.Description.ToSql() + "," + _current.Domaine.ToSql() + "," + _current.Id.ToSql() + "," + _current.Type.ToSql() + ");SELECT LAST_INSERT_ID();";
                     command.ExecuteScalar(result => {
                         Id = Convert.ToInt32(result.ReadResult());
+                        _original = _current;
                         this.RowState = RowState.Inserted;
                         IsProcessing = false;
                         IsDirty = false;
@@ -152,9 +155,11 @@ namespace SyvoRio.Models.Data
                 else
                 {
                     command.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() + ",`color`=" + _current.Color.ToSql() + ",`description`=" + _current.Description.ToSql() + ",`domaine`=" + _current.Domaine.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`type`=" + _current.Type.ToSql() + 
-                                " WHERE `id` = " + _current.Id.ToSql();
+                                " WHERE `id` = " + _original.Id.ToSql();
+                    var saved = _current;
                     command.ExecuteNonQuery(result => {
                         result.ReadResult();
+                        _original = saved;
                         this.RowState = RowState.Inserted;
                         IsProcessing = false;
                         IsDirty = false;

@@ -12,6 +12,7 @@ namespace SyvoRio.Models.Data
 		public const int FieldCount = 5;
 		public const string SelectClause = "SELECT t.cumul,t.date_cumul,t.fonction_id,t.personne_id,t.syndicat_id";
         private EducatriceAncienneteRecord _current;
+        private EducatriceAncienneteRecord _original;
         private object _backup;
         private bool _backupIsDirty;
 
@@ -107,6 +108,7 @@ namespace SyvoRio.Models.Data
                         if (f != null) f(r, row);
                         row.Validate();
                         row.IsDirty = false;
+                        row._original = row._current;
 						list.Add(row);
 					}
                 }
@@ -130,9 +132,11 @@ namespace SyvoRio.Models.Data
                 IsProcessing = true;
                 var command = new WebCommand();
                 if (this.RowState == SyvoRio.Models.Data.RowState.Detached) command.CommandText = "INSERT INTO " + RealTableName + " (`cumul`,`date_cumul`,`fonction_id`,`personne_id`,`syndicat_id`) VALUES (" + _current.Cumul.ToSql() + "," + _current.DateCumul.ToSql() + "," + _current.FonctionId.ToSql() + "," + _current.PersonneId.ToSql() + "," + _current.SyndicatId.ToSql() +")";
-                else command.CommandText = "UPDATE " + RealTableName + " SET `cumul`=" + _current.Cumul.ToSql() + ",`date_cumul`=" + _current.DateCumul.ToSql() + ",`fonction_id`=" + _current.FonctionId.ToSql() + ",`personne_id`=" + _current.PersonneId.ToSql() + ",`syndicat_id`=" + _current.SyndicatId.ToSql() + " WHERE `personne_id` = " + _current.PersonneId.ToSql() + " AND `syndicat_id` = " + _current.SyndicatId.ToSql();
+                else command.CommandText = "UPDATE " + RealTableName + " SET `cumul`=" + _current.Cumul.ToSql() + ",`date_cumul`=" + _current.DateCumul.ToSql() + ",`fonction_id`=" + _current.FonctionId.ToSql() + ",`personne_id`=" + _current.PersonneId.ToSql() + ",`syndicat_id`=" + _current.SyndicatId.ToSql() + " WHERE `personne_id` = " + _original.PersonneId.ToSql() + " AND `syndicat_id` = " + _original.SyndicatId.ToSql();
+                var saved = _current;
                 command.ExecuteNonQuery(result => {
                     result.ReadResult();
+                    _original = saved;
                     RowState = SyvoRio.Models.Data.RowState.Inserted;
                     IsProcessing = false;
 			        IsDirty = false;

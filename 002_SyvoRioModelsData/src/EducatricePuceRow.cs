@@ -149,10 +149,12 @@ namespace SyvoRio.Models.Data
     		if (RowState == RowState.Detached)
     			command.CommandText = "INSERT INTO " + RealTableName + " (`description`,`personne_id`,`puce_id`) VALUES (" + _current.Description.ToSql() +  "," + _current.PersonneId.ToSql() +  "," + _current.PuceId.ToSql() +  ")";
     		else
-    			command.CommandText = "UPDATE " + RealTableName + " SET `description`="  + _current.Description.ToSql() +  ",`personne_id`="  + _current.PersonneId.ToSql() +  ",`puce_id`="  + _current.PuceId.ToSql() +  " WHERE `personne_id` = " + _current.PersonneId.ToSql() +  " AND `puce_id` = " + _current.PuceId.ToSql() ;
+    			command.CommandText = "UPDATE " + RealTableName + " SET `description`="  + _current.Description.ToSql() +  ",`personne_id`="  + _current.PersonneId.ToSql() +  ",`puce_id`="  + _current.PuceId.ToSql() +  " WHERE `personne_id` = " + _original.PersonneId.ToSql() +  " AND `puce_id` = " + _original.PuceId.ToSql() ;
+			var saved = _current;
 			command.ExecuteNonQuery(result =>
 			    {
 					result.ReadResult();
+					_original = saved;
 			        RowState = RowState.Inserted;
 					IsProcessing = false;
 					IsDirty = false;
@@ -201,6 +203,7 @@ namespace SyvoRio.Models.Data
 		    				selector(reader, row);
 		    			row.Validate();
 		    			row.IsDirty = false;
+		    			row._original = row._current;
 		    			list.Add(row);
 		    		}
              	}
@@ -240,6 +243,7 @@ namespace SyvoRio.Models.Data
 		private object _backup;
 		private bool _backupIsDirty;
 		private EducatricePuceRecord _current;
+		private EducatricePuceRecord _original;
         #endregion
     }
 }

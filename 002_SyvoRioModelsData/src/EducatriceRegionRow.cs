@@ -121,10 +121,12 @@ namespace SyvoRio.Models.Data
     		if (RowState == RowState.Detached)
     			command.CommandText = "INSERT INTO " + RealTableName + " (`personne_id`,`region_id`) VALUES (" + _current.PersonneId.ToSql() +  "," + _current.RegionId.ToSql() +  ")";
     		else
-    			command.CommandText = "UPDATE " + RealTableName + " SET `personne_id`="  + _current.PersonneId.ToSql() +  ",`region_id`="  + _current.RegionId.ToSql() +  " WHERE `personne_id` = " + _current.PersonneId.ToSql() +  " AND `region_id` = " + _current.RegionId.ToSql() ;
+    			command.CommandText = "UPDATE " + RealTableName + " SET `personne_id`="  + _current.PersonneId.ToSql() +  ",`region_id`="  + _current.RegionId.ToSql() +  " WHERE `personne_id` = " + _original.PersonneId.ToSql() +  " AND `region_id` = " + _original.RegionId.ToSql() ;
+			var saved = _current;
 			command.ExecuteNonQuery(result =>
 			    {
 					result.ReadResult();
+					_original = saved;
 			        RowState = RowState.Inserted;
 					IsProcessing = false;
 					IsDirty = false;
@@ -172,6 +174,7 @@ namespace SyvoRio.Models.Data
 		    				selector(reader, row);
 		    			row.Validate();
 		    			row.IsDirty = false;
+		    			row._original = row._current;
 		    			list.Add(row);
 		    		}
              	}
@@ -204,6 +207,7 @@ namespace SyvoRio.Models.Data
 		private object _backup;
 		private bool _backupIsDirty;
 		private EducatriceRegionRecord _current;
+		private EducatriceRegionRecord _original;
         #endregion
     }
 }

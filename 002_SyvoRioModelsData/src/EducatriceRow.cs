@@ -14,6 +14,7 @@ namespace SyvoRio.Models.Data
 		private bool _backupIsDirty;
 
 		private EducatriceRow.EducatriceRecord _current;
+		private EducatriceRow.EducatriceRecord _original;
 
 		public static string TableName = "educatrice t";
 
@@ -165,6 +166,7 @@ namespace SyvoRio.Models.Data
 							action(sqlReader, educatriceRow);
 						educatriceRow.Validate();
 						educatriceRow.IsDirty = false;
+						educatriceRow._original = educatriceRow._current;
 						list.Add(educatriceRow);
 					}
 				}
@@ -295,6 +297,7 @@ namespace SyvoRio.Models.Data
 					scalarCommand.ExecuteScalar((Action<WebResult<object>>)(result =>
 					{
 						this.Id = Convert.ToInt32(result.ReadResult());
+						_original = _current;
 						this.RowState = RowState.Inserted;
 						this.IsProcessing = false;
 						this.IsDirty = false;
@@ -398,12 +401,14 @@ namespace SyvoRio.Models.Data
 					objArray[88] = (object)",`voiture`=";
 					objArray[89] = (object)this._current.Voiture.ToSql<int?>();
 					objArray[90] = (object)" WHERE `id` = ";
-					objArray[91] = (object)this._current.Id.ToSql<int>();
+					objArray[91] = (object)this._original.Id.ToSql<int>();
 					string str = string.Concat(objArray);
 					updateCommand.CommandText = str;
+					var saved = _current;
 					webCommand.ExecuteNonQuery((Action<WebResult<int>>)(result =>
 					{
 						result.ReadResult();
+						_original = saved;
 						this.RowState = RowState.Inserted;
 						this.IsProcessing = false;
 						this.IsDirty = false;

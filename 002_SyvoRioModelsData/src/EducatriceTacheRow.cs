@@ -121,10 +121,12 @@ namespace SyvoRio.Models.Data
     		if (RowState == RowState.Detached)
     			command.CommandText = "INSERT INTO " + RealTableName + " (`personne_id`,`tache_id`) VALUES (" + _current.PersonneId.ToSql() +  "," + _current.TacheId.ToSql() +  ")";
     		else
-    			command.CommandText = "UPDATE " + RealTableName + " SET `personne_id`="  + _current.PersonneId.ToSql() +  ",`tache_id`="  + _current.TacheId.ToSql() +  " WHERE `personne_id` = " + _current.PersonneId.ToSql() +  " AND `tache_id` = " + _current.TacheId.ToSql() ;
+    			command.CommandText = "UPDATE " + RealTableName + " SET `personne_id`="  + _current.PersonneId.ToSql() +  ",`tache_id`="  + _current.TacheId.ToSql() +  " WHERE `personne_id` = " + _original.PersonneId.ToSql() +  " AND `tache_id` = " + _original.TacheId.ToSql() ;
+			var saved = _current;
 			command.ExecuteNonQuery(result =>
 			    {
 					result.ReadResult();
+					_original = saved;
 			        RowState = RowState.Inserted;
 					IsProcessing = false;
 					IsDirty = false;
@@ -177,6 +179,7 @@ namespace SyvoRio.Models.Data
 		    				selector(reader, row);
 		    			row.Validate();
 		    			row.IsDirty = false;
+		    			row._original = row._current;
 		    			list.Add(row);
 		    		}
              	}
@@ -209,6 +212,7 @@ namespace SyvoRio.Models.Data
 		private object _backup;
 		private bool _backupIsDirty;
 		private EducatriceTacheRecord _current;
+		private EducatriceTacheRecord _original;
         #endregion
     }
 }

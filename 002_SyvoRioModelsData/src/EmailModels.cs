@@ -38,6 +38,8 @@ public class EmailAbonnementRow : Row, IEditableObject
 	private object _backup;
 	private bool _backupIsDirty;
 	private EmailAbonnementRecord _current;
+	/// <summary> Holds the values of the row as last read from or written to the database. </summary>
+	private EmailAbonnementRecord _original;
 
 	/// <summary>
 	/// The table name followed by its alias
@@ -174,6 +176,7 @@ public class EmailAbonnementRow : Row, IEditableObject
 					if (selector != null) selector(webReader, row);
 					row.Validate();
 					row.IsDirty = false;
+					row._original = row._current;
 					list.Add(row);
 				}
 			}
@@ -209,6 +212,7 @@ public class EmailAbonnementRow : Row, IEditableObject
 			cmd.ExecuteScalar(result =>
 			{
 				Id = Convert.ToInt32(result.ReadResult());
+				_original = _current;
 				RowState = RowState.Inserted;
 				IsProcessing = false;
 				IsDirty = false;
@@ -217,10 +221,12 @@ public class EmailAbonnementRow : Row, IEditableObject
 		}
 		else
 		{
-			cmd.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() + ",`courriel`=" + _current.Courriel.ToSql() + ",`database`=" + _current.Database.ToSql() + ",`date_annulation`=" + _current.DateAnnulation.ToSql() + ",`debut`=" + _current.Debut.ToSql() + ",`email_id`=" + _current.EmailId.ToSql() + ",`fin`=" + _current.Fin.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`key`=" + _current.Key.ToSql() + " WHERE `id` = " + _current.Id.ToSql();
+			cmd.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() + ",`courriel`=" + _current.Courriel.ToSql() + ",`database`=" + _current.Database.ToSql() + ",`date_annulation`=" + _current.DateAnnulation.ToSql() + ",`debut`=" + _current.Debut.ToSql() + ",`email_id`=" + _current.EmailId.ToSql() + ",`fin`=" + _current.Fin.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`key`=" + _current.Key.ToSql() + " WHERE `id` = " + _original.Id.ToSql();
+			var saved = _current;
 			cmd.ExecuteNonQuery(result =>
 			{
 				result.ReadResult();
+				_original = saved;
 				RowState = RowState.Inserted;
 				IsProcessing = false;
 				IsDirty = false;
@@ -437,6 +443,8 @@ public class EmailDocumentRow : Row, IEditableObject
 	private object _backup;
 	private bool _backupIsDirty;
 	private EmailDocumentRecord _current;
+	/// <summary> Holds the values of the row as last read from or written to the database. </summary>
+	private EmailDocumentRecord _original;
 
 	/// <summary>
 	/// The table name followed by its alias
@@ -554,6 +562,7 @@ public class EmailDocumentRow : Row, IEditableObject
 					if (selector != null) selector(webReader, row);
 					row.Validate();
 					row.IsDirty = false;
+					row._original = row._current;
 					list.Add(row);
 				}
 			}
@@ -589,11 +598,13 @@ public class EmailDocumentRow : Row, IEditableObject
 		}
 		else
 		{
-			cmd.CommandText = "UPDATE " + RealTableName + " SET `attachment_type`=" + _current.AttachmentType.ToSql() + ",`document_id`=" + _current.DocumentId.ToSql() + ",`email_id`=" + _current.EmailId.ToSql() + " WHERE `document_id` = " + _current.DocumentId.ToSql() + " AND `email_id` = " + _current.EmailId.ToSql();
+			cmd.CommandText = "UPDATE " + RealTableName + " SET `attachment_type`=" + _current.AttachmentType.ToSql() + ",`document_id`=" + _current.DocumentId.ToSql() + ",`email_id`=" + _current.EmailId.ToSql() + " WHERE `document_id` = " + _original.DocumentId.ToSql() + " AND `email_id` = " + _original.EmailId.ToSql();
 		}
+		var saved = _current;
 		cmd.ExecuteNonQuery(result =>
 		{
 			result.ReadResult();
+			_original = saved;
 			RowState = RowState.Inserted;
 			IsProcessing = false;
 			IsDirty = false;

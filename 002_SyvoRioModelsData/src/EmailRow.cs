@@ -12,6 +12,7 @@ namespace SyvoRio.Models.Data
 		private object _backup;
 		private bool _backupIsDirty;
 		private EmailRecord _current;
+		private EmailRecord _original;
         
 		public static string TableName;
 		public static string RealTableName;
@@ -122,6 +123,7 @@ namespace SyvoRio.Models.Data
 
 						record.Validate();
 						record.IsDirty = false;
+						record._original = record._current;
 						list.Add(record);						
 					}
 
@@ -159,6 +161,7 @@ namespace SyvoRio.Models.Data
                 {
                     // Affecte la nouvelle clé primaire
                     Id = Convert.ToInt32(result.ReadResult());
+                    _original = _current;
                     RowState = RowState.Inserted;
 
                     IsProcessing = false;
@@ -169,10 +172,12 @@ namespace SyvoRio.Models.Data
             }
             else
             {
-                command.CommandText = "UPDATE " + RealTableName + " SET " + "`abonnement`=" + _current.Abonnement.ToSql() + ",`bc_id`=" + _current.BcId.ToSql() + ",`date`=" + _current.Date.ToSql() + ",`emailcol`=" + _current.Emailcol.ToSql() + ",`from_name`=" + _current.FromName.ToSql() + ",`hide_connect`=" + _current.HideConnect.ToSql() + ",`hide_unsubscribe`=" + _current.HideUnsubscribe.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`message`=" + _current.Message.ToSql() + ",`reply_to`=" + _current.ReplyTo.ToSql() + ",`sender_key`=" + _current.SenderKey.ToSql() + ",`statut`=" + _current.Statut.ToSql() + ",`sujet`=" + _current.Sujet.ToSql() + ",`support`=" + _current.Support.ToSql() + ",`type_envoi`=" + _current.TypeEnvoi.ToSql() + " WHERE `id` = " + _current.Id.ToSql();
+                command.CommandText = "UPDATE " + RealTableName + " SET " + "`abonnement`=" + _current.Abonnement.ToSql() + ",`bc_id`=" + _current.BcId.ToSql() + ",`date`=" + _current.Date.ToSql() + ",`emailcol`=" + _current.Emailcol.ToSql() + ",`from_name`=" + _current.FromName.ToSql() + ",`hide_connect`=" + _current.HideConnect.ToSql() + ",`hide_unsubscribe`=" + _current.HideUnsubscribe.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`message`=" + _current.Message.ToSql() + ",`reply_to`=" + _current.ReplyTo.ToSql() + ",`sender_key`=" + _current.SenderKey.ToSql() + ",`statut`=" + _current.Statut.ToSql() + ",`sujet`=" + _current.Sujet.ToSql() + ",`support`=" + _current.Support.ToSql() + ",`type_envoi`=" + _current.TypeEnvoi.ToSql() + " WHERE `id` = " + _original.Id.ToSql();
+                var saved = _current;
                 command.ExecuteNonQuery(result =>
                 {
                     result.ReadResult();
+                    _original = saved;
 
                     RowState     = RowState.Inserted;
                     IsProcessing = false;

@@ -46,6 +46,7 @@ namespace SyvoRio.Models.Data
         object _backup;
         bool _backupIsDirty;
         EmailTemplateRecord _current;
+        EmailTemplateRecord _original;
 
         #endregion
 
@@ -152,6 +153,7 @@ namespace SyvoRio.Models.Data
                 cmd.ExecuteScalar(result =>
                 {
                     Id = Convert.ToInt32(result.ReadResult());
+                    _original = _current;
                     RowState = RowState.Inserted;
                     IsProcessing = false;
                     IsDirty = false;
@@ -167,10 +169,12 @@ namespace SyvoRio.Models.Data
                     + ",`id`=" + _current.Id.ToSql()
                     + ",`template`=" + _current.Template.ToSql()
                     + ",`type`=" + _current.Type.ToSql()
-                    + " WHERE `id` = " + _current.Id.ToSql();
+                    + " WHERE `id` = " + _original.Id.ToSql();
+                var saved = _current;
                 cmd.ExecuteNonQuery(result =>
                 {
                     result.ReadResult();
+                    _original = saved;
                     RowState = RowState.Inserted;
                     IsProcessing = false;
                     IsDirty = false;
@@ -353,6 +357,7 @@ namespace SyvoRio.Models.Data
                             selector(reader, row);
                         row.Validate();
                         row.IsDirty = false;
+                        row._original = row._current;
                         list.Add(row);
                     }
                 }

@@ -42,6 +42,7 @@ namespace SyvoRio.Models.Data
         private object _backup;
         private bool _backupIsDirty;
         private EnfantRecord _current;
+        private EnfantRecord _original;
 
         [Display(AutoGenerateField = false)]
         public Nullable<int> BcId
@@ -485,6 +486,7 @@ namespace SyvoRio.Models.Data
                         if (selector != null) selector(reader, row);
                         row.Validate();
                         row.IsDirty = false;
+                        row._original = row._current;
                         list.Add(row);
                     }
                 }
@@ -505,11 +507,13 @@ namespace SyvoRio.Models.Data
             }
             else 
             {
-                command.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + this._current.BcId.ToSql() + ",`cpe`=" + this._current.Cpe.ToSql() + ",`csg_statut`=" + this._current.CsgStatut.ToSql() + ",`date_debut_mesure_trans`=" + this._current.DateDebutMesureTrans.ToSql() + ",`date_fin_mesure_trans`=" + this._current.DateFinMesureTrans.ToSql() + ",`date_inscription`=" + this._current.DateInscription.ToSql() + ",`date_tranche_0_17`=" + this._current.DateTranche017.ToSql() + ",`date_tranche_18_19`=" + this._current.DateTranche1819.ToSql() + ",`date_tranche_scolaire`=" + this._current.DateTrancheScolaire.ToSql() + ",`expiration_ass_maladie`=" + this._current.ExpirationAssMaladie.ToSql() + ",`groupe_age_id`=" + this._current.GroupeAgeId.ToSql() + ",`heure_arrivee_manuel`=" + this._current.HeureArriveeManuel.ToSql() + ",`heure_arrivee_prevue`=" + this._current.HeureArriveePrevue.ToSql() + ",`icsge_necsg`=" + this._current.IcsgeNecsg.ToSql() + ",`icsge_nirec`=" + this._current.IcsgeNirec.ToSql() + ",`id`=" + this._current.Id.ToSql() + ",`id_csg`=" + this._current.IdCsg.ToSql() + ",`nee_hors_quebec`=" + this._current.NeeHorsQuebec.ToSql() + ",`note`=" + this._current.Note.ToSql() + ",`no_ass_maladie`=" + this._current.NoAssMaladie.ToSql() + ",`personne_id`=" + this._current.PersonneId.ToSql() + " WHERE `id` = " + this._current.Id.ToSql() + " AND `personne_id` = " + this._current.PersonneId.ToSql();
+                command.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + this._current.BcId.ToSql() + ",`cpe`=" + this._current.Cpe.ToSql() + ",`csg_statut`=" + this._current.CsgStatut.ToSql() + ",`date_debut_mesure_trans`=" + this._current.DateDebutMesureTrans.ToSql() + ",`date_fin_mesure_trans`=" + this._current.DateFinMesureTrans.ToSql() + ",`date_inscription`=" + this._current.DateInscription.ToSql() + ",`date_tranche_0_17`=" + this._current.DateTranche017.ToSql() + ",`date_tranche_18_19`=" + this._current.DateTranche1819.ToSql() + ",`date_tranche_scolaire`=" + this._current.DateTrancheScolaire.ToSql() + ",`expiration_ass_maladie`=" + this._current.ExpirationAssMaladie.ToSql() + ",`groupe_age_id`=" + this._current.GroupeAgeId.ToSql() + ",`heure_arrivee_manuel`=" + this._current.HeureArriveeManuel.ToSql() + ",`heure_arrivee_prevue`=" + this._current.HeureArriveePrevue.ToSql() + ",`icsge_necsg`=" + this._current.IcsgeNecsg.ToSql() + ",`icsge_nirec`=" + this._current.IcsgeNirec.ToSql() + ",`id`=" + this._current.Id.ToSql() + ",`id_csg`=" + this._current.IdCsg.ToSql() + ",`nee_hors_quebec`=" + this._current.NeeHorsQuebec.ToSql() + ",`note`=" + this._current.Note.ToSql() + ",`no_ass_maladie`=" + this._current.NoAssMaladie.ToSql() + ",`personne_id`=" + this._current.PersonneId.ToSql() + " WHERE `id` = " + this._original.Id.ToSql() + " AND `personne_id` = " + this._original.PersonneId.ToSql();
             }
+            var saved = _current;
             command.ExecuteNonQuery(result =>
             {
                 result.ReadResult();
+                _original = saved;
                 this.RowState = RowState.Inserted;
                 this.IsProcessing = false;
                 this.IsDirty = false;

@@ -20,6 +20,7 @@ namespace SyvoRio.Models.Data
         }
 #endregion
         EntiteRecord _current;
+        EntiteRecord _original;
         object _backup;
         bool _backupIsDirty;
 
@@ -129,6 +130,7 @@ namespace SyvoRio.Models.Data
 
                             current.Validate();
                             current.IsDirty = false;
+                            current._original = current._current;
 
                             list.Add(current);
                         }
@@ -172,13 +174,15 @@ namespace SyvoRio.Models.Data
             else
             {
                 command.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() + ",`description`=" 
-                    + _current.Description.ToSql() + ",`id`=" + _current.Id.ToSql() + " WHERE `id` = " + _current.Id.ToSql();
+                    + _current.Description.ToSql() + ",`id`=" + _current.Id.ToSql() + " WHERE `id` = " + _original.Id.ToSql();
             }
 
+            var saved = _current;
             command.ExecuteNonQuery(
                 result =>
                 {
                     result.ReadResult();
+                    _original = saved;
                     RowState = RowState.Inserted;
                     IsProcessing = false;
                     IsDirty = false;

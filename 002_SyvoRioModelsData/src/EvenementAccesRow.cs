@@ -24,6 +24,7 @@ namespace SyvoRio.Models.Data
 		object _backup;
 		bool _backupIsDirty;
 		EvenementAccesRecord _current;
+		EvenementAccesRecord _original;
 		public static string TableName, RealTableName;
 
 		static EvenementAccesRow()
@@ -131,6 +132,7 @@ namespace SyvoRio.Models.Data
 							selector(reader, row);
 						row.Validate();
 						row.IsDirty = false;
+						row._original = row._current;
 						list.Add(row);
 					}
 					Deployment.Current.Dispatcher.BeginInvoke(() => callback(list));
@@ -172,6 +174,7 @@ namespace SyvoRio.Models.Data
 				cmd.ExecuteScalar(result =>
 				{
 					Id = Convert.ToInt32(result.ReadResult());
+					_original = _current;
 					RowState = RowState.Inserted;
 					IsProcessing = false;
                     IsDirty = false;
@@ -190,10 +193,12 @@ namespace SyvoRio.Models.Data
 					",`input`=" + _current.Input.ToSql() +
 					",`puce_id`=" + _current.PuceId.ToSql() +
 					",`tableau_id`=" + _current.TableauId.ToSql() +
-					" WHERE `id` = " + _current.Id.ToSql();
+					" WHERE `id` = " + _original.Id.ToSql();
+				var saved = _current;
 				cmd.ExecuteNonQuery(result =>
 				{
 					result.ReadResult();
+					_original = saved;
 					RowState = RowState.Inserted;
 					IsProcessing = false;
                     IsDirty = false;

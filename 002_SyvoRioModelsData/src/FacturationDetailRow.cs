@@ -18,6 +18,7 @@ namespace SyvoRio.Models.Data
         private object _backup;
         private bool _backupIsDirty;
         private FacturationDetailRecord _current;
+        private FacturationDetailRecord _original;
 
         public FacturationDetailRow()
         {
@@ -131,6 +132,7 @@ namespace SyvoRio.Models.Data
                             selector(reader, row);
                         row.Validate();
                         row.IsDirty = false;
+                        row._original = row._current;
                         list.Add(row);
                     }
                 } 
@@ -184,6 +186,7 @@ namespace SyvoRio.Models.Data
                 cmd.ExecuteScalar(result =>
                 {
                     Id = Convert.ToInt32(result.ReadResult());
+                    _original = _current;
                     RowState = RowState.Inserted;
                     this.IsProcessing = false;
                     this.IsDirty = false;
@@ -194,10 +197,12 @@ namespace SyvoRio.Models.Data
             }
             else
             {
-                cmd.CommandText = "UPDATE " + RealTableName + " SET `date`=" + _current.Date.ToSql()+",`debut`="+_current.Debut.ToSql()+",`description`="+_current.Description.ToSql()+",`description2`="+_current.Description2.ToSql()+",`facturation_id`="+_current.FacturationId.ToSql()+",`fin`="+_current.Fin.ToSql()+",`fonction_id`="+_current.FonctionId.ToSql()+",`frais_id`="+_current.FraisId.ToSql()+",`groupe_age_id`="+_current.GroupeAgeId.ToSql()+",`horairecode_id`="+_current.HorairecodeId.ToSql()+",`horaire_frais_id`="+_current.HoraireFraisId.ToSql()+",`horaire_id`="+_current.HoraireId.ToSql()+",`id`="+_current.Id.ToSql()+",`personne_id`="+_current.PersonneId.ToSql()+",`remplacement_frais`="+_current.RemplacementFrais.ToSql()+",`remplacement_id`="+_current.RemplacementId.ToSql()+",`statut`="+_current.Statut.ToSql()+",`tache_id`="+_current.TacheId.ToSql()+",`taux`="+_current.Taux.ToSql()+",`valeur`="+_current.Valeur.ToSql()+" WHERE `id` = "+_current.Id.ToSql()+"";
+                cmd.CommandText = "UPDATE " + RealTableName + " SET `date`=" + _current.Date.ToSql()+",`debut`="+_current.Debut.ToSql()+",`description`="+_current.Description.ToSql()+",`description2`="+_current.Description2.ToSql()+",`facturation_id`="+_current.FacturationId.ToSql()+",`fin`="+_current.Fin.ToSql()+",`fonction_id`="+_current.FonctionId.ToSql()+",`frais_id`="+_current.FraisId.ToSql()+",`groupe_age_id`="+_current.GroupeAgeId.ToSql()+",`horairecode_id`="+_current.HorairecodeId.ToSql()+",`horaire_frais_id`="+_current.HoraireFraisId.ToSql()+",`horaire_id`="+_current.HoraireId.ToSql()+",`id`="+_current.Id.ToSql()+",`personne_id`="+_current.PersonneId.ToSql()+",`remplacement_frais`="+_current.RemplacementFrais.ToSql()+",`remplacement_id`="+_current.RemplacementId.ToSql()+",`statut`="+_current.Statut.ToSql()+",`tache_id`="+_current.TacheId.ToSql()+",`taux`="+_current.Taux.ToSql()+",`valeur`="+_current.Valeur.ToSql()+" WHERE `id` = "+_original.Id.ToSql()+"";
+                var saved = _current;
                 cmd.ExecuteNonQuery(result =>
                     {
                         result.ReadResult();
+                        _original = saved;
                         RowState = RowState.Inserted;
                         this.IsProcessing = false;
                         this.IsDirty = false;

@@ -125,6 +125,7 @@ Statut = reader.IsDbNull(7) ? (int?)null : reader.GetInt32(7),
 				selector(reader, row);
 			row.Validate();
 			row.IsDirty = false;
+			row._original = row._current;
 			list.Add(row);
 					}
 				}
@@ -157,6 +158,7 @@ Statut = reader.IsDbNull(7) ? (int?)null : reader.GetInt32(7),
 				command.ExecuteScalar(result =>
 				{
 					this.Id = Convert.ToInt32(result.ReadResult());
+					_original = _current;
 					this.RowState = RowState.Inserted;
 					this.IsProcessing = false;
 					this.IsDirty = false;
@@ -166,10 +168,12 @@ Statut = reader.IsDbNull(7) ? (int?)null : reader.GetInt32(7),
 			}
 			else
 			{
-				command.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + ( this._current.BcId.ToSql() ) + ",`date_debut`=" + ( this._current.DateDebut.ToSql() ) + ",`date_facturation`=" + ( this._current.DateFacturation.ToSql() ) + ",`date_fin`=" + ( this._current.DateFin.ToSql() ) + ",`description`=" + ( this._current.Description.ToSql() ) + ",`id`=" + ( this._current.Id.ToSql() ) + ",`import_key`=" + ( this._current.ImportKey.ToSql() ) + ",`statut`=" + ( this._current.Statut.ToSql() ) + " WHERE `id` = " + this._current.Id.ToSql() + "";
+				command.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + ( this._current.BcId.ToSql() ) + ",`date_debut`=" + ( this._current.DateDebut.ToSql() ) + ",`date_facturation`=" + ( this._current.DateFacturation.ToSql() ) + ",`date_fin`=" + ( this._current.DateFin.ToSql() ) + ",`description`=" + ( this._current.Description.ToSql() ) + ",`id`=" + ( this._current.Id.ToSql() ) + ",`import_key`=" + ( this._current.ImportKey.ToSql() ) + ",`statut`=" + ( this._current.Statut.ToSql() ) + " WHERE `id` = " + this._original.Id.ToSql() + "";
+				var saved = _current;
 				command.ExecuteNonQuery(result =>
 				{
 					result.ReadResult();
+					_original = saved;
 					this.RowState = RowState.Inserted;
 					this.IsProcessing = false;
 					this.IsDirty = false;
@@ -329,6 +333,7 @@ Statut = reader.IsDbNull(7) ? (int?)null : reader.GetInt32(7),
 		#region Member Variables
 
 		private FacturationPeriodeRecord _current;
+		private FacturationPeriodeRecord _original;
 		private object _backup;
 		private bool _backupIsDirty;
 		public static string TableName;

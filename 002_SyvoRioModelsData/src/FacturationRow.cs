@@ -135,6 +135,7 @@ namespace SyvoRio.Models.Data
 
 						row.Validate();
 						row.IsDirty = false;
+						row._original = row._current;
 
 						list.Add(row);
 					}
@@ -628,6 +629,7 @@ namespace SyvoRio.Models.Data
 				command.ExecuteScalar(result =>
 				{
 					Id = Convert.ToInt32(result.ReadResult());
+					_original = _current;
 
 					RowState = RowState.Inserted;
 					IsProcessing = false;
@@ -641,11 +643,13 @@ namespace SyvoRio.Models.Data
 			}
 			else
 			{
-				command.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() + ",`date`=" + _current.Date.ToSql() + ",`date_creation`=" + _current.DateCreation.ToSql() + ",`date_modification`=" + _current.DateModification.ToSql() + ",`facturation_periode_id`=" + _current.FacturationPeriodeId.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`installation_id`=" + _current.InstallationId.ToSql() + ",`note`=" + _current.Note.ToSql() + ",`note2`=" + _current.Note2.ToSql() + ",`no_facture`=" + _current.NoFacture.ToSql() + ",`personne_creation_id`=" + _current.PersonneCreationId.ToSql() + ",`personne_modification_id`=" + _current.PersonneModificationId.ToSql() + ",`remplacement_id`=" + _current.RemplacementId.ToSql() + ",`statut`=" + _current.Statut.ToSql() + " WHERE `id` = " + _current.Id.ToSql();
+				command.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() + ",`date`=" + _current.Date.ToSql() + ",`date_creation`=" + _current.DateCreation.ToSql() + ",`date_modification`=" + _current.DateModification.ToSql() + ",`facturation_periode_id`=" + _current.FacturationPeriodeId.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`installation_id`=" + _current.InstallationId.ToSql() + ",`note`=" + _current.Note.ToSql() + ",`note2`=" + _current.Note2.ToSql() + ",`no_facture`=" + _current.NoFacture.ToSql() + ",`personne_creation_id`=" + _current.PersonneCreationId.ToSql() + ",`personne_modification_id`=" + _current.PersonneModificationId.ToSql() + ",`remplacement_id`=" + _current.RemplacementId.ToSql() + ",`statut`=" + _current.Statut.ToSql() + " WHERE `id` = " + _original.Id.ToSql();
 
+				var saved = _current;
 				command.ExecuteNonQuery(result =>
 				{
 					result.ReadResult();
+					_original = saved;
 
 					RowState = RowState.Inserted;
 					IsProcessing = false;
@@ -682,6 +686,7 @@ namespace SyvoRio.Models.Data
 		}
 
 		private FacturationRecord _current;
+		private FacturationRecord _original;
 		private object _backup;
 		private bool _backupIsDirty;
 	}

@@ -121,6 +121,7 @@ Id = reader.GetInt32(3),
 				selector(reader, row);
 			row.Validate();
 			row.IsDirty = false;
+			row._original = row._current;
 			list.Add(row);
 					}
 				}
@@ -153,6 +154,7 @@ Id = reader.GetInt32(3),
 				command.ExecuteScalar(result =>
 				{
 					this.Id = Convert.ToInt32(result.ReadResult());
+					_original = _current;
 					this.RowState = RowState.Inserted;
 					this.IsProcessing = false;
 					this.IsDirty = false;
@@ -162,10 +164,12 @@ Id = reader.GetInt32(3),
 			}
 			else
 			{
-				command.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + ( this._current.BcId.ToSql() ) + ",`date_ferie`=" + ( this._current.DateFerie.ToSql() ) + ",`description`=" + ( this._current.Description.ToSql() ) + ",`id`=" + ( this._current.Id.ToSql() ) + " WHERE `id` = " + this._current.Id.ToSql() + "";
+				command.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + ( this._current.BcId.ToSql() ) + ",`date_ferie`=" + ( this._current.DateFerie.ToSql() ) + ",`description`=" + ( this._current.Description.ToSql() ) + ",`id`=" + ( this._current.Id.ToSql() ) + " WHERE `id` = " + this._original.Id.ToSql() + "";
+				var saved = _current;
 				command.ExecuteNonQuery(result =>
 				{
 					result.ReadResult();
+					_original = saved;
 					this.RowState = RowState.Inserted;
 					this.IsProcessing = false;
 					this.IsDirty = false;
@@ -257,6 +261,7 @@ Id = reader.GetInt32(3),
 		#region Member Variables
 
 		private FerieRecord _current;
+		private FerieRecord _original;
 		private object _backup;
 		private bool _backupIsDirty;
 		public static string TableName;

@@ -20,6 +20,7 @@ namespace SyvoRio.Models.Data
 		private object _backup;
 		private bool _backupIsDirty;
 		private FieldSecurityRecord _current;
+		private FieldSecurityRecord _original;
 
 		static FieldSecurityRow()
 		{
@@ -117,6 +118,7 @@ namespace SyvoRio.Models.Data
 													selector(reader, item);
 												item.Validate();
 												item.IsDirty = false;
+												item._original = item._current;
 
 												list.Add(item);
 											}
@@ -150,6 +152,7 @@ namespace SyvoRio.Models.Data
 					result => 
 						{
 						    Id = (System.Int32) Convert.ToInt32(result.ReadResult());
+							_original = _current;
 							RowState = RowState.Inserted; // no longer detached
 							IsProcessing = false;
 							IsDirty = false;
@@ -159,11 +162,13 @@ namespace SyvoRio.Models.Data
 			}
 			else
 			{
-				command.CommandText = "UPDATE " + RealTableName + " SET `field_name`=" + _current.FieldName.ToSql() + ",`field_security_profile_id`=" + _current.FieldSecurityProfileId.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`mode`=" + _current.Mode.ToSql() + ",`table_name`=" + _current.TableName_.ToSql() + " WHERE `id` = " + _current.Id.ToSql();
+				command.CommandText = "UPDATE " + RealTableName + " SET `field_name`=" + _current.FieldName.ToSql() + ",`field_security_profile_id`=" + _current.FieldSecurityProfileId.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`mode`=" + _current.Mode.ToSql() + ",`table_name`=" + _current.TableName_.ToSql() + " WHERE `id` = " + _original.Id.ToSql();
 					
+				var saved = _current;
 				command.ExecuteNonQuery(result =>
 					{
 						result.ReadResult();
+						_original = saved;
 						RowState = RowState.Inserted; // no longer detached
 						IsProcessing = false;
 						IsDirty = false;

@@ -243,6 +243,7 @@ namespace SyvoRio.Models.Data {
                                            if (selector != null) selector(reader, row);
                                            row.Validate();
                                            row.IsDirty = false;
+                                           row._original = row._current;
                                            list.Add(row);
                                        }
                                    } finally {
@@ -285,6 +286,7 @@ namespace SyvoRio.Models.Data {
                     command.ExecuteScalar(result =>
 						                      	{
 						                      	    Id = System.Convert.ToInt32(result.ReadResult());
+						                      	    _original = _current;
 					                              RowState = RowState.Inserted;
 						                      	    IsProcessing = false;
 						                      	    IsDirty = false;
@@ -305,10 +307,12 @@ namespace SyvoRio.Models.Data {
                      + ",`taux_paie`=" + _current.TauxPaie.ToSql()
                      + ",`taxable`=" + _current.Taxable.ToSql()
                      + ",`type`=" + _current.Type.ToSql()
-                     + ",`valeur_facturation`=" + _current.ValeurFacturation.ToSql() + " WHERE `id` = " + _current.Id.ToSql();
+                     + ",`valeur_facturation`=" + _current.ValeurFacturation.ToSql() + " WHERE `id` = " + _original.Id.ToSql();
+                    var saved = _current;
                     command.ExecuteNonQuery(result =>
 						                        	{
 						                        	    result.ReadResult();
+						                        	    _original = saved;
 				                                      RowState = RowState.Inserted;
 						                        	    IsProcessing = false;
 						                        	    IsDirty = false;
@@ -324,6 +328,7 @@ namespace SyvoRio.Models.Data {
             if (Description != null && Description.Length > Math.Min(Int32.MaxValue, 100)) AddError("Description", string.Format(ErrorResources.ContentToLong, 100));
         }
         private FraisRecord _current;
+        private FraisRecord _original;
         public static string TableName;
         private struct FraisRecord
         {

@@ -20,6 +20,7 @@ namespace SyvoRio.Models.Data
 		private object _backup;
 		private bool _backupIsDirty;
 		private FieldSecurityProfileRecord _current;
+		private FieldSecurityProfileRecord _original;
 
 		static FieldSecurityProfileRow()
 		{
@@ -114,6 +115,7 @@ namespace SyvoRio.Models.Data
 													selector(reader, item);
 												item.Validate();
 												item.IsDirty = false;
+												item._original = item._current;
 
 												list.Add(item);
 											}
@@ -146,12 +148,14 @@ namespace SyvoRio.Models.Data
 			}
 			else
 			{
-				command.CommandText = "UPDATE " + RealTableName + " SET `description`=" + _current.Description.ToSql() + ",`id`=" + _current.Id.ToSql() + " WHERE `id` = " + _current.Id.ToSql();
+				command.CommandText = "UPDATE " + RealTableName + " SET `description`=" + _current.Description.ToSql() + ",`id`=" + _current.Id.ToSql() + " WHERE `id` = " + _original.Id.ToSql();
 					
 			}
+			var saved = _current;
 			command.ExecuteNonQuery(result =>
 				{
 					result.ReadResult();
+					_original = saved;
 					RowState = RowState.Inserted; // no longer detached
 					IsProcessing = false;
 					IsDirty = false;

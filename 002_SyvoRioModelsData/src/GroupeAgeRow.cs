@@ -23,6 +23,7 @@ namespace SyvoRio.Models.Data
 		private bool _backupIsDirty;
 
 		private GroupeAgeRecord _current;
+		private GroupeAgeRecord _original;
 
 		private struct GroupeAgeRecord
 		{
@@ -146,6 +147,7 @@ namespace SyvoRio.Models.Data
 						if (selector != null) selector(reader, row);
 						row.Validate();
 						row.IsDirty = false;
+						row._original = row._current;
 						list.Add(row);
 					}
 				}
@@ -180,6 +182,7 @@ namespace SyvoRio.Models.Data
 					command.ExecuteScalar(selector ?? (selector = delegate(WebResult<object> result)
 					{
 						this.Id = Convert.ToInt32(result.ReadResult());
+						_original = _current;
 						this.RowState = RowState.Inserted;
 						this.IsProcessing = false;
 						this.IsDirty = false;
@@ -188,10 +191,12 @@ namespace SyvoRio.Models.Data
 				}
 				else
 				{
-					command.CommandText = "UPDATE " + RealTableName + " SET `age_max`=" + this._current.AgeMax.ToSql() + ",`age_min`=" + this._current.AgeMin.ToSql() + ",`bc_id`=" + this._current.BcId.ToSql() + ",`description`=" + this._current.Description.ToSql() + ",`id`=" + this._current.Id.ToSql() + ",`import_key`=" + this._current.ImportKey.ToSql() + ",`ratio`=" + this._current.Ratio.ToSql() + " WHERE `id` = " + this._current.Id.ToSql();
+					command.CommandText = "UPDATE " + RealTableName + " SET `age_max`=" + this._current.AgeMax.ToSql() + ",`age_min`=" + this._current.AgeMin.ToSql() + ",`bc_id`=" + this._current.BcId.ToSql() + ",`description`=" + this._current.Description.ToSql() + ",`id`=" + this._current.Id.ToSql() + ",`import_key`=" + this._current.ImportKey.ToSql() + ",`ratio`=" + this._current.Ratio.ToSql() + " WHERE `id` = " + this._original.Id.ToSql();
+					var saved = _current;
 					command.ExecuteNonQuery(delegate(WebResult<int> result)
 					{
 						result.ReadResult();
+						_original = saved;
 						this.RowState = RowState.Inserted;
 						this.IsProcessing = false;
 						this.IsDirty = false;

@@ -23,6 +23,7 @@ namespace SyvoRio.Models.Data
 		private bool _backupIsDirty;
 
 		private GroupeContactRecord _current;
+		private GroupeContactRecord _original;
 
 		private struct GroupeContactRecord
 		{
@@ -140,6 +141,7 @@ namespace SyvoRio.Models.Data
 						if (selector != null) selector(reader, row);
 						row.Validate();
 						row.IsDirty = false;
+						row._original = row._current;
 						list.Add(row);
 					}
 				}
@@ -174,6 +176,7 @@ namespace SyvoRio.Models.Data
 					command.ExecuteScalar(selector ?? (selector = delegate(WebResult<object> result)
 					{
 						this.Id = Convert.ToInt32(result.ReadResult());
+						_original = _current;
 						this.RowState = RowState.Inserted;
 						this.IsProcessing = false;
 						this.IsDirty = false;
@@ -182,10 +185,12 @@ namespace SyvoRio.Models.Data
 				}
 				else
 				{
-					command.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + this._current.BcId.ToSql() + ",`id`=" + this._current.Id.ToSql() + ",`nom`=" + this._current.Nom.ToSql() + ",`personne_id`=" + this._current.PersonneId.ToSql() + ",`status`=" + this._current.Status.ToSql() + " WHERE `id` = " + this._current.Id.ToSql();
+					command.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + this._current.BcId.ToSql() + ",`id`=" + this._current.Id.ToSql() + ",`nom`=" + this._current.Nom.ToSql() + ",`personne_id`=" + this._current.PersonneId.ToSql() + ",`status`=" + this._current.Status.ToSql() + " WHERE `id` = " + this._original.Id.ToSql();
+					var saved = _current;
 					command.ExecuteNonQuery(delegate(WebResult<int> result)
 					{
 						result.ReadResult();
+						_original = saved;
 						this.RowState = RowState.Inserted;
 						this.IsProcessing = false;
 						this.IsDirty = false;

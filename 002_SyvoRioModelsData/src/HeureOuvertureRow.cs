@@ -89,6 +89,7 @@ namespace SyvoRio.Models.Data
 		private object _backup;
 		private bool _backupIsDirty;
 		private HeureOuvertureRow.HeureOuvertureRecord _current;
+		private HeureOuvertureRow.HeureOuvertureRecord _original;
 		static HeureOuvertureRow()
 		{
 			HeureOuvertureRow.TableName = "heure_ouverture t";
@@ -245,6 +246,7 @@ namespace SyvoRio.Models.Data
 						}
 						heureOuvertureRow2.Validate();
 						heureOuvertureRow2.IsDirty = false;
+						heureOuvertureRow2._original = heureOuvertureRow2._current;
 						list.Add(heureOuvertureRow2);
 					}
 				}
@@ -506,12 +508,14 @@ namespace SyvoRio.Models.Data
 					",`vendredi_fin`=",
 					this._current.VendrediFin.ToSql(),
 					" WHERE `id` = ",
-					this._current.Id.ToSql()
+					this._original.Id.ToSql()
 				});
 			}
+			var saved = this._current;
 			webCommand.ExecuteNonQuery(delegate(WebResult<int> result)
 			{
 				result.ReadResult();
+				this._original = saved;
 				this.RowState = RowState.Inserted;
 				base.IsProcessing = false;
 				base.IsDirty = false;

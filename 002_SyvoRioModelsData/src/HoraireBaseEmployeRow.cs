@@ -33,6 +33,7 @@ namespace SyvoRio.Models.Data
             public Nullable<Int32> Type;
         }
         private HoraireBaseEmployeRecord _current;
+        private HoraireBaseEmployeRecord _original;
         private object _backup;
         private bool _backupIsDirty;
 
@@ -127,6 +128,7 @@ namespace SyvoRio.Models.Data
                             selector(reader, row);
                         row.Validate();
                         row.IsDirty = false;
+                        row._original = row._current;
                         list.Add(row);
                     }
                 }
@@ -165,6 +167,7 @@ _current.Type.ToSql() + ");SELECT LAST_INSERT_ID();";
                 command.ExecuteScalar((WebResult<Object> result) =>
                 {
                     Id = Convert.ToInt32(result.ReadResult());
+                    _original = _current;
                     RowState = SyvoRio.Models.Data.RowState.Inserted;
                     IsProcessing = false;
                     IsDirty = false;
@@ -181,10 +184,12 @@ _current.HorairecodeId.ToSql() + ",`horaire_base_id`=" +
 _current.HoraireBaseId.ToSql() + ",`id`=" +
 _current.Id.ToSql() + ",`personne_id`=" +
 _current.PersonneId.ToSql() + ",`type`=" +
-_current.Type.ToSql() + " WHERE `id` = " + _current.Id.ToSql();
+_current.Type.ToSql() + " WHERE `id` = " + _original.Id.ToSql();
+                var saved = _current;
                 command.ExecuteNonQuery((WebResult<int> result) =>
                 {
                     result.ReadResult();
+                    _original = saved;
                     RowState = SyvoRio.Models.Data.RowState.Inserted;
                     IsProcessing = false;
                     IsDirty = false;

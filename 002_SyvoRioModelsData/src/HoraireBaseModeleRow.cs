@@ -16,6 +16,7 @@ namespace SyvoRio.Models.Data
         private object _backup;
         private bool _backupIsDirty;
 		private HoraireBaseModeleRecord _current;
+		private HoraireBaseModeleRecord _original;
 
 	    public HoraireBaseModeleRow()
 	    {
@@ -104,6 +105,7 @@ namespace SyvoRio.Models.Data
 													  selector(reader, row);
                                                   row.Validate();
 												  row.IsDirty = false;
+												  row._original = row._current;
 												  list.Add(row);
 										      }
 								          }
@@ -154,6 +156,7 @@ namespace SyvoRio.Models.Data
 	                                      {
 	                                          var id = Convert.ToInt32(result.ReadResult());
 				                              _current.Id = id;
+				                              _original = _current;
 											  RowState = RowState.Inserted;
 											  IsProcessing = false;
 											  IsDirty = false;
@@ -163,10 +166,12 @@ namespace SyvoRio.Models.Data
 				return;
 			} 
             command.CommandText =
-                "UPDATE " + RealTableName + " SET `debut`=" + _current.Debut.ToSql() + ",`fin`=" + _current.Fin.ToSql() + ",`fonction_id`=" + _current.FonctionId.ToSql() + ",`horairecode_id`=" + _current.HorairecodeId.ToSql() + ",`horaire_base_id`=" + _current.HoraireBaseId.ToSql() + ",`horaire_base_modele_copie_id`=" + _current.HoraireBaseModeleCopieId.ToSql() + ",`horaire_base_modele_id`=" + _current.HoraireBaseModeleId.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`installation_id`=" + _current.InstallationId.ToSql() + ",`jour`=" + _current.Jour.ToSql() + ",`mf_id`=" + _current.MfId.ToSql() + ",`pause_non_remu`=" + _current.PauseNonRemu.ToSql() + ",`personne_id`=" + _current.PersonneId.ToSql() + ",`remplacant_id`=" + _current.RemplacantId.ToSql() + ",`semaine`=" + _current.Semaine.ToSql() + " WHERE `id` = " + _current.Id.ToSql();
+                "UPDATE " + RealTableName + " SET `debut`=" + _current.Debut.ToSql() + ",`fin`=" + _current.Fin.ToSql() + ",`fonction_id`=" + _current.FonctionId.ToSql() + ",`horairecode_id`=" + _current.HorairecodeId.ToSql() + ",`horaire_base_id`=" + _current.HoraireBaseId.ToSql() + ",`horaire_base_modele_copie_id`=" + _current.HoraireBaseModeleCopieId.ToSql() + ",`horaire_base_modele_id`=" + _current.HoraireBaseModeleId.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`installation_id`=" + _current.InstallationId.ToSql() + ",`jour`=" + _current.Jour.ToSql() + ",`mf_id`=" + _current.MfId.ToSql() + ",`pause_non_remu`=" + _current.PauseNonRemu.ToSql() + ",`personne_id`=" + _current.PersonneId.ToSql() + ",`remplacant_id`=" + _current.RemplacantId.ToSql() + ",`semaine`=" + _current.Semaine.ToSql() + " WHERE `id` = " + _original.Id.ToSql();
+            var saved = _current;
             command.ExecuteNonQuery(result =>
                                         {
                                             result.ReadResult();
+                                            _original = saved;
 											RowState = RowState.Inserted;
 											IsProcessing = false;
 											IsDirty = false;

@@ -129,6 +129,7 @@ namespace SyvoRio.Models.Data
                     
                     row.Validate();
                     row.IsDirty = false;
+                    row._original = row._current;
                     list.Add(row);
 		          }
                   System.Windows.Deployment.Current.Dispatcher.BeginInvoke(() => callback(list));
@@ -162,6 +163,7 @@ namespace SyvoRio.Models.Data
           command.ExecuteScalar(result =>
                 {
                     Id = Convert.ToInt32(result.ReadResult());
+                    _original = _current;
                     RowState = RowState.Inserted;
                     IsProcessing = false;
                     base.IsDirty = false;
@@ -172,10 +174,12 @@ namespace SyvoRio.Models.Data
       }
       else
       {
-        command.CommandText = "UPDATE " + RealTableName + " SET `base_id`=" +  _current.BaseId.ToSql() + ",`date_debut`=" + _current.DateDebut.ToSql() + ",`date_fin`=" + _current.DateFin.ToSql() + ",`horairecode_id`=" + _current.HorairecodeId.ToSql() + ",`horaire_employe_id`=" + _current.HoraireEmployeId.ToSql() + ",`horaire_periode_id`=" + _current.HorairePeriodeId.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`personne_id`=" + _current.PersonneId.ToSql() + ",`remplacant_id`=" + _current.RemplacantId.ToSql() + ",`type`=" + _current.Type.ToSql() + " WHERE `id` = " + _current.Id.ToSql();
+        command.CommandText = "UPDATE " + RealTableName + " SET `base_id`=" +  _current.BaseId.ToSql() + ",`date_debut`=" + _current.DateDebut.ToSql() + ",`date_fin`=" + _current.DateFin.ToSql() + ",`horairecode_id`=" + _current.HorairecodeId.ToSql() + ",`horaire_employe_id`=" + _current.HoraireEmployeId.ToSql() + ",`horaire_periode_id`=" + _current.HorairePeriodeId.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`personne_id`=" + _current.PersonneId.ToSql() + ",`remplacant_id`=" + _current.RemplacantId.ToSql() + ",`type`=" + _current.Type.ToSql() + " WHERE `id` = " + _original.Id.ToSql();
+        var saved = _current;
         command.ExecuteNonQuery(result =>
               {
                 result.ReadResult();
+                _original = saved;
                 
                 RowState = RowState.Inserted;
                 this.IsProcessing = false;
@@ -374,6 +378,7 @@ namespace SyvoRio.Models.Data
     }
 
     private HoraireEmployeRecord _current;
+    private HoraireEmployeRecord _original;
     private struct HoraireEmployeRecord
     {
         public Int32? BaseId;

@@ -45,6 +45,7 @@ namespace SyvoRio.Models.Data
 		object _backup;
 		bool _backupIsDirty;
 		HoraireFraisRecord _current;
+		HoraireFraisRecord _original;
 
 		public void BeginEdit()
 		{
@@ -130,6 +131,7 @@ namespace SyvoRio.Models.Data
  
 						rowIntern.Validate();
 						rowIntern.IsDirty = false;
+						rowIntern._original = rowIntern._current;
 
 						list.Add(rowIntern);
 					}
@@ -164,6 +166,7 @@ namespace SyvoRio.Models.Data
 				command.CommandText = "INSERT INTO " + RealTableName + " (`description`,`frais_id`,`horaire_id`,`id`,`statut_transfert`,`valeur`) VALUES (" + _current.Description.ToSql() + "," + _current.FraisId.ToSql() + "," + _current.HoraireId.ToSql() + "," + _current.Id.ToSql() + "," + _current.StatutTransfert.ToSql() + "," + _current.Valeur.ToSql() + ");SELECT LAST_INSERT_ID();";
 				command.ExecuteScalar(result => {
 					Id = Convert.ToInt32(result.ReadResult());
+					_original = _current;
 					RowState = RowState.Inserted;
 					IsProcessing = false;
 					IsDirty = false;
@@ -172,9 +175,11 @@ namespace SyvoRio.Models.Data
 				});
 			}
 			else {
-				command.CommandText = "UPDATE " + RealTableName + " SET `description`=" + _current.Description.ToSql() + ",`frais_id`=" + _current.FraisId.ToSql() + ",`horaire_id`=" + _current.HoraireId.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`statut_transfert`=" + _current.StatutTransfert.ToSql() + ",`valeur`=" + _current.Valeur.ToSql() + " WHERE `id` = " + _current.Id.ToSql();
+				command.CommandText = "UPDATE " + RealTableName + " SET `description`=" + _current.Description.ToSql() + ",`frais_id`=" + _current.FraisId.ToSql() + ",`horaire_id`=" + _current.HoraireId.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`statut_transfert`=" + _current.StatutTransfert.ToSql() + ",`valeur`=" + _current.Valeur.ToSql() + " WHERE `id` = " + _original.Id.ToSql();
+				var saved = _current;
 				command.ExecuteNonQuery(result => {
 					result.ReadResult();
+					_original = saved;
 
 					RowState = RowState.Inserted;
  

@@ -49,6 +49,9 @@ namespace SyvoRio.Models.Data
 
         private HoraireInstallationPuceRecord _current;
 
+        /// <summary> Holds the values of the row as last read from or written to the database. </summary>
+        private HoraireInstallationPuceRecord _original;
+
         public static string TableName = @"horaire_installation_puce t";
         public static string RealTableName = @"horaire_installation_puce";
 
@@ -173,6 +176,7 @@ namespace SyvoRio.Models.Data
                         // sets do not count as edits.
                         item.Validate();
                         item.IsDirty = false;
+                        item._original = item._current;
                         list.Add(item);
                     }
                 }
@@ -213,6 +217,7 @@ namespace SyvoRio.Models.Data
                 + ");SELECT LAST_INSERT_ID();";
                 cmd.ExecuteScalar(result => {
                         Id = Convert.ToInt32(result.ReadResult());
+                        _original = _current;
                         RowState = RowState.Inserted;
                         IsProcessing = false;
                         IsDirty = false;
@@ -221,18 +226,20 @@ namespace SyvoRio.Models.Data
             }
             else
             {
-                // The WHERE uses the current Id, so a changed Id updates the row that has the new
-                // key, not the old one.
+                // The WHERE uses the Id last read or saved, so a changed Id still updates the
+                // stored row.
                 cmd.CommandText = @"UPDATE " + RealTableName
                 + " SET `bc_id`=" + _current.BcId.ToSql()
                 + ",`horaire_installation_id`=" + _current.HoraireInstallationId.ToSql()
                 + ",`id`=" + _current.Id.ToSql()
                 + ",`puce_id`=" + _current.PuceId.ToSql()
-                + " WHERE `id` = " + _current.Id.ToSql();
+                + " WHERE `id` = " + _original.Id.ToSql();
+                var saved = _current;
                 cmd.ExecuteNonQuery(result =>
                 {
                     try { result.ReadResult(); }
                     catch { IsProcessing = false; throw; }
+                    _original = saved;
                     RowState = RowState.Inserted;
                     IsProcessing = false;
                     IsDirty = false;

@@ -36,6 +36,7 @@ namespace SyvoRio.Models.Data
 		}
 		
 		private HoraireInstallationRecord _current;
+		private HoraireInstallationRecord _original;
 		public static string TableName;
 		public static string RealTableName;
 		
@@ -116,6 +117,7 @@ namespace SyvoRio.Models.Data
 											if (selector != null) selector(r, row );
 											row.Validate();
 											row.IsDirty = false;
+											row._original = row._current;
 											list.Add(row);
 										}
 									}
@@ -145,6 +147,7 @@ namespace SyvoRio.Models.Data
 				command.ExecuteScalar(result =>
 										{
 											_current.Id = Convert.ToInt32(result.ReadResult());
+											_original = _current;
 											this.RowState = RowState.Inserted;
 											this.IsProcessing = false;
 											this.IsDirty = false;
@@ -153,11 +156,13 @@ namespace SyvoRio.Models.Data
 			}
 			else
 			{
-				command.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() + ",`debut`=" + _current.Debut.ToSql() + ",`defaut_employe`=" + _current.DefautEmploye.ToSql() + ",`defaut_parent`=" + _current.DefautParent.ToSql() + ",`description`=" + _current.Description.ToSql() + ",`dimanche`=" + _current.Dimanche.ToSql() + ",`fin`=" + _current.Fin.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`installation_id`=" + _current.InstallationId.ToSql() + ",`jeudi`=" + _current.Jeudi.ToSql() + ",`lundi`=" + _current.Lundi.ToSql() + ",`mardi`=" + _current.Mardi.ToSql() + ",`mercredi`=" + _current.Mercredi.ToSql() + ",`modified`=" + _current.Modified.ToSql() + ",`samedi`=" + _current.Samedi.ToSql() + ",`tableau_id`=" + _current.TableauId.ToSql() + ",`vendredi`=" + _current.Vendredi.ToSql() + " WHERE `id` = " + _current.Id.ToSql();
+				command.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() + ",`debut`=" + _current.Debut.ToSql() + ",`defaut_employe`=" + _current.DefautEmploye.ToSql() + ",`defaut_parent`=" + _current.DefautParent.ToSql() + ",`description`=" + _current.Description.ToSql() + ",`dimanche`=" + _current.Dimanche.ToSql() + ",`fin`=" + _current.Fin.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`installation_id`=" + _current.InstallationId.ToSql() + ",`jeudi`=" + _current.Jeudi.ToSql() + ",`lundi`=" + _current.Lundi.ToSql() + ",`mardi`=" + _current.Mardi.ToSql() + ",`mercredi`=" + _current.Mercredi.ToSql() + ",`modified`=" + _current.Modified.ToSql() + ",`samedi`=" + _current.Samedi.ToSql() + ",`tableau_id`=" + _current.TableauId.ToSql() + ",`vendredi`=" + _current.Vendredi.ToSql() + " WHERE `id` = " + _original.Id.ToSql();
 	
+				var saved = _current;
 				command.ExecuteNonQuery(result =>
 										{
 											result.ReadResult();
+											_original = saved;
 											this.RowState = RowState.Inserted;
 											this.IsProcessing = false;
 											this.IsDirty = false;

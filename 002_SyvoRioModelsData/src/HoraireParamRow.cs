@@ -34,6 +34,9 @@ namespace SyvoRio.Models.Data
 
         private HoraireParamRecord _current;
 
+        /// <summary> Holds the values of the row as last read from or written to the database. </summary>
+        private HoraireParamRecord _original;
+
         public static string TableName = @"horaire_param t";
         public static string RealTableName = @"horaire_param";
 
@@ -139,6 +142,7 @@ namespace SyvoRio.Models.Data
                         if (selector != null) selector(reader, item);
                         item.Validate();
                         item.IsDirty = false;
+                        item._original = item._current;
                         list.Add(item);
                     }
                 }
@@ -181,12 +185,14 @@ namespace SyvoRio.Models.Data
                 + " SET `bc_id`=" + _current.BcId.ToSql()
                 + ",`debut_cycle`=" + _current.DebutCycle.ToSql()
                 + ",`horaire_cycle`=" + _current.HoraireCycle.ToSql()
-                + " WHERE `bc_id` = " + _current.BcId.ToSql();
+                + " WHERE `bc_id` = " + _original.BcId.ToSql();
             }
+            var saved = _current;
             // Insert and update share one completion; ReadResult runs first so a failure stops
             // before the row is marked Inserted and clean.
             cmd.ExecuteNonQuery(result => {
                 result.ReadResult();
+                _original = saved;
                 RowState = RowState.Inserted;
                 IsProcessing = false;
                 IsDirty = false;

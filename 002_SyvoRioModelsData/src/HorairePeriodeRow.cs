@@ -44,6 +44,7 @@ namespace SyvoRio.Models.Data
         bool _backupIsDirty;
 		
 		HorairePeriodeRecord _current;
+		HorairePeriodeRecord _original;
         
         #endregion
 
@@ -162,6 +163,7 @@ namespace SyvoRio.Models.Data
                             selector(reader, row);
                         row.Validate();
                         row.IsDirty = false;
+                        row._original = row._current;
                         list.Add(row);
                     }
                 }
@@ -197,6 +199,7 @@ namespace SyvoRio.Models.Data
                 command.ExecuteScalar(result =>
                 {
                     Id = Convert.ToInt32(result.ReadResult());
+                    _original = _current;
                     RowState = RowState.Inserted;
                     IsProcessing = false;
                     IsDirty = false;
@@ -206,10 +209,12 @@ namespace SyvoRio.Models.Data
             }
             else
             {
-                command.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() + ",`cycle_modele`=" + _current.CycleModele.ToSql() + ",`date_debut`=" + _current.DateDebut.ToSql() + ",`date_fin_periode`=" + _current.DateFinPeriode.ToSql() + ",`description`=" + _current.Description.ToSql() + ",`horairecode_modele_id`=" + _current.HorairecodeModeleId.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`new_modele`=" + _current.NewModele.ToSql() + ",`rotation_modele`=" + _current.RotationModele.ToSql() + ",`rotation_weekend`=" + _current.RotationWeekend.ToSql() + ",`type`=" + _current.Type.ToSql() + " WHERE `id` = " + _current.Id.ToSql();
+                command.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() + ",`cycle_modele`=" + _current.CycleModele.ToSql() + ",`date_debut`=" + _current.DateDebut.ToSql() + ",`date_fin_periode`=" + _current.DateFinPeriode.ToSql() + ",`description`=" + _current.Description.ToSql() + ",`horairecode_modele_id`=" + _current.HorairecodeModeleId.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`new_modele`=" + _current.NewModele.ToSql() + ",`rotation_modele`=" + _current.RotationModele.ToSql() + ",`rotation_weekend`=" + _current.RotationWeekend.ToSql() + ",`type`=" + _current.Type.ToSql() + " WHERE `id` = " + _original.Id.ToSql();
+                var saved = _current;
                 command.ExecuteNonQuery(result =>
                 {
                     result.ReadResult();
+                    _original = saved;
                     RowState = RowState.Inserted;
                     IsProcessing = false;
                     IsDirty = false;

@@ -19,6 +19,8 @@ namespace SyvoRio.Models.Data
         private object _backup;
         private bool _backupIsDirty;
         HoraireRecord _current;
+        /// <summary> Holds the values of the row as last read from or written to the database. </summary>
+        HoraireRecord _original;
 
         public static string TableName = "horaire t";
         public static string RealTableName = "horaire";
@@ -150,6 +152,7 @@ namespace SyvoRio.Models.Data
                             selector(reader, row);
                         row.Validate();
                         row.IsDirty = false;
+                        row._original = row._current;
                         list.Add(row);
                     }
                 }
@@ -184,6 +187,7 @@ namespace SyvoRio.Models.Data
                 txn.ExecuteScalar(delegate(WebResult<object> result)
                 {
                     _current.Id = Convert.ToInt32(result.ReadResult());
+                    _original = _current;
                     RowState = RowState.Inserted;
                     IsProcessing = false;
                     IsDirty = false;
@@ -193,10 +197,12 @@ namespace SyvoRio.Models.Data
             }
             else
             {
-                txn.CommandText = "UPDATE " + RealTableName + " SET `ajustement`=" + _current.Ajustement.ToSql() + ",`ajustement_employe`=" + _current.AjustementEmploye.ToSql() + ",`approuve_cpe`=" + _current.ApprouveCpe.ToSql() + ",`approuve_employe`=" + _current.ApprouveEmploye.ToSql() + ",`bc_id`=" + _current.BcId.ToSql() + ",`debut`=" + _current.Debut.ToSql() + ",`debut_reel`=" + _current.DebutReel.ToSql() + ",`debut_repas`=" + _current.DebutRepas.ToSql() + ",`description`=" + _current.Description.ToSql() + ",`end_time`=" + _current.EndTime.ToSql() + ",`fin`=" + _current.Fin.ToSql() + ",`fin_reel`=" + _current.FinReel.ToSql() + ",`fin_repas`=" + _current.FinRepas.ToSql() + ",`fonction_id`=" + _current.FonctionId.ToSql() + ",`frais1_cpe`=" + _current.Frais1Cpe.ToSql() + ",`frais1_employe`=" + _current.Frais1Employe.ToSql() + ",`horairecode_exc_id`=" + _current.HorairecodeExcId.ToSql() + ",`horairecode_id`=" + _current.HorairecodeId.ToSql() + ",`horairecode_prec_id`=" + _current.HorairecodePrecId.ToSql() + ",`horaire_base_id`=" + _current.HoraireBaseId.ToSql() + ",`horaire_base_lie_id`=" + _current.HoraireBaseLieId.ToSql() + ",`horaire_employe_id`=" + _current.HoraireEmployeId.ToSql() + ",`horaire_employe_rempl_id`=" + _current.HoraireEmployeRemplId.ToSql() + ",`horaire_id`=" + _current.HoraireId.ToSql() + ",`horaire_periode_id`=" + _current.HorairePeriodeId.ToSql() + ",`horaire_rempl_id`=" + _current.HoraireRemplId.ToSql() + ",`horaire_tache_id`=" + _current.HoraireTacheId.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`installation_id`=" + _current.InstallationId.ToSql() + ",`mf_id`=" + _current.MfId.ToSql() + ",`mod`=" + _current.Mod.ToSql() + ",`note_cpe`=" + _current.NoteCpe.ToSql() + ",`note_employe`=" + _current.NoteEmploye.ToSql() + ",`pause`=" + _current.Pause.ToSql() + ",`pause_reel`=" + _current.PauseReel.ToSql() + ",`pause_reel_time`=" + _current.PauseReelTime.ToSql() + ",`personne_id`=" + _current.PersonneId.ToSql() + ",`remplacement_id`=" + _current.RemplacementId.ToSql() + ",`service_id`=" + _current.ServiceId.ToSql() + ",`start_time`=" + _current.StartTime.ToSql() + ",`statut_horaire`=" + _current.StatutHoraire.ToSql() + ",`type`=" + _current.Type.ToSql() + " WHERE `id` = " + _current.Id.ToSql();
+                txn.CommandText = "UPDATE " + RealTableName + " SET `ajustement`=" + _current.Ajustement.ToSql() + ",`ajustement_employe`=" + _current.AjustementEmploye.ToSql() + ",`approuve_cpe`=" + _current.ApprouveCpe.ToSql() + ",`approuve_employe`=" + _current.ApprouveEmploye.ToSql() + ",`bc_id`=" + _current.BcId.ToSql() + ",`debut`=" + _current.Debut.ToSql() + ",`debut_reel`=" + _current.DebutReel.ToSql() + ",`debut_repas`=" + _current.DebutRepas.ToSql() + ",`description`=" + _current.Description.ToSql() + ",`end_time`=" + _current.EndTime.ToSql() + ",`fin`=" + _current.Fin.ToSql() + ",`fin_reel`=" + _current.FinReel.ToSql() + ",`fin_repas`=" + _current.FinRepas.ToSql() + ",`fonction_id`=" + _current.FonctionId.ToSql() + ",`frais1_cpe`=" + _current.Frais1Cpe.ToSql() + ",`frais1_employe`=" + _current.Frais1Employe.ToSql() + ",`horairecode_exc_id`=" + _current.HorairecodeExcId.ToSql() + ",`horairecode_id`=" + _current.HorairecodeId.ToSql() + ",`horairecode_prec_id`=" + _current.HorairecodePrecId.ToSql() + ",`horaire_base_id`=" + _current.HoraireBaseId.ToSql() + ",`horaire_base_lie_id`=" + _current.HoraireBaseLieId.ToSql() + ",`horaire_employe_id`=" + _current.HoraireEmployeId.ToSql() + ",`horaire_employe_rempl_id`=" + _current.HoraireEmployeRemplId.ToSql() + ",`horaire_id`=" + _current.HoraireId.ToSql() + ",`horaire_periode_id`=" + _current.HorairePeriodeId.ToSql() + ",`horaire_rempl_id`=" + _current.HoraireRemplId.ToSql() + ",`horaire_tache_id`=" + _current.HoraireTacheId.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`installation_id`=" + _current.InstallationId.ToSql() + ",`mf_id`=" + _current.MfId.ToSql() + ",`mod`=" + _current.Mod.ToSql() + ",`note_cpe`=" + _current.NoteCpe.ToSql() + ",`note_employe`=" + _current.NoteEmploye.ToSql() + ",`pause`=" + _current.Pause.ToSql() + ",`pause_reel`=" + _current.PauseReel.ToSql() + ",`pause_reel_time`=" + _current.PauseReelTime.ToSql() + ",`personne_id`=" + _current.PersonneId.ToSql() + ",`remplacement_id`=" + _current.RemplacementId.ToSql() + ",`service_id`=" + _current.ServiceId.ToSql() + ",`start_time`=" + _current.StartTime.ToSql() + ",`statut_horaire`=" + _current.StatutHoraire.ToSql() + ",`type`=" + _current.Type.ToSql() + " WHERE `id` = " + _original.Id.ToSql();
+                var saved = _current;
                 txn.ExecuteNonQuery(delegate(WebResult<int> result)
                 {
                     result.ReadResult(); // may generate exception that we are not catching
+                    _original = saved;
                     RowState = RowState.Inserted;
                     IsProcessing = false;
                     IsDirty = false;

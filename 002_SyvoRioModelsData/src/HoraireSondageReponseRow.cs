@@ -43,6 +43,7 @@ namespace SyvoRio.Models.Data
         private object _backup;
         private bool _backupIsDirty;
         private HoraireSondageReponseRecord _current;
+        private HoraireSondageReponseRecord _original;
 
         public static string TableName;
         public static string RealTableName;
@@ -125,6 +126,7 @@ namespace SyvoRio.Models.Data
 					if (selector != null) selector(reader, data);
 					data.Validate();
 					data.IsDirty = false;
+					data._original = data._current;
 						list.Add(data);
 					};
 					Deployment.Current.Dispatcher.BeginInvoke(()=>callback(list));
@@ -155,12 +157,14 @@ namespace SyvoRio.Models.Data
 					 + _current.ParentId.ToSql() + "," 
 					 + _current.PersonneId.ToSql() + ");SELECT LAST_INSERT_ID();"
 ;
-				cmd.ExecuteScalar(result => { Id = Convert.ToInt32(result.ReadResult()); RowState = RowState.Inserted; IsProcessing = false; IsDirty = false; if (callback != null) callback(); });
+				cmd.ExecuteScalar(result => { Id = Convert.ToInt32(result.ReadResult()); _original = _current; RowState = RowState.Inserted; IsProcessing = false; IsDirty = false; if (callback != null) callback(); });
 			}
 			else
 			{
-				cmd.CommandText = "UPDATE " + RealTableName + " SET `date_reponse`=" + _current.DateReponse.ToSql() + ",`horaire_sondage_id`=" + _current.HoraireSondageId.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`note`=" + _current.Note.ToSql() + ",`parent_id`=" + _current.ParentId.ToSql() + ",`personne_id`=" + _current.PersonneId.ToSql()  + " WHERE `id` = " + _current.Id.ToSql();
+				cmd.CommandText = "UPDATE " + RealTableName + " SET `date_reponse`=" + _current.DateReponse.ToSql() + ",`horaire_sondage_id`=" + _current.HoraireSondageId.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`note`=" + _current.Note.ToSql() + ",`parent_id`=" + _current.ParentId.ToSql() + ",`personne_id`=" + _current.PersonneId.ToSql()  + " WHERE `id` = " + _original.Id.ToSql();
+				var saved = _current;
 				cmd.ExecuteNonQuery(result => { result.ReadResult(); // rows affected ignored
+				 _original = saved;
 				 RowState = RowState.Inserted; IsProcessing = false; IsDirty = false; if (callback != null) callback(); });
 			}
         }

@@ -136,6 +136,7 @@ namespace SyvoRio.Models.Data
                             rowSelector(reader, row);
                         row.Validate();
                         row.IsDirty = false;
+                        row._original = row._current;
                         values.Add(row);
                     }
                 }
@@ -181,6 +182,7 @@ namespace SyvoRio.Models.Data
                 {
                     // Update state of current row
                     this.Id = Convert.ToInt32(result.ReadResult());
+                    _original = _current;
                     this.RowState = Data.RowState.Inserted;
                     this.IsProcessing = false;
                     this.IsDirty = false;
@@ -191,11 +193,13 @@ namespace SyvoRio.Models.Data
             }
             else
             {
-                webCommand.CommandText = "UPDATE " + RealTableName + " SET `dateDebut`=" + this._current.DateDebut.ToSql() + ",`dateFin`=" + this._current.DateFin.ToSql() + ",`debut_inscription`=" + this._current.DebutInscription.ToSql() + ",`description`=" + this._current.Description.ToSql() + ",`fin_inscription`=" + this._current.FinInscription.ToSql() + ",`horaire_periode_id`=" + this._current.HorairePeriodeId.ToSql() + ",`id`=" + this._current.Id.ToSql() + ",`statut`=" + this._current.Statut.ToSql() + ",`type`=" + this._current.Type.ToSql() + " WHERE `id` = " + this._current.Id.ToSql();
+                webCommand.CommandText = "UPDATE " + RealTableName + " SET `dateDebut`=" + this._current.DateDebut.ToSql() + ",`dateFin`=" + this._current.DateFin.ToSql() + ",`debut_inscription`=" + this._current.DebutInscription.ToSql() + ",`description`=" + this._current.Description.ToSql() + ",`fin_inscription`=" + this._current.FinInscription.ToSql() + ",`horaire_periode_id`=" + this._current.HorairePeriodeId.ToSql() + ",`id`=" + this._current.Id.ToSql() + ",`statut`=" + this._current.Statut.ToSql() + ",`type`=" + this._current.Type.ToSql() + " WHERE `id` = " + this._original.Id.ToSql();
+                var saved = _current;
                 webCommand.ExecuteNonQuery(delegate(WebResult<int> result)
                 {
                     // Update state of current row
                     result.ReadResult();
+                    _original = saved;
                     this.RowState = Data.RowState.Inserted;
                     this.IsProcessing = false;
                     this.IsDirty = false;
@@ -409,6 +413,9 @@ namespace SyvoRio.Models.Data
         /// Current row
         /// </summary>
         private HoraireSondageRecord _current;
+
+        /// <summary> Holds the values of the row as last read from or written to the database. </summary>
+        private HoraireSondageRecord _original;
 
         /// <summary>
         /// Construct backup object

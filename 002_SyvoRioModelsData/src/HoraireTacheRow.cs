@@ -26,6 +26,8 @@ public const int FieldCount = 5;
 private object _backup;
 private bool _backupIsDirty;
 private HoraireTacheRecord _current;
+/// <summary> Holds the values of the row as last read from or written to the database. </summary>
+private HoraireTacheRecord _original;
 
 public static string TableName;
 public static string RealTableName;
@@ -282,6 +284,7 @@ cmd.ExecuteReader(result =>
 
                              // the record hasn't been updated yet
                              row.IsDirty = false;
+                             row._original = row._current;
                              list.Add(row);
                             }
                         }
@@ -372,6 +375,7 @@ cmd.CommandText = "INSERT INTO " + RealTableName +
 cmd.ExecuteScalar(result =>
             {
                 _current.Id = Convert.ToInt32(result.ReadResult());
+                _original = _current;
 
                 RowState = RowState.Inserted;
                 IsProcessing = false;
@@ -387,12 +391,14 @@ cmd.CommandText =  "UPDATE " + RealTableName + " SET " +
 "`fin`=" + _current.Fin.ToSql() + "," +
 "`horairecode_id`=" + _current.HorairecodeId.ToSql() + "," +
 "`horaire_id`=" + _current.HoraireId.ToSql() + "," +
-"`id`=" + _current.Id.ToSql() + " WHERE `id` = " + _current.Id.ToSql();
+"`id`=" + _current.Id.ToSql() + " WHERE `id` = " + _original.Id.ToSql();
 
+var saved = _current;
 cmd.ExecuteNonQuery(result =>
             {
 
                 var re = result.ReadResult();
+                _original = saved;
                 RowState = RowState.Inserted;
                 IsProcessing = false;
                 IsDirty = false;

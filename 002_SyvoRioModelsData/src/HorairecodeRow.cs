@@ -16,6 +16,7 @@ namespace SyvoRio.Models.Data
 		private object _backup;
 		private bool _backupIsDirty;
 		private HorairecodeRecord _current;
+		private HorairecodeRecord _original;
 		public static string TableName = "horairecode t";
 		public static string RealTableName = "horairecode";
 
@@ -153,6 +154,7 @@ namespace SyvoRio.Models.Data
 							selector(reader, row);
 						row.Validate();
 						row.IsDirty = false;
+						row._original = row._current;
 						list.Add(row);
 					}
 				}
@@ -184,6 +186,7 @@ namespace SyvoRio.Models.Data
 
 				command.ExecuteScalar(delegate(WebResult<object> result) {
 					_current.Id = Convert.ToInt32(result.ReadResult());
+					_original = _current;
 					RowState = RowState.Inserted;
 					IsProcessing = false;
 					IsDirty = false;
@@ -191,9 +194,11 @@ namespace SyvoRio.Models.Data
 						callback();
 				});
 			} else {
-				command.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() + ",`code`=" + _current.Code.ToSql() + ",`code_paie`=" + _current.CodePaie.ToSql() + ",`color`=" + _current.Color.ToSql() + ",`defaut_presence`=" + _current.DefautPresence.ToSql() + ",`demande_conge`=" + _current.DemandeConge.ToSql() + ",`description`=" + _current.Description.ToSql() + ",`dispo`=" + _current.Dispo.ToSql() + ",`font_color`=" + _current.FontColor.ToSql() + ",`horairecode_ft_id`=" + _current.HorairecodeFtId.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`paie_code_id`=" + _current.PaieCodeId.ToSql() + ",`paie_code_type_id`=" + _current.PaieCodeTypeId.ToSql() + ",`remplace`=" + _current.Remplace.ToSql() + ",`rempl_avantage`=" + _current.RemplAvantage.ToSql() + ",`show_horaire`=" + _current.ShowHoraire.ToSql() + ",`show_presence`=" + _current.ShowPresence.ToSql() + ",`tache_presence`=" + _current.TachePresence.ToSql() + ",`transfert_ft`=" + _current.TransfertFt.ToSql() + ",`type`=" + _current.Type.ToSql()	+ " WHERE `id` = " + _current.Id.ToSql();
+				command.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() + ",`code`=" + _current.Code.ToSql() + ",`code_paie`=" + _current.CodePaie.ToSql() + ",`color`=" + _current.Color.ToSql() + ",`defaut_presence`=" + _current.DefautPresence.ToSql() + ",`demande_conge`=" + _current.DemandeConge.ToSql() + ",`description`=" + _current.Description.ToSql() + ",`dispo`=" + _current.Dispo.ToSql() + ",`font_color`=" + _current.FontColor.ToSql() + ",`horairecode_ft_id`=" + _current.HorairecodeFtId.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`paie_code_id`=" + _current.PaieCodeId.ToSql() + ",`paie_code_type_id`=" + _current.PaieCodeTypeId.ToSql() + ",`remplace`=" + _current.Remplace.ToSql() + ",`rempl_avantage`=" + _current.RemplAvantage.ToSql() + ",`show_horaire`=" + _current.ShowHoraire.ToSql() + ",`show_presence`=" + _current.ShowPresence.ToSql() + ",`tache_presence`=" + _current.TachePresence.ToSql() + ",`transfert_ft`=" + _current.TransfertFt.ToSql() + ",`type`=" + _current.Type.ToSql()	+ " WHERE `id` = " + _original.Id.ToSql();
+				var saved = _current;
 				command.ExecuteNonQuery(delegate(WebResult<int> result) {
 					result.ReadResult();
+					_original = saved;
 					RowState = RowState.Inserted;
 					IsProcessing = false;
 					IsDirty = false;

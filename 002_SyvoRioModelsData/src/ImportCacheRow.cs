@@ -28,6 +28,8 @@ public const int FieldCount = 6;
 private object _backup;
 private bool _backupIsDirty;
 private ImportCacheRecord _current;
+/// <summary> Holds the values of the row as last read from or written to the database. </summary>
+private ImportCacheRecord _original;
 
 public static string TableName;
 public static string RealTableName;
@@ -322,6 +324,7 @@ cmd.ExecuteReader(result =>
 
                              // the record hasn't been updated yet
                              row.IsDirty = false;
+                             row._original = row._current;
                              list.Add(row);
                             }
                         }
@@ -416,6 +419,7 @@ cmd.CommandText = "INSERT INTO " + RealTableName +
 cmd.ExecuteScalar(result =>
             {
                 _current.Id = Convert.ToInt32(result.ReadResult());
+                _original = _current;
 
                 RowState = RowState.Inserted;
                 IsProcessing = false;
@@ -432,12 +436,14 @@ cmd.CommandText =  "UPDATE " + RealTableName + " SET " +
 "`id`=" + _current.Id.ToSql() + "," +
 "`import_table_cfg_id`=" + _current.ImportTableCfgId.ToSql() + "," +
 "`key_value`=" + _current.KeyValue.ToSql() + "," +
-"`sql_statement`=" + _current.SqlStatement.ToSql() + " WHERE `id` = " + _current.Id.ToSql();
+"`sql_statement`=" + _current.SqlStatement.ToSql() + " WHERE `id` = " + _original.Id.ToSql();
 
+var saved = _current;
 cmd.ExecuteNonQuery(result =>
             {
 
                 var re = result.ReadResult();
+                _original = saved;
                 RowState = RowState.Inserted;
                 IsProcessing = false;
                 IsDirty = false;

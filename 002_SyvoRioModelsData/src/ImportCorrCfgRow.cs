@@ -34,6 +34,8 @@ namespace SyvoRio.Models.Data {
         private object _backup;
         private bool _backupIsDirty;
         private ImportCorrCfgRecord _current;
+        /// <summary> Holds the values of the row as last read from or written to the database. </summary>
+        private ImportCorrCfgRecord _original;
 
         /// <summary>
         /// Initializes static members of the ImportCorrCfgRow class.
@@ -177,6 +179,7 @@ namespace SyvoRio.Models.Data {
                         if (selector != null) selector(reader, item);
                         item.Validate();
                         item.IsDirty = false;
+                        item._original = item._current;
                         list.Add(item);
                     }
                 }
@@ -227,6 +230,7 @@ namespace SyvoRio.Models.Data {
                         // Setting Id through the property marks the row dirty again, so IsDirty is
                         // cleared after it, not before.
                         Id = Convert.ToInt32(result.ReadResult());
+                        _original = _current;
                         this.RowState = RowState.Inserted;
                         this.IsProcessing = false;
                         this.IsDirty = false;
@@ -236,12 +240,14 @@ namespace SyvoRio.Models.Data {
                 }
                 else
                 {
-                    // The WHERE clause uses the current Id, so if Id was changed since loading,
-                    // this updates the row with the new Id rather than the one loaded.
-                    command.CommandText = @"UPDATE " + RealTableName + @" SET `corr`=" + _current.Corr.ToSql() + @",`id`=" + _current.Id.ToSql() + @",`import_field_cfg_id`=" + _current.ImportFieldCfgId.ToSql() + @",`valeur`=" + _current.Valeur.ToSql() + @" WHERE `id` = " + _current.Id.ToSql();
+                    // The WHERE clause uses the Id last read or saved, so if Id was changed since
+                    // loading, this still updates the row that was loaded.
+                    command.CommandText = @"UPDATE " + RealTableName + @" SET `corr`=" + _current.Corr.ToSql() + @",`id`=" + _current.Id.ToSql() + @",`import_field_cfg_id`=" + _current.ImportFieldCfgId.ToSql() + @",`valeur`=" + _current.Valeur.ToSql() + @" WHERE `id` = " + _original.Id.ToSql();
+                    var saved = _current;
                     command.ExecuteNonQuery( result => 
                     {
                         result.ReadResult();
+                        _original = saved;
                         this.RowState = RowState.Inserted;
                         this.IsProcessing = false;
                         this.IsDirty = false;

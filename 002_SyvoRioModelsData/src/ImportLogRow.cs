@@ -18,6 +18,7 @@ namespace SyvoRio.Models.Data
 		private object _backup;
 		private bool _backupIsDirty;
 		private ImportLogRecord _current;
+		private ImportLogRecord _original;
 
 		public static string TableName;
 		public static string RealTableName;
@@ -129,6 +130,7 @@ namespace SyvoRio.Models.Data
 							selector(reader, row);
 						row.Validate();
 						row.IsDirty = false;
+						row._original = row._current;
 						list.Add(row);
 					}
 				}
@@ -172,6 +174,7 @@ namespace SyvoRio.Models.Data
 				command.ExecuteScalar((result) =>
 				                      {
 				                      	_current.Id = Convert.ToInt32(result.ReadResult());
+				                      	_original = _current;
 				                      	RowState = RowState.Inserted;
 				                      	IsProcessing = false;
 				                      	IsDirty = false;
@@ -181,10 +184,12 @@ namespace SyvoRio.Models.Data
 			}
 			else
 			{
-				command.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() + ",`detail`=" + _current.Detail.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`import_date`=" + _current.ImportDate.ToSql() + ",`key_value`=" + _current.KeyValue.ToSql() + ",`sql_statement`=" + _current.SqlStatement.ToSql() + ",`status`=" + _current.Status.ToSql() + ",`type`=" + _current.Type.ToSql() + " WHERE `id` = " + _current.Id.ToSql() + "";
+				command.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() + ",`detail`=" + _current.Detail.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`import_date`=" + _current.ImportDate.ToSql() + ",`key_value`=" + _current.KeyValue.ToSql() + ",`sql_statement`=" + _current.SqlStatement.ToSql() + ",`status`=" + _current.Status.ToSql() + ",`type`=" + _current.Type.ToSql() + " WHERE `id` = " + _original.Id.ToSql() + "";
+				var saved = _current;
 				command.ExecuteNonQuery((result) =>
 				{
 					result.ReadResult();
+					_original = saved;
 					                           	RowState = RowState.Inserted;
 					                           	IsProcessing = false;
 					                           	IsDirty = false;

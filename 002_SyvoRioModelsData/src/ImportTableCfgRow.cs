@@ -21,6 +21,7 @@ namespace SyvoRio.Models.Data
         private object _backup;
         private bool _backupIsDirty;
         private ImportTableCfgRecord _current;
+        private ImportTableCfgRecord _original;
 
         public static String TableName = "import_table_cfg t";
         public static String RealTableName = "import_table_cfg";
@@ -139,6 +140,7 @@ namespace SyvoRio.Models.Data
 
                         row.Validate();
                         row.IsDirty = false;
+                        row._original = row._current;
                         list.Add(row);
                     }
                 }
@@ -192,6 +194,7 @@ namespace SyvoRio.Models.Data
                     //Note that with asynchronous execution it is
                     //not possible to read output using web command output parameters.
                     Id = Convert.ToInt32(result.ReadResult());
+                    _original = _current;
                     RowState = RowState.Inserted;
                     IsProcessing = false;
                     IsDirty = false;
@@ -208,11 +211,13 @@ namespace SyvoRio.Models.Data
                                          ",`join_clause`=" + _current.JoinClause.ToSql() + ",`ordre`=" + _current.Ordre.ToSql() +
                                          ",`table_name`=" + _current.TableName_.ToSql() + ",`table_name_imp`=" + _current.TableNameImp.ToSql() +
                                          ",`type_import`=" + _current.TypeImport.ToSql() + ",`where_clause`=" + _current.WhereClause.ToSql() +
-                                         " WHERE `id` = " + _current.Id.ToSql();
+                                         " WHERE `id` = " + _original.Id.ToSql();
 
+                var saved = _current;
                 webCommand.ExecuteNonQuery(result =>
                 {
                     result.ReadResult();
+                    _original = saved;
 
                     RowState = RowState.Inserted;
                     IsProcessing = false;

@@ -95,6 +95,7 @@ namespace SyvoRio.Models.Data
                         if (selector != null) selector(reader, item);
                         item.Validate();
                         item.IsDirty = false;
+                        item._original = item._current;
                         list.Add(item);
                     }
                     Deployment.Current.Dispatcher.BeginInvoke(() => callback(list));
@@ -124,6 +125,7 @@ namespace SyvoRio.Models.Data
                 command.ExecuteScalar(result =>
                 {
                     Id = Convert.ToInt32(result.ReadResult());
+                    _original = _current;
 					RowState = RowState.Inserted;
                     IsProcessing = false;
                     IsDirty = false;
@@ -132,10 +134,12 @@ namespace SyvoRio.Models.Data
 			}
 			else
             {
-                command.CommandText = "UPDATE " + RealTableName + " SET `acces_web`=" + _current.AccesWeb.ToSql() + ",`courriel`=" + _current.Courriel.ToSql() + ",`fonction`=" + _current.Fonction.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`installation_id`=" + _current.InstallationId.ToSql() + ",`nom`=" + _current.Nom.ToSql() + ",`note`=" + _current.Note.ToSql() + ",`prenom`=" + _current.Prenom.ToSql() + ",`remplacement`=" + _current.Remplacement.ToSql() + ",`statut`=" + _current.Statut.ToSql() + ",`telephone1`=" + _current.Telephone1.ToSql() + ",`telephone2`=" + _current.Telephone2.ToSql() + ",`telephone3`=" + _current.Telephone3.ToSql() + " WHERE `id` = " + _current.Id.ToSql();
+                command.CommandText = "UPDATE " + RealTableName + " SET `acces_web`=" + _current.AccesWeb.ToSql() + ",`courriel`=" + _current.Courriel.ToSql() + ",`fonction`=" + _current.Fonction.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`installation_id`=" + _current.InstallationId.ToSql() + ",`nom`=" + _current.Nom.ToSql() + ",`note`=" + _current.Note.ToSql() + ",`prenom`=" + _current.Prenom.ToSql() + ",`remplacement`=" + _current.Remplacement.ToSql() + ",`statut`=" + _current.Statut.ToSql() + ",`telephone1`=" + _current.Telephone1.ToSql() + ",`telephone2`=" + _current.Telephone2.ToSql() + ",`telephone3`=" + _current.Telephone3.ToSql() + " WHERE `id` = " + _original.Id.ToSql();
+                var saved = _current;
                 command.ExecuteNonQuery(result =>
                 {
                     result.ReadResult();
+                    _original = saved;
                     RowState = RowState.Inserted;
                     IsProcessing = false;
                     IsDirty = false;
@@ -184,6 +188,7 @@ namespace SyvoRio.Models.Data
         }
 
         private InstallationContactRecord _current;
+        private InstallationContactRecord _original;
         public const int FieldCount = 13;
         public const string SelectClause = "SELECT t.acces_web,t.courriel,t.fonction,t.id,t.installation_id,t.nom,t.note,t.prenom,t.remplacement,t.statut,t.telephone1,t.telephone2,t.telephone3";
 

@@ -17,6 +17,7 @@ namespace SyvoRio.Models.Data
 		private bool _backupIsDirty;
 		
 		private InstallationFraisRecord _current;
+		private InstallationFraisRecord _original;
 		
 		public static string TableName;
 		
@@ -133,6 +134,7 @@ namespace SyvoRio.Models.Data
 							if(selector != null) selector(reader, o);
 							o.Validate();
 							o.IsDirty = false;
+							o._original = o._current;
 							list.Add(o);
 						}
 					}		    
@@ -163,6 +165,7 @@ namespace SyvoRio.Models.Data
 					result =>
 					{
 						_current.Id = Convert.ToInt32(result.ReadResult());
+						_original = _current;
 						// because reset all the fields bindings RowState should be set before
 						RowState = RowState.Inserted;
 						IsProcessing = false;
@@ -175,11 +178,13 @@ namespace SyvoRio.Models.Data
 			{
 				command.CommandText = "UPDATE " + RealTableName + 
 				" SET `defaut_horaire`=" + _current.DefautHoraire.ToSql()+",`defaut_remplacement`=" + _current.DefautRemplacement.ToSql()+",`description`=" + _current.Description.ToSql()+",`frais_id`=" + _current.FraisId.ToSql()+",`id`=" + _current.Id.ToSql()+",`installation_id`=" + _current.InstallationId.ToSql()+",`valeur`=" + _current.Valeur.ToSql()+
-				" WHERE `id` = " + _current.Id.ToSql();
+				" WHERE `id` = " + _original.Id.ToSql();
+				var saved = _current;
 				command.ExecuteNonQuery(
 					result =>
 					{
 						result.ReadResult();
+						_original = saved;
 						// because reset all the fields bindings RowState should be set before
 						RowState = RowState.Inserted;
 						IsProcessing = false;

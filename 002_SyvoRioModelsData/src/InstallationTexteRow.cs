@@ -58,6 +58,7 @@ namespace SyvoRio.Models.Data
 		private object _backup;
 		private bool _backupIsDirty;
 		private InstallationTexteRecord _current;
+		private InstallationTexteRecord _original;
         public static string TableName = "installation_texte t";
         public static string RealTableName = "installation_texte";
 
@@ -106,6 +107,7 @@ namespace SyvoRio.Models.Data
 						item.OnLoaded();
 						item.Validate();
 						item.IsDirty = false;
+						item._original = item._current;
 						list.Add(item);
 					}
 				}
@@ -137,12 +139,14 @@ namespace SyvoRio.Models.Data
 					webCommand.CommandText = "UPDATE "+RealTableName+" SET `installation_id`="
 						+ _current.InstallationId.ToSql() +",`texte`="
 						+ _current.Texte.ToSql() + " WHERE `installation_id` = "
-						+ _current.InstallationId.ToSql()
+						+ _original.InstallationId.ToSql()
 					;
 				
+				var saved = _current;
 				webCommand.ExecuteNonQuery(result =>
 				{
 					result.ReadResult();
+					_original = saved;
 					RowState = RowState.Inserted;
 					IsProcessing = false;
 					IsDirty = false;

@@ -25,6 +25,7 @@ namespace SyvoRio.Models.Data
         private Object _backup;
         private bool _backupIsDirty;
         private JiraRecord _current;
+        private JiraRecord _original;
         public static string TableName = "jira t";
         public static string RealTableName = "jira";
         
@@ -139,6 +140,7 @@ namespace SyvoRio.Models.Data
                         if (selector != null) selector(reader, r);
                         r.Validate();
                         r.IsDirty = false;
+                        r._original = r._current;
                         list.Add(r);
                     }
                 }
@@ -210,6 +212,7 @@ namespace SyvoRio.Models.Data
                 command.ExecuteScalar(result =>
                 {
                     _current.Id = Convert.ToInt32(result.ReadResult());
+                    _original = _current;
                     RowState = RowState.Inserted;
                     IsProcessing = false;
                     IsDirty = false;
@@ -248,10 +251,12 @@ namespace SyvoRio.Models.Data
                     _current.Timestamp.ToSql() + ",`type_demande`=" + 
                     _current.TypeDemande.ToSql() + 
                     " WHERE `id` = " + 
-                    _current.Id.ToSql();
+                    _original.Id.ToSql();
+                var saved = _current;
                 command.ExecuteNonQuery(result =>
                 {
                     result.ReadResult();
+                    _original = saved;
                     RowState = RowState.Inserted;
                     IsProcessing = false;
                     IsDirty = false;

@@ -60,6 +60,8 @@ namespace SyvoRio.Models.Data
 
 #region Implementation of IEditableObject
             private JiraVoteRecord _current;
+            /// <summary> Holds the values of the row as last read from or written to the database. </summary>
+            private JiraVoteRecord _original;
             private object _backup;
             private bool _backupIsDirty;
 
@@ -177,6 +179,7 @@ namespace SyvoRio.Models.Data
                                                   selector(r, row);
                                                   row.Validate();
                                                   row.IsDirty = false;
+                                                  row._original = row._current;
                                                   list.Add(row);
                                               }
                                           }
@@ -231,15 +234,17 @@ namespace SyvoRio.Models.Data
                         +",`jira_no`=" + _current.JiraNo.ToSql()
                         +",`personne_id`=" + _current.PersonneId.ToSql()
                         +",`type`=" + _current.Type.ToSql()
-                                 + " WHERE `jira_no` = " + (_current.JiraNo).ToSql() 
-                                 + " AND `personne_id` = " + (_current.PersonneId).ToSql() 
+                                 + " WHERE `jira_no` = " + (_original.JiraNo).ToSql() 
+                                 + " AND `personne_id` = " + (_original.PersonneId).ToSql() 
                                  ;
                 }
 
 
+                var saved = _current;
                 cmd.ExecuteNonQuery(result =>
                                         {
                                             result.ReadResult();
+                                            _original = saved;
                                             RowState = RowState.Inserted;
                                             IsProcessing = false;
                                             IsDirty = false;

@@ -20,6 +20,7 @@ namespace SyvoRio.Models.Data
         private bool _backupIsDirty;
         
         private JiraWorkLogRecord _current;
+        private JiraWorkLogRecord _original;
         
         public static string TableName;
         
@@ -148,6 +149,7 @@ namespace SyvoRio.Models.Data
 
                         value.Validate();
                         value.IsDirty = false;
+                        value._original = value._current;
                         list.Add(value);
                     }
                 }
@@ -189,6 +191,7 @@ namespace SyvoRio.Models.Data
                 sql.ExecuteScalar(result =>
                 {
                     this.Id = Convert.ToInt32(result.ReadResult());
+                    _original = _current;
                     this.RowState = RowState.Inserted;
                     this.IsProcessing = false;
                     this.IsDirty = false;
@@ -200,10 +203,12 @@ namespace SyvoRio.Models.Data
             }
             else
             {
-                sql.CommandText = @"UPDATE " + RealTableName + @" SET `date`=" + _current.Date.ToSql() + @",`description`=" + _current.Description.ToSql() + @",`id`=" + _current.Id.ToSql() + @",`jira_id`=" + _current.JiraId.ToSql() + @",`statut`=" + _current.Statut.ToSql() + @",`timer`=" + _current.Timer.ToSql() + @" WHERE `id` = " + _current.Id.ToSql();
+                sql.CommandText = @"UPDATE " + RealTableName + @" SET `date`=" + _current.Date.ToSql() + @",`description`=" + _current.Description.ToSql() + @",`id`=" + _current.Id.ToSql() + @",`jira_id`=" + _current.JiraId.ToSql() + @",`statut`=" + _current.Statut.ToSql() + @",`timer`=" + _current.Timer.ToSql() + @" WHERE `id` = " + _original.Id.ToSql();
+                var saved = _current;
                 sql.ExecuteNonQuery(result =>
                 {
                     result.ReadResult();
+                    _original = saved;
                     this.RowState = RowState.Inserted;
                     this.IsProcessing = false;
                     this.IsDirty = false;

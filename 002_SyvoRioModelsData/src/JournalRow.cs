@@ -14,6 +14,7 @@ namespace SyvoRio.Models.Data
 		private object _backup;
 		private bool _backupIsDirty;
 		private JournalRecord _current;
+		private JournalRecord _original;
 
 		public static string TableName;
 		public static string RealTableName;
@@ -152,6 +153,7 @@ namespace SyvoRio.Models.Data
 
 						row.Validate();
 						row.IsDirty = false;
+						row._original = row._current;
 						list.Add(row);
 					}
 				}
@@ -218,6 +220,7 @@ namespace SyvoRio.Models.Data
 				command.ExecuteScalar(result =>
 				{
 					_current.Id = Convert.ToInt32(result.ReadResult());
+					_original = _current;
 					RowState = RowState.Inserted;
 					IsProcessing = false;
 					IsDirty = false;
@@ -251,11 +254,13 @@ namespace SyvoRio.Models.Data
 					",`selle_note`=" + Extensions.ToSql(_current.SelleNote) +
 					",`sommeil`=" + Extensions.ToSql(_current.Sommeil) +
 					",`sommeil_note`=" + Extensions.ToSql(_current.SommeilNote) +
-					" WHERE `id` = " + Extensions.ToSql(_current.Id);
+					" WHERE `id` = " + Extensions.ToSql(_original.Id);
 
+				var saved = _current;
 				command.ExecuteNonQuery(result =>
 				{
 					result.ReadResult();
+					_original = saved;
 					RowState = RowState.Inserted;
 					IsProcessing = false;
 					IsDirty = false;

@@ -13,6 +13,7 @@ namespace SyvoRio.Models.Data {
         object _backup;
         bool _backupIsDirty;
         LangueRecord _current;
+        LangueRecord _original;
         public static string TableName; 
         public static string RealTableName; 
         static LangueRow() {
@@ -88,6 +89,7 @@ namespace SyvoRio.Models.Data {
                             selector(reader, row);
                         row.Validate();
                         row.IsDirty = false;
+                        row._original = row._current;
                         list.Add(row);
                     }
                 }
@@ -117,6 +119,7 @@ namespace SyvoRio.Models.Data {
                     ;
                     command.ExecuteScalar(result => {
                         ID = Convert.ToInt32(result.ReadResult());
+                        _original = _current;
                         RowState = RowState.Inserted;
                         IsProcessing = false;
                         IsDirty = false;
@@ -130,10 +133,12 @@ namespace SyvoRio.Models.Data {
                         + ",`description`=" + _current.Description.ToSql()
                         + ",`ID`=" + _current.ID.ToSql()
                         + ",`import_key`=" + _current.ImportKey.ToSql()
-                        + " WHERE `ID` = " + _current.ID.ToSql()
+                        + " WHERE `ID` = " + _original.ID.ToSql()
                     ;
+                    var saved = _current;
                     command.ExecuteNonQuery(result => {
                         result.ReadResult();
+                        _original = saved;
                         RowState = RowState.Inserted;
                         IsProcessing = false;
                         IsDirty = false;

@@ -70,6 +70,8 @@ namespace SyvoRio.Models.Data {
         /// boxing _current into _backup takes a snapshot that later property sets cannot alter.
         /// </summary>
         private ListeRappelParamRecord _current;
+        /// <summary> Holds the values of the row as last read from or written to the database. </summary>
+        private ListeRappelParamRecord _original;
 
         /// <summary>
         /// The alias "t" matches the "t." prefix on every column in SelectClause. RealTableName is
@@ -236,6 +238,7 @@ namespace SyvoRio.Models.Data {
                         // The dirty flag is cleared after the selector, so property sets made by
                         // the selector do not make a freshly loaded row look modified.
                         row.IsDirty = false;
+                        row._original = row._current;
                         list.Add(row);
                     }
                 }
@@ -325,6 +328,7 @@ namespace SyvoRio.Models.Data {
                     // Setting Id through the property sets IsDirty, so the reset to false below
                     // must come after it, or a freshly inserted row would look modified.
                     Id = Convert.ToInt32(result.ReadResult());
+                    _original = _current;
                     // Once inserted, the row counts as existing, so the next save becomes an
                     // UPDATE.
                     RowState = RowState.Inserted;
@@ -335,8 +339,8 @@ namespace SyvoRio.Models.Data {
             }
             else {
                 // Every column is rewritten, not only changed ones. The WHERE clause matches on
-                // the current Id, so the row must already carry the key it was loaded or inserted
-                // with.
+                // the Id that the row was loaded or last saved with, even after the Id property
+                // changed.
                 webCommand.CommandText = "UPDATE " + RealTableName + " SET " +
                     "`bc_id`=" + _current.BcId.ToSql() + "," +
                     "`compteur_employe`=" + _current.CompteurEmploye.ToSql() + "," +
@@ -377,9 +381,11 @@ namespace SyvoRio.Models.Data {
                     "`synchro_contact`=" + _current.SynchroContact.ToSql() + "," +
                     "`synchro_empechement`=" + _current.SynchroEmpechement.ToSql() + "," +
                     "`synchro_secourisme`=" + _current.SynchroSecourisme.ToSql() +
-                    " WHERE `id` = " + _current.Id.ToSql();
+                    " WHERE `id` = " + _original.Id.ToSql();
+                var saved = _current;
                 webCommand.ExecuteNonQuery(result => {
                     result.ReadResult();
+                    _original = saved;
                     // The state stays Inserted after an update, so repeated saves keep issuing
                     // UPDATE statements.
                     RowState = RowState.Inserted;
@@ -676,8 +682,8 @@ namespace SyvoRio.Models.Data {
         public int Id {
             get { return _current.Id; }
             set {
-                // Changing Id marks the row dirty, and the next UPDATE then targets the new id
-                // value in its WHERE clause.
+                // Changing Id marks the row dirty, and the next UPDATE then writes the new id
+                // value to the row that was loaded.
                 if (_current.Id == value) return;
                 var oldValue = _current.Id;
                 _current.Id = value;

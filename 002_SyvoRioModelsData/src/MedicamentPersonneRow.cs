@@ -16,6 +16,7 @@ public class MedicamentPersonneRow: Row, IEditableObject {
 	public const int FieldCount = 4;
 	public const string SelectClause = "SELECT t.id,t.medicament_id,t.note,t.personne_id";
 	private MedicamentPersonneRecord _current;
+	private MedicamentPersonneRecord _original;
 	public static string TableName;
 	public static string RealTableName;
 	static MedicamentPersonneRow() {
@@ -98,6 +99,7 @@ public class MedicamentPersonneRow: Row, IEditableObject {
 						selector(reader, row);
 					row.Validate();
 					row.IsDirty = false;
+					row._original = row._current;
 					list.Add(row);
 				}
 			}
@@ -120,10 +122,12 @@ public class MedicamentPersonneRow: Row, IEditableObject {
 			if(RowState == RowState.Detached)
 				command.CommandText = "INSERT INTO " + RealTableName + " (`id`,`medicament_id`,`note`,`personne_id`) VALUES (" + _current.Id.ToSql() + "," + _current.MedicamentId.ToSql() + "," + _current.Note.ToSql() + "," + _current.PersonneId.ToSql() + ");SELECT LAST_INSERT_ID();";
 			else
-				command.CommandText = "UPDATE " + RealTableName + " SET `id`=" + _current.Id.ToSql() + ",`medicament_id`=" + _current.MedicamentId.ToSql() + ",`note`=" + _current.Note.ToSql() + ",`personne_id`=" + _current.PersonneId.ToSql() + " WHERE `id` = " + _current.Id.ToSql();
+				command.CommandText = "UPDATE " + RealTableName + " SET `id`=" + _current.Id.ToSql() + ",`medicament_id`=" + _current.MedicamentId.ToSql() + ",`note`=" + _current.Note.ToSql() + ",`personne_id`=" + _current.PersonneId.ToSql() + " WHERE `id` = " + _original.Id.ToSql();
+			var saved = _current;
 			if(RowState == RowState.Detached)
 				command.ExecuteScalar(result => {
 						Id = Convert.ToInt32(result.ReadResult());
+						_original = _current;
 						RowState = RowState.Inserted;
 						IsProcessing = false;
 						IsDirty = false;
@@ -133,6 +137,7 @@ public class MedicamentPersonneRow: Row, IEditableObject {
 			else
 				command.ExecuteNonQuery(result => {
 						result.ReadResult();
+						_original = saved;
 						RowState = RowState.Inserted;
 						IsProcessing = false;
 						IsDirty = false;

@@ -17,6 +17,7 @@ namespace SyvoRio.Models.Data
         private object _backup;
         private bool _backupIsDirty;
         private MessageDestinataireRecord _current;
+        private MessageDestinataireRecord _original;
         public const int FieldCount = 14;
         public const string SelectClause = "SELECT t.answer,t.bc_id,t.body_final,t.date_answered,t.date_invoiced,t.date_sent,t.from,t.invoiced,t.message_id,t.personne_id,t.statut,t.to,t.twilio_message_id,t.twilio_statut";
         public static string TableName = "message_destinataire t";
@@ -111,6 +112,7 @@ namespace SyvoRio.Models.Data
                         }
                         current.Validate();
                         current.IsDirty = false;
+                        current._original = current._current;
                         list.Add(current);
                     }
                 }
@@ -158,10 +160,12 @@ namespace SyvoRio.Models.Data
                 }
                 else
                 {
-                    command.CommandText = "UPDATE " + RealTableName + " SET `answer`=" + this._current.Answer.ToSql() + ",`bc_id`=" + this._current.BcId.ToSql() + ",`body_final`=" + this._current.BodyFinal.ToSql() + ",`date_answered`=" + this._current.DateAnswered.ToSql() + ",`date_invoiced`=" + this._current.DateInvoiced.ToSql() + ",`date_sent`=" + this._current.DateSent.ToSql() + ",`from`=" + this._current.From.ToSql() + ",`invoiced`=" + this._current.Invoiced.ToSql() + ",`message_id`=" + this._current.MessageId.ToSql() + ",`personne_id`=" + this._current.PersonneId.ToSql() + ",`statut`=" + this._current.Statut.ToSql() + ",`to`=" + this._current.To.ToSql() + ",`twilio_message_id`=" + this._current.TwilioMessageId.ToSql() + ",`twilio_statut`=" + this._current.TwilioStatut.ToSql() + " WHERE `message_id` = " + this._current.MessageId.ToSql() + " AND `personne_id` = " + this._current.PersonneId.ToSql();
+                    command.CommandText = "UPDATE " + RealTableName + " SET `answer`=" + this._current.Answer.ToSql() + ",`bc_id`=" + this._current.BcId.ToSql() + ",`body_final`=" + this._current.BodyFinal.ToSql() + ",`date_answered`=" + this._current.DateAnswered.ToSql() + ",`date_invoiced`=" + this._current.DateInvoiced.ToSql() + ",`date_sent`=" + this._current.DateSent.ToSql() + ",`from`=" + this._current.From.ToSql() + ",`invoiced`=" + this._current.Invoiced.ToSql() + ",`message_id`=" + this._current.MessageId.ToSql() + ",`personne_id`=" + this._current.PersonneId.ToSql() + ",`statut`=" + this._current.Statut.ToSql() + ",`to`=" + this._current.To.ToSql() + ",`twilio_message_id`=" + this._current.TwilioMessageId.ToSql() + ",`twilio_statut`=" + this._current.TwilioStatut.ToSql() + " WHERE `message_id` = " + this._original.MessageId.ToSql() + " AND `personne_id` = " + this._original.PersonneId.ToSql();
                 }
+                var saved = this._current;
                 command.ExecuteNonQuery(result => {
                     result.ReadResult();
+                    this._original = saved;
                     base.RowState = RowState.Inserted;
                     base.IsProcessing = false;
                     base.IsDirty = false;

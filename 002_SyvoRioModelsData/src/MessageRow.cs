@@ -16,6 +16,7 @@ public class MessageRow: Row, IEditableObject {
 	public const int FieldCount = 5;
 	public const string SelectClause = "SELECT t.bc_id,t.body,t.date,t.id,t.type";
 	private MessageRecord _current;
+	private MessageRecord _original;
 	public static string TableName;
 	public static string RealTableName;
 	static MessageRow() {
@@ -99,6 +100,7 @@ public class MessageRow: Row, IEditableObject {
 						selector(reader, row);
 					row.Validate();
 					row.IsDirty = false;
+					row._original = row._current;
 					list.Add(row);
 				}
 			}
@@ -121,10 +123,12 @@ public class MessageRow: Row, IEditableObject {
 			if(RowState == RowState.Detached)
 				command.CommandText = "INSERT INTO " + RealTableName + " (`bc_id`,`body`,`date`,`id`,`type`) VALUES (" + _current.BcId.ToSql() + "," + _current.Body.ToSql() + "," + _current.Date.ToSql() + "," + _current.Id.ToSql() + "," + _current.Type.ToSql() + ");SELECT LAST_INSERT_ID();";
 			else
-				command.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() + ",`body`=" + _current.Body.ToSql() + ",`date`=" + _current.Date.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`type`=" + _current.Type.ToSql() + " WHERE `id` = " + _current.Id.ToSql();
+				command.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() + ",`body`=" + _current.Body.ToSql() + ",`date`=" + _current.Date.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`type`=" + _current.Type.ToSql() + " WHERE `id` = " + _original.Id.ToSql();
+			var saved = _current;
 			if(RowState == RowState.Detached)
 				command.ExecuteScalar(result => {
 						Id = Convert.ToInt32(result.ReadResult());
+						_original = _current;
 						RowState = RowState.Inserted;
 						IsProcessing = false;
 						IsDirty = false;
@@ -134,6 +138,7 @@ public class MessageRow: Row, IEditableObject {
 			else
 				command.ExecuteNonQuery(result => {
 						result.ReadResult();
+						_original = saved;
 						RowState = RowState.Inserted;
 						IsProcessing = false;
 						IsDirty = false;

@@ -26,6 +26,8 @@ namespace SyvoRio.Models.Data
         Object _backup;
         bool _backupIsDirty;
         MessageUtilisateurRecord _current;
+        /// <summary> Holds the values of the row as last read from or written to the database. </summary>
+        MessageUtilisateurRecord _original;
         
         /// <summary>
         /// Initializes the <see cref="MessageUtilisateurRow" /> type.
@@ -161,6 +163,7 @@ namespace SyvoRio.Models.Data
 
                             t.Validate();
                             t.IsDirty = false;
+                            t._original = t._current;
                             list.Add(t);
                         }
                     }
@@ -222,6 +225,7 @@ namespace SyvoRio.Models.Data
                 cmd.ExecuteScalar(result =>
                 {
                     Id = Convert.ToInt32(result.ReadResult());
+                    _original = _current;
 
                     RowState = RowState.Inserted;
                     IsProcessing = false;
@@ -233,11 +237,13 @@ namespace SyvoRio.Models.Data
             }
             else
             {
-                cmd.CommandText = "UPDATE " + RealTableName + " SET `date`=" + _current.Date.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`img_link`=" + _current.ImgLink.ToSql() + ",`link`=" + _current.Link.ToSql() + ",`message`=" + _current.Message.ToSql() + ",`titre`=" + _current.Titre.ToSql() + " WHERE `id` = " + _current.Id.ToSql();
+                cmd.CommandText = "UPDATE " + RealTableName + " SET `date`=" + _current.Date.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`img_link`=" + _current.ImgLink.ToSql() + ",`link`=" + _current.Link.ToSql() + ",`message`=" + _current.Message.ToSql() + ",`titre`=" + _current.Titre.ToSql() + " WHERE `id` = " + _original.Id.ToSql();
 
+                var saved = _current;
                 cmd.ExecuteNonQuery(result =>
                 {
                     result.ReadResult();
+                    _original = saved;
 
                     RowState = RowState.Inserted;
                     IsProcessing = false;

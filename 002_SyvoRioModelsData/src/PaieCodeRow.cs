@@ -26,6 +26,8 @@ namespace SyvoRio.Models.Data
         Object _backup;
         Boolean _backupDirty;
         PaieCodeRecord _current;
+        /// <summary> Holds the values of the row as last read from or written to the database. </summary>
+        PaieCodeRecord _original;
         
         /// <summary>
         /// Initializes the <see cref="PaieCodeRow" /> type.
@@ -175,6 +177,7 @@ namespace SyvoRio.Models.Data
 
                             t.Validate();
                             t.IsDirty = false;
+                            t._original = t._current;
                             list.Add(t);
                         }
                     }
@@ -219,6 +222,7 @@ namespace SyvoRio.Models.Data
                 cmd.ExecuteScalar(result =>
                 {
                     Id = Convert.ToInt32(result.ReadResult());
+                    _original = _current;
 
                     RowState = RowState.Inserted;
                     IsProcessing = false;
@@ -230,11 +234,13 @@ namespace SyvoRio.Models.Data
             }
             else
             {
-                cmd.CommandText = "UPDATE " + RealTableName + " SET `archived`=" + _current.Archived.ToSql() + ",`bc_id`=" + _current.BcId.ToSql() + ",`description`=" + _current.Description.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`import_key`=" + _current.ImportKey.ToSql() + " WHERE `id` = " + _current.Id.ToSql();
+                cmd.CommandText = "UPDATE " + RealTableName + " SET `archived`=" + _current.Archived.ToSql() + ",`bc_id`=" + _current.BcId.ToSql() + ",`description`=" + _current.Description.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`import_key`=" + _current.ImportKey.ToSql() + " WHERE `id` = " + _original.Id.ToSql();
 
+                var saved = _current;
                 cmd.ExecuteNonQuery(result =>
                 {
                     result.ReadResult();
+                    _original = saved;
 
                     RowState = RowState.Inserted;
                     IsProcessing = false;

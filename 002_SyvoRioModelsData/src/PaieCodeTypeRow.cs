@@ -22,6 +22,7 @@ namespace SyvoRio.Models.Data
 		private object _backup;
 		private bool _backupIsDirty;
 		private PaieCodeTypeRecord _current;
+		private PaieCodeTypeRecord _original;
 
 		#endregion
 
@@ -140,6 +141,7 @@ namespace SyvoRio.Models.Data
 						if (selector != null) selector(reader, item);
 						item.Validate();
 						item.IsDirty = false;
+						item._original = item._current;
 						list.Add(item);
 					}
 				}
@@ -173,6 +175,7 @@ namespace SyvoRio.Models.Data
 				cmd.ExecuteScalar(result =>
 				{
 					Id = Convert.ToInt32(result.ReadResult());
+					_original = _current;
 					RowState = RowState.Inserted;
 					IsProcessing = false;
 					IsDirty = false;
@@ -183,11 +186,13 @@ namespace SyvoRio.Models.Data
 
 			cmd.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() + ",`code`=" + _current.Code.ToSql() +
 				",`description`=" + _current.Description.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`import_key`=" + _current.ImportKey.ToSql() + ",`sort`=" + _current.Sort.ToSql() + "" +
-				" WHERE `id` = " + _current.Id.ToSql();
+				" WHERE `id` = " + _original.Id.ToSql();
 			;
+			var saved = _current;
 			cmd.ExecuteNonQuery(result =>
 			{
 				result.ReadResult();
+				_original = saved;
 				RowState = RowState.Inserted;
 				IsProcessing = false;
 				IsDirty = false;

@@ -34,6 +34,7 @@ namespace SyvoRio.Models.Data
                 }
 
                 private PaiePeriodeRecord _current;
+                private PaiePeriodeRecord _original;
 
                 private Object _backup;
                 private bool _backupIsDirty;
@@ -126,6 +127,7 @@ namespace SyvoRio.Models.Data
                                                                 selector(reader, row);
                                                         row.Validate();
                                                         row.IsDirty = false;
+                                                        row._original = row._current;
                                                         list.Add(row);
                                         }
                                         Deployment.Current.Dispatcher.BeginInvoke(() => callback(list));
@@ -159,6 +161,7 @@ namespace SyvoRio.Models.Data
                                         command.ExecuteScalar(result =>
                                         {
                                                 Id = Convert.ToInt32(result.ReadResult());
+                                                _original = _current;
                                                 RowState = RowState.Inserted;
                                                 IsProcessing = false;
                                                 IsDirty = false;
@@ -168,10 +171,12 @@ namespace SyvoRio.Models.Data
                                 }
                                 else
                                 {
-                                        command.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() + ",`date_debut`=" + _current.DateDebut.ToSql() + ",`date_fin`=" + _current.DateFin.ToSql() + ",`date_paie`=" + _current.DatePaie.ToSql() + ",`description`=" + _current.Description.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`import_key`=" + _current.ImportKey.ToSql() + ",`repas_initialized`=" + _current.RepasInitialized.ToSql() + ",`statut`=" + _current.Statut.ToSql() + " WHERE `id` = " + _current.Id.ToSql();
+                                        command.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() + ",`date_debut`=" + _current.DateDebut.ToSql() + ",`date_fin`=" + _current.DateFin.ToSql() + ",`date_paie`=" + _current.DatePaie.ToSql() + ",`description`=" + _current.Description.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`import_key`=" + _current.ImportKey.ToSql() + ",`repas_initialized`=" + _current.RepasInitialized.ToSql() + ",`statut`=" + _current.Statut.ToSql() + " WHERE `id` = " + _original.Id.ToSql();
+                                        var saved = _current;
                                         command.ExecuteNonQuery(result =>
                                         {
                                                 result.ReadResult();
+                                                _original = saved;
                                                 RowState = RowState.Inserted;
                                                 IsProcessing = false;
                                                 IsDirty = false;

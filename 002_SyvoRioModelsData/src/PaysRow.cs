@@ -36,6 +36,7 @@ namespace SyvoRio.Models.Data
         private object _backup;
         private bool _backupIsDirty;
         private PaysRecord _current;
+        private PaysRecord _original;
 
         public PaysRow()
         {
@@ -128,6 +129,7 @@ namespace SyvoRio.Models.Data
                         if (selector != null) selector(reader, t);
                         t.Validate();
                         t.IsDirty = false;
+                        t._original = t._current;
                         list.Add(t);
                     }
                 }
@@ -162,6 +164,7 @@ namespace SyvoRio.Models.Data
                 command.ExecuteScalar(result =>
                 {
                     Id = Convert.ToInt32(result.ReadResult());
+                    _original = _current;
                     RowState = RowState.Inserted;
                     IsProcessing = false;
                     IsDirty = false;
@@ -175,10 +178,12 @@ namespace SyvoRio.Models.Data
                     "`alpha2`=" + _current.Alpha2.ToSql() + 
                     ",`id`=" + _current.Id.ToSql() + 
                     ",`nom`=" + _current.Nom.ToSql() + 
-                    " WHERE `id` = " + _current.Id.ToSql();
+                    " WHERE `id` = " + _original.Id.ToSql();
+                var saved = _current;
                 command.ExecuteNonQuery(result =>
                 {
                     result.ReadResult();
+                    _original = saved;
                     RowState = RowState.Inserted;
                     IsProcessing = false;
                     IsDirty = false;

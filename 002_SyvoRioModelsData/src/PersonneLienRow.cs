@@ -17,6 +17,7 @@ namespace SyvoRio.Models.Data
 		object _backup;
 		bool _backupIsDirty;
 		PersonneLienRecord _current;
+		PersonneLienRecord _original;
 		
 		#region FromClause
 
@@ -130,6 +131,7 @@ namespace SyvoRio.Models.Data
 							selector(reader, element);
 						element.Validate();
 						element.IsDirty = false;
+						element._original = element._current;
 						list.Add(element);
 					}
 				}
@@ -174,11 +176,13 @@ namespace SyvoRio.Models.Data
 					command.CommandText = "UPDATE " + RealTableName + " " +
 						"SET " +
 						"`aut_venir_chercher`=" + _current.AutVenirChercher.ToSql() + ",`contact_urgence`=" + _current.ContactUrgence.ToSql() + ",`csg_statut`=" + _current.CsgStatut.ToSql() + ",`date_modif`=" + _current.DateModif.ToSql() + ",`id_csg`=" + _current.IdCsg.ToSql() + ",`personne_id`=" + _current.PersonneId.ToSql() + ",`personne_liee_id`=" + _current.PersonneLieeId.ToSql() + ",`type`=" + _current.Type.ToSql() + ",`type_lien`=" + _current.TypeLien.ToSql() + " " +
-						"WHERE `personne_id` = " + _current.PersonneId.ToSql() + " AND `personne_liee_id` = " + _current.PersonneLieeId.ToSql();
+						"WHERE `personne_id` = " + _original.PersonneId.ToSql() + " AND `personne_liee_id` = " + _original.PersonneLieeId.ToSql();
 				}
+				var saved = _current;
 				command.ExecuteNonQuery(result =>
 				{
 					result.ReadResult();
+					_original = saved;
 					this.RowState = RowState.Inserted;
 					this.IsProcessing = false;
 					this.IsDirty = false;

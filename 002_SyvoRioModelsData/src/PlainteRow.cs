@@ -15,6 +15,7 @@ namespace SyvoRio.Models.Data
 		private object _backup;
 		private bool _backupIsDirty;
 		private PlainteRecord _current;
+		private PlainteRecord _original;
 
 		public static string TableName = "plainte t";
 		public static string RealTableName = "plainte";
@@ -121,6 +122,7 @@ namespace SyvoRio.Models.Data
 						if (selector != null) selector(reader, row);
 						row.Validate();
 						row.IsDirty = false;
+						row._original = row._current;
 						list.Add(row);
 					}
 				}
@@ -163,6 +165,7 @@ namespace SyvoRio.Models.Data
 				command.ExecuteScalar(result =>
 				{
 					Id = Convert.ToInt32(result.ReadResult());
+					_original = _current;
 					RowState = RowState.Inserted;
 					IsProcessing = false;
 					IsDirty = false;
@@ -188,10 +191,12 @@ namespace SyvoRio.Models.Data
 					+ ",`sujet`=" + _current.Sujet.ToSql()
 					+ ",`telephone`=" + _current.Telephone.ToSql()
 					+ ",`type`=" + _current.Type.ToSql()
-					+ " WHERE `id` = " + _current.Id.ToSql();
+					+ " WHERE `id` = " + _original.Id.ToSql();
+				var saved = _current;
 				command.ExecuteNonQuery(result =>
 				{
 					result.ReadResult();
+					_original = saved;
 					RowState = RowState.Inserted;
 					IsProcessing = false;
 					IsDirty = false;

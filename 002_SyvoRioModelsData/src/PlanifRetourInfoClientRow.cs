@@ -30,6 +30,7 @@ namespace SyvoRio.Models.Data
         private object _backup = null;
         private bool _backupIsDirty;
         private PlanifRetourInfoClientRecord _current;
+        private PlanifRetourInfoClientRecord _original;
         
         public PlanifRetourInfoClientRow()
         {
@@ -131,6 +132,7 @@ namespace SyvoRio.Models.Data
                         if (selector != null) selector(reader, row);
                         row.Validate();
                         row.IsDirty = false;
+                        row._original = row._current;
                         list.Add(row);
                     }
                 }
@@ -161,6 +163,7 @@ namespace SyvoRio.Models.Data
 
                 var command = new WebCommand();
 
+                var saved = _current;
                 if (RowState == RowState.Detached)
                 {
                     command.CommandText = "INSERT INTO "+PlanifRetourInfoClientRow.RealTableName+" (`bc_id`,`courriel`,`nom`,`telephone`) VALUES (" + 
@@ -173,6 +176,7 @@ namespace SyvoRio.Models.Data
                     command.ExecuteScalar(result =>
                     {
                         result.ReadResult();
+                        _original = saved;
                         RowState = RowState.Inserted;
                         IsProcessing = false;
                         IsDirty = false;
@@ -187,11 +191,12 @@ namespace SyvoRio.Models.Data
                         "`courriel`=" + _current.Courriel.ToSql() + "," +
                         "`nom`=" + _current.Nom.ToSql() + "," +
                         "`telephone`=" + _current.Telephone.ToSql() +
-                        " WHERE `bc_id` = " + _current.BcId.ToSql();
+                        " WHERE `bc_id` = " + _original.BcId.ToSql();
                     
                     command.ExecuteNonQuery(result =>
                     {
                         result.ReadResult();
+                        _original = saved;
                         RowState = RowState.Inserted;
                         IsProcessing = false;
                         IsDirty = false;

@@ -98,6 +98,7 @@ namespace SyvoRio.Models.Data {
 
                         obj.Validate();
                         obj.IsDirty = false;
+                        obj._original = obj._current;
                         list.Add(obj);
                     }
                 }
@@ -125,6 +126,7 @@ namespace SyvoRio.Models.Data {
                 command.CommandText = "INSERT INTO " + RealTableName + " (`bc_id`,`day`,`hour`,`id`,`presence`,`presence_histo_id`,`start_time`) VALUES (" + this._current.BcId.ToSql() + "," + this._current.Day.ToSql() + "," + this._current.Hour.ToSql() + "," + this._current.Id.ToSql() + "," + this._current.Presence.ToSql() + "," + this._current.PresenceHistoId.ToSql() + "," + this._current.StartTime.ToSql() + ");SELECT LAST_INSERT_ID();";
                 command.ExecuteScalar(result => {
                     this.Id = Convert.ToInt32(result.ReadResult());
+                    this._original = this._current;
                     this.RowState = RowState.Inserted;
                     IsProcessing = false;
                     IsDirty = false;
@@ -132,9 +134,11 @@ namespace SyvoRio.Models.Data {
                         callback();
                 });
             } else {
-                command.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + this._current.BcId.ToSql() + ",`day`=" + this._current.Day.ToSql() + ",`hour`=" + this._current.Hour.ToSql() + ",`id`=" + this._current.Id.ToSql() + ",`presence`=" + this._current.Presence.ToSql() + ",`presence_histo_id`=" + this._current.PresenceHistoId.ToSql() + ",`start_time`=" + this._current.StartTime.ToSql() + " WHERE `id` = " + this._current.Id.ToSql();
+                command.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + this._current.BcId.ToSql() + ",`day`=" + this._current.Day.ToSql() + ",`hour`=" + this._current.Hour.ToSql() + ",`id`=" + this._current.Id.ToSql() + ",`presence`=" + this._current.Presence.ToSql() + ",`presence_histo_id`=" + this._current.PresenceHistoId.ToSql() + ",`start_time`=" + this._current.StartTime.ToSql() + " WHERE `id` = " + this._original.Id.ToSql();
+                var saved = this._current;
                 command.ExecuteNonQuery(result => {
                     var count = result.ReadResult();
+                    this._original = saved;
                     this.RowState = RowState.Inserted;
                     IsProcessing = false;
                     IsDirty = false;
@@ -458,6 +462,7 @@ namespace SyvoRio.Models.Data {
         private object _backup;
         private bool _backupIsDirty;
         private PresenceHistoDetailRecord _current;
+        private PresenceHistoDetailRecord _original;
 
         private struct PresenceHistoDetailRecord {
 

@@ -15,6 +15,7 @@ namespace SyvoRio.Models.Data
         private object _backup;
         private bool _backupIsDirty;
         private PresenceHistoRecord _current;
+        private PresenceHistoRecord _original;
 
         public static string TableName = "presence_histo t";
         public static string RealTableName = "presence_histo";
@@ -130,6 +131,7 @@ namespace SyvoRio.Models.Data
 							func(reader, row);
                         row.Validate();
                         row.IsDirty = false;
+                        row._original = row._current;
                         list.Add(row);
                     }
                 }
@@ -167,6 +169,7 @@ namespace SyvoRio.Models.Data
                     cmd.ExecuteScalar(result =>
                     {
                         Id = Convert.ToInt32(result.ReadResult());
+                        _original = _current;
                         RowState = RowState.Inserted;
                         IsProcessing = false;
                         IsDirty = false;
@@ -176,10 +179,12 @@ namespace SyvoRio.Models.Data
                 }
                 else
                 {
-                    cmd.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() + ",`date_histo`=" + _current.DateHisto.ToSql() + ",`date_imported`=" + _current.DateImported.ToSql() + ",`date_load`=" + _current.DateLoad.ToSql() + ",`end_time`=" + _current.EndTime.ToSql() + ",`export_csg`=" + _current.ExportCsg.ToSql() + ",`groupe_age_id`=" + _current.GroupeAgeId.ToSql() + ",`horairecode_id`=" + _current.HorairecodeId.ToSql() + ",`horaire_id`=" + _current.HoraireId.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`imported`=" + _current.Imported.ToSql() + ",`installation_id`=" + _current.InstallationId.ToSql() + ",`installation_puce_id`=" + _current.InstallationPuceId.ToSql() + ",`ip`=" + _current.Ip.ToSql() + ",`lieu_id`=" + _current.LieuId.ToSql() + ",`mf_id`=" + _current.MfId.ToSql() + ",`personne_id`=" + _current.PersonneId.ToSql() + ",`service_id`=" + _current.ServiceId.ToSql() + ",`start_time`=" + _current.StartTime.ToSql() + ",`statut`=" + _current.Statut.ToSql() + ",`systeme`=" + _current.Systeme.ToSql() + " WHERE `id` = " + _current.Id.ToSql();
+                    cmd.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() + ",`date_histo`=" + _current.DateHisto.ToSql() + ",`date_imported`=" + _current.DateImported.ToSql() + ",`date_load`=" + _current.DateLoad.ToSql() + ",`end_time`=" + _current.EndTime.ToSql() + ",`export_csg`=" + _current.ExportCsg.ToSql() + ",`groupe_age_id`=" + _current.GroupeAgeId.ToSql() + ",`horairecode_id`=" + _current.HorairecodeId.ToSql() + ",`horaire_id`=" + _current.HoraireId.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`imported`=" + _current.Imported.ToSql() + ",`installation_id`=" + _current.InstallationId.ToSql() + ",`installation_puce_id`=" + _current.InstallationPuceId.ToSql() + ",`ip`=" + _current.Ip.ToSql() + ",`lieu_id`=" + _current.LieuId.ToSql() + ",`mf_id`=" + _current.MfId.ToSql() + ",`personne_id`=" + _current.PersonneId.ToSql() + ",`service_id`=" + _current.ServiceId.ToSql() + ",`start_time`=" + _current.StartTime.ToSql() + ",`statut`=" + _current.Statut.ToSql() + ",`systeme`=" + _current.Systeme.ToSql() + " WHERE `id` = " + _original.Id.ToSql();
+                    var saved = _current;
                     cmd.ExecuteNonQuery(result =>
                     {
                         result.ReadResult();
+                        _original = saved;
                         RowState = RowState.Inserted;
                         IsProcessing = false;
                         IsDirty = false;

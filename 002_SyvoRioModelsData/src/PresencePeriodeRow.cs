@@ -29,6 +29,8 @@ namespace SyvoRio.Models.Data
 			public int Id;		}
 
 		private PresencePeriodeRecord _current;
+		/// <summary> Holds the values of the row as last read from or written to the database. </summary>
+		private PresencePeriodeRecord _original;
 
 		static PresencePeriodeRow()
 		{
@@ -267,6 +269,7 @@ namespace SyvoRio.Models.Data
 						// The selector may set properties, which marks the row dirty. Clearing the
 						// flag afterwards makes a freshly loaded row count as unchanged.
 						row.IsDirty = false;
+						row._original = row._current;
 						list.Add(row);
 					}
 				}
@@ -313,6 +316,7 @@ namespace SyvoRio.Models.Data
 					// The Id setter marks the row dirty, so IsDirty is cleared only after the
 					// generated key has been assigned.
 					Id = Convert.ToInt32(result.ReadResult());
+					_original = _current;
 					this.RowState = RowState.Inserted;
 					IsProcessing = false;
 					IsDirty = false;
@@ -321,15 +325,17 @@ namespace SyvoRio.Models.Data
 			}
 			else
 			{
-				// The row is matched by its current Id. After the Id property is changed, the
-				// UPDATE targets the new value, not the one loaded.
+				// The row is matched by the Id last read or saved. After the Id property is
+				// changed, the UPDATE still targets the row that was loaded.
+				var saved = this._current;
 				command.CommandText = 
 					"UPDATE " + RealTableName + 
 					" SET `calendrier`=" + this._current.Calendrier.ToSql() + ",`date_debut`=" + this._current.DateDebut.ToSql() + ",`date_fin`=" + this._current.DateFin.ToSql() + ",`date_paiement`=" + this._current.DatePaiement.ToSql() + ",`date_reclamation_subvention`=" + this._current.DateReclamationSubvention.ToSql() + ",`date_remise_fiche_assiduite`=" + this._current.DateRemiseFicheAssiduite.ToSql() + ",`id`=" + this._current.Id.ToSql() + 
-					" WHERE `id` = " + this._current.Id.ToSql()
+					" WHERE `id` = " + this._original.Id.ToSql()
 ;				command.ExecuteNonQuery(result =>
 				{
 					result.ReadResult();
+					this._original = saved;
 					this.RowState = RowState.Inserted;
 					IsProcessing = false;
 					IsDirty = false;

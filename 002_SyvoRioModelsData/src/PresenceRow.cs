@@ -20,6 +20,7 @@ namespace SyvoRio.Models.Data
     private System.Boolean _backupIsDirty;
 
     private PresenceRecord _current;
+    private PresenceRecord _original;
 
     public static System.String TableName = @"presence t";
 
@@ -191,6 +192,7 @@ namespace SyvoRio.Models.Data
 
               row.Validate();
               row.IsDirty = false;
+              row._original = row._current;
 
               list.Add(row);
             }
@@ -253,6 +255,7 @@ namespace SyvoRio.Models.Data
             delegate(WebResult<System.Object> result)
             {
               _current.Id = System.Convert.ToInt32(result.ReadResult());
+              _original = _current;
               RowState = RowState.Inserted;
               IsProcessing = false;
               IsDirty = false;
@@ -281,12 +284,14 @@ namespace SyvoRio.Models.Data
                                 + _current.StartTime.ToSql()
                                 + ",`statut`="
                                 + _current.Statut.ToSql()
-                                + " WHERE `id` = " + _current.Id.ToSql();
+                                + " WHERE `id` = " + _original.Id.ToSql();
 
+          var saved = _current;
           command.ExecuteNonQuery(
             delegate(WebResult<System.Int32> result)
             {
               result.ReadResult();
+              _original = saved;
               RowState = RowState.Inserted;
               IsProcessing = false;
               IsDirty = false;

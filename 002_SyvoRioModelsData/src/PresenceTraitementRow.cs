@@ -103,6 +103,7 @@ namespace SyvoRio.Models.Data{
         #region Members&constructor
 
         private PresenceTraitementRecord _current;
+        private PresenceTraitementRecord _original;
         private object _backup;
         private bool _backupIsDirty;
         public const int FieldCount = 7;
@@ -187,6 +188,7 @@ namespace SyvoRio.Models.Data{
                         if (selector != null) selector(r, row);
                         row.Validate();
                         row.IsDirty = false;
+                        row._original = row._current;
                          list.Add(row);    
                      }
                    }
@@ -214,6 +216,7 @@ namespace SyvoRio.Models.Data{
 				+ _current.PuceId.ToSql() + ");SELECT LAST_INSERT_ID();";
 				command.ExecuteScalar(result => {
 					Id = Convert.ToInt32(result.ReadResult());
+					_original = _current;
                     RowState = RowState.Inserted;
                     IsProcessing = false;
                     IsDirty = false;
@@ -230,9 +233,11 @@ namespace SyvoRio.Models.Data{
 				+ "`installation_id`=" + _current.InstallationId.ToSql() + "," 
 				+ "`ip`=" + _current.Ip.ToSql() + "," 
 				+ "`puce_id`=" + _current.PuceId.ToSql()
-				+ " WHERE `id` = " + _current.Id.ToSql();
+				+ " WHERE `id` = " + _original.Id.ToSql();
+                var saved = _current;
                 command.ExecuteNonQuery(result => {
 					result.ReadResult(); // Throw exception if there was a web error
+					_original = saved;
                     RowState = RowState.Inserted;
                     IsProcessing = false;
                     IsDirty = false;

@@ -111,6 +111,9 @@ namespace SyvoRio.Models.Data
         /// </summary>
         private RappelRecord _current;
 
+        /// <summary> Holds the values of the row as last read from or written to the database. </summary>
+        private RappelRecord _original;
+
         /// <summary>
         /// Object of the row in the backup
         /// </summary>
@@ -292,6 +295,7 @@ namespace SyvoRio.Models.Data
                         // Any setter called by the selector sets IsDirty, so it is cleared last to
                         // make a freshly loaded row count as unchanged.
                         row.IsDirty = false;
+                        row._original = row._current;
                         list.Add(row);
                     }
                 }
@@ -337,6 +341,7 @@ namespace SyvoRio.Models.Data
                     // Assigning Id through the setter marks the row dirty and notifies. IsDirty is
                     // cleared below, after the state change.
                     Id = Convert.ToInt32(result.ReadResult());
+                    _original = _current;
                     RowState = RowState.Inserted;
                     IsProcessing = false;
                     IsDirty = false;
@@ -345,12 +350,14 @@ namespace SyvoRio.Models.Data
             }
             else
             {
-                // The WHERE clause uses the current Id, the same value written to `id`. Changing
-                // Id before saving targets the row with the new id, not the one originally loaded.
-                command.CommandText = "UPDATE " + RealTableName + " SET `debut`=" + _current.Debut.ToSql() + ",`defaut`=" + _current.Defaut.ToSql() + ",`description`=" + _current.Description.ToSql() + ",`fin`=" + _current.Fin.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`key_field`=" + _current.KeyField.ToSql() + ",`main_table`=" + _current.MainTable.ToSql() + ",`message`=" + _current.Message.ToSql() + ",`message2`=" + _current.Message2.ToSql() + ",`parallel`=" + _current.Parallel.ToSql() + ",`send_type`=" + _current.SendType.ToSql() + ",`sql_text`=" + _current.SqlText.ToSql() + ",`sub_type`=" + _current.SubType.ToSql() + ",`suivi_type`=" + _current.SuiviType.ToSql() + ",`sujet`=" + _current.Sujet.ToSql() + ",`template`=" + _current.Template.ToSql() + ",`type`=" + _current.Type.ToSql() + ",`update_done`=" + _current.UpdateDone.ToSql() + ",`visible`=" + _current.Visible.ToSql() + " WHERE `id` = " + _current.Id.ToSql();
+                // The WHERE clause uses the Id last read or saved, while `id` gets the current Id.
+                // Changing Id before saving moves the row that was loaded to the new id.
+                command.CommandText = "UPDATE " + RealTableName + " SET `debut`=" + _current.Debut.ToSql() + ",`defaut`=" + _current.Defaut.ToSql() + ",`description`=" + _current.Description.ToSql() + ",`fin`=" + _current.Fin.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`key_field`=" + _current.KeyField.ToSql() + ",`main_table`=" + _current.MainTable.ToSql() + ",`message`=" + _current.Message.ToSql() + ",`message2`=" + _current.Message2.ToSql() + ",`parallel`=" + _current.Parallel.ToSql() + ",`send_type`=" + _current.SendType.ToSql() + ",`sql_text`=" + _current.SqlText.ToSql() + ",`sub_type`=" + _current.SubType.ToSql() + ",`suivi_type`=" + _current.SuiviType.ToSql() + ",`sujet`=" + _current.Sujet.ToSql() + ",`template`=" + _current.Template.ToSql() + ",`type`=" + _current.Type.ToSql() + ",`update_done`=" + _current.UpdateDone.ToSql() + ",`visible`=" + _current.Visible.ToSql() + " WHERE `id` = " + _original.Id.ToSql();
+                var saved = _current;
                 command.ExecuteNonQuery(result =>
                 {
                     result.ReadResult();
+                    _original = saved;
                     // The state was already Inserted, since Detached rows take the other branch.
                     // This only re-asserts it.
                     RowState = RowState.Inserted;
@@ -493,8 +500,8 @@ namespace SyvoRio.Models.Data
             }
             set
             {
-                // Changing Id marks the row dirty, so the next save issues an UPDATE keyed on the
-                // new value.
+                // Changing Id marks the row dirty, so the next save writes the new value to the
+                // row that was loaded.
                 if (_current.Id == value) return;
                 int oldValue = _current.Id;
                 _current.Id = value;

@@ -69,6 +69,7 @@ namespace SyvoRio.Models.Data {
 							selector(reader, r);
 						r.Validate();
 						r.IsDirty = false;
+						r._original = r._current;
 						list.Add(r);
 					}
 				}
@@ -93,6 +94,8 @@ namespace SyvoRio.Models.Data {
 		/// The actual record.
 		/// </summary>
 		RappelSuiviUserRecord _current;
+		/// <summary> Holds the values of the row as last read from or written to the database. </summary>
+		RappelSuiviUserRecord _original;
 		#region Clone and Editing
 		object _backup;
 		bool _backupIsDirty;
@@ -144,6 +147,7 @@ namespace SyvoRio.Models.Data {
 					"VALUES (" + _current.Id.ToSql() + "," + _current.PersonneId.ToSql() + "," + _current.Rappel.ToSql() + "," + _current.SuiviId.ToSql() + ");SELECT LAST_INSERT_ID();";
 				cmd.ExecuteScalar(result => {
 					Id = Convert.ToInt32(result.ReadResult());
+					_original = _current;
 					RowState = RowState.Inserted;
 					IsProcessing = false;
 					IsDirty = false;
@@ -153,9 +157,11 @@ namespace SyvoRio.Models.Data {
 			}
 			else
 				cmd.CommandText = "UPDATE " + RealTableName + " SET " +
-					"`id`=" + _current.Id.ToSql() + ",`personne_id`=" + _current.PersonneId.ToSql() + ",`rappel`=" + _current.Rappel.ToSql() + ",`suivi_id`=" + _current.SuiviId.ToSql() + " WHERE `id` = " + _current.Id.ToSql() + "";
+					"`id`=" + _current.Id.ToSql() + ",`personne_id`=" + _current.PersonneId.ToSql() + ",`rappel`=" + _current.Rappel.ToSql() + ",`suivi_id`=" + _current.SuiviId.ToSql() + " WHERE `id` = " + _original.Id.ToSql() + "";
+			var saved = _current;
 			cmd.ExecuteNonQuery(result => {
 				result.ReadResult();
+				_original = saved;
 				RowState = RowState.Inserted;
 				IsProcessing = false;
 				IsDirty = false;

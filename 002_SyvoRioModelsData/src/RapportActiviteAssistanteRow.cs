@@ -93,6 +93,7 @@ namespace SyvoRio.Models.Data
 							selector(reader, row);
 						row.Validate();
 						row.IsDirty = false;
+						row._original = row._current;
 						list.Add(row);
 					}
 				}
@@ -121,6 +122,7 @@ namespace SyvoRio.Models.Data
 				cmd.ExecuteScalar(result => {
 					var id = System.Convert.ToInt32(result.ReadResult());
 					this.Id = id;
+					_original = _current;
 					RowState = RowState.Inserted;
 					IsProcessing = false;
 					IsDirty = false;
@@ -129,9 +131,11 @@ namespace SyvoRio.Models.Data
 				});
 				return;
 			}
-			cmd.CommandText =  "UPDATE " + RealTableName + " SET `date_debut`=" + _current.DateDebut.ToSql() + ",`date_fin`=" + _current.DateFin.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`mf_id`=" + _current.MfId.ToSql() + ",`nom`=" + _current.Nom.ToSql() + ",`nom_rsg`=" + _current.NomRsg.ToSql() + ",`personne_id`=" + _current.PersonneId.ToSql() + ",`prenom`=" + _current.Prenom.ToSql() + ",`prenom_rsg`=" + _current.PrenomRsg.ToSql() + ",`rapport_activite_id`=" + _current.RapportActiviteId.ToSql() + ",`sexe`=" + _current.Sexe.ToSql() + ",`statut`=" + _current.Statut.ToSql() + " WHERE `id` = " + _current.Id.ToSql();
+			cmd.CommandText =  "UPDATE " + RealTableName + " SET `date_debut`=" + _current.DateDebut.ToSql() + ",`date_fin`=" + _current.DateFin.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`mf_id`=" + _current.MfId.ToSql() + ",`nom`=" + _current.Nom.ToSql() + ",`nom_rsg`=" + _current.NomRsg.ToSql() + ",`personne_id`=" + _current.PersonneId.ToSql() + ",`prenom`=" + _current.Prenom.ToSql() + ",`prenom_rsg`=" + _current.PrenomRsg.ToSql() + ",`rapport_activite_id`=" + _current.RapportActiviteId.ToSql() + ",`sexe`=" + _current.Sexe.ToSql() + ",`statut`=" + _current.Statut.ToSql() + " WHERE `id` = " + _original.Id.ToSql();
+			var saved = _current;
 			cmd.ExecuteNonQuery(result => {
 				result.ReadResult();
+				_original = saved;
 				RowState = RowState.Inserted;
 				IsProcessing = false;
 				IsDirty = false;
@@ -144,6 +148,7 @@ namespace SyvoRio.Models.Data
 		bool _backupIsDirty;
 
 		RapportActiviteAssistanteRecord _current;
+		RapportActiviteAssistanteRecord _original;
 		
 		public RapportActiviteAssistanteRow() {
 			Validate();

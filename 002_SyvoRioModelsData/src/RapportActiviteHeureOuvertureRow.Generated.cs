@@ -122,6 +122,7 @@ namespace SyvoRio.Models.Data
 
 						dummy.Validate();
 						dummy.IsDirty = false;
+						dummy._original = dummy._current;
 						rows.Add(dummy);
 					}
 				}
@@ -163,6 +164,7 @@ namespace SyvoRio.Models.Data
 				command.ExecuteScalar(result =>
 				{
 					Id = Convert.ToInt32(result.ReadResult());
+					_original = _current;
 
 					RowState = RowState.Inserted;
 
@@ -175,11 +177,13 @@ namespace SyvoRio.Models.Data
 				return;
 			}
 
-			command.CommandText = "UPDATE " + RealTableName + " SET `heure_par_jour`=" + _current.HeureParJour.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`mf_id`=" + _current.MfId.ToSql() + ",`nom`=" + _current.Nom.ToSql() + ",`prenom`=" + _current.Prenom.ToSql() + ",`rapport_activite_id`=" + _current.RapportActiviteId.ToSql() + " WHERE `id` = " + _current.Id.ToSql();
+			command.CommandText = "UPDATE " + RealTableName + " SET `heure_par_jour`=" + _current.HeureParJour.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`mf_id`=" + _current.MfId.ToSql() + ",`nom`=" + _current.Nom.ToSql() + ",`prenom`=" + _current.Prenom.ToSql() + ",`rapport_activite_id`=" + _current.RapportActiviteId.ToSql() + " WHERE `id` = " + _original.Id.ToSql();
 
+			var saved = _current;
 			command.ExecuteNonQuery(result =>
 			{
 				result.ReadResult();
+				_original = saved;
 				RowState = RowState.Inserted;
 
 				IsProcessing = false;
@@ -203,6 +207,7 @@ namespace SyvoRio.Models.Data
 		private object _backup;
 		private bool _backupIsDirty;
 		RapportActiviteHeureOuvertureRecord _current;
+		RapportActiviteHeureOuvertureRecord _original;
 		
 
 		[Display(AutoGenerateField=false)]

@@ -123,6 +123,7 @@ namespace SyvoRio.Models.Data
 
 						dummy.Validate();
 						dummy.IsDirty = false;
+						dummy._original = dummy._current;
 						rows.Add(dummy);
 					}
 				}
@@ -165,6 +166,7 @@ namespace SyvoRio.Models.Data
 				command.ExecuteScalar(result =>
 				{
 					Id = Convert.ToInt32(result.ReadResult());
+					_original = _current;
 
 					RowState = RowState.Inserted;
 
@@ -177,11 +179,13 @@ namespace SyvoRio.Models.Data
 				return;
 			}
 
-			command.CommandText = "UPDATE " + RealTableName + " SET `id`=" + _current.Id.ToSql() + ",`mf_id`=" + _current.MfId.ToSql() + ",`nom`=" + _current.Nom.ToSql() + ",`nombre`=" + _current.Nombre.ToSql() + ",`prenom`=" + _current.Prenom.ToSql() + ",`rapport_activite_id`=" + _current.RapportActiviteId.ToSql() + ",`type`=" + _current.Type.ToSql() + " WHERE `id` = " + _current.Id.ToSql();
+			command.CommandText = "UPDATE " + RealTableName + " SET `id`=" + _current.Id.ToSql() + ",`mf_id`=" + _current.MfId.ToSql() + ",`nom`=" + _current.Nom.ToSql() + ",`nombre`=" + _current.Nombre.ToSql() + ",`prenom`=" + _current.Prenom.ToSql() + ",`rapport_activite_id`=" + _current.RapportActiviteId.ToSql() + ",`type`=" + _current.Type.ToSql() + " WHERE `id` = " + _original.Id.ToSql();
 
+			var saved = _current;
 			command.ExecuteNonQuery(result =>
 			{
 				result.ReadResult();
+				_original = saved;
 				RowState = RowState.Inserted;
 
 				IsProcessing = false;
@@ -206,6 +210,7 @@ namespace SyvoRio.Models.Data
 		private object _backup;
 		private bool _backupIsDirty;
 		RapportActiviteHeureOuvertureTypeRecord _current;
+		RapportActiviteHeureOuvertureTypeRecord _original;
 		
 
 		[Display(AutoGenerateField=false)]

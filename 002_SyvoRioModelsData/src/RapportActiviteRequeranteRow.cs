@@ -13,6 +13,7 @@ namespace SyvoRio.Models.Data
 		private object _backup;
 		private bool _backupIsDirty;
 		private RapportActiviteRequeranteRecord _current;
+		private RapportActiviteRequeranteRecord _original;
 
 		public static string TableName = "rapport_activite_requerante t";
 		public static string RealTableName = "rapport_activite_requerante";
@@ -145,6 +146,7 @@ namespace SyvoRio.Models.Data
 						
 						row.Validate();
 						row.IsDirty = false;
+						row._original = row._current;
 						rows.Add(row);
 					}
 				}
@@ -186,6 +188,7 @@ namespace SyvoRio.Models.Data
 				command.ExecuteScalar(result => 
 				{
 					Id = Convert.ToInt32(result.ReadResult());
+					_original = _current;
 
 					this.RowState = RowState.Inserted;
 					IsProcessing = false;
@@ -198,12 +201,14 @@ namespace SyvoRio.Models.Data
 			else
 			{
 				command.CommandText = 
-					"UPDATE " + RealTableName + " SET `candidature_id`=" + _current.CandidatureId.ToSql() + ",`dateCandidature`=" + _current.DateCandidature.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`nom`=" + _current.Nom.ToSql() + ",`prenom`=" + _current.Prenom.ToSql() + ",`rapport_activite_id`=" + _current.RapportActiviteId.ToSql() + ",`statut`=" + _current.Statut.ToSql() + " WHERE `id` = " + _current.Id.ToSql()
+					"UPDATE " + RealTableName + " SET `candidature_id`=" + _current.CandidatureId.ToSql() + ",`dateCandidature`=" + _current.DateCandidature.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`nom`=" + _current.Nom.ToSql() + ",`prenom`=" + _current.Prenom.ToSql() + ",`rapport_activite_id`=" + _current.RapportActiviteId.ToSql() + ",`statut`=" + _current.Statut.ToSql() + " WHERE `id` = " + _original.Id.ToSql()
 				;
 
+				var saved = _current;
 				command.ExecuteNonQuery(result =>
 				{
 					result.ReadResult();
+					_original = saved;
 					this.RowState = RowState.Inserted;
 					IsProcessing = false;
 					IsDirty = false;

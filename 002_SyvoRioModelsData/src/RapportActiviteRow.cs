@@ -34,6 +34,7 @@ namespace SyvoRio.Models.Data
         private object _backup;
         private bool _backupIsDirty;
         private RapportActiviteRecord _current;
+        private RapportActiviteRecord _original;
         public static string TableName = "rapport_activite t";
         public static string RealTableName = "rapport_activite";
         #endregion
@@ -140,6 +141,7 @@ namespace SyvoRio.Models.Data
                         if (selector != null) selector(reader, row);
                         row.Validate();
                         row.IsDirty = false;
+                        row._original = row._current;
                         rows.Add(row);
                     }
                 }
@@ -169,6 +171,7 @@ namespace SyvoRio.Models.Data
                     command.ExecuteScalar((result) =>
                     {
                         Id = Convert.ToInt32(result.ReadResult());
+                        _original = _current;
                         RowState = RowState.Inserted;
                         IsProcessing = false;
                         IsDirty = false;
@@ -176,10 +179,12 @@ namespace SyvoRio.Models.Data
                     });
                     break;
                 default:
-                    command.CommandText = "UPDATE " + RealTableName + " SET `annee`=" + _current.Annee.ToSql() + ",`bc_id`=" + _current.BcId.ToSql() + ",`date_debut`=" + _current.DateDebut.ToSql() + ",`date_fin`=" + _current.DateFin.ToSql() + ",`date_modif`=" + _current.DateModif.ToSql() + ",`id`=" + _current.Id.ToSql() + " WHERE `id` = " + _current.Id.ToSql();
+                    command.CommandText = "UPDATE " + RealTableName + " SET `annee`=" + _current.Annee.ToSql() + ",`bc_id`=" + _current.BcId.ToSql() + ",`date_debut`=" + _current.DateDebut.ToSql() + ",`date_fin`=" + _current.DateFin.ToSql() + ",`date_modif`=" + _current.DateModif.ToSql() + ",`id`=" + _current.Id.ToSql() + " WHERE `id` = " + _original.Id.ToSql();
+                    var saved = _current;
                     command.ExecuteNonQuery((result) =>
                     {
                         result.ReadResult();
+                        _original = saved;
                         RowState = RowState.Inserted;
                         IsProcessing = false;
                         IsDirty = false;

@@ -21,6 +21,7 @@ namespace SyvoRio.Models.Data
         private object _backup;
         private bool _backupIsDirty;
         private RapportActiviteRsgRecord _current;
+        private RapportActiviteRsgRecord _original;
 
         static RapportActiviteRsgRow()
         {
@@ -450,6 +451,7 @@ namespace SyvoRio.Models.Data
                             selector(reader, item);
                         item.Validate();
                         item.IsDirty = false;
+                        item._original = item._current;
 
                         array.Add(item);
                     }
@@ -523,6 +525,7 @@ namespace SyvoRio.Models.Data
                 command.ExecuteScalar((result) =>
                 {
                     this.Id = Convert.ToInt32(result.ReadResult());
+                    _original = _current;
                     this.RowState = RowState.Inserted;
                     this.IsProcessing = false;
                     this.IsDirty = false;
@@ -550,10 +553,12 @@ namespace SyvoRio.Models.Data
                 "`reconnu`=" + _current.Reconnu.ToSql() + "," +
                 "`sexe`=" + _current.Sexe.ToSql() + "," +
                 "`statut`=" + _current.Statut.ToSql() + 
-                " WHERE `id` = " + _current.Id.ToSql();
+                " WHERE `id` = " + _original.Id.ToSql();
+            var saved = _current;
             command.ExecuteNonQuery((result) =>
             {
                 result.ReadResult();
+                _original = saved;
                 this.RowState = RowState.Inserted;
                 this.IsProcessing = false;
                 this.IsDirty = false;

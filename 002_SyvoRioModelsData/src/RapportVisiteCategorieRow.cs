@@ -23,6 +23,7 @@ namespace SyvoRio.Models.Data
         public static string RealTableName;
         
         private RapportVisiteCategorieRecord _current;
+        private RapportVisiteCategorieRecord _original;
         private object _backup;
         private bool _backupIsDirty;
         
@@ -130,6 +131,7 @@ namespace SyvoRio.Models.Data
 
                         row.Validate();
                         row.IsDirty = false;
+                        row._original = row._current;
                         list.Add(row);
                     }
                 }
@@ -178,6 +180,7 @@ namespace SyvoRio.Models.Data
                 command.ExecuteScalar(result =>
                 {
                     Id = Convert.ToInt32(result.ReadResult());
+                    _original = _current;
 
                     RowState = RowState.Inserted;
                     IsProcessing = false;
@@ -192,10 +195,12 @@ namespace SyvoRio.Models.Data
                             + ",`id`=" + _current.Id.ToSql()
                             + ",`ordre`=" + _current.Ordre.ToSql()
                             + ",`rapport_visite_id`=" + _current.RapportVisiteId.ToSql()
-                            + " WHERE `id` = " + _current.Id.ToSql();
+                            + " WHERE `id` = " + _original.Id.ToSql();
+                var saved = _current;
                 command.ExecuteNonQuery(result =>
                 {
                     result.ReadResult();
+                    _original = saved;
 
                     RowState = RowState.Inserted;
                     IsProcessing = false;

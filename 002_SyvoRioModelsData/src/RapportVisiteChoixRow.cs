@@ -23,6 +23,7 @@ namespace SyvoRio.Models.Data
         public static string RealTableName;
         
         private RapportVisiteChoixRecord _current;
+        private RapportVisiteChoixRecord _original;
         private object _backup;
         private bool _backupIsDirty;
         
@@ -129,6 +130,7 @@ namespace SyvoRio.Models.Data
 
                         row.Validate();
                         row.IsDirty = false;
+                        row._original = row._current;
                         list.Add(row);
                     }
                 }
@@ -176,6 +178,7 @@ namespace SyvoRio.Models.Data
                 command.ExecuteScalar(result =>
                 {
                     Id = Convert.ToInt32(result.ReadResult());
+                    _original = _current;
 
                     RowState = RowState.Inserted;
                     IsProcessing = false;
@@ -189,10 +192,12 @@ namespace SyvoRio.Models.Data
                 command.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + _current.BcId.ToSql()
                             + ",`choix`=" + _current.Choix.ToSql()
                             + ",`id`=" + _current.Id.ToSql()
-                            + " WHERE `id` = " + _current.Id.ToSql();
+                            + " WHERE `id` = " + _original.Id.ToSql();
+                var saved = _current;
                 command.ExecuteNonQuery(result =>
                 {
                     result.ReadResult();
+                    _original = saved;
 
                     RowState = RowState.Inserted;
                     IsProcessing = false;

@@ -51,6 +51,9 @@ namespace SyvoRio.Models.Data {
 		/// </summary>
 		private RapportVisiteResultatDetailRecord _current;
 
+		/// <summary> Holds the values of the row as last read from or written to the database. </summary>
+		private RapportVisiteResultatDetailRecord _original;
+
 		/// <summary>
 		/// The table used when querying this row.
 		/// </summary>
@@ -174,6 +177,7 @@ namespace SyvoRio.Models.Data {
 						
 						row.Validate();
 						row.IsDirty = false;
+						row._original = row._current;
 						list.Add(row);
 					}
 				}
@@ -217,6 +221,7 @@ namespace SyvoRio.Models.Data {
 								  _current.TextValue.ToSql () + ");SELECT LAST_INSERT_ID();";
 				cmd.ExecuteScalar (result => {
 					Id = Convert.ToInt32(result.ReadResult());
+					_original = _current;
 					RowState = RowState.Inserted;
 					IsProcessing = false;
 					IsDirty = false;
@@ -237,9 +242,11 @@ namespace SyvoRio.Models.Data {
 								  ",`rapport_visite_detail_id`=" + _current.RapportVisiteDetailId.ToSql () +
 								  ",`rapport_visite_resultat_id`=" + _current.RapportVisiteResultatId.ToSql () +
 								  ",`text_value`=" + _current.TextValue.ToSql () +
-								  " WHERE `id` = " + _current.Id.ToSql ();
+								  " WHERE `id` = " + _original.Id.ToSql ();
+				var saved = _current;
 				cmd.ExecuteNonQuery (result => {
 					result.ReadResult();
+					_original = saved;
 					RowState = RowState.Inserted;
 					IsProcessing = false;
 					IsDirty = false;

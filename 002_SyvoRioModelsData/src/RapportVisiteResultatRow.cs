@@ -366,6 +366,7 @@ namespace SyvoRio.Models.Data
 
 						row.Validate();
 						row.IsDirty = false;
+						row._original = row._current;
                         list.Add(row);
                     }
                 }
@@ -398,10 +399,12 @@ namespace SyvoRio.Models.Data
             {
                 cmd.CommandText = "INSERT INTO " + RealTableName + " (`archived`,`date_rapport`,`date_visite`,`document_id`,`email_id`,`id`,`installation_id`,`mf_id`,`numero_unique`,`personne_id`,`rapport_description`,`rapport_visite_id`,`signature`) VALUES ("
                     + _current.Archived.ToSql() + "," + _current.DateRapport.ToSql() + "," + _current.DateVisite.ToSql() + "," + _current.DocumentId.ToSql() + "," + _current.EmailId.ToSql() + "," + _current.Id.ToSql() + "," + _current.InstallationId.ToSql() + "," + _current.MfId.ToSql() + "," + _current.NumeroUnique.ToSql() + "," + _current.PersonneId.ToSql() + "," + _current.RapportDescription.ToSql() + "," + _current.RapportVisiteId.ToSql() + "," + _current.Signature.ToSql() + ");SELECT LAST_INSERT_ID();";
+                               	var saved = _current;
                                	cmd.ExecuteScalar(
                                	    result =>
                                	    {
                                	        NumeroUnique = Convert.ToInt32(result.ReadResult());
+                               	        _original = saved;
                                	        RowState = RowState.Inserted;
                                	        IsProcessing = false;
                                	        IsDirty = false;
@@ -410,11 +413,13 @@ namespace SyvoRio.Models.Data
             }
             else
             {
-                cmd.CommandText = "UPDATE " + RealTableName + " SET `archived`=" + _current.Archived.ToSql() + ",`date_rapport`=" + _current.DateRapport.ToSql() + ",`date_visite`=" + _current.DateVisite.ToSql() + ",`document_id`=" + _current.DocumentId.ToSql() + ",`email_id`=" + _current.EmailId.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`installation_id`=" + _current.InstallationId.ToSql() + ",`mf_id`=" + _current.MfId.ToSql() + ",`numero_unique`=" + _current.NumeroUnique.ToSql() + ",`personne_id`=" + _current.PersonneId.ToSql() + ",`rapport_description`=" + _current.RapportDescription.ToSql() + ",`rapport_visite_id`=" + _current.RapportVisiteId.ToSql() + ",`signature`=" + _current.Signature.ToSql() + " WHERE `id` = " + _current.Id.ToSql();
+                cmd.CommandText = "UPDATE " + RealTableName + " SET `archived`=" + _current.Archived.ToSql() + ",`date_rapport`=" + _current.DateRapport.ToSql() + ",`date_visite`=" + _current.DateVisite.ToSql() + ",`document_id`=" + _current.DocumentId.ToSql() + ",`email_id`=" + _current.EmailId.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`installation_id`=" + _current.InstallationId.ToSql() + ",`mf_id`=" + _current.MfId.ToSql() + ",`numero_unique`=" + _current.NumeroUnique.ToSql() + ",`personne_id`=" + _current.PersonneId.ToSql() + ",`rapport_description`=" + _current.RapportDescription.ToSql() + ",`rapport_visite_id`=" + _current.RapportVisiteId.ToSql() + ",`signature`=" + _current.Signature.ToSql() + " WHERE `id` = " + _original.Id.ToSql();
+                                var saved = _current;
                                 cmd.ExecuteNonQuery(
                                     result =>
                                     {
                                         result.ReadResult();
+                                        _original = saved;
                                         RowState = RowState.Inserted;
                                         IsProcessing = false;
                                         IsDirty = false;
@@ -460,6 +465,7 @@ namespace SyvoRio.Models.Data
 			private object _backup;
 			private bool _backupIsDirty;
 			private RapportVisiteResultatRecord _current;	
+			private RapportVisiteResultatRecord _original;
         #endregion		
 
 		#region Loaders

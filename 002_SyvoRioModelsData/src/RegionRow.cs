@@ -14,6 +14,7 @@ namespace SyvoRio.Models.Data
         private object _backup;
         private bool _backupIsDirty;
         private RegionRecord _current;
+        private RegionRecord _original;
 
         public static string TableName;
         public static string RealTableName;
@@ -111,6 +112,7 @@ namespace SyvoRio.Models.Data
 
                             row.Validate();
                             row.IsDirty = false;
+                            ((RegionRow)row)._original = ((RegionRow)row)._current;
                             list.Add((RegionRow)row);
                         }
                     }
@@ -144,6 +146,7 @@ namespace SyvoRio.Models.Data
                 cmd.ExecuteScalar(result =>
                     {
                         _current.Id = Convert.ToInt32(result.ReadResult());
+                        _original = _current;
                         RowState = RowState.Inserted;
                         IsProcessing = false;
                         IsDirty = false;
@@ -155,11 +158,13 @@ namespace SyvoRio.Models.Data
             }
             else
             {
-                cmd.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + SyvoRio.Helpers.Extensions.ToSql(_current.BcId) + ",`description`=" + SyvoRio.Helpers.Extensions.ToSql(_current.Description) + ",`id`=" + SyvoRio.Helpers.Extensions.ToSql(_current.Id) + ",`import_key`=" + SyvoRio.Helpers.Extensions.ToSql(_current.ImportKey) + " WHERE `id` = " + SyvoRio.Helpers.Extensions.ToSql(_current.Id);
+                cmd.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + SyvoRio.Helpers.Extensions.ToSql(_current.BcId) + ",`description`=" + SyvoRio.Helpers.Extensions.ToSql(_current.Description) + ",`id`=" + SyvoRio.Helpers.Extensions.ToSql(_current.Id) + ",`import_key`=" + SyvoRio.Helpers.Extensions.ToSql(_current.ImportKey) + " WHERE `id` = " + SyvoRio.Helpers.Extensions.ToSql(_original.Id);
 
+                var saved = _current;
                 cmd.ExecuteNonQuery(result =>
                     {
                         result.ReadResult();
+                        _original = saved;
                         RowState = RowState.Inserted;
                         IsProcessing = false;
                         IsDirty = false;

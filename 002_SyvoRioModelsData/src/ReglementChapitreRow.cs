@@ -24,6 +24,8 @@ namespace SyvoRio.Models.Data
 		private object _backup;
 		private bool _backupIsDirty;
 		private ReglementChapitreRecord _current;
+		/// <summary> Holds the values of the row as last read from or written to the database. </summary>
+		private ReglementChapitreRecord _original;
 
 		#region Constructor
 		/// <summary>
@@ -135,6 +137,7 @@ namespace SyvoRio.Models.Data
 							selecteur(r, row);
 						row.Validate();
 						row.IsDirty = false;
+						row._original = row._current;
 						list.Add(row);
 					}
 				}
@@ -211,6 +214,7 @@ namespace SyvoRio.Models.Data
 				cmd.ExecuteScalar(result =>
 				{
 					Id = Convert.ToInt32(result.ReadResult());
+					_original = _current;
 					RowState = RowState.Inserted;
 					IsProcessing = false;
 					IsDirty = false;
@@ -226,11 +230,13 @@ namespace SyvoRio.Models.Data
 				+ ",`description`=" + _current.Description.ToSql()
 				+ ",`id`=" + _current.Id.ToSql()
 				+ ",`reglement_id`=" + _current.ReglementId.ToSql()
-				+ " WHERE `id` = " + _current.Id.ToSql();
+				+ " WHERE `id` = " + _original.Id.ToSql();
 
+				var saved = _current;
 				cmd.ExecuteNonQuery(result =>
 				{
 					result.ReadResult();
+					_original = saved;
 					RowState = RowState.Inserted;
 					IsProcessing = false;
 					IsDirty = false;

@@ -14,6 +14,7 @@ namespace SyvoRio.Models.Data
         private object _backup;
         private bool _backupIsDirty;
         private ReglementRecord _current;
+        private ReglementRecord _original;
 
         public static string TableName;
         public static string RealTableName;
@@ -112,6 +113,7 @@ namespace SyvoRio.Models.Data
 
                             row.Validate();
                             row.IsDirty = false;
+                            ((ReglementRow)row)._original = ((ReglementRow)row)._current;
                             list.Add((ReglementRow)row);
                         }
                     }
@@ -145,6 +147,7 @@ namespace SyvoRio.Models.Data
                 cmd.ExecuteScalar(result =>
                     {
                         _current.Id = Convert.ToInt32(result.ReadResult());
+                        _original = _current;
                         RowState = RowState.Inserted;
                         IsProcessing = false;
                         IsDirty = false;
@@ -156,11 +159,13 @@ namespace SyvoRio.Models.Data
             }
             else
             {
-                cmd.CommandText = "UPDATE " + RealTableName + " SET `code`=" + SyvoRio.Helpers.Extensions.ToSql(_current.Code) + ",`date_debut`=" + SyvoRio.Helpers.Extensions.ToSql(_current.DateDebut) + ",`date_fin`=" + SyvoRio.Helpers.Extensions.ToSql(_current.DateFin) + ",`description`=" + SyvoRio.Helpers.Extensions.ToSql(_current.Description) + ",`id`=" + SyvoRio.Helpers.Extensions.ToSql(_current.Id) + " WHERE `id` = " + SyvoRio.Helpers.Extensions.ToSql(_current.Id);
+                cmd.CommandText = "UPDATE " + RealTableName + " SET `code`=" + SyvoRio.Helpers.Extensions.ToSql(_current.Code) + ",`date_debut`=" + SyvoRio.Helpers.Extensions.ToSql(_current.DateDebut) + ",`date_fin`=" + SyvoRio.Helpers.Extensions.ToSql(_current.DateFin) + ",`description`=" + SyvoRio.Helpers.Extensions.ToSql(_current.Description) + ",`id`=" + SyvoRio.Helpers.Extensions.ToSql(_current.Id) + " WHERE `id` = " + SyvoRio.Helpers.Extensions.ToSql(_original.Id);
 
+                var saved = _current;
                 cmd.ExecuteNonQuery(result =>
                     {
                         result.ReadResult();
+                        _original = saved;
                         RowState = RowState.Inserted;
                         IsProcessing = false;
                         IsDirty = false;

@@ -48,6 +48,7 @@ namespace SyvoRio.Models.Data
 				            selector(reader, row);
 				        row.Validate();
 				        row.IsDirty = false;
+				        row._original = row._current;
 				        list.Add(row);
 				    }
 			    }
@@ -101,6 +102,7 @@ namespace SyvoRio.Models.Data
 				webCommand.ExecuteScalar(result =>
 				{
 					Id = Convert.ToInt32(result.ReadResult());
+					_original = _current;
 					RowState = RowState.Inserted;
 					IsProcessing = false;
 					IsDirty = false;
@@ -112,10 +114,12 @@ namespace SyvoRio.Models.Data
 				webCommand.CommandText = "UPDATE " + RealTableName + " SET `code`=" + _current.Code.ToSql() +
 					",`description`=" + _current.Description.ToSql() +
 					",`id`=" + _current.Id.ToSql() +
-					",`reglement_chapitre_id`=" + _current.ReglementChapitreId.ToSql() + " WHERE `id` = " + _current.Id.ToSql();
+					",`reglement_chapitre_id`=" + _current.ReglementChapitreId.ToSql() + " WHERE `id` = " + _original.Id.ToSql();
+				var saved = _current;
 				webCommand.ExecuteNonQuery(result => 
 				{
 					result.ReadResult();
+					_original = saved;
 					RowState = RowState.Inserted;
 					IsProcessing = false;
 					IsDirty = false;
@@ -138,6 +142,7 @@ namespace SyvoRio.Models.Data
 		private bool _backupIsDirty;
 
 		private ReglementSectionRecord _current;
+		private ReglementSectionRecord _original;
 
 		[Display(AutoGenerateField = false)]
 		public string Code

@@ -23,6 +23,7 @@ namespace SyvoRio.Models.Data
         #region Instance
 
         private RemplacementFraisRecord _current;
+        private RemplacementFraisRecord _original;
 
         #region IEditableObject
 
@@ -123,6 +124,7 @@ namespace SyvoRio.Models.Data
 
                         row.Validate();
                         row.IsDirty = false;
+                        row._original = row._current;
                         list.Add(row);
                     }
                 }
@@ -168,6 +170,7 @@ namespace SyvoRio.Models.Data
                 cmd.ExecuteScalar(result =>
                 {
                     Id = Convert.ToInt32(result.ReadResult());
+                    _original = _current;
                     RowState = RowState.Inserted;
 
                     IsProcessing = false;
@@ -183,10 +186,12 @@ namespace SyvoRio.Models.Data
                         + _current.FraisId.ToSql() + ",`id`="
                         + _current.Id.ToSql() + ",`remplacement_id`="
                         + _current.RemplacementId.ToSql() + ",`valeur`="
-                        + _current.Valeur.ToSql() + " WHERE `id` = " + _current.Id.ToSql();
+                        + _current.Valeur.ToSql() + " WHERE `id` = " + _original.Id.ToSql();
+                var saved = _current;
                 cmd.ExecuteNonQuery(result =>
                 {
                     result.ReadResult();
+                    _original = saved;
                     RowState = RowState.Inserted;
 
                     IsProcessing = false;

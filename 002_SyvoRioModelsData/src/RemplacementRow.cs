@@ -67,6 +67,7 @@ namespace SyvoRio.Models.Data
         }
 
         private RemplacementRecord _current;
+        private RemplacementRecord _original;
 
         #endregion // Fields
 
@@ -218,6 +219,7 @@ namespace SyvoRio.Models.Data
 
                         // Clear dirty bit and state
                         row.IsDirty = false;
+                        row._original = row._current;
 
                         // Add the item
                         list.Add(row);
@@ -274,6 +276,7 @@ namespace SyvoRio.Models.Data
                 {
                     // Set id
                     Id = Convert.ToInt32(result.ReadResult());
+                    _original = _current;
 
                     // Clear the dirty bit
                     RowState = RowState.Inserted;
@@ -288,13 +291,15 @@ namespace SyvoRio.Models.Data
                 // ------------
                 // Update query
                 command.CommandText =
-                    "UPDATE " + RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() + ",`confirmation_installation`=" + _current.ConfirmationInstallation.ToSql() + ",`confirmation_personne`=" + _current.ConfirmationPersonne.ToSql() + ",`conf_inst_date`=" + _current.ConfInstDate.ToSql() + ",`conf_pers_date`=" + _current.ConfPersDate.ToSql() + ",`date`=" + _current.Date.ToSql() + ",`date_creation`=" + _current.DateCreation.ToSql() + ",`date_modification`=" + _current.DateModification.ToSql() + ",`fonction_id`=" + _current.FonctionId.ToSql() + ",`groupe_age_id`=" + _current.GroupeAgeId.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`installation_id`=" + _current.InstallationId.ToSql() + ",`modification`=" + _current.Modification.ToSql() + ",`note`=" + _current.Note.ToSql() + ",`note_client`=" + _current.NoteClient.ToSql() + ",`personne_creation_id`=" + _current.PersonneCreationId.ToSql() + ",`personne_id`=" + _current.PersonneId.ToSql() + ",`personne_modification_id`=" + _current.PersonneModificationId.ToSql() + ",`qualifie`=" + _current.Qualifie.ToSql() + ",`statut`=" + _current.Statut.ToSql() + ",`tache_id`=" + _current.TacheId.ToSql() + ",`voiture_requise`=" + _current.VoitureRequise.ToSql() + " WHERE `id` = " + _current.Id.ToSql();
+                    "UPDATE " + RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() + ",`confirmation_installation`=" + _current.ConfirmationInstallation.ToSql() + ",`confirmation_personne`=" + _current.ConfirmationPersonne.ToSql() + ",`conf_inst_date`=" + _current.ConfInstDate.ToSql() + ",`conf_pers_date`=" + _current.ConfPersDate.ToSql() + ",`date`=" + _current.Date.ToSql() + ",`date_creation`=" + _current.DateCreation.ToSql() + ",`date_modification`=" + _current.DateModification.ToSql() + ",`fonction_id`=" + _current.FonctionId.ToSql() + ",`groupe_age_id`=" + _current.GroupeAgeId.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`installation_id`=" + _current.InstallationId.ToSql() + ",`modification`=" + _current.Modification.ToSql() + ",`note`=" + _current.Note.ToSql() + ",`note_client`=" + _current.NoteClient.ToSql() + ",`personne_creation_id`=" + _current.PersonneCreationId.ToSql() + ",`personne_id`=" + _current.PersonneId.ToSql() + ",`personne_modification_id`=" + _current.PersonneModificationId.ToSql() + ",`qualifie`=" + _current.Qualifie.ToSql() + ",`statut`=" + _current.Statut.ToSql() + ",`tache_id`=" + _current.TacheId.ToSql() + ",`voiture_requise`=" + _current.VoitureRequise.ToSql() + " WHERE `id` = " + _original.Id.ToSql();
 
                 // Execute update
+                var saved = _current;
                 command.ExecuteNonQuery(result =>
                 {
                     // Check result
                     result.ReadResult();
+                    _original = saved;
 
                     // Clear the dirty bit
                     RowState = RowState.Inserted;

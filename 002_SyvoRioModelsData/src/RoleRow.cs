@@ -41,6 +41,8 @@ namespace SyvoRio.Models.Data
         private object _backup = null;
         private bool _backupDirty;
         private RoleRecord _current;
+        /// <summary> Holds the values of the row as last read from or written to the database. </summary>
+        private RoleRecord _original;
 
         public static string TableName = "role t";
         public static string RealTableName = "role";
@@ -304,6 +306,7 @@ namespace SyvoRio.Models.Data
                         // Clearing the flag after Validate means a loaded row starts clean, even
                         // if it fails validation.
                         row.IsDirty = false;
+                        row._original = row._current;
                         list.Add(row);
                     }
                 }
@@ -354,6 +357,7 @@ namespace SyvoRio.Models.Data
                         // Setting Id through the property marks the row dirty again. IsDirty is
                         // cleared two lines later.
                         this.Id = Convert.ToInt32(result.ReadResult());
+                        _original = _current;
                         this.RowState = SyvoRio.Models.Data.RowState.Inserted;
                         IsProcessing = false;
                         IsDirty = false;
@@ -363,11 +367,13 @@ namespace SyvoRio.Models.Data
                 }
                 else
                 {
-                    // The id column is set to the same value that the WHERE clause matches on.
-                    cmd.CommandText = "UPDATE " + RealTableName + " SET `amisgest`=" + _current.Amisgest.ToSql() + ",`common_role_id`=" + _current.CommonRoleId.ToSql() + ",`description`=" + _current.Description.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`mobile`=" + _current.Mobile.ToSql() + ",`role_id`=" + _current.RoleId.ToSql() + " WHERE `id` = " + _current.Id.ToSql();
+                    // The id column gets the current Id; the WHERE clause matches the Id last read or saved.
+                    cmd.CommandText = "UPDATE " + RealTableName + " SET `amisgest`=" + _current.Amisgest.ToSql() + ",`common_role_id`=" + _current.CommonRoleId.ToSql() + ",`description`=" + _current.Description.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`mobile`=" + _current.Mobile.ToSql() + ",`role_id`=" + _current.RoleId.ToSql() + " WHERE `id` = " + _original.Id.ToSql();
+                    var saved = _current;
                     cmd.ExecuteNonQuery(result =>
                     {
                         result.ReadResult();
+                        _original = saved;
                         this.RowState = SyvoRio.Models.Data.RowState.Inserted;
                         IsProcessing = false;
                         IsDirty = false;

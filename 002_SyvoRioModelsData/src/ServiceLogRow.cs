@@ -58,7 +58,7 @@ namespace SyvoRio.Models.Data
                             ServiceLogMessageId = reader.IsDbNull(6) ? (System.Nullable<int>)null : reader.GetInt32(6)
                         };
 						if (selector != null) selector(reader, row);
-						row.Validate(); row.IsDirty = false; list.Add(row); 
+						row.Validate(); row.IsDirty = false; row._original = row._current; list.Add(row); 
 					}
 					Deployment.Current.Dispatcher.BeginInvoke(() => callback(list));
 				}                			
@@ -76,16 +76,17 @@ namespace SyvoRio.Models.Data
                 wc.CommandText = "INSERT INTO " + RealTableName + " (`bc_id`,`date`,`id`,`message`,`public_key`,`serveur`,`service_log_message_id`) VALUES (" + (_current.BcId).ToSql() + "," + (_current.Date).ToSql() + "," + (_current.Id).ToSql() + "," + (_current.Message).ToSql() + "," + (_current.PublicKey).ToSql() + "," + (_current.Serveur).ToSql() + "," + (_current.ServiceLogMessageId).ToSql() + ");SELECT LAST_INSERT_ID();";
                 wc.ExecuteScalar((result) =>
                 {
-                    Id = Convert.ToInt32(result.ReadResult()); RowState = RowState.Inserted; IsProcessing = false; IsDirty = false;
+                    Id = Convert.ToInt32(result.ReadResult()); _original = _current; RowState = RowState.Inserted; IsProcessing = false; IsDirty = false;
                     if (callback != null) callback();
                 });
             }
             else
             {
-                wc.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + (_current.BcId).ToSql() + ",`date`=" + (_current.Date).ToSql() + ",`id`=" + (_current.Id).ToSql() + ",`message`=" + (_current.Message).ToSql() + ",`public_key`=" + (_current.PublicKey).ToSql() + ",`serveur`=" + (_current.Serveur).ToSql() + ",`service_log_message_id`=" + (_current.ServiceLogMessageId).ToSql() + " WHERE `id` = " + _current.Id.ToSql() + "";
+                wc.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + (_current.BcId).ToSql() + ",`date`=" + (_current.Date).ToSql() + ",`id`=" + (_current.Id).ToSql() + ",`message`=" + (_current.Message).ToSql() + ",`public_key`=" + (_current.PublicKey).ToSql() + ",`serveur`=" + (_current.Serveur).ToSql() + ",`service_log_message_id`=" + (_current.ServiceLogMessageId).ToSql() + " WHERE `id` = " + _original.Id.ToSql() + "";
+                var saved = _current;
                 wc.ExecuteNonQuery((result) =>
                 {
-                    result.ReadResult(); RowState = RowState.Inserted; IsProcessing = false; IsDirty = false;
+                    result.ReadResult(); _original = saved; RowState = RowState.Inserted; IsProcessing = false; IsDirty = false;
                     if (callback != null) callback();
                 });
             }
@@ -186,6 +187,7 @@ namespace SyvoRio.Models.Data
 		object _backup;
 		bool _backupDirty;
 		ServiceLogRecord _current;
+		ServiceLogRecord _original;
 		struct ServiceLogRecord
         {
 			public Nullable<int> BcId;

@@ -114,6 +114,7 @@ namespace SyvoRio.Models.Data
                                                   selector(reader, row);
                                               row.Validate();
                                               row.IsDirty = false;
+                                              row._original = row._current;
                                               list.Add(row);
                                           }
                                       }
@@ -163,6 +164,7 @@ namespace SyvoRio.Models.Data
                 cmd.ExecuteScalar((result) =>
                                     {
                                         _current.Id = Convert.ToInt32(result.ReadResult());
+                                        _original = _current;
                                         RowState = RowState.Inserted;
                                         IsProcessing = false;
                                         IsDirty = false;
@@ -185,10 +187,12 @@ namespace SyvoRio.Models.Data
                     _current.Plage.ToSql() + ",`service_type_id`=" +
                     _current.ServiceTypeId.ToSql() + ",`type`=" +
                     _current.Type.ToSql() + ",`unite`=" +
-                    _current.Unite.ToSql() + " WHERE `id` = " + _current.Id.ToSql();
+                    _current.Unite.ToSql() + " WHERE `id` = " + _original.Id.ToSql();
+                var saved = _current;
                 cmd.ExecuteNonQuery((result) =>
                                      {
                                          result.ReadResult();
+                                         _original = saved;
                                          RowState = RowState.Inserted;
                                          IsProcessing = false;
                                          IsDirty = false;
@@ -507,6 +511,7 @@ namespace SyvoRio.Models.Data
         
         
         private ServiceRecord _current;
+        private ServiceRecord _original;
         
         public static string TableName;
         public static string RealTableName;    

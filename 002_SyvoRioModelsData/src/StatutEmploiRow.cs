@@ -106,6 +106,7 @@ namespace SyvoRio.Models.Data
                             selector(reader, row);
                         row.Validate();
                         row.IsDirty = false;
+                        row._original = row._current;
                         list.Add(row);
                     }
                 }
@@ -147,6 +148,7 @@ namespace SyvoRio.Models.Data
                 command.CommandText = "INSERT INTO " + RealTableName + " (`bc_id`,`description`,`id`,`ordre_liste_rappel`) VALUES (" + _current.BcId.ToSql() + "," + _current.Description.ToSql() + "," + _current.Id.ToSql() + "," + _current.OrdreListeRappel.ToSql() + ");SELECT LAST_INSERT_ID();";            
                 command.ExecuteScalar(result => {
                     ctx.Id = Convert.ToInt32(result.ReadResult());
+                    _original = _current;
                     ctx.RowState = RowState.Inserted;
                     ctx.IsProcessing = false;
                     ctx.IsDirty = false;
@@ -157,9 +159,11 @@ namespace SyvoRio.Models.Data
             }
             else 
             {
-                command.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() + ",`description`=" + _current.Description.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`ordre_liste_rappel`=" + _current.OrdreListeRappel.ToSql() + " WHERE `id` = " + _current.Id.ToSql();           
+                command.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() + ",`description`=" + _current.Description.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`ordre_liste_rappel`=" + _current.OrdreListeRappel.ToSql() + " WHERE `id` = " + _original.Id.ToSql();           
+                var saved = _current;
                 command.ExecuteNonQuery(result => {
                     result.ReadResult();
+                    _original = saved;
                     ctx.RowState = RowState.Inserted;
                     ctx.IsProcessing = false;
                     ctx.IsDirty = false;
@@ -251,6 +255,7 @@ namespace SyvoRio.Models.Data
         }
 
         private StatutEmploiRecord _current;
+        private StatutEmploiRecord _original;
         private object _backup;
         private bool _backupIsDirty;
 

@@ -35,6 +35,7 @@ namespace SyvoRio.Models.Data {
         private Object _backup;
         private bool _backupDirty;
         private StatutRecord _current;
+        private StatutRecord _original;
 
         public void BeginEdit() {
             if (_backup != null) return;
@@ -111,6 +112,7 @@ namespace SyvoRio.Models.Data {
                             selector(reader, row);
                         row.Validate();
                         row.IsDirty = false;
+                        row._original = row._current;
                         list.Add(row);
                     }
                 }
@@ -142,6 +144,7 @@ namespace SyvoRio.Models.Data {
                 command.CommandText = "INSERT INTO " + RealTableName + " (`approbation_web`,`bc_id`,`complete`,`defaut`,`demande`,`demande_employe`,`description`,`description_web`,`filtre_web`,`horaire`,`id`,`type`,`used`) VALUES (" + _current.ApprobationWeb.ToSql() + "," + _current.BcId.ToSql() + "," + _current.Complete.ToSql() + "," + _current.Defaut.ToSql() + "," + _current.Demande.ToSql() + "," + _current.DemandeEmploye.ToSql() + "," + _current.Description.ToSql() + "," + _current.DescriptionWeb.ToSql() + "," + _current.FiltreWeb.ToSql() + "," + _current.Horaire.ToSql() + "," + _current.Id.ToSql() + "," + _current.Type.ToSql() + "," + _current.Used.ToSql() + ");SELECT LAST_INSERT_ID();";
                 command.ExecuteScalar(result => {
                     Id = Convert.ToInt32(result.ReadResult());
+                    _original = _current;
                     RowState = RowState.Inserted;
                     IsProcessing = false;
                     IsDirty = false;
@@ -150,9 +153,11 @@ namespace SyvoRio.Models.Data {
                 });
             }
             else {
-                command.CommandText = "UPDATE " + RealTableName + " SET `approbation_web`=" + _current.ApprobationWeb.ToSql() + ",`bc_id`=" + _current.BcId.ToSql() + ",`complete`=" + _current.Complete.ToSql() + ",`defaut`=" + _current.Defaut.ToSql() + ",`demande`=" + _current.Demande.ToSql() + ",`demande_employe`=" + _current.DemandeEmploye.ToSql() + ",`description`=" + _current.Description.ToSql() + ",`description_web`=" + _current.DescriptionWeb.ToSql() + ",`filtre_web`=" + _current.FiltreWeb.ToSql() + ",`horaire`=" + _current.Horaire.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`type`=" + _current.Type.ToSql() + ",`used`=" + _current.Used.ToSql() + " WHERE `id` = " + _current.Id.ToSql();
+                command.CommandText = "UPDATE " + RealTableName + " SET `approbation_web`=" + _current.ApprobationWeb.ToSql() + ",`bc_id`=" + _current.BcId.ToSql() + ",`complete`=" + _current.Complete.ToSql() + ",`defaut`=" + _current.Defaut.ToSql() + ",`demande`=" + _current.Demande.ToSql() + ",`demande_employe`=" + _current.DemandeEmploye.ToSql() + ",`description`=" + _current.Description.ToSql() + ",`description_web`=" + _current.DescriptionWeb.ToSql() + ",`filtre_web`=" + _current.FiltreWeb.ToSql() + ",`horaire`=" + _current.Horaire.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`type`=" + _current.Type.ToSql() + ",`used`=" + _current.Used.ToSql() + " WHERE `id` = " + _original.Id.ToSql();
+                var saved = _current;
                 command.ExecuteNonQuery(result => {
                     result.ReadResult();
+                    _original = saved;
                     RowState = RowState.Inserted;
                     IsProcessing = false;
                     IsDirty = false;

@@ -31,6 +31,7 @@ namespace SyvoRio.Models.Data
         private object _backup;
         private bool _backupIsDirty;
         private SuiviDateReglementRecord _current;
+        private SuiviDateReglementRecord _original;
 
         public static string TableName;
         public static string RealTableName;
@@ -120,6 +121,7 @@ namespace SyvoRio.Models.Data
 
                                                   row.Validate();
                                                   row.IsDirty = false;
+                                                  row._original = row._current;
                                                   list.Add(row);
                                               }
                                           }
@@ -162,6 +164,7 @@ namespace SyvoRio.Models.Data
                 command.ExecuteScalar(result =>
                                           {
                                               Id = Convert.ToInt32(result.ReadResult());
+                                              _original = _current;
                                               RowState = RowState.Inserted;
 
                                               IsProcessing = false;
@@ -173,10 +176,12 @@ namespace SyvoRio.Models.Data
             }
             else
             {
-                command.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`reglement_detail_id`=" + _current.ReglementDetailId.ToSql() + ",`suivi_date_id`=" + _current.SuiviDateId.ToSql() + " WHERE `id` = "+ _current.Id.ToSql();
+                command.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`reglement_detail_id`=" + _current.ReglementDetailId.ToSql() + ",`suivi_date_id`=" + _current.SuiviDateId.ToSql() + " WHERE `id` = "+ _original.Id.ToSql();
+                var saved = _current;
                 command.ExecuteNonQuery(result =>
                                              {
                                                  result.ReadResult();
+                                                 _original = saved;
 
                                                  RowState = RowState.Inserted;
                                                  IsProcessing = false;

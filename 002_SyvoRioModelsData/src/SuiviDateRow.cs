@@ -20,6 +20,7 @@ namespace SyvoRio.Models.Data
         object _backup;
         bool _backupIsDirty;
         SuiviDateRecord _current;
+        SuiviDateRecord _original;
         public static string TableName = "suivi_date t";
         public static string RealTableName = "suivi_date";
         public Action DateChanged;
@@ -615,6 +616,7 @@ namespace SyvoRio.Models.Data
 						if (selector != null) selector(reader, row);
 						row.Validate();
 						row.IsDirty = false;
+						row._original = row._current;
 						list.Add(row);
 					}
 				}
@@ -644,6 +646,7 @@ namespace SyvoRio.Models.Data
 				command.ExecuteScalar(result => 
 				{
 					Unique = Convert.ToInt32(result.ReadResult());
+					_original = _current;
 					RowState = RowState.Inserted;
 					IsProcessing = false;
 					IsDirty = false;
@@ -652,10 +655,12 @@ namespace SyvoRio.Models.Data
 			}
 			else
 			{
-				command.CommandText = "UPDATE " + RealTableName + " SET `bc_email_id`=" + _current.BcEmailId.ToSql() + ",`bc_id`=" + _current.BcId.ToSql() + ",`date`=" + _current.Date.ToSql() + ",`date_d`=" + _current.DateD.ToSql() + ",`date_reelle`=" + _current.DateReelle.ToSql() + ",`date_reelle_calc`=" + _current.DateReelleCalc.ToSql() + ",`date_reelle_d`=" + _current.DateReelleD.ToSql() + ",`date_statut`=" + _current.DateStatut.ToSql() + ",`document_id`=" + _current.DocumentId.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`installation_id`=" + _current.InstallationId.ToSql() + ",`job`=" + _current.Job.ToSql() + ",`mf_id`=" + _current.MfId.ToSql() + ",`modifie_le`=" + _current.ModifieLe.ToSql() + ",`note`=" + _current.Note.ToSql() + ",`note2`=" + _current.Note2.ToSql() + ",`note3`=" + _current.Note3.ToSql() + ",`note4`=" + _current.Note4.ToSql() + ",`note5`=" + _current.Note5.ToSql() + ",`no_article`=" + _current.NoArticle.ToSql() + ",`parent_id`=" + _current.ParentId.ToSql() + ",`personne_id`=" + _current.PersonneId.ToSql() + ",`rappel_count`=" + _current.RappelCount.ToSql() + ",`rappel_counter`=" + _current.RappelCounter.ToSql() + ",`rsg_email_id`=" + _current.RsgEmailId.ToSql() + ",`suivi_id`=" + _current.SuiviId.ToSql() + ",`suivi_type_calc`=" + _current.SuiviTypeCalc.ToSql() + ",`traiter`=" + _current.Traiter.ToSql() + ",`type1`=" + _current.Type1.ToSql() + ",`unique`=" + _current.Unique.ToSql() + ",`usager_id`=" + _current.UsagerId.ToSql() + ",`value`=" + _current.Value.ToSql() + ",`visibilite`=" + _current.Visibilite.ToSql() + ",`Watchguard`=" + _current.Watchguard.ToSql() + " WHERE `id` = " + _current.Id.ToSql() + " AND `unique` = " + _current.Unique.ToSql();
+				command.CommandText = "UPDATE " + RealTableName + " SET `bc_email_id`=" + _current.BcEmailId.ToSql() + ",`bc_id`=" + _current.BcId.ToSql() + ",`date`=" + _current.Date.ToSql() + ",`date_d`=" + _current.DateD.ToSql() + ",`date_reelle`=" + _current.DateReelle.ToSql() + ",`date_reelle_calc`=" + _current.DateReelleCalc.ToSql() + ",`date_reelle_d`=" + _current.DateReelleD.ToSql() + ",`date_statut`=" + _current.DateStatut.ToSql() + ",`document_id`=" + _current.DocumentId.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`installation_id`=" + _current.InstallationId.ToSql() + ",`job`=" + _current.Job.ToSql() + ",`mf_id`=" + _current.MfId.ToSql() + ",`modifie_le`=" + _current.ModifieLe.ToSql() + ",`note`=" + _current.Note.ToSql() + ",`note2`=" + _current.Note2.ToSql() + ",`note3`=" + _current.Note3.ToSql() + ",`note4`=" + _current.Note4.ToSql() + ",`note5`=" + _current.Note5.ToSql() + ",`no_article`=" + _current.NoArticle.ToSql() + ",`parent_id`=" + _current.ParentId.ToSql() + ",`personne_id`=" + _current.PersonneId.ToSql() + ",`rappel_count`=" + _current.RappelCount.ToSql() + ",`rappel_counter`=" + _current.RappelCounter.ToSql() + ",`rsg_email_id`=" + _current.RsgEmailId.ToSql() + ",`suivi_id`=" + _current.SuiviId.ToSql() + ",`suivi_type_calc`=" + _current.SuiviTypeCalc.ToSql() + ",`traiter`=" + _current.Traiter.ToSql() + ",`type1`=" + _current.Type1.ToSql() + ",`unique`=" + _current.Unique.ToSql() + ",`usager_id`=" + _current.UsagerId.ToSql() + ",`value`=" + _current.Value.ToSql() + ",`visibilite`=" + _current.Visibilite.ToSql() + ",`Watchguard`=" + _current.Watchguard.ToSql() + " WHERE `id` = " + _original.Id.ToSql() + " AND `unique` = " + _original.Unique.ToSql();
+				var saved = _current;
 				command.ExecuteNonQuery(result => 
 				{
 					result.ReadResult();
+					_original = saved;
 					RowState = RowState.Inserted;
 					IsProcessing = false;
 					IsDirty = false;

@@ -56,6 +56,7 @@ namespace SyvoRio.Models.Data
         public const string SelectClause = "SELECT t.aec,t.assistante,t.bac,t.bc_id,t.cer,t.debut,t.dec,t.description,t.email_actif,t.fin,t.frequence,t.frequence_rappel,t.id,t.id_assrempl,t.remplacante,t.rsg,t.sub_type,t.suivi_type,t.titre,t.titre1,t.titre2,t.titre3,t.titre4,t.titre5,t.unique,t.unite,t.unite_rappel";
 
         private SuiviRecord _current;
+        private SuiviRecord _original;
         private object _backup;
         private bool _backupIsDirty;
 
@@ -196,6 +197,7 @@ namespace SyvoRio.Models.Data
 
                                                   row.Validate();
                                                   row.IsDirty = false;
+                                                  row._original = row._current;
                                                   list.Add(row);
                                               }
 
@@ -288,8 +290,9 @@ namespace SyvoRio.Models.Data
                                                 + "`titre5`=" + _current.Titre5.ToSql() + ","
                                                 + "`unique`=" + _current.Unique.ToSql() + ","
                                                 + "`unite`=" + _current.Unite.ToSql() + ","
-                                                + "`unite_rappel`=" + _current.UniteRappel.ToSql() + " WHERE `id` = " + _current.Id.ToSql();
+                                                + "`unite_rappel`=" + _current.UniteRappel.ToSql() + " WHERE `id` = " + _original.Id.ToSql();
 
+                var saved = _current;
                 insertCommand.ExecuteNonQuery(result =>
                 {
                     try
@@ -302,6 +305,7 @@ namespace SyvoRio.Models.Data
                         throw;
                     }
 
+                    _original = saved;
                     RowState = RowState.Inserted;
                     IsProcessing = false;
                     IsDirty = false;

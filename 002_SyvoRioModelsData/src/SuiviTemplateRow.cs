@@ -22,6 +22,9 @@ namespace SyvoRio.Models.Data
 
     private SuiviTemplateRecord _current;
 
+    /// <summary> Holds the values of the row as last read from or written to the database. </summary>
+    private SuiviTemplateRecord _original;
+
     public static string TableName;
 
     public static string RealTableName;
@@ -164,6 +167,7 @@ namespace SyvoRio.Models.Data
         
   	        row.Validate();
   		      row.IsDirty = false;
+  		      row._original = row._current;
   		      list.Add(row);
   		    }
   		  }
@@ -211,6 +215,7 @@ namespace SyvoRio.Models.Data
   	    {
   	      //  Auto generated primary key
   	      Id = Convert.ToInt32(result.ReadResult());
+  	      _original = _current;
         
           RowState = RowState.Inserted;
           IsProcessing = false;
@@ -228,11 +233,13 @@ namespace SyvoRio.Models.Data
           "`texte`=" + _current.Texte.ToSql() + "," +
           "`titre`=" + _current.Titre.ToSql() + "," +
           "`type`=" + _current.Type.ToSql() +  
-          " WHERE `id` = " + _current.Id.ToSql();
+          " WHERE `id` = " + _original.Id.ToSql();
 
+        var saved = _current;
         cmd.ExecuteNonQuery(result =>
         {
   	      result.ReadResult();
+  	      _original = saved;
           RowState = RowState.Inserted;
           IsProcessing = false;
           IsDirty = false;

@@ -19,6 +19,7 @@ namespace SyvoRio.Models.Data
         private Object _backup;
         private bool _backupIsDirty;
         private SuiviTextRecord _current;
+        private SuiviTextRecord _original;
         
         static SuiviTextRow()
         {
@@ -104,6 +105,7 @@ namespace SyvoRio.Models.Data
                         if (selector != null) selector(reader, item);
                         item.Validate();
                         item.IsDirty = false;
+                        item._original = item._current;
                         list.Add(item);
                     }
                 }
@@ -126,12 +128,14 @@ namespace SyvoRio.Models.Data
             {
                 command.CommandText = "UPDATE "+RealTableName+" SET `suivi_date_id`=" + _current.SuiviDateId.ToSql()
 						+",`texte`=" + _current.Texte.ToSql()
-					+" WHERE `suivi_date_id` = " + _current.SuiviDateId.ToSql();
+					+" WHERE `suivi_date_id` = " + _original.SuiviDateId.ToSql();
             }
+            var saved = _current;
             command.ExecuteNonQuery(
             delegate(WebResult<int> result)
             {
                 result.ReadResult();
+                _original = saved;
                 RowState = RowState.Inserted;
                 IsProcessing = false;
                 IsDirty = false;

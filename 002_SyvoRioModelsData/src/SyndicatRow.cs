@@ -19,6 +19,7 @@ namespace SyvoRio.Models.Data
         private Object _backup;
         private bool _backupIsDirty;
         private SyndicatRecord _current;
+        private SyndicatRecord _original;
         
         static SyndicatRow()
         {
@@ -108,6 +109,7 @@ namespace SyvoRio.Models.Data
                         if (selector != null) selector(reader, item);
                         item.Validate();
                         item.IsDirty = false;
+                        item._original = item._current;
                         list.Add(item);
                     }
                 }
@@ -127,6 +129,7 @@ namespace SyvoRio.Models.Data
                 command.CommandText = "INSERT INTO "+RealTableName+" (`bc_id`,`calcul_anc`,`id`,`max_heure_annee`,`nom`,`statut`) VALUES ("+_current.BcId.ToSql()+","+_current.CalculAnc.ToSql()+","+_current.Id.ToSql()+","+_current.MaxHeureAnnee.ToSql()+","+_current.Nom.ToSql()+","+_current.Statut.ToSql()+");SELECT LAST_INSERT_ID();";
                 command.ExecuteScalar(delegate(WebResult<object> result) {
                     Id = Convert.ToInt32(result.ReadResult());
+                    _original = _current;
                     RowState = RowState.Inserted;
                     IsProcessing = false;
                     IsDirty = false;
@@ -142,12 +145,14 @@ namespace SyvoRio.Models.Data
 						+",`max_heure_annee`=" + _current.MaxHeureAnnee.ToSql()
 						+",`nom`=" + _current.Nom.ToSql()
 						+",`statut`=" + _current.Statut.ToSql()
-					+" WHERE `id` = " + _current.Id.ToSql();
+					+" WHERE `id` = " + _original.Id.ToSql();
             }
+            var saved = _current;
             command.ExecuteNonQuery(
             delegate(WebResult<int> result)
             {
                 result.ReadResult();
+                _original = saved;
                 RowState = RowState.Inserted;
                 IsProcessing = false;
                 IsDirty = false;

@@ -25,6 +25,7 @@ public class RapportVisiteDetailRow : Row, System.ComponentModel.IEditableObject
 	private object _backup;
 	private bool _backupIsDirty;
 	private RapportVisiteDetailRecord _current;
+	private RapportVisiteDetailRecord _original;
 	public void BeginEdit()
 	{
 		if (_backup != null) return;
@@ -127,6 +128,7 @@ public class RapportVisiteDetailRow : Row, System.ComponentModel.IEditableObject
 						actionOnRow(reader, row);
 					row.Validate();
 					row.IsDirty = false;
+					row._original = row._current;
 					list.Add(row);
 				}
 			}
@@ -171,6 +173,7 @@ public class RapportVisiteDetailRow : Row, System.ComponentModel.IEditableObject
 			{
 				var id = result.ReadResult();
 				Id = Convert.ToInt32(id);
+				_original = _current;
 				RowState = RowState.Inserted;
 				IsProcessing = false;
 				IsDirty = false;
@@ -180,10 +183,12 @@ public class RapportVisiteDetailRow : Row, System.ComponentModel.IEditableObject
 		}
 		else
 		{
-			command.CommandText = "UPDATE " + RealTableName + " SET `code`=" + _current.Code.ToSql() + ",`description`=" + _current.Description.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`include_note`=" + _current.IncludeNote.ToSql() + ",`ordre`=" + _current.Ordre.ToSql() + ",`rapport_visite_categorie_id`=" + _current.RapportVisiteCategorieId.ToSql() + ",`rapport_visite_choix_id`=" + _current.RapportVisiteChoixId.ToSql() + ",`rapport_visite_id`=" + _current.RapportVisiteId.ToSql() + ",`type`=" + _current.Type.ToSql() + " WHERE `id` = " + _current.Id.ToSql() + "";
+			command.CommandText = "UPDATE " + RealTableName + " SET `code`=" + _current.Code.ToSql() + ",`description`=" + _current.Description.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`include_note`=" + _current.IncludeNote.ToSql() + ",`ordre`=" + _current.Ordre.ToSql() + ",`rapport_visite_categorie_id`=" + _current.RapportVisiteCategorieId.ToSql() + ",`rapport_visite_choix_id`=" + _current.RapportVisiteChoixId.ToSql() + ",`rapport_visite_id`=" + _current.RapportVisiteId.ToSql() + ",`type`=" + _current.Type.ToSql() + " WHERE `id` = " + _original.Id.ToSql() + "";
+			var saved = _current;
 			command.ExecuteNonQuery(result =>
 			{
 				var id = result.ReadResult();
+				_original = saved;
 				RowState = RowState.Inserted;
 				IsProcessing = false;
 				IsDirty = false;
@@ -381,6 +386,7 @@ public class RapportVisiteReponseRow : Row, System.ComponentModel.IEditableObjec
 	private object _backup;
 	private bool _backupIsDirty;
 	private RapportVisiteReponseRecord _current;
+	private RapportVisiteReponseRecord _original;
 	public void BeginEdit()
 	{
 		if (_backup != null) return;
@@ -478,6 +484,7 @@ public class RapportVisiteReponseRow : Row, System.ComponentModel.IEditableObjec
 						actionOnRow(reader, row);
 					row.Validate();
 					row.IsDirty = false;
+					row._original = row._current;
 					list.Add(row);
 				}
 			}
@@ -522,6 +529,7 @@ public class RapportVisiteReponseRow : Row, System.ComponentModel.IEditableObjec
 			{
 				var id = result.ReadResult();
 				Id = Convert.ToInt32(id);
+				_original = _current;
 				RowState = RowState.Inserted;
 				IsProcessing = false;
 				IsDirty = false;
@@ -531,10 +539,12 @@ public class RapportVisiteReponseRow : Row, System.ComponentModel.IEditableObjec
 		}
 		else
 		{
-			command.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`rapport_visite_choix_id`=" + _current.RapportVisiteChoixId.ToSql() + ",`reponse`=" + _current.Reponse.ToSql() + " WHERE `id` = " + _current.Id.ToSql() + "";
+			command.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`rapport_visite_choix_id`=" + _current.RapportVisiteChoixId.ToSql() + ",`reponse`=" + _current.Reponse.ToSql() + " WHERE `id` = " + _original.Id.ToSql() + "";
+			var saved = _current;
 			command.ExecuteNonQuery(result =>
 			{
 				var id = result.ReadResult();
+				_original = saved;
 				RowState = RowState.Inserted;
 				IsProcessing = false;
 				IsDirty = false;

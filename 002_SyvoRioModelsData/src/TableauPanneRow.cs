@@ -43,6 +43,7 @@ namespace SyvoRio.Models.Data {
         }
 
         private TableauPanneRecord _current;
+        private TableauPanneRecord _original;
 
         #region BcId
         [Display(AutoGenerateField = false)]
@@ -346,6 +347,7 @@ namespace SyvoRio.Models.Data {
                         if(selector != null) selector(reader, row);
                         row.Validate();
                         row.IsDirty = false;
+                        row._original = row._current;
 
                         list.Add(row);
                     }
@@ -400,6 +402,7 @@ namespace SyvoRio.Models.Data {
                         ");SELECT LAST_INSERT_ID();";
                     webCommand.ExecuteScalar(result => {
                         _current.Id = Convert.ToInt32(result.ReadResult());
+                        _original = _current;
                         RowState = RowState.Inserted;
                         IsProcessing = false;
                         IsDirty = false;
@@ -422,9 +425,11 @@ namespace SyvoRio.Models.Data {
                         "`raison`=" + _current.Raison.ToSql() + "," +
                         "`start_time`=" + _current.StartTime.ToSql() + "," +
                         "`tableau_id`=" + _current.TableauId.ToSql() +
-                        " WHERE `id` = " + _current.Id.ToSql() + "";
+                        " WHERE `id` = " + _original.Id.ToSql() + "";
+                    var saved = _current;
                     webCommand.ExecuteNonQuery(result => {
                         result.ReadResult();
+                        _original = saved;
 
                         RowState = RowState.Inserted;
                         IsProcessing = false;

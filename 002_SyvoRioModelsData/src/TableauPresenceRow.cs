@@ -99,6 +99,7 @@ namespace SyvoRio.Models.Data
                         if (selector != null) selector(reader, row);
                         row.Validate();
                         row.IsDirty = false;
+                        row._original = row._current;
                         list.Add(row);
                     }
                 }
@@ -130,6 +131,7 @@ namespace SyvoRio.Models.Data
                 command.CommandText = "INSERT INTO " + RealTableName + " (`bc_id`,`date_modif`,`id`,`ip`,`key`,`puce_id`,`server`) VALUES (" +_current.BcId.ToSql() + "," +_current.DateModif.ToSql() + "," +_current.Id.ToSql() + "," +_current.Ip.ToSql() + "," +_current.Key.ToSql() + "," +_current.PuceId.ToSql() + "," +_current.Server.ToSql() + ");SELECT LAST_INSERT_ID();";command.ExecuteScalar((result) =>
                 {
                     Key = Convert.ToInt32(result.ReadResult());
+                    _original = _current;
                     this.RowState = RowState.Inserted;
                     IsProcessing = false;
                     IsDirty = false;
@@ -138,10 +140,12 @@ namespace SyvoRio.Models.Data
             }
             else
             {
-                command.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() + ",`date_modif`=" + _current.DateModif.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`ip`=" + _current.Ip.ToSql() + ",`key`=" + _current.Key.ToSql() + ",`puce_id`=" + _current.PuceId.ToSql() + ",`server`=" + _current.Server.ToSql() + " WHERE `key` = " + _current.Key.ToSql();
+                command.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() + ",`date_modif`=" + _current.DateModif.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`ip`=" + _current.Ip.ToSql() + ",`key`=" + _current.Key.ToSql() + ",`puce_id`=" + _current.PuceId.ToSql() + ",`server`=" + _current.Server.ToSql() + " WHERE `key` = " + _original.Key.ToSql();
+                var saved = _current;
                 command.ExecuteNonQuery((result) =>
                 {
                     result.ReadResult();
+                    _original = saved;
                     this.RowState = RowState.Inserted;
                     IsProcessing = false;
                     IsDirty = false;
@@ -175,6 +179,7 @@ namespace SyvoRio.Models.Data
         private object _backup;
         private bool _backupIsDirty;
         private TableauPresenceRecord _current;
+        private TableauPresenceRecord _original;
         
         public TableauPresenceRow()
         {

@@ -52,6 +52,7 @@ namespace SyvoRio.Models.Data
 		}
 
 		TableauRecord _current;
+		TableauRecord _original;
 		object _backup;
 		bool _backupIsDirty;
 
@@ -145,6 +146,7 @@ namespace SyvoRio.Models.Data
 						if (selector != null) selector(sdr, row);
 						row.Validate();
 						row.IsDirty = false;
+						row._original = row._current;
 						list.Add(row);
 					}
 				}
@@ -175,6 +177,7 @@ namespace SyvoRio.Models.Data
 				cmd.ExecuteScalar(result =>
 				{
 					Id = Convert.ToInt32(result.ReadResult());
+					_original = _current;
 					RowState = Models.Data.RowState.Inserted;
 					this.IsProcessing = false;
 					IsDirty = false;
@@ -185,10 +188,12 @@ namespace SyvoRio.Models.Data
 			else
 			{
 				cmd.CommandText = @"UPDATE " + RealTableName + " SET `balayage_employe`=" + _current.BalayageEmploye.ToSql() + ",`balayage_enfant`=" + _current.BalayageEnfant.ToSql() + ",`balayage_frequence`=" + _current.BalayageFrequence.ToSql() + ",`bc_remote_access_id`=" + _current.BcRemoteAccessId.ToSql() + ",`description`=" + _current.Description.ToSql() + ",`duree_relais`=" + _current.DureeRelais.ToSql() + ",`frequence_lecture`=" + _current.FrequenceLecture.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`installation_id`=" + _current.InstallationId.ToSql() + ",`ip`=" + _current.Ip.ToSql() + ",`keep_alive`=" + _current.KeepAlive.ToSql() + ",`last_ping`=" + _current.LastPing.ToSql() + ",`last_ping_count`=" + _current.LastPingCount.ToSql() + ",`last_synchro_acces`=" + _current.LastSynchroAcces.ToSql() + ",`load_puce_auto`=" + _current.LoadPuceAuto.ToSql() + ",`note`=" + _current.Note.ToSql() + ",`planif_synchro_acces`=" + _current.PlanifSynchroAcces.ToSql() + ",`tableau_count`=" + _current.TableauCount.ToSql() + ",`type`=" + _current.Type.ToSql() +
-                    " WHERE `id` = " + _current.Id.ToSql();
+                    " WHERE `id` = " + _original.Id.ToSql();
+				var saved = _current;
 				cmd.ExecuteNonQuery(result =>
 				{
 					result.ReadResult();
+					_original = saved;
 					RowState = Models.Data.RowState.Inserted;
 					this.IsProcessing = false;
 					IsDirty = false;

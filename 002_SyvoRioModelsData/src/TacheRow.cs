@@ -97,6 +97,7 @@ namespace SyvoRio.Models.Data
                         if (selector != null) selector(reader, row);
                         row.Validate();
                         row.IsDirty = false;
+                        row._original = row._current;
                         list.Add(row);
                     }
                 }
@@ -128,6 +129,7 @@ namespace SyvoRio.Models.Data
                 command.CommandText = "INSERT INTO " + RealTableName + " (`bc_id`,`description`,`description_web`,`filtre_web`,`id`,`import_key`) VALUES (" +_current.BcId.ToSql() + "," +_current.Description.ToSql() + "," +_current.DescriptionWeb.ToSql() + "," +_current.FiltreWeb.ToSql() + "," +_current.Id.ToSql() + "," +_current.ImportKey.ToSql() + ");SELECT LAST_INSERT_ID();";command.ExecuteScalar((result) =>
                 {
                     Id = Convert.ToInt32(result.ReadResult());
+                    _original = _current;
                     this.RowState = RowState.Inserted;
                     IsProcessing = false;
                     IsDirty = false;
@@ -136,10 +138,12 @@ namespace SyvoRio.Models.Data
             }
             else
             {
-                command.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() + ",`description`=" + _current.Description.ToSql() + ",`description_web`=" + _current.DescriptionWeb.ToSql() + ",`filtre_web`=" + _current.FiltreWeb.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`import_key`=" + _current.ImportKey.ToSql() + " WHERE `id` = " + _current.Id.ToSql();
+                command.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() + ",`description`=" + _current.Description.ToSql() + ",`description_web`=" + _current.DescriptionWeb.ToSql() + ",`filtre_web`=" + _current.FiltreWeb.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`import_key`=" + _current.ImportKey.ToSql() + " WHERE `id` = " + _original.Id.ToSql();
+                var saved = _current;
                 command.ExecuteNonQuery((result) =>
                 {
                     result.ReadResult();
+                    _original = saved;
                     this.RowState = RowState.Inserted;
                     IsProcessing = false;
                     IsDirty = false;
@@ -169,6 +173,7 @@ namespace SyvoRio.Models.Data
         private object _backup;
         private bool _backupIsDirty;
         private TacheRecord _current;
+        private TacheRecord _original;
         
         public TacheRow()
         {

@@ -47,6 +47,7 @@ _backup = null;
 private object _backup;
 private bool _backupIsDirty;
 private TauxFacturationRecord _current;
+private TauxFacturationRecord _original;
 
 #region Properties
 [Display(AutoGenerateField = false)]
@@ -171,6 +172,7 @@ command.ExecuteReader(result =>
        selector(reader, item);
       item.Validate();
       item.IsDirty = false;
+      item._original = item._current;
       list.Add(item);
      }
     }
@@ -229,6 +231,7 @@ command.CommandText = "INSERT INTO " + RealTableName + " (`bc_id`,`description`,
 command.ExecuteScalar(result => 
 {
 Id = Convert.ToInt32(result.ReadResult());
+_original = _current;
 RowState = RowState.Inserted;
 IsProcessing = false;
 IsDirty = false;
@@ -239,10 +242,12 @@ callback();
 }
 else
 {
-command.CommandText = "UPDATE " + RealTableName + " SET `bc_id`="+SyvoRio.Helpers.Extensions.ToSql(_current.BcId)+",`description`="+SyvoRio.Helpers.Extensions.ToSql(_current.Description)+",`id`="+SyvoRio.Helpers.Extensions.ToSql(_current.Id)+",`taux`="+SyvoRio.Helpers.Extensions.ToSql(_current.Taux)+" WHERE `id` = "+SyvoRio.Helpers.Extensions.ToSql(_current.Id);
+command.CommandText = "UPDATE " + RealTableName + " SET `bc_id`="+SyvoRio.Helpers.Extensions.ToSql(_current.BcId)+",`description`="+SyvoRio.Helpers.Extensions.ToSql(_current.Description)+",`id`="+SyvoRio.Helpers.Extensions.ToSql(_current.Id)+",`taux`="+SyvoRio.Helpers.Extensions.ToSql(_current.Taux)+" WHERE `id` = "+SyvoRio.Helpers.Extensions.ToSql(_original.Id);
+var saved = _current;
 command.ExecuteNonQuery(result => 
 {
 result.ReadResult();
+_original = saved;
 RowState = RowState.Inserted;
 IsProcessing = false;
 IsDirty = false;

@@ -19,6 +19,7 @@ namespace SyvoRio.Models.Data
     private bool _backupIsDirty;
 
     private TelephoneTypeRecord _current;
+    private TelephoneTypeRecord _original;
 
     public static System.String TableName = @"telephone_type t";
 
@@ -136,6 +137,7 @@ namespace SyvoRio.Models.Data
 
               row.Validate();
               row.IsDirty = false;
+              row._original = row._current;
 
               list.Add(row);
             }
@@ -186,6 +188,7 @@ namespace SyvoRio.Models.Data
             delegate(WebResult<System.Object> result)
             {
               _current.Id = System.Convert.ToInt32(result.ReadResult());
+              _original = _current;
               RowState = RowState.Inserted;
               IsProcessing = false;
               IsDirty = false;
@@ -202,12 +205,14 @@ namespace SyvoRio.Models.Data
                                 + _current.Description.ToSql()
                                 + ",`id`="
                                 + _current.Id.ToSql()
-                                + " WHERE `id` = " + _current.Id.ToSql();
+                                + " WHERE `id` = " + _original.Id.ToSql();
 
+          var saved = _current;
           command.ExecuteNonQuery(
             delegate(WebResult<System.Int32> result)
             {
               result.ReadResult();
+              _original = saved;
               RowState = RowState.Inserted;
               IsProcessing = false;
               IsDirty = false;

@@ -41,6 +41,7 @@ namespace SyvoRio.Models.Data
         private bool _backupIsDirty;
 
         private UserOptionRecord _current;
+        private UserOptionRecord _original;
 
         public static string TableName = "user_option t";
         public static string RealTableName = "user_option";
@@ -523,6 +524,7 @@ namespace SyvoRio.Models.Data
                         if (selector != null) selector(reader, r);
                         r.Validate();
                         r.IsDirty = false;
+                        r._original = r._current;
                         list.Add(r);
                     }
                 }
@@ -657,12 +659,14 @@ namespace SyvoRio.Models.Data
                     + (_current.TypeImpression).ToSql() + ",`use_oob`=" 
                     + (_current.UseOob).ToSql() + ",`use_ribbon_menu`=" 
                     + (_current.UseRibbonMenu).ToSql() + " WHERE `personne_id` = " 
-                    + (_current.PersonneId).ToSql()
+                    + (_original.PersonneId).ToSql()
                 ;
                 
+            var saved = _current;
             webCommand.ExecuteNonQuery(result =>
             {
                 result.ReadResult();
+                _original = saved;
                 RowState = RowState.Inserted;
                 IsProcessing = false;
                 IsDirty = false;

@@ -29,6 +29,8 @@ namespace SyvoRio.Models.Data {
         private bool _backupIsDirty;
 
         private CritereRechercheUserRow.CritereRechercheUserRecord _current;
+        /// <summary> Holds the values of the row as last read from or written to the database. </summary>
+        private CritereRechercheUserRow.CritereRechercheUserRecord _original;
 
         /// <summary>
         /// Initializes static members of the <see cref="CritereRechercheUserRow"/> class.
@@ -133,6 +135,7 @@ namespace SyvoRio.Models.Data {
                             selector(reader, row);
                         row.Validate();
                         row.IsDirty = false;
+                        row._original = row._current;
                         list.Add(row);
                     }
                 }
@@ -164,10 +167,12 @@ namespace SyvoRio.Models.Data {
                 webCommand.CommandText = "INSERT INTO " + CritereRechercheUserRow.RealTableName + " (`critere_recherche_id`,`personne_id`,`statut`) VALUES (" + SyvoRio.Helpers.Extensions.ToSql(_current.CritereRechercheId) + "," + SyvoRio.Helpers.Extensions.ToSql(_current.PersonneId) + "," + SyvoRio.Helpers.Extensions.ToSql(_current.Statut) + ")";
             }
             else {
-                webCommand.CommandText = "UPDATE " + CritereRechercheUserRow.RealTableName + " SET `critere_recherche_id`=" + SyvoRio.Helpers.Extensions.ToSql(_current.CritereRechercheId) + ",`personne_id`=" + SyvoRio.Helpers.Extensions.ToSql(_current.PersonneId) + ",`statut`=" + SyvoRio.Helpers.Extensions.ToSql(_current.Statut) + " WHERE `critere_recherche_id` = " + SyvoRio.Helpers.Extensions.ToSql(_current.CritereRechercheId) + " AND `personne_id` = " + SyvoRio.Helpers.Extensions.ToSql(_current.PersonneId);
+                webCommand.CommandText = "UPDATE " + CritereRechercheUserRow.RealTableName + " SET `critere_recherche_id`=" + SyvoRio.Helpers.Extensions.ToSql(_current.CritereRechercheId) + ",`personne_id`=" + SyvoRio.Helpers.Extensions.ToSql(_current.PersonneId) + ",`statut`=" + SyvoRio.Helpers.Extensions.ToSql(_current.Statut) + " WHERE `critere_recherche_id` = " + SyvoRio.Helpers.Extensions.ToSql(_original.CritereRechercheId) + " AND `personne_id` = " + SyvoRio.Helpers.Extensions.ToSql(_original.PersonneId);
             }
+            var saved = _current;
             webCommand.ExecuteNonQuery(delegate(SyvoRio.Helpers.WebResult<int> result) {
                 result.ReadResult();
+                _original = saved;
                 this.RowState = SyvoRio.Models.Data.RowState.Inserted;
                 IsProcessing = false;
                 IsDirty = false;
@@ -309,6 +314,8 @@ namespace SyvoRio.Models.Data {
         private bool _backupIsDirty;
 
         private DestinataireRow.DestinataireRecord _current;
+        /// <summary> Holds the values of the row as last read from or written to the database. </summary>
+        private DestinataireRow.DestinataireRecord _original;
 
         /// <summary>
         /// Initializes static members of the <see cref="DestinataireRow"/> class.
@@ -418,6 +425,7 @@ namespace SyvoRio.Models.Data {
                             selector(reader, row);
                         row.Validate();
                         row.IsDirty = false;
+                        row._original = row._current;
                         list.Add(row);
                     }
                 }
@@ -449,6 +457,7 @@ namespace SyvoRio.Models.Data {
                 webCommand.CommandText = "INSERT INTO " + DestinataireRow.RealTableName + " (`date`,`date_read`,`direct_email`,`email_id`,`header_id`,`id`,`personne_id`,`statut`) VALUES (" + SyvoRio.Helpers.Extensions.ToSql(_current.Date) + "," + SyvoRio.Helpers.Extensions.ToSql(_current.DateRead) + "," + SyvoRio.Helpers.Extensions.ToSql(_current.DirectEmail) + "," + SyvoRio.Helpers.Extensions.ToSql(_current.EmailId) + "," + SyvoRio.Helpers.Extensions.ToSql(_current.HeaderId) + "," + SyvoRio.Helpers.Extensions.ToSql(_current.Id) + "," + SyvoRio.Helpers.Extensions.ToSql(_current.PersonneId) + "," + SyvoRio.Helpers.Extensions.ToSql(_current.Statut) + ");SELECT LAST_INSERT_ID();";
                 webCommand.ExecuteScalar(delegate(SyvoRio.Helpers.WebResult<object> result) {
                     _current.Id = System.Convert.ToInt32(result.ReadResult());
+                    _original = _current;
                     this.RowState = SyvoRio.Models.Data.RowState.Inserted;
                     IsProcessing = false;
                     IsDirty = false;
@@ -457,9 +466,11 @@ namespace SyvoRio.Models.Data {
                 });
             }
             else {
-                webCommand.CommandText = "UPDATE " + DestinataireRow.RealTableName + " SET `date`=" + SyvoRio.Helpers.Extensions.ToSql(_current.Date) + ",`date_read`=" + SyvoRio.Helpers.Extensions.ToSql(_current.DateRead) + ",`direct_email`=" + SyvoRio.Helpers.Extensions.ToSql(_current.DirectEmail) + ",`email_id`=" + SyvoRio.Helpers.Extensions.ToSql(_current.EmailId) + ",`header_id`=" + SyvoRio.Helpers.Extensions.ToSql(_current.HeaderId) + ",`id`=" + SyvoRio.Helpers.Extensions.ToSql(_current.Id) + ",`personne_id`=" + SyvoRio.Helpers.Extensions.ToSql(_current.PersonneId) + ",`statut`=" + SyvoRio.Helpers.Extensions.ToSql(_current.Statut) + " WHERE `id` = " + SyvoRio.Helpers.Extensions.ToSql(_current.Id);
+                webCommand.CommandText = "UPDATE " + DestinataireRow.RealTableName + " SET `date`=" + SyvoRio.Helpers.Extensions.ToSql(_current.Date) + ",`date_read`=" + SyvoRio.Helpers.Extensions.ToSql(_current.DateRead) + ",`direct_email`=" + SyvoRio.Helpers.Extensions.ToSql(_current.DirectEmail) + ",`email_id`=" + SyvoRio.Helpers.Extensions.ToSql(_current.EmailId) + ",`header_id`=" + SyvoRio.Helpers.Extensions.ToSql(_current.HeaderId) + ",`id`=" + SyvoRio.Helpers.Extensions.ToSql(_current.Id) + ",`personne_id`=" + SyvoRio.Helpers.Extensions.ToSql(_current.PersonneId) + ",`statut`=" + SyvoRio.Helpers.Extensions.ToSql(_current.Statut) + " WHERE `id` = " + SyvoRio.Helpers.Extensions.ToSql(_original.Id);
+                var saved = _current;
                 webCommand.ExecuteNonQuery(delegate(SyvoRio.Helpers.WebResult<int> result) {
                     result.ReadResult();
+                    _original = saved;
                     this.RowState = SyvoRio.Models.Data.RowState.Inserted;
                     IsProcessing = false;
                     IsDirty = false;

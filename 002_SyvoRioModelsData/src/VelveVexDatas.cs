@@ -142,6 +142,8 @@ namespace SyvoRio.Models.Data
             public DateTime? Date;
         }
         ClientDocumentRecord _current;
+        /// <summary> Holds the values of the row as last read from or written to the database. </summary>
+        ClientDocumentRecord _original;
         #endregion
 
         #region Implémentation IEditableObject
@@ -259,7 +261,7 @@ namespace SyvoRio.Models.Data
                         row.Validate(); 
                         // The dirty flag is cleared last, because the selector and Validate may
                         // have set it while the row was being filled.
-                        row.IsDirty = false; list.Add(row);
+                        row.IsDirty = false; row._original = row._current; list.Add(row);
                     }
                     // The list can be empty when no rows match. The callback is still invoked with
                     // it.
@@ -304,12 +306,14 @@ namespace SyvoRio.Models.Data
                                   
                                   CommandText = RowState == RowState.Detached
                                    ? "INSERT INTO " + RealTableName + " (`bc_id`,`document_id`,`visibility`) VALUES (" + _current.BcId.ToSql() + "," + _current.DocumentId.ToSql() + "," + _current.Visibility.ToSql() + ")"
-                                   : "UPDATE " + RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() + ",`document_id`=" + _current.DocumentId.ToSql() + ",`visibility`=" + _current.Visibility.ToSql() + " WHERE `bc_id` = " + _current.BcId.ToSql() + " AND `document_id` = " + _current.DocumentId.ToSql() + ""
+                                   : "UPDATE " + RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() + ",`document_id`=" + _current.DocumentId.ToSql() + ",`visibility`=" + _current.Visibility.ToSql() + " WHERE `bc_id` = " + _original.BcId.ToSql() + " AND `document_id` = " + _original.DocumentId.ToSql() + ""
 
                               };
+            var saved = _current;
             command.ExecuteNonQuery(result =>
             {
                 result.ReadResult();
+                _original = saved;
                 // After the first successful save the row counts as stored, so later saves send an
                 // UPDATE.
                 this.RowState = RowState.Inserted;
@@ -491,6 +495,8 @@ namespace SyvoRio.Models.Data
             public DateTime? SentDate;
         }
         RemplacementDemandeEmployeRecord _current;
+        /// <summary> Holds the values of the row as last read from or written to the database. </summary>
+        RemplacementDemandeEmployeRecord _original;
         #endregion
 
         #region Implémentation IEditableObject
@@ -605,7 +611,7 @@ namespace SyvoRio.Models.Data
                         row.Validate(); 
                         // The dirty flag is cleared after the selector and Validate, so a freshly
                         // loaded row counts as clean.
-                        row.IsDirty = false; list.Add(row);
+                        row.IsDirty = false; row._original = row._current; list.Add(row);
                     }
                     Deployment.Current.Dispatcher.BeginInvoke(() => callback(list));
                 }
@@ -649,12 +655,14 @@ namespace SyvoRio.Models.Data
                                   
                                   CommandText = RowState == RowState.Detached
                                    ? "INSERT INTO " + RealTableName + " (`date`,`note`,`personne_id`,`remplacement_id`,`response`,`response_date`,`sent`,`sent_date`) VALUES (" + _current.Date.ToSql() + "," + _current.Note.ToSql() + "," + _current.PersonneId.ToSql() + "," + _current.RemplacementId.ToSql() + "," + _current.Response.ToSql() + "," + _current.ResponseDate.ToSql() + "," + _current.Sent.ToSql() + "," + _current.SentDate.ToSql() + ")"
-                                   : "UPDATE " + RealTableName + " SET `date`=" + _current.Date.ToSql() + ",`note`=" + _current.Note.ToSql() + ",`personne_id`=" + _current.PersonneId.ToSql() + ",`remplacement_id`=" + _current.RemplacementId.ToSql() + ",`response`=" + _current.Response.ToSql() + ",`response_date`=" + _current.ResponseDate.ToSql() + ",`sent`=" + _current.Sent.ToSql() + ",`sent_date`=" + _current.SentDate.ToSql() + " WHERE `personne_id` = " + _current.PersonneId.ToSql() + " AND `remplacement_id` = " + _current.RemplacementId.ToSql() + ""
+                                   : "UPDATE " + RealTableName + " SET `date`=" + _current.Date.ToSql() + ",`note`=" + _current.Note.ToSql() + ",`personne_id`=" + _current.PersonneId.ToSql() + ",`remplacement_id`=" + _current.RemplacementId.ToSql() + ",`response`=" + _current.Response.ToSql() + ",`response_date`=" + _current.ResponseDate.ToSql() + ",`sent`=" + _current.Sent.ToSql() + ",`sent_date`=" + _current.SentDate.ToSql() + " WHERE `personne_id` = " + _original.PersonneId.ToSql() + " AND `remplacement_id` = " + _original.RemplacementId.ToSql() + ""
 
                               };
+            var saved = _current;
             command.ExecuteNonQuery(result =>
             {
                 result.ReadResult();
+                _original = saved;
                 // From here on the row counts as stored, so later saves send an UPDATE.
                 this.RowState = RowState.Inserted;
                 IsProcessing = false;

@@ -26,6 +26,7 @@ namespace SyvoRio.Models.Data
 		private object _backup;
 		private bool _backupIsDirty;
 		private VisitemfRecord _current;
+		private VisitemfRecord _original;
 
         public VisitemfRow()
             : base()
@@ -120,6 +121,7 @@ namespace SyvoRio.Models.Data
                     if (selector != null) selector(reader, r);
                     r.Validate();
                     r.IsDirty = false;
+                    r._original = r._current;
                     list.Add(r);
                 }
             }
@@ -681,10 +683,12 @@ namespace SyvoRio.Models.Data
         if (this.RowState == SyvoRio.Models.Data.RowState.Detached)
             sb.CommandText = "INSERT INTO " + VisitemfRow.RealTableName + " (`bc_id`,`debut`,`fin`,`id`,`import_key`,`ladate`,`ladate_fin`,`note`,`note2`,`personne_id`,`rsg_id`,`statut`,`type`) VALUES (" +this._current.BcId.ToSql() + "," +this._current.Debut.ToSql() + "," +this._current.Fin.ToSql() + "," +this._current.Id.ToSql() + "," +this._current.ImportKey.ToSql() + "," +this._current.Ladate.ToSql() + "," +this._current.LadateFin.ToSql() + "," +this._current.Note.ToSql() + "," +this._current.Note2.ToSql() + "," +this._current.PersonneId.ToSql() + "," +this._current.RsgId.ToSql() + "," +this._current.Statut.ToSql() + "," +this._current.Type.ToSql() + ")";
         else
-            sb.CommandText = "UPDATE " + VisitemfRow.RealTableName + " SET `bc_id`=" +this._current.BcId.ToSql() + ",`debut`=" +this._current.Debut.ToSql() + ",`fin`=" +this._current.Fin.ToSql() + ",`id`=" +this._current.Id.ToSql() + ",`import_key`=" +this._current.ImportKey.ToSql() + ",`ladate`=" +this._current.Ladate.ToSql() + ",`ladate_fin`=" +this._current.LadateFin.ToSql() + ",`note`=" +this._current.Note.ToSql() + ",`note2`=" +this._current.Note2.ToSql() + ",`personne_id`=" +this._current.PersonneId.ToSql() + ",`rsg_id`=" +this._current.RsgId.ToSql() + ",`statut`=" +this._current.Statut.ToSql() + ",`type`=" +this._current.Type.ToSql() + " WHERE `id` = " + this._current.Id.ToSql();
+            sb.CommandText = "UPDATE " + VisitemfRow.RealTableName + " SET `bc_id`=" +this._current.BcId.ToSql() + ",`debut`=" +this._current.Debut.ToSql() + ",`fin`=" +this._current.Fin.ToSql() + ",`id`=" +this._current.Id.ToSql() + ",`import_key`=" +this._current.ImportKey.ToSql() + ",`ladate`=" +this._current.Ladate.ToSql() + ",`ladate_fin`=" +this._current.LadateFin.ToSql() + ",`note`=" +this._current.Note.ToSql() + ",`note2`=" +this._current.Note2.ToSql() + ",`personne_id`=" +this._current.PersonneId.ToSql() + ",`rsg_id`=" +this._current.RsgId.ToSql() + ",`statut`=" +this._current.Statut.ToSql() + ",`type`=" +this._current.Type.ToSql() + " WHERE `id` = " + this._original.Id.ToSql();
+        var saved = _current;
         sb.ExecuteNonQuery(result =>
         {
             result.ReadResult();
+            _original = saved;
             this.RowState = SyvoRio.Models.Data.RowState.Inserted;
             this.IsProcessing = false;
             this.IsDirty = false;
