@@ -90,7 +90,7 @@ namespace SyvoRio.Models.Data
 
             command.ExecuteNonQuery(result =>
             {
-                result.ReadResult();
+                try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                 RowState = RowState.Deleted;
                 IsProcessing = false;
                 IsDirty = false;
@@ -177,7 +177,7 @@ namespace SyvoRio.Models.Data
                         Extensions.ToSql(_current.DateStart) + " WHERE `date` = " + Extensions.ToSql(_originalDate);
                 command.ExecuteNonQuery(result => 
                 { 
-                    result.ReadResult();
+                    try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 
                     RowState = RowState.Inserted; 
                     IsProcessing = false;

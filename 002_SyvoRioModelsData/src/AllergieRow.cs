@@ -64,7 +64,7 @@ namespace SyvoRio.Models.Data
 
             command.ExecuteNonQuery(result =>
                                     {
-                                        result.ReadResult();
+                                        try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                                         RowState = RowState.Deleted;
                                         IsProcessing = false;
                                         IsDirty = false;
@@ -172,7 +172,7 @@ namespace SyvoRio.Models.Data
                                       + Extensions.ToSql(_current.ImportKey) + ");SELECT LAST_INSERT_ID();";
                 command.ExecuteScalar(result =>
                                           {
-                                              Id = Convert.ToInt32(result.ReadResult());
+                                              try { Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
                                               _original = _current;
                                               RowState = RowState.Inserted;
                                               IsProcessing = false;
@@ -195,7 +195,7 @@ namespace SyvoRio.Models.Data
                 var saved = _current;
                 command.ExecuteNonQuery(result =>
                                      {
-                                                    result.ReadResult();
+                                                    try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                                                     _original = saved;
                                                     RowState = RowState.Inserted;
                                                     IsProcessing = false;

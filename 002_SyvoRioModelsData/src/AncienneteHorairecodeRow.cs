@@ -91,7 +91,7 @@ namespace SyvoRio.Models.Data
 
             command.ExecuteNonQuery(result =>
             {
-                result.ReadResult();
+                try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                 RowState = RowState.Deleted;
                 IsProcessing = false;
                 IsDirty = false;
@@ -176,7 +176,7 @@ namespace SyvoRio.Models.Data
                         Extensions.ToSql(_current.SyndicatId) + ");SELECT LAST_INSERT_ID();";                            
                     command.ExecuteScalar(result => 
                     { 
-                        Id = Convert.ToInt32(result.ReadResult()); 
+                        try { Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; } 
                         _original = _current;
                         RowState = RowState.Inserted; 
                         IsProcessing = false;
@@ -195,7 +195,7 @@ namespace SyvoRio.Models.Data
                     var saved = _current;
                     command.ExecuteNonQuery(result => 
                     { 
-                        result.ReadResult();
+                        try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                         _original = saved;
 
                         RowState = RowState.Inserted; 

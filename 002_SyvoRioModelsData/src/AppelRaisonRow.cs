@@ -60,7 +60,7 @@ namespace SyvoRio.Models.Data {
                     " WHERE `id` = " + _current.Id.ToSql()
             };
             cmd.ExecuteNonQuery((result) => {
-                var k = result.ReadResult();
+                int k; try { k = result.ReadResult(); } catch { this.IsProcessing = false; throw; }
                 this.RowState = RowState.Deleted;
                 this.IsProcessing = false;
                 this.IsDirty = false;
@@ -149,7 +149,7 @@ namespace SyvoRio.Models.Data {
                         _current.Description.ToSql() + "," +
                         _current.Id.ToSql() + ");SELECT LAST_INSERT_ID();";
                 cmd.ExecuteScalar((result) => {
-                    var k = result.ReadResult();
+                    object k; try { k = result.ReadResult(); } catch { this.IsProcessing = false; throw; }
                     this.Id = Convert.ToInt32(k);
                     _original = _current;
                     this.RowState = RowState.Inserted;
@@ -164,7 +164,7 @@ namespace SyvoRio.Models.Data {
                     "UPDATE " + AppelRaisonRow.RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() + ",`description`=" + _current.Description.ToSql() + ",`id`=" + _current.Id.ToSql() + " WHERE `id` = " + _original.Id.ToSql();
                 var saved = _current;
                 cmd.ExecuteNonQuery((result) => {
-                    var k = result.ReadResult();
+                    int k; try { k = result.ReadResult(); } catch { this.IsProcessing = false; throw; }
                     _original = saved;
                     this.RowState = RowState.Inserted;
                     this.IsProcessing = false;

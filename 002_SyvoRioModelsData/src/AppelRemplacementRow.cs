@@ -58,7 +58,7 @@ namespace SyvoRio.Models.Data
             };
             cmd.ExecuteNonQuery(result =>
                 {
-                    result.ReadResult();
+                    try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                     RowState = RowState.Deleted;
                     IsProcessing = false;
                     IsDirty = false;
@@ -149,7 +149,7 @@ namespace SyvoRio.Models.Data
                     cmd.CommandText = "INSERT INTO " + RealTableName + " (`appel_raison_id`,`date`,`date_remplacement`,`debut_remplacement`,`fin_remplacement`,`horaire_id`,`id`,`note`,`personne_id`,`personne_rempl_id`,`remplacement_id`,`statut`) VALUES (" + _current.AppelRaisonId.ToSql() + "," + _current.Date.ToSql() + "," + _current.DateRemplacement.ToSql() + "," + _current.DebutRemplacement.ToSql() + "," + _current.FinRemplacement.ToSql() + "," + _current.HoraireId.ToSql() + "," + _current.Id.ToSql() + "," + _current.Note.ToSql() + "," + _current.PersonneId.ToSql() + "," + _current.PersonneRemplId.ToSql() + "," + _current.RemplacementId.ToSql() + "," + _current.Statut.ToSql() + ");SELECT LAST_INSERT_ID();";
                     cmd.ExecuteScalar((result) =>
                     {
-                        _current.Id = Convert.ToInt32(result.ReadResult());
+                        try { _current.Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
                         _original = _current;
                         RowState = RowState.Inserted;
                         IsProcessing = false;
@@ -164,7 +164,7 @@ namespace SyvoRio.Models.Data
                     var saved = _current;
                     cmd.ExecuteNonQuery(result =>
                         {
-                            result.ReadResult();
+                            try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                             _original = saved;
                             RowState = RowState.Inserted;
                             IsProcessing = false;

@@ -68,7 +68,7 @@ namespace SyvoRio.Models.Data
             WebCommand cmd = new WebCommand { CommandText = "DELETE FROM " + RealTableName + " WHERE `id` = " + _current.Id.ToSql() };
             cmd.ExecuteNonQuery(result => 
                                     {
-                                        result.ReadResult();
+                                        try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 
                                         RowState = RowState.Deleted;
                                         IsProcessing = false;
@@ -171,7 +171,7 @@ namespace SyvoRio.Models.Data
                             + _current.BcId.ToSql() + "," + _current.Code.ToSql() + "," + _current.Description.ToSql() + "," + _current.Id.ToSql() + "," + _current.Statut.ToSql() + ");SELECT LAST_INSERT_ID();";
                     cmd.ExecuteScalar(result =>
                                           {
-                                              Id = Convert.ToInt32(result.ReadResult());
+                                              try { Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
                                               _originalId = Id;
                                               RowState = RowState.Inserted;
                                               IsProcessing = false;
@@ -194,7 +194,7 @@ namespace SyvoRio.Models.Data
                     int savedId = _current.Id;
                     cmd.ExecuteNonQuery(result => 
                                             {
-                                                result.ReadResult();
+                                                try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                                                 _originalId = savedId;
 
                                                 RowState = RowState.Inserted;

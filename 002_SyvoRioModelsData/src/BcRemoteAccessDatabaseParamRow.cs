@@ -146,7 +146,7 @@ namespace SyvoRio.Models.Data
             };
             command.ExecuteNonQuery((result) => 
             { 
-                result.ReadResult();
+                try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                 RowState = RowState.Deleted;
                 IsProcessing = false;
                 IsDirty = false;
@@ -181,7 +181,7 @@ namespace SyvoRio.Models.Data
                 command.CommandText = "INSERT INTO " + RealTableName + " (`id`,`import_database_cfg_id`,`name`) VALUES (" + _current.Id.ToSql()+ "," + _current.ImportDatabaseCfgId.ToSql()+ "," + _current.Name.ToSql() + ");SELECT LAST_INSERT_ID();"; 
                 command.ExecuteScalar((result) => 
                 { 
-                    Id = Convert.ToInt32(result.ReadResult());
+                    try { Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
                     _original = _current;
                     RowState = RowState.Inserted;
                     IsProcessing = false;
@@ -195,7 +195,7 @@ namespace SyvoRio.Models.Data
                 var saved = _current;
                 command.ExecuteNonQuery((result) => 
                 { 
-                    result.ReadResult();
+                    try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                     _original = saved;
                     RowState = RowState.Inserted;
                     IsProcessing = false;

@@ -46,7 +46,7 @@ namespace SyvoRio.Models.Data
             var command = new WebCommand { CommandText = "DELETE FROM " + RealTableName + " WHERE `id` = " + _current.Id.ToSql() };
             command.ExecuteNonQuery(result =>
                             {
-                                result.ReadResult();
+                                try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                                 RowState = RowState.Deleted;
                                 IsProcessing = false;
                                 IsDirty = false;
@@ -156,7 +156,7 @@ namespace SyvoRio.Models.Data
                 command.CommandText = "INSERT INTO "+RealTableName+" (`active`,`bc_remote_access_id`,`force`,`force_param`,`id`,`import_database_cfg_id`,`last_update`,`ordre`) VALUES (" + _current.Active.ToSql() + "," + _current.BcRemoteAccessId.ToSql() + "," + _current.Force.ToSql() + "," + _current.ForceParam.ToSql() + "," + _current.Id.ToSql() + "," + _current.ImportDatabaseCfgId.ToSql() + "," + _current.LastUpdate.ToSql() + "," + _current.Ordre.ToSql() + ");SELECT LAST_INSERT_ID();";
                 command.ExecuteScalar(result =>
                     {
-                        Id = Convert.ToInt32(result.ReadResult());
+                        try { Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
                         _original = _current;
                         RowState = RowState.Inserted;
                         IsProcessing = false;
@@ -170,7 +170,7 @@ namespace SyvoRio.Models.Data
             var saved = _current;
             command.ExecuteNonQuery(result =>
                 {
-                    result.ReadResult();
+                    try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                     _original = saved;
                     RowState = RowState.Inserted;
                     IsProcessing = false;

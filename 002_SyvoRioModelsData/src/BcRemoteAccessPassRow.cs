@@ -61,7 +61,7 @@ namespace SyvoRio.Models.Data
             if (IsProcessing) return;
             IsProcessing = true;
             var cmd = new WebCommand { CommandText = "DELETE FROM " + RealTableName + " WHERE `id` = " + _current.Id.ToSql() };
-            cmd.ExecuteNonQuery(result => { result.ReadResult(); // rows affected ignored
+            cmd.ExecuteNonQuery(result => { try { result.ReadResult(); } catch { IsProcessing = false; throw; } // rows affected ignored
 				RowState = RowState.Deleted; IsProcessing = false; IsDirty = false; if (callback != null) callback(); });
         }
 
@@ -133,13 +133,13 @@ namespace SyvoRio.Models.Data
 					 + _current.DateNext.ToSql() + "," 
 					 + _current.Id.ToSql() + ");SELECT LAST_INSERT_ID();"
 ;
-				cmd.ExecuteScalar(result => { Id = Convert.ToInt32(result.ReadResult()); _originalId = Id; RowState = RowState.Inserted; IsProcessing = false; IsDirty = false; if (callback != null) callback(); });
+				cmd.ExecuteScalar(result => { try { Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; } _originalId = Id; RowState = RowState.Inserted; IsProcessing = false; IsDirty = false; if (callback != null) callback(); });
 			}
 			else
 			{
 				var newId = _current.Id;
 				cmd.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() + ",`bc_remote_access_id`=" + _current.BcRemoteAccessId.ToSql() + ",`date_last`=" + _current.DateLast.ToSql() + ",`date_next`=" + _current.DateNext.ToSql() + ",`id`=" + _current.Id.ToSql()  + " WHERE `id` = " + _originalId.ToSql();
-				cmd.ExecuteNonQuery(result => { result.ReadResult(); // rows affected ignored
+				cmd.ExecuteNonQuery(result => { try { result.ReadResult(); } catch { IsProcessing = false; throw; } // rows affected ignored
 				 _originalId = newId; RowState = RowState.Inserted; IsProcessing = false; IsDirty = false; if (callback != null) callback(); });
 			}
         }

@@ -97,7 +97,7 @@ namespace SyvoRio.Models.Data
             };
             cmd.ExecuteNonQuery((result) =>
             {
-                result.ReadResult();
+                try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                 RowState = RowState.Deleted;
                 IsProcessing = false;
                 IsDirty = false;
@@ -322,7 +322,7 @@ _current.User.ToSql()+
 ");SELECT LAST_INSERT_ID();";
                 cmd.ExecuteScalar((result) =>
                 {
-                    Id = Convert.ToInt32(result.ReadResult());
+                    try { Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
                     _original = _current;
                     RowState = RowState.Inserted;
                     IsProcessing = false;
@@ -413,7 +413,7 @@ _original.Id.ToSql()+
                 var saved = _current;
                 cmd.ExecuteNonQuery((result) =>
                 {
-                    result.ReadResult();
+                    try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                     _original = saved;
                     RowState = RowState.Inserted;
                 

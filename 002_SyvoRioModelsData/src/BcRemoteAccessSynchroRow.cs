@@ -208,7 +208,7 @@ namespace SyvoRio.Models.Data
                 CommandText = "DELETE FROM " + RealTableName + " WHERE `id` = " + _current.Id.ToSql()
             };
             webCommand.ExecuteNonQuery(result => {
-                result.ReadResult();
+                try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                 RowState = RowState.Deleted;
                 IsProcessing = false;
                 IsDirty = false;
@@ -245,7 +245,7 @@ namespace SyvoRio.Models.Data
             if (RowState == RowState.Detached) {
                 webCommand.CommandText = "INSERT INTO " + RealTableName + " (`bc_remote_access_database_id`,`code`,`date_asked`,`date_done`,`enfant`,`id`,`statut`) VALUES (" + _current.BcRemoteAccessDatabaseId.ToSql() + "," + _current.Code.ToSql() + "," + _current.DateAsked.ToSql() + "," + _current.DateDone.ToSql() + "," + _current.Enfant.ToSql() + "," + _current.Id.ToSql() + "," + _current.Statut.ToSql() + ");SELECT LAST_INSERT_ID();";
                 webCommand.ExecuteScalar(result => {
-                    _current.Id = Convert.ToInt32(result.ReadResult());
+                    try { _current.Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
                     _original = _current;
                     RowState = RowState.Inserted;
                     IsProcessing = false;
@@ -258,7 +258,7 @@ namespace SyvoRio.Models.Data
                 webCommand.CommandText = "UPDATE " + RealTableName + " SET `bc_remote_access_database_id`=" + _current.BcRemoteAccessDatabaseId.ToSql() + ",`code`=" + _current.Code.ToSql() + ",`date_asked`=" + _current.DateAsked.ToSql() + ",`date_done`=" + _current.DateDone.ToSql() + ",`enfant`=" + _current.Enfant.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`statut`=" + _current.Statut.ToSql() + " WHERE `id` = " + _original.Id.ToSql() + "";
                 var saved = _current;
                 webCommand.ExecuteNonQuery(result => {
-                    result.ReadResult();
+                    try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                     _original = saved;
                     RowState = RowState.Inserted;
                     IsProcessing = false;

@@ -172,7 +172,7 @@ namespace SyvoRio.Models.Data
             };
 	     	cmd.ExecuteNonQuery(result =>
             {
-		        result.ReadResult();
+		        try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                 RowState = RowState.Deleted;
                 IsProcessing = false;
 				IsDirty = false;
@@ -270,7 +270,7 @@ namespace SyvoRio.Models.Data
                      +"," + _current.Version.ToSql() +");SELECT LAST_INSERT_ID();";
                 cmd.ExecuteScalar(result =>
                 {
-                    Id = Convert.ToInt32(result.ReadResult());
+                    try { Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
                     _original = _current;
                     RowState = RowState.Inserted;
                     IsProcessing = false;
@@ -286,7 +286,7 @@ namespace SyvoRio.Models.Data
             var saved = _current;
             cmd.ExecuteNonQuery(result =>
             {
-                result.ReadResult();
+                try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                 _original = saved;
                 RowState = RowState.Inserted;
                 IsProcessing = false;

@@ -91,8 +91,8 @@ namespace SyvoRio.Models.Data
             command.ExecuteNonQuery(result=>
             {
                 // The result is read before the state changes, so if reading it throws, the row is
-                // not marked deleted and IsProcessing stays true.
-                result.ReadResult();
+                // not marked deleted and IsProcessing is cleared.
+                try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                 // Marking the row Deleted makes later SaveAsync calls return at once instead of
                 // re-inserting the record.
                 RowState = RowState.Deleted;
@@ -229,7 +229,7 @@ namespace SyvoRio.Models.Data
             var saved = _current;
             command.ExecuteNonQuery(result=>
             {
-                result.ReadResult();
+                try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                 _original = saved;
                 // After a successful write the row counts as stored, so the next save becomes an
                 // UPDATE instead of a second INSERT.

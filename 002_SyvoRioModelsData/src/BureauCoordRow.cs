@@ -54,7 +54,7 @@ namespace SyvoRio.Models.Data
 			var command = new WebCommand { CommandText = @"DELETE FROM " + RealTableName + @" WHERE `id` = " + _current.Id.ToSql() };
 			command.ExecuteNonQuery(result =>
 			{
-				result.ReadResult();
+				try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 
 				RowState = RowState.Deleted;
 
@@ -181,7 +181,7 @@ namespace SyvoRio.Models.Data
 					command.CommandText = @"INSERT INTO " + RealTableName + @" (`adresse`,`assiduite_id`,`association_id`,`bc_assoc_id`,`code_postal`,`connection_string`,`contact_id`,`CRM_KEY`,`database_name`,`date_visite`,`frequence_synchro`,`frequence_tableau_scan`,`hosts_tableau`,`id`,`import_computer`,`import_database_cfg_id`,`indicatif1`,`ip`,`last_synchro`,`lattitude`,`longitude`,`mois_debut_visite`,`nom`,`password`,`pays_id`,`presence_allow_edit`,`presence_change_delay`,`province_id`,`public_key`,`reclamation_id`,`refresh_affichage_presence`,`schema_bd`,`server`,`synchro_trace`,`tel1part1`,`tel1part2`,`Test`,`type`,`user`,`ville`,`ville_id`) VALUES (" + _current.Adresse.ToSql() + @"," + _current.AssiduiteId.ToSql() + @"," + _current.AssociationId.ToSql() + @"," + _current.BcAssocId.ToSql() + @"," + _current.CodePostal.ToSql() + @"," + _current.ConnectionString.ToSql() + @"," + _current.ContactId.ToSql() + @"," + _current.CRMKEY.ToSql() + @"," + _current.DatabaseName.ToSql() + @"," + _current.DateVisite.ToSql() + @"," + _current.FrequenceSynchro.ToSql() + @"," + _current.FrequenceTableauScan.ToSql() + @"," + _current.HostsTableau.ToSql() + @"," + _current.Id.ToSql() + @"," + _current.ImportComputer.ToSql() + @"," + _current.ImportDatabaseCfgId.ToSql() + @"," + _current.Indicatif1.ToSql() + @"," + _current.Ip.ToSql() + @"," + _current.LastSynchro.ToSql() + @"," + _current.Lattitude.ToSql() + @"," + _current.Longitude.ToSql() + @"," + _current.MoisDebutVisite.ToSql() + @"," + _current.Nom.ToSql() + @"," + _current.Password.ToSql() + @"," + _current.PaysId.ToSql() + @"," + _current.PresenceAllowEdit.ToSql() + @"," + _current.PresenceChangeDelay.ToSql() + @"," + _current.ProvinceId.ToSql() + @"," + _current.PublicKey.ToSql() + @"," + _current.ReclamationId.ToSql() + @"," + _current.RefreshAffichagePresence.ToSql() + @"," + _current.SchemaBd.ToSql() + @"," + _current.Server.ToSql() + @"," + _current.SynchroTrace.ToSql() + @"," + _current.Tel1Part1.ToSql() + @"," + _current.Tel1Part2.ToSql() + @"," + _current.Test.ToSql() + @"," + _current.Type.ToSql() + @"," + _current.User.ToSql() + @"," + _current.Ville.ToSql() + @"," + _current.VilleId.ToSql() + @");SELECT LAST_INSERT_ID();";
 					command.ExecuteScalar(result => 
 					{
-						Id = Convert.ToInt32(result.ReadResult());
+						try { Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
 						_original = _current;
 						
 						RowState = RowState.Inserted;
@@ -199,7 +199,7 @@ namespace SyvoRio.Models.Data
 					var saved = _current;
 					command.ExecuteNonQuery(result =>
 					{
-						result.ReadResult();
+						try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 						_original = saved;
 
 						RowState = RowState.Inserted;

@@ -54,7 +54,7 @@ namespace SyvoRio.Models.Data
 			c.CommandText = "DELETE FROM " + RealTableName + " WHERE `id` = " + _current.Id.ToSql();
 			c.ExecuteNonQuery(result=>
 			{
-				result.ReadResult();
+				try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 				RowState = RowState.Deleted;
 				IsProcessing = false;
 				IsDirty = false;
@@ -193,7 +193,7 @@ namespace SyvoRio.Models.Data
 					c.ExecuteScalar(
 						result=>
 						{
-							_current.Id = Convert.ToInt32(result.ReadResult());
+							try { _current.Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
 							_original = _current;
 							RowState = RowState.Inserted;
 							IsProcessing = false;
@@ -207,7 +207,7 @@ namespace SyvoRio.Models.Data
 					var saved = _current;
 					c.ExecuteNonQuery(result=>
 					{
-						result.ReadResult();
+						try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 						_original = saved;
 						RowState = RowState.Inserted;
 						IsProcessing = false;

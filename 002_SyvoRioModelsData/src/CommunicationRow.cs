@@ -69,7 +69,7 @@ namespace SyvoRio.Models.Data
 
             command.ExecuteNonQuery(delegate(WebResult<Int32> result)
             {
-                result.ReadResult();
+                try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                 RowState = RowState.Deleted;
                 IsProcessing = false;
                 IsDirty = false;
@@ -172,7 +172,7 @@ namespace SyvoRio.Models.Data
 
                     command.ExecuteScalar(delegate(WebResult<object> result)
                     {
-                        _current.Id = Convert.ToInt32(result.ReadResult());
+                        try { _current.Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
                         _original = _current;
                         RowState = RowState.Inserted;
                         IsProcessing = false;
@@ -191,7 +191,7 @@ namespace SyvoRio.Models.Data
                     var saved = _current;
                     command.ExecuteNonQuery(delegate(WebResult<Int32> result)
                     {
-                        result.ReadResult();
+                        try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                         _original = saved;
                         RowState = RowState.Inserted;
                         IsProcessing = false;

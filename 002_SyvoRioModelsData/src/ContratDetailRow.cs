@@ -71,7 +71,7 @@ namespace SyvoRio.Models.Data
 			var command = new WebCommand() { CommandText = "DELETE FROM " + RealTableName + " WHERE `id` = " + _current.Id.ToSql() };
 			command.ExecuteNonQuery(result =>
 				{
-					result.ReadResult();
+					try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 					RowState = RowState.Deleted;
 					IsProcessing = false;
 					IsDirty = false;
@@ -213,7 +213,7 @@ namespace SyvoRio.Models.Data
 				command.CommandText = "INSERT INTO " + RealTableName + " (`bc_id`,`contrat_id`,`debut_dimanche`,`debut_jeudi`,`debut_lundi`,`debut_mardi`,`debut_mercredi`,`debut_samedi`,`debut_vendredi`,`dimanche`,`dimanche_ecp`,`dimanche_type`,`fin_dimanche`,`fin_jeudi`,`fin_lundi`,`fin_mardi`,`fin_mercredi`,`fin_samedi`,`fin_vendredi`,`id`,`import_key`,`installation_id`,`jeudi`,`jeudi_ecp`,`jeudi_type`,`lundi`,`lundi_ecp`,`lundi_type`,`mardi`,`mardi_ecp`,`mardi_type`,`mercredi`,`mercredi_ecp`,`mercredi_type`,`mf_id`,`note`,`periode1_dimanche`,`periode1_jeudi`,`periode1_lundi`,`periode1_mardi`,`periode1_mercredi`,`periode1_samedi`,`periode1_vendredi`,`periode2_dimanche`,`periode2_jeudi`,`periode2_lundi`,`periode2_mardi`,`periode2_mercredi`,`periode2_samedi`,`periode2_vendredi`,`samedi`,`samedi_ecp`,`samedi_type`,`semaine`,`service_id`,`vendredi`,`vendredi_ecp`,`vendredi_type`) VALUES (" + _current.BcId.ToSql() + "," + _current.ContratId.ToSql() + "," + _current.DebutDimanche.ToSql() + "," + _current.DebutJeudi.ToSql() + "," + _current.DebutLundi.ToSql() + "," + _current.DebutMardi.ToSql() + "," + _current.DebutMercredi.ToSql() + "," + _current.DebutSamedi.ToSql() + "," + _current.DebutVendredi.ToSql() + "," + _current.Dimanche.ToSql() + "," + _current.DimancheEcp.ToSql() + "," + _current.DimancheType.ToSql() + "," + _current.FinDimanche.ToSql() + "," + _current.FinJeudi.ToSql() + "," + _current.FinLundi.ToSql() + "," + _current.FinMardi.ToSql() + "," + _current.FinMercredi.ToSql() + "," + _current.FinSamedi.ToSql() + "," + _current.FinVendredi.ToSql() + "," + _current.Id.ToSql() + "," + _current.ImportKey.ToSql() + "," + _current.InstallationId.ToSql() + "," + _current.Jeudi.ToSql() + "," + _current.JeudiEcp.ToSql() + "," + _current.JeudiType.ToSql() + "," + _current.Lundi.ToSql() + "," + _current.LundiEcp.ToSql() + "," + _current.LundiType.ToSql() + "," + _current.Mardi.ToSql() + "," + _current.MardiEcp.ToSql() + "," + _current.MardiType.ToSql() + "," + _current.Mercredi.ToSql() + "," + _current.MercrediEcp.ToSql() + "," + _current.MercrediType.ToSql() + "," + _current.MfId.ToSql() + "," + _current.Note.ToSql() + "," + _current.Periode1Dimanche.ToSql() + "," + _current.Periode1Jeudi.ToSql() + "," + _current.Periode1Lundi.ToSql() + "," + _current.Periode1Mardi.ToSql() + "," + _current.Periode1Mercredi.ToSql() + "," + _current.Periode1Samedi.ToSql() + "," + _current.Periode1Vendredi.ToSql() + "," + _current.Periode2Dimanche.ToSql() + "," + _current.Periode2Jeudi.ToSql() + "," + _current.Periode2Lundi.ToSql() + "," + _current.Periode2Mardi.ToSql() + "," + _current.Periode2Mercredi.ToSql() + "," + _current.Periode2Samedi.ToSql() + "," + _current.Periode2Vendredi.ToSql() + "," + _current.Samedi.ToSql() + "," + _current.SamediEcp.ToSql() + "," + _current.SamediType.ToSql() + "," + _current.Semaine.ToSql() + "," + _current.ServiceId.ToSql() + "," + _current.Vendredi.ToSql() + "," + _current.VendrediEcp.ToSql() + "," + _current.VendrediType.ToSql() + ");SELECT LAST_INSERT_ID();";
 				command.ExecuteScalar(result =>
 				{
-					Id = Convert.ToInt32(result.ReadResult());
+					try { Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
 					_original = _current;
 					RowState = RowState.Inserted;
 					IsProcessing = false;
@@ -228,7 +228,7 @@ namespace SyvoRio.Models.Data
 				var saved = _current;
 				command.ExecuteNonQuery(result =>
 				{
-					result.ReadResult();
+					try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 					_original = saved;
 					RowState = RowState.Inserted;
 					IsProcessing = false;

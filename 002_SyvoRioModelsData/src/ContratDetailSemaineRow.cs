@@ -299,7 +299,7 @@ namespace SyvoRio.Models.Data
 
             cmd.ExecuteNonQuery(result =>
                                 {
-                                    result.ReadResult();
+                                    try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 
                                     RowState = RowState.Deleted;
                                     IsProcessing = false;
@@ -413,7 +413,7 @@ namespace SyvoRio.Models.Data
                     _current.Vendredi.ToSql() + @");SELECT LAST_INSERT_ID();";
                 cmd.ExecuteScalar(result =>
                               {
-                                  Id = Convert.ToInt32(result.ReadResult());
+                                  try { Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
                                   _original = _current;
 
                                   RowState = RowState.Inserted;
@@ -441,7 +441,7 @@ namespace SyvoRio.Models.Data
                 var saved = _current;
                 cmd.ExecuteNonQuery(result =>
                               {
-                                  result.ReadResult();
+                                  try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                                   _original = saved;
 
                                   RowState = RowState.Inserted;

@@ -142,7 +142,7 @@ namespace SyvoRio.Models.Data
             };
 	     	cmd.ExecuteNonQuery(result =>
             {
-		        result.ReadResult();
+		        try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                 RowState = RowState.Deleted;
                 IsProcessing = false;
 				IsDirty = false;
@@ -245,7 +245,7 @@ namespace SyvoRio.Models.Data
             }
             cmd.ExecuteNonQuery(result =>
             {
-                result.ReadResult();
+                try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                 RowState = RowState.Inserted;
                 _original = saved;
                 IsProcessing = false;

@@ -162,7 +162,7 @@ namespace SyvoRio.Models.Data
 
 			cmd.ExecuteNonQuery((result) =>
 			{
-				result.ReadResult();
+				try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 				RowState = SyvoRio.Models.Data.RowState.Deleted;
 				IsProcessing = false;
 				IsDirty = false;
@@ -402,7 +402,7 @@ namespace SyvoRio.Models.Data
 
 					cmd.ExecuteScalar((result) =>
 					{
-						Id = Convert.ToInt32(result.ReadResult());
+						try { Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
 						_original = _current;
 						RowState = SyvoRio.Models.Data.RowState.Inserted;
 						IsProcessing = false;
@@ -482,7 +482,7 @@ namespace SyvoRio.Models.Data
 					var saved = _current;
 					cmd.ExecuteNonQuery((result) =>
 					{
-						result.ReadResult();
+						try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 						_original = saved;
 						RowState = SyvoRio.Models.Data.RowState.Inserted;
 						IsProcessing = false;

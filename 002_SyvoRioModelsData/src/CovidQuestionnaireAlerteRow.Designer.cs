@@ -120,7 +120,7 @@ namespace SyvoRio.Models.Data
             var cmd = new WebCommand {CommandText = "DELETE FROM " + RealTableName + " WHERE `id` = " + _current.Id.ToSql()};
             cmd.ExecuteNonQuery(result =>
             {
-                result.ReadResult();
+                try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                 RowState = RowState.Deleted; 
                 IsProcessing = false;
                 IsDirty = false;
@@ -231,7 +231,7 @@ namespace SyvoRio.Models.Data
                      
                 cmd.ExecuteScalar(result =>
                 {
-                    _current.Id = Convert.ToInt32(result.ReadResult());
+                    try { _current.Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
                     _original = _current;
                 
                     RowState = RowState.Inserted;
@@ -259,7 +259,7 @@ namespace SyvoRio.Models.Data
                 var saved = _current;
                 cmd.ExecuteNonQuery(result =>
                 {
-                    result.ReadResult();
+                    try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                     _original = saved;
                     RowState = RowState.Inserted;
                     IsProcessing = false;

@@ -80,7 +80,7 @@ namespace SyvoRio.Models.Data
                 };
             command.ExecuteNonQuery(delegate(WebResult<int> result)
                 {
-                    result.ReadResult();
+                    try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                     RowState = RowState.Deleted;
                     IsProcessing = false;
                     IsDirty = false;
@@ -191,7 +191,7 @@ namespace SyvoRio.Models.Data
             }
             webCommand.ExecuteNonQuery(delegate(WebResult<int> result)
                 {
-                    result.ReadResult();
+                    try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                     RowState = RowState.Inserted;
                     _originalId = savedId;
                     IsProcessing = false;

@@ -127,7 +127,7 @@ public void DeleteAsync(Action callback)
 
      command.ExecuteNonQuery(result =>
      {
-     result.ReadResult();
+     try { result.ReadResult(); } catch { IsProcessing = false; throw; }
      RowState = RowState.Deleted;
      IsProcessing = false;
      IsDirty = false;
@@ -241,7 +241,7 @@ protected override void OnBeginEdit()
 
          command.ExecuteScalar(result =>
      {
-     Id = Convert.ToInt32(result.ReadResult());
+     try { Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
      _original = _current;
           RowState = RowState.Inserted;
      IsProcessing = false;
@@ -256,7 +256,7 @@ protected override void OnBeginEdit()
      var saved = _current;
      command.ExecuteNonQuery(result =>
      {
-     result.ReadResult();
+     try { result.ReadResult(); } catch { IsProcessing = false; throw; }
      _original = saved;
           RowState = RowState.Inserted;
      IsProcessing = false;

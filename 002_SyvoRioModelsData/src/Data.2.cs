@@ -133,7 +133,7 @@ namespace SyvoRio.Models.Data
 			};
 			command.ExecuteNonQuery(result =>
 			{
-				result.ReadResult();
+				try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 				// A Deleted row is skipped by SaveAsync, so it cannot be saved again after this.
 				RowState = RowState.Deleted;
 				IsProcessing = false;
@@ -231,7 +231,7 @@ namespace SyvoRio.Models.Data
 
 			command.ExecuteNonQuery(result =>
 			{
-				result.ReadResult();
+				try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 				// After a successful insert the row counts as stored, so the next save becomes an
 				// UPDATE.
 				RowState = RowState.Inserted;
@@ -443,7 +443,7 @@ namespace SyvoRio.Models.Data
 			};
 			command.ExecuteNonQuery(result =>
 			{
-				result.ReadResult();
+				try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 				RowState = RowState.Deleted;
 				IsProcessing = false;
 				IsDirty = false;
@@ -535,7 +535,7 @@ namespace SyvoRio.Models.Data
 
 			command.ExecuteNonQuery(result =>
 			{
-				result.ReadResult();
+				try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 				// After a successful insert or update, the row counts as stored, so the next save
 				// updates it.
 				RowState = RowState.Inserted;

@@ -88,7 +88,7 @@ namespace SyvoRio.Models.Data
 			};
 			cmd.ExecuteNonQuery(result =>
 			{
-				result.ReadResult();
+				try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 				RowState = RowState.Deleted;
 				IsProcessing = false;
 				IsDirty = false;
@@ -192,7 +192,7 @@ namespace SyvoRio.Models.Data
 					_current.SuiviId.ToSql() + ");SELECT LAST_INSERT_ID();";
 				cmd.ExecuteScalar(result =>
 				{
-					_current.Id = Convert.ToInt32(result.ReadResult());
+					try { _current.Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
 					_original = _current;
 					RowState = RowState.Inserted;
 					IsProcessing = false;
@@ -212,7 +212,7 @@ namespace SyvoRio.Models.Data
 				var saved = _current;
 				cmd.ExecuteNonQuery(result =>
 				{
-					result.ReadResult();
+					try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 					_original = saved;
 					RowState = RowState.Inserted;
 					IsProcessing = false;
@@ -455,7 +455,7 @@ namespace SyvoRio.Models.Data
 			};
 			cmd.ExecuteNonQuery(result =>
 			{
-				result.ReadResult();
+				try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 				RowState = RowState.Deleted;
 				IsProcessing = false;
 				IsDirty = false;
@@ -559,7 +559,7 @@ namespace SyvoRio.Models.Data
 					_current.Statut.ToSql() + ");SELECT LAST_INSERT_ID();";
 				cmd.ExecuteScalar(result =>
 				{
-					_current.Id = Convert.ToInt32(result.ReadResult());
+					try { _current.Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
 					_original = _current;
 					RowState = RowState.Inserted;
 					IsProcessing = false;
@@ -579,7 +579,7 @@ namespace SyvoRio.Models.Data
 				var saved = _current;
 				cmd.ExecuteNonQuery(result =>
 				{
-					result.ReadResult();
+					try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 					_original = saved;
 					RowState = RowState.Inserted;
 					IsProcessing = false;

@@ -159,7 +159,7 @@ namespace SyvoRio.Models.Data
 			cmd.ExecuteNonQuery(
 			result =>
 			{
-				result.ReadResult();
+				try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 				RowState = RowState.Deleted;
 				IsProcessing = false;
 				IsDirty = false;
@@ -258,7 +258,7 @@ namespace SyvoRio.Models.Data
 				cmd.ExecuteScalar(
 				result =>
 				{
-					Id = Convert.ToInt32(result.ReadResult());
+					try { Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
 					_original = _current;
 					RowState = RowState.Inserted;
 					IsProcessing = false;
@@ -276,7 +276,7 @@ namespace SyvoRio.Models.Data
 				cmd.ExecuteNonQuery(
 				result =>
 				{
-					result.ReadResult();
+					try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 					_original = saved;
 					RowState = RowState.Inserted;
 					IsProcessing = false;
@@ -633,7 +633,7 @@ namespace SyvoRio.Models.Data
 			cmd.ExecuteNonQuery(
 			result =>
 			{
-				result.ReadResult();
+				try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 				RowState = RowState.Deleted;
 				IsProcessing = false;
 				IsDirty = false;
@@ -739,7 +739,7 @@ namespace SyvoRio.Models.Data
 				cmd.ExecuteScalar(
 				result =>
 				{
-					Id = Convert.ToInt32(result.ReadResult());
+					try { Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
 					_original = _current;
 					RowState = RowState.Inserted;
 					IsProcessing = false;
@@ -757,7 +757,7 @@ namespace SyvoRio.Models.Data
 				cmd.ExecuteNonQuery(
 				result =>
 				{
-					result.ReadResult();
+					try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 					_original = saved;
 					RowState = RowState.Inserted;
 					IsProcessing = false;

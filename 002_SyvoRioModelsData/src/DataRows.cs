@@ -53,7 +53,7 @@ namespace SyvoRio.Models.Data {
 			IsProcessing = true;
 			var command = new WebCommand {CommandText=@"DELETE FROM " + RealTableName + @" WHERE `document_id` = " + _current.DocumentId.ToSql() + @" AND `personne_id` = " + _current.PersonneId.ToSql()};
 			command.ExecuteNonQuery(result => {
-				result.ReadResult();
+				try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 				RowState = RowState.Deleted;
 				IsProcessing = false;
 				IsDirty = false;
@@ -110,7 +110,7 @@ namespace SyvoRio.Models.Data {
 					command.CommandText = @"UPDATE " + RealTableName + @" SET `document_id`=" + _current.DocumentId.ToSql() + @",`personne_id`=" + _current.PersonneId.ToSql() + @",`visibility`=" + _current.Visibility.ToSql() + @" WHERE `document_id` = " + _original.DocumentId.ToSql() + @" AND `personne_id` = " + _original.PersonneId.ToSql();
 				var saved = _current;
 				command.ExecuteNonQuery(result => {
-					result.ReadResult();
+					try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 					_original = saved;
 					RowState = RowState.Inserted;
 					IsProcessing = false;
@@ -231,7 +231,7 @@ namespace SyvoRio.Models.Data {
 			IsProcessing = true;
 			var command = new WebCommand {CommandText=@"DELETE FROM " + RealTableName + @" WHERE `langue_id` = " + _current.LangueId.ToSql() + @" AND `personne_id` = " + _current.PersonneId.ToSql()};
 			command.ExecuteNonQuery(result => {
-				result.ReadResult();
+				try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 				RowState = RowState.Deleted;
 				IsProcessing = false;
 				IsDirty = false;
@@ -288,7 +288,7 @@ namespace SyvoRio.Models.Data {
 					command.CommandText = @"UPDATE " + RealTableName + @" SET `langue_id`=" + _current.LangueId.ToSql() + @",`personne_id`=" + _current.PersonneId.ToSql() + @",`principal`=" + _current.Principal.ToSql() + @" WHERE `langue_id` = " + _original.LangueId.ToSql() + @" AND `personne_id` = " + _original.PersonneId.ToSql();
 				var saved = _current;
 				command.ExecuteNonQuery(result => {
-					result.ReadResult();
+					try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 					_original = saved;
 					RowState = RowState.Inserted;
 					IsProcessing = false;

@@ -63,7 +63,7 @@ namespace SyvoRio.Models.Data {
 				CommandText = "DELETE FROM "+RealTableName+" WHERE `id` = "+_current.Id.ToSql()
 			};
 			command.ExecuteNonQuery(result => {
-				result.ReadResult();
+				try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 				RowState = RowState.Deleted;
 				IsProcessing = false;
 				IsDirty = false;
@@ -130,7 +130,7 @@ namespace SyvoRio.Models.Data {
 					_current.Id.ToSql()+","+
 					_current.ImportKey.ToSql()+");SELECT LAST_INSERT_ID();";
 				command.ExecuteScalar(result => {
-					Id = Convert.ToInt32(result.ReadResult());
+					try { Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
 					_original = _current;
 					RowState = RowState.Inserted;
 					IsProcessing = false;
@@ -146,7 +146,7 @@ namespace SyvoRio.Models.Data {
 					_current.ImportKey.ToSql()+" WHERE `id` = "+_original.Id.ToSql();
 				var saved = _current;
 				command.ExecuteNonQuery(result => {
-					result.ReadResult();
+					try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 					_original = saved;
 					RowState = RowState.Inserted;
 					IsProcessing = false;

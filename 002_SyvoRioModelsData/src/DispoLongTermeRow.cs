@@ -69,7 +69,7 @@ namespace SyvoRio.Models.Data
                               };
             command.ExecuteNonQuery(result =>
                                         {
-                                            result.ReadResult();
+                                            try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                                             RowState = RowState.Deleted;
                                             IsProcessing = false;
                                             IsDirty = false;
@@ -202,7 +202,7 @@ namespace SyvoRio.Models.Data
             command.CommandText = "INSERT INTO " + RealTableName + " (`bc_id`,`debut`,`dimanche`,`fin`,`heure_debut`,`heure_debut_dim`,`heure_debut_jeu`,`heure_debut_lun`,`heure_debut_mar`,`heure_debut_mer`,`heure_debut_sam`,`heure_debut_ven`,`heure_fin`,`heure_fin_dim`,`heure_fin_jeu`,`heure_fin_lun`,`heure_fin_mar`,`heure_fin_mer`,`heure_fin_sam`,`heure_fin_ven`,`id`,`import_key`,`jeudi`,`lundi`,`mardi`,`mercredi`,`note`,`personne_id`,`raison_dispo_id`,`samedi`,`vendredi`) VALUES (" + _current.BcId.ToSql() + "," + _current.Debut.ToSql() + "," + _current.Dimanche.ToSql() + "," + _current.Fin.ToSql() + "," + _current.HeureDebut.ToSql() + "," + _current.HeureDebutDim.ToSql() + "," + _current.HeureDebutJeu.ToSql() + "," + _current.HeureDebutLun.ToSql() + "," + _current.HeureDebutMar.ToSql() + "," + _current.HeureDebutMer.ToSql() + "," + _current.HeureDebutSam.ToSql() + "," + _current.HeureDebutVen.ToSql() + "," + _current.HeureFin.ToSql() + "," + _current.HeureFinDim.ToSql() + "," + _current.HeureFinJeu.ToSql() + "," + _current.HeureFinLun.ToSql() + "," + _current.HeureFinMar.ToSql() + "," + _current.HeureFinMer.ToSql() + "," + _current.HeureFinSam.ToSql() + "," + _current.HeureFinVen.ToSql() + "," + _current.Id.ToSql() + "," + _current.ImportKey.ToSql() + "," + _current.Jeudi.ToSql() + "," + _current.Lundi.ToSql() + "," + _current.Mardi.ToSql() + "," + _current.Mercredi.ToSql() + "," + _current.Note.ToSql() + "," + _current.PersonneId.ToSql() + "," + _current.RaisonDispoId.ToSql() + "," + _current.Samedi.ToSql() + "," + _current.Vendredi.ToSql() + ");SELECT LAST_INSERT_ID();";
                 command.ExecuteScalar(result =>
                                           {
-                                              _current.Id = Convert.ToInt32(result.ReadResult());
+                                              try { _current.Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
                                               _original = _current;
                                               RowState = RowState.Inserted;
                                               IsProcessing = false;
@@ -217,7 +217,7 @@ namespace SyvoRio.Models.Data
                 var saved = _current;
                 command.ExecuteNonQuery(result =>
                                             {
-                                                result.ReadResult();
+                                                try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                                                 _original = saved;
                                                 RowState = RowState.Inserted;
                                                 IsProcessing = false;

@@ -59,7 +59,7 @@ namespace SyvoRio.Models.Data {
                 CommandText = "DELETE FROM " + RealTableName + " WHERE `id` = " + _current.Id.ToSql()
             };
             command.ExecuteNonQuery(result => {
-                result.ReadResult();
+                try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                 RowState = RowState.Deleted;
                 IsProcessing = false;
                 IsDirty = false;
@@ -131,7 +131,7 @@ namespace SyvoRio.Models.Data {
             if (RowState == RowState.Detached) {
                 command.CommandText = "INSERT INTO " + RealTableName + " (`debut`,`description`,`end_time`,`fin`,`id`,`personne_id`,`start_time`,`type`,`urgence`) VALUES (" + _current.Debut.ToSql() + "," + _current.Description.ToSql() + "," + _current.EndTime.ToSql() + "," + _current.Fin.ToSql() + "," + _current.Id.ToSql() + "," + _current.PersonneId.ToSql() + "," + _current.StartTime.ToSql() + "," + _current.Type.ToSql() + "," + _current.Urgence.ToSql() + ");SELECT LAST_INSERT_ID();";
                 command.ExecuteScalar(result => {
-                    Id = Convert.ToInt32(result.ReadResult());
+                    try { Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
                     _original = _current;
                     RowState = RowState.Inserted;
                     IsProcessing = false;
@@ -143,7 +143,7 @@ namespace SyvoRio.Models.Data {
                 command.CommandText = "UPDATE " + RealTableName + " SET `debut`=" + _current.Debut.ToSql() + ",`description`=" + _current.Description.ToSql() + ",`end_time`=" + _current.EndTime.ToSql() + ",`fin`=" + _current.Fin.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`personne_id`=" + _current.PersonneId.ToSql() + ",`start_time`=" + _current.StartTime.ToSql() + ",`type`=" + _current.Type.ToSql() + ",`urgence`=" + _current.Urgence.ToSql() + " WHERE `id` = " + _original.Id.ToSql();
                 var saved = _current;
                 command.ExecuteNonQuery(result => {
-                    result.ReadResult();
+                    try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                     _original = saved;
                     RowState = RowState.Inserted;
                     IsProcessing = false;

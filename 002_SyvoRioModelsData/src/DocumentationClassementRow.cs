@@ -100,7 +100,7 @@ namespace SyvoRio.Models.Data
             command.ExecuteNonQuery(result =>
             {
                 // traite le résultat de la requête d'exécution
-                result.ReadResult();
+                try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                 RowState = RowState.Deleted;
                 IsProcessing = false;
                 IsDirty = false;
@@ -205,7 +205,7 @@ namespace SyvoRio.Models.Data
             command.ExecuteNonQuery(result =>
             {
                 // traite le résultat de la requête d'exécution
-                result.ReadResult();
+                try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                 _original = saved;
                 RowState = RowState.Inserted;
                 IsProcessing = false;

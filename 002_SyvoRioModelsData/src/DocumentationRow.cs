@@ -296,7 +296,7 @@ namespace SyvoRio.Models.Data
 			var saved = _current;
 			command.ExecuteNonQuery(result =>
 			{
-				result.ReadResult();
+				try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 				_original = saved;
 				RowState = RowState.Inserted;
 				IsProcessing = false;
@@ -312,7 +312,7 @@ namespace SyvoRio.Models.Data
 			var command = new WebCommand { CommandText = "DELETE FROM " + RealTableName + " WHERE `id` = " + _current.Id.ToSql() };
 			command.ExecuteNonQuery(result =>
 			{
-				result.ReadResult();
+				try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 				RowState = RowState.Deleted;
 				IsProcessing = false;
 				IsDirty = false;

@@ -65,7 +65,7 @@ namespace SyvoRio.Models.Data
         CommandText = "DELETE FROM " + DocumentationTexteRow.RealTableName + " WHERE `documentation_id` = " + (object) this._current.DocumentationId.ToSql()
       }.ExecuteNonQuery((Action<WebResult<int>>) (result =>
       {
-        result.ReadResult();
+        try { result.ReadResult(); } catch { this.IsProcessing = false; throw; }
         this.RowState = RowState.Deleted;
         this.IsProcessing = false;
         this.IsDirty = false;
@@ -151,7 +151,7 @@ namespace SyvoRio.Models.Data
         string savedDocumentationId = this._current.DocumentationId;
         new WebCommand() { CommandText = (this.RowState != RowState.Detached ? "UPDATE " + DocumentationTexteRow.RealTableName + " SET `documentation_id`=" + (object) this._current.DocumentationId.ToSql() + ",`texte`=" + (object) this._current.Texte.ToSql() + " WHERE `documentation_id` = " + (object) (this._originalDocumentationId ?? this._current.DocumentationId).ToSql() : "INSERT INTO " + DocumentationTexteRow.RealTableName + " (`documentation_id`,`texte`) VALUES (" + (object) this._current.DocumentationId.ToSql() + "," + (object) this._current.Texte.ToSql() + ")") }.ExecuteNonQuery((Action<WebResult<int>>) (result =>
         {
-          result.ReadResult();
+          try { result.ReadResult(); } catch { this.IsProcessing = false; throw; }
           this._originalDocumentationId = savedDocumentationId;
           this.RowState = RowState.Inserted;
           this.IsProcessing = false;

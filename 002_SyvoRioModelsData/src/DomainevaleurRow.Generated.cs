@@ -56,7 +56,7 @@ namespace SyvoRio.Models.Data
                 };
             command.ExecuteNonQuery(result =>
             {
-                result.ReadResult();
+                try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                 this.RowState = RowState.Deleted;
                 IsProcessing = false;
                 IsDirty = false;
@@ -144,7 +144,7 @@ namespace SyvoRio.Models.Data
                                 " (`bc_id`,`color`,`description`,`domaine`,`id`,`type`) VALUES (" + 
                                 _current.BcId.ToSql() + "," + _current.Color.ToSql() + "," + _current.Description.ToSql() + "," + _current.Domaine.ToSql() + "," + _current.Id.ToSql() + "," + _current.Type.ToSql() + ");SELECT LAST_INSERT_ID();";
                     command.ExecuteScalar(result => {
-                        Id = Convert.ToInt32(result.ReadResult());
+                        try { Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
                         _original = _current;
                         this.RowState = RowState.Inserted;
                         IsProcessing = false;
@@ -158,7 +158,7 @@ namespace SyvoRio.Models.Data
                                 " WHERE `id` = " + _original.Id.ToSql();
                     var saved = _current;
                     command.ExecuteNonQuery(result => {
-                        result.ReadResult();
+                        try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                         _original = saved;
                         this.RowState = RowState.Inserted;
                         IsProcessing = false;

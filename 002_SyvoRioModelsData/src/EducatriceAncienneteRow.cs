@@ -59,7 +59,7 @@ namespace SyvoRio.Models.Data
             IsProcessing = true;
             var command = new WebCommand() { CommandText = "DELETE FROM " + RealTableName + " WHERE `personne_id` = " + _current.PersonneId.ToSql() + " AND `syndicat_id` = " + _current.SyndicatId.ToSql() };
             command.ExecuteNonQuery(result => {
-                result.ReadResult();
+                try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                 RowState = SyvoRio.Models.Data.RowState.Deleted;
                 IsProcessing = false;
                 IsDirty = false;
@@ -135,7 +135,7 @@ namespace SyvoRio.Models.Data
                 else command.CommandText = "UPDATE " + RealTableName + " SET `cumul`=" + _current.Cumul.ToSql() + ",`date_cumul`=" + _current.DateCumul.ToSql() + ",`fonction_id`=" + _current.FonctionId.ToSql() + ",`personne_id`=" + _current.PersonneId.ToSql() + ",`syndicat_id`=" + _current.SyndicatId.ToSql() + " WHERE `personne_id` = " + _original.PersonneId.ToSql() + " AND `syndicat_id` = " + _original.SyndicatId.ToSql();
                 var saved = _current;
                 command.ExecuteNonQuery(result => {
-                    result.ReadResult();
+                    try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                     _original = saved;
                     RowState = SyvoRio.Models.Data.RowState.Inserted;
                     IsProcessing = false;

@@ -90,7 +90,7 @@ namespace SyvoRio.Models.Data
 			IsProcessing = true;
 			var cmd = new WebCommand {CommandText = ("DELETE FROM " + RealTableName + " WHERE `diplome_id` = " + _current.DiplomeId.ToSql() + " AND `personne_id` = " + _current.PersonneId.ToSql())};
 			cmd.ExecuteNonQuery(delegate(WebResult<int> result){ 
-				result.ReadResult();
+				try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 				RowState = SyvoRio.Models.Data.RowState.Deleted;
 				IsProcessing = false;
 				IsDirty = false;
@@ -182,7 +182,7 @@ namespace SyvoRio.Models.Data
 				cmd.CommandText = ("UPDATE " + RealTableName + " SET `date`=" +_current.Date.ToSql() +",`diplome_id`=" +_current.DiplomeId.ToSql() +",`personne_id`=" +_current.PersonneId.ToSql() +",`statut`=" +_current.Statut.ToSql() +
 								   " WHERE `diplome_id` = " + _original.DiplomeId.ToSql() + " AND `personne_id` = " + _original.PersonneId.ToSql());
 			cmd.ExecuteNonQuery(delegate(WebResult<int> result){ 
-				result.ReadResult();
+				try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 				RowState = SyvoRio.Models.Data.RowState.Inserted;
 				_original = saved;
 				IsProcessing = false;

@@ -90,7 +90,7 @@ namespace SyvoRio.Models.Data
 			IsProcessing = true;
 			var cmd = new WebCommand {CommandText = ("DELETE FROM " + RealTableName + " WHERE `entite_id` = " + _current.EntiteId.ToSql() + " AND `personne_id` = " + _current.PersonneId.ToSql())};
 			cmd.ExecuteNonQuery(delegate(WebResult<int> result){ 
-				result.ReadResult();
+				try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 				RowState = SyvoRio.Models.Data.RowState.Deleted;
 				IsProcessing = false;
 				IsDirty = false;
@@ -181,7 +181,7 @@ namespace SyvoRio.Models.Data
 								   " WHERE `entite_id` = " + _original.EntiteId.ToSql() + " AND `personne_id` = " + _original.PersonneId.ToSql());
 			var saved = _current;
 			cmd.ExecuteNonQuery(delegate(WebResult<int> result){ 
-				result.ReadResult();
+				try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 				RowState = SyvoRio.Models.Data.RowState.Inserted;
 				_original = saved;
 				IsProcessing = false;

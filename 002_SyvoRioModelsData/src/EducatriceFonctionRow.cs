@@ -81,7 +81,7 @@ namespace SyvoRio.Models.Data
                 " WHERE `fonction_id` = " + _current.FonctionId.ToSql() + " AND `personne_id` = " + _current.PersonneId.ToSql() };
             command.ExecuteNonQuery(result =>
             {
-                result.ReadResult();
+                try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 
                 RowState = RowState.Deleted;
 
@@ -195,7 +195,7 @@ namespace SyvoRio.Models.Data
                 }
                 var saved = _current;
                 command.ExecuteNonQuery(result => {
-                    result.ReadResult();
+                    try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 
                     _original = saved;
                     RowState = RowState.Inserted;

@@ -71,7 +71,7 @@ namespace SyvoRio.Models.Data
 			};
 			cmd.ExecuteNonQuery(result =>
 			{
-				result.ReadResult();
+				try { result.ReadResult(); } catch { this.IsProcessing = false; throw; }
 				this.RowState = RowState.Deleted;
 
 				this.IsProcessing = false;
@@ -168,7 +168,7 @@ namespace SyvoRio.Models.Data
 			
 			cmd.ExecuteNonQuery(result =>
 			{
-				result.ReadResult();
+				try { result.ReadResult(); } catch { this.IsProcessing = false; throw; }
 				this.RowState = RowState.Inserted;
 				this._original = saved;
 

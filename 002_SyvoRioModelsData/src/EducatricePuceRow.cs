@@ -124,7 +124,7 @@ namespace SyvoRio.Models.Data
 			IsProcessing = true;
     		WebCommand command = new WebCommand() { CommandText = "DELETE FROM " + RealTableName +  " WHERE `personne_id` = " + _current.PersonneId.ToSql() +  " AND `puce_id` = " + _current.PuceId.ToSql() };
     		command.ExecuteNonQuery(result => {
-    			result.ReadResult();
+    			try { result.ReadResult(); } catch { IsProcessing = false; throw; }
     			RowState = RowState.Deleted;
 				IsProcessing = false;
 				IsDirty = false;
@@ -153,7 +153,7 @@ namespace SyvoRio.Models.Data
 			var saved = _current;
 			command.ExecuteNonQuery(result =>
 			    {
-					result.ReadResult();
+					try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 					_original = saved;
 			        RowState = RowState.Inserted;
 					IsProcessing = false;

@@ -96,7 +96,7 @@ namespace SyvoRio.Models.Data
 			IsProcessing = true;
     		WebCommand command = new WebCommand() { CommandText = "DELETE FROM " + RealTableName +  " WHERE `personne_id` = " + _current.PersonneId.ToSql() +  " AND `region_id` = " + _current.RegionId.ToSql() };
     		command.ExecuteNonQuery(result => {
-    			result.ReadResult();
+    			try { result.ReadResult(); } catch { IsProcessing = false; throw; }
     			RowState = RowState.Deleted;
 				IsProcessing = false;
 				IsDirty = false;
@@ -125,7 +125,7 @@ namespace SyvoRio.Models.Data
 			var saved = _current;
 			command.ExecuteNonQuery(result =>
 			    {
-					result.ReadResult();
+					try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 					_original = saved;
 			        RowState = RowState.Inserted;
 					IsProcessing = false;

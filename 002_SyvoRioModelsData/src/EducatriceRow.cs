@@ -60,7 +60,7 @@ namespace SyvoRio.Models.Data
 				CommandText = "DELETE FROM " + EducatriceRow.RealTableName + " WHERE `id` = " + this._current.Id.ToSql<int>()
 			}.ExecuteNonQuery((Action<WebResult<int>>)(result =>
 			{
-				result.ReadResult();
+				try { result.ReadResult(); } catch { this.IsProcessing = false; throw; }
 				this.RowState = RowState.Deleted;
 				this.IsProcessing = false;
 				this.IsDirty = false;
@@ -296,7 +296,7 @@ namespace SyvoRio.Models.Data
 					WebCommand scalarCommand = webCommand;
 					scalarCommand.ExecuteScalar((Action<WebResult<object>>)(result =>
 					{
-						this.Id = Convert.ToInt32(result.ReadResult());
+						try { this.Id = Convert.ToInt32(result.ReadResult()); } catch { this.IsProcessing = false; throw; }
 						_original = _current;
 						this.RowState = RowState.Inserted;
 						this.IsProcessing = false;
@@ -407,7 +407,7 @@ namespace SyvoRio.Models.Data
 					var saved = _current;
 					webCommand.ExecuteNonQuery((Action<WebResult<int>>)(result =>
 					{
-						result.ReadResult();
+						try { result.ReadResult(); } catch { this.IsProcessing = false; throw; }
 						_original = saved;
 						this.RowState = RowState.Inserted;
 						this.IsProcessing = false;

@@ -118,7 +118,7 @@ public class EmailAbonnementRow : Row, IEditableObject
 		};
 		cmd.ExecuteNonQuery(result =>
 		{
-			result.ReadResult();
+			try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 			RowState = RowState.Deleted;
 			IsProcessing = false;
 			IsDirty = false;
@@ -211,7 +211,7 @@ public class EmailAbonnementRow : Row, IEditableObject
 			cmd.CommandText = "INSERT INTO " + RealTableName + " (`bc_id`,`courriel`,`database`,`date_annulation`,`debut`,`email_id`,`fin`,`id`,`key`) VALUES (" + _current.BcId.ToSql() + "," + _current.Courriel.ToSql() + "," + _current.Database.ToSql() + "," + _current.DateAnnulation.ToSql() + "," + _current.Debut.ToSql() + "," + _current.EmailId.ToSql() + "," + _current.Fin.ToSql() + "," + _current.Id.ToSql() + "," + _current.Key.ToSql() + ");SELECT LAST_INSERT_ID();";
 			cmd.ExecuteScalar(result =>
 			{
-				Id = Convert.ToInt32(result.ReadResult());
+				try { Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
 				_original = _current;
 				RowState = RowState.Inserted;
 				IsProcessing = false;
@@ -225,7 +225,7 @@ public class EmailAbonnementRow : Row, IEditableObject
 			var saved = _current;
 			cmd.ExecuteNonQuery(result =>
 			{
-				result.ReadResult();
+				try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 				_original = saved;
 				RowState = RowState.Inserted;
 				IsProcessing = false;
@@ -510,7 +510,7 @@ public class EmailDocumentRow : Row, IEditableObject
 		};
 		cmd.ExecuteNonQuery(result =>
 		{
-			result.ReadResult();
+			try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 			RowState = RowState.Deleted;
 			IsProcessing = false;
 			IsDirty = false;
@@ -603,7 +603,7 @@ public class EmailDocumentRow : Row, IEditableObject
 		var saved = _current;
 		cmd.ExecuteNonQuery(result =>
 		{
-			result.ReadResult();
+			try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 			_original = saved;
 			RowState = RowState.Inserted;
 			IsProcessing = false;

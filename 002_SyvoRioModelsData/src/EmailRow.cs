@@ -66,7 +66,7 @@ namespace SyvoRio.Models.Data
 			command.ExecuteNonQuery(
 				result =>
 				{
-					result.ReadResult();
+					try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 
 					RowState	 = RowState.Deleted;
 					IsProcessing = false;
@@ -160,7 +160,7 @@ namespace SyvoRio.Models.Data
                 command.ExecuteScalar(result =>
                 {
                     // Affecte la nouvelle clé primaire
-                    Id = Convert.ToInt32(result.ReadResult());
+                    try { Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
                     _original = _current;
                     RowState = RowState.Inserted;
 
@@ -176,7 +176,7 @@ namespace SyvoRio.Models.Data
                 var saved = _current;
                 command.ExecuteNonQuery(result =>
                 {
-                    result.ReadResult();
+                    try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                     _original = saved;
 
                     RowState     = RowState.Inserted;

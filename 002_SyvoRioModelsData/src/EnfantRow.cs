@@ -417,7 +417,7 @@ namespace SyvoRio.Models.Data
             };
             command.ExecuteNonQuery(result =>
             {
-                result.ReadResult();
+                try { result.ReadResult(); } catch { this.IsProcessing = false; throw; }
                 this.RowState = Models.Data.RowState.Deleted;
                 this.IsProcessing = false;
                 this.IsDirty = false;
@@ -512,7 +512,7 @@ namespace SyvoRio.Models.Data
             var saved = _current;
             command.ExecuteNonQuery(result =>
             {
-                result.ReadResult();
+                try { result.ReadResult(); } catch { this.IsProcessing = false; throw; }
                 _original = saved;
                 this.RowState = RowState.Inserted;
                 this.IsProcessing = false;

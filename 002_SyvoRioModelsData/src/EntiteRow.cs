@@ -65,7 +65,7 @@ namespace SyvoRio.Models.Data
             command.ExecuteNonQuery(
                 result =>
                 {
-                    result.ReadResult();
+                    try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                     RowState = RowState.Deleted;
                     IsProcessing = false;
                     IsDirty = false;
@@ -181,7 +181,7 @@ namespace SyvoRio.Models.Data
             command.ExecuteNonQuery(
                 result =>
                 {
-                    result.ReadResult();
+                    try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                     _original = saved;
                     RowState = RowState.Inserted;
                     IsProcessing = false;

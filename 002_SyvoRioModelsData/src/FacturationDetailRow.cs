@@ -66,7 +66,7 @@ namespace SyvoRio.Models.Data
             };
             cmd.ExecuteNonQuery(result =>
             {
-                result.ReadResult();
+                try { result.ReadResult(); } catch { this.IsProcessing = false; throw; }
                 RowState = RowState.Deleted;
                 this.IsProcessing = false;
                 this.IsDirty = false;
@@ -185,7 +185,7 @@ namespace SyvoRio.Models.Data
                 "SELECT LAST_INSERT_ID();";
                 cmd.ExecuteScalar(result =>
                 {
-                    Id = Convert.ToInt32(result.ReadResult());
+                    try { Id = Convert.ToInt32(result.ReadResult()); } catch { this.IsProcessing = false; throw; }
                     _original = _current;
                     RowState = RowState.Inserted;
                     this.IsProcessing = false;
@@ -201,7 +201,7 @@ namespace SyvoRio.Models.Data
                 var saved = _current;
                 cmd.ExecuteNonQuery(result =>
                     {
-                        result.ReadResult();
+                        try { result.ReadResult(); } catch { this.IsProcessing = false; throw; }
                         _original = saved;
                         RowState = RowState.Inserted;
                         this.IsProcessing = false;

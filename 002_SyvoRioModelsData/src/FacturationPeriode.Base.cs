@@ -69,7 +69,7 @@ namespace SyvoRio.Models.Data
 
 			command.ExecuteNonQuery(result =>
 			{
-				result.ReadResult();
+				try { result.ReadResult(); } catch { this.IsProcessing = false; throw; }
 				this.RowState = RowState.Deleted;
 				this.IsProcessing = false;
 				this.IsDirty = false;
@@ -157,7 +157,7 @@ Statut = reader.IsDbNull(7) ? (int?)null : reader.GetInt32(7),
 				command.CommandText = "INSERT INTO " + RealTableName + " (`bc_id`,`date_debut`,`date_facturation`,`date_fin`,`description`,`id`,`import_key`,`statut`) VALUES (" + ( this._current.BcId.ToSql() ) + "," + ( this._current.DateDebut.ToSql() ) + "," + ( this._current.DateFacturation.ToSql() ) + "," + ( this._current.DateFin.ToSql() ) + "," + ( this._current.Description.ToSql() ) + "," + ( this._current.Id.ToSql() ) + "," + ( this._current.ImportKey.ToSql() ) + "," + ( this._current.Statut.ToSql() ) + ");" + @"SELECT LAST_INSERT_ID();";
 				command.ExecuteScalar(result =>
 				{
-					this.Id = Convert.ToInt32(result.ReadResult());
+					try { this.Id = Convert.ToInt32(result.ReadResult()); } catch { this.IsProcessing = false; throw; }
 					_original = _current;
 					this.RowState = RowState.Inserted;
 					this.IsProcessing = false;
@@ -172,7 +172,7 @@ Statut = reader.IsDbNull(7) ? (int?)null : reader.GetInt32(7),
 				var saved = _current;
 				command.ExecuteNonQuery(result =>
 				{
-					result.ReadResult();
+					try { result.ReadResult(); } catch { this.IsProcessing = false; throw; }
 					_original = saved;
 					this.RowState = RowState.Inserted;
 					this.IsProcessing = false;

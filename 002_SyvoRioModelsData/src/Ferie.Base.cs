@@ -69,7 +69,7 @@ namespace SyvoRio.Models.Data
 
 			command.ExecuteNonQuery(result =>
 			{
-				result.ReadResult();
+				try { result.ReadResult(); } catch { this.IsProcessing = false; throw; }
 				this.RowState = RowState.Deleted;
 				this.IsProcessing = false;
 				this.IsDirty = false;
@@ -153,7 +153,7 @@ Id = reader.GetInt32(3),
 				command.CommandText = "INSERT INTO " + RealTableName + " (`bc_id`,`date_ferie`,`description`,`id`) VALUES (" + ( this._current.BcId.ToSql() ) + "," + ( this._current.DateFerie.ToSql() ) + "," + ( this._current.Description.ToSql() ) + "," + ( this._current.Id.ToSql() ) + ");" + @"SELECT LAST_INSERT_ID();";
 				command.ExecuteScalar(result =>
 				{
-					this.Id = Convert.ToInt32(result.ReadResult());
+					try { this.Id = Convert.ToInt32(result.ReadResult()); } catch { this.IsProcessing = false; throw; }
 					_original = _current;
 					this.RowState = RowState.Inserted;
 					this.IsProcessing = false;
@@ -168,7 +168,7 @@ Id = reader.GetInt32(3),
 				var saved = _current;
 				command.ExecuteNonQuery(result =>
 				{
-					result.ReadResult();
+					try { result.ReadResult(); } catch { this.IsProcessing = false; throw; }
 					_original = saved;
 					this.RowState = RowState.Inserted;
 					this.IsProcessing = false;

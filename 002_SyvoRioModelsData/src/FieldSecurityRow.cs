@@ -65,7 +65,7 @@ namespace SyvoRio.Models.Data
 
 			command.ExecuteNonQuery(result =>
 				{
-					result.ReadResult();
+					try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 					RowState = RowState.Deleted;
 					IsProcessing = false;
 					IsDirty = false;
@@ -151,7 +151,7 @@ namespace SyvoRio.Models.Data
 				command.ExecuteScalar(
 					result => 
 						{
-						    Id = (System.Int32) Convert.ToInt32(result.ReadResult());
+						    try { Id = (System.Int32) Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
 							_original = _current;
 							RowState = RowState.Inserted; // no longer detached
 							IsProcessing = false;
@@ -167,7 +167,7 @@ namespace SyvoRio.Models.Data
 				var saved = _current;
 				command.ExecuteNonQuery(result =>
 					{
-						result.ReadResult();
+						try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 						_original = saved;
 						RowState = RowState.Inserted; // no longer detached
 						IsProcessing = false;

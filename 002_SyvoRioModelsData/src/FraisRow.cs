@@ -27,7 +27,7 @@ namespace SyvoRio.Models.Data {
             var command = new WebCommand { CommandText = "DELETE FROM " + RealTableName + " WHERE `id` = " + _current.Id.ToSql() };
             command.ExecuteNonQuery(result =>
                                         {
-                                            result.ReadResult();
+                                            try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                                             RowState = RowState.Deleted;
                                             IsProcessing = false;
                                             IsDirty = false;
@@ -285,7 +285,7 @@ namespace SyvoRio.Models.Data {
                      + "," + _current.ValeurFacturation.ToSql() + ");SELECT LAST_INSERT_ID();";
                     command.ExecuteScalar(result =>
 						                      	{
-						                      	    Id = System.Convert.ToInt32(result.ReadResult());
+						                      	    try { Id = System.Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
 						                      	    _original = _current;
 					                              RowState = RowState.Inserted;
 						                      	    IsProcessing = false;
@@ -311,7 +311,7 @@ namespace SyvoRio.Models.Data {
                     var saved = _current;
                     command.ExecuteNonQuery(result =>
 						                        	{
-						                        	    result.ReadResult();
+						                        	    try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 						                        	    _original = saved;
 				                                      RowState = RowState.Inserted;
 						                        	    IsProcessing = false;

@@ -64,7 +64,7 @@ namespace SyvoRio.Models.Data
 
 			command.ExecuteNonQuery(result =>
 				{
-					result.ReadResult();
+					try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 					RowState = RowState.Deleted;
 					IsProcessing = false;
 					IsDirty = false;
@@ -153,7 +153,7 @@ namespace SyvoRio.Models.Data
 			}
 			command.ExecuteNonQuery(result =>
 				{
-					result.ReadResult();
+					try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 					RowState = RowState.Inserted; // no longer detached
 					_original = saved;
 					IsProcessing = false;

@@ -92,7 +92,7 @@ namespace SyvoRio.Models.Data
 			};
 			command.ExecuteNonQuery(delegate(WebResult<int> result)
 			{
-				result.ReadResult();
+				try { result.ReadResult(); } catch { this.IsProcessing = false; throw; }
 				this.RowState = RowState.Deleted;
 				this.IsProcessing = false;
 				this.IsDirty = false;
@@ -181,7 +181,7 @@ namespace SyvoRio.Models.Data
 					command.CommandText = "INSERT INTO " + RealTableName + " (`age_max`,`age_min`,`bc_id`,`description`,`id`,`import_key`,`ratio`) VALUES (" + this._current.AgeMax.ToSql() + "," + this._current.AgeMin.ToSql() + "," + this._current.BcId.ToSql() + "," + this._current.Description.ToSql() + "," + this._current.Id.ToSql() + "," + this._current.ImportKey.ToSql() + "," + this._current.Ratio.ToSql() + ");SELECT LAST_INSERT_ID();";
 					command.ExecuteScalar(selector ?? (selector = delegate(WebResult<object> result)
 					{
-						this.Id = Convert.ToInt32(result.ReadResult());
+						try { this.Id = Convert.ToInt32(result.ReadResult()); } catch { this.IsProcessing = false; throw; }
 						_original = _current;
 						this.RowState = RowState.Inserted;
 						this.IsProcessing = false;
@@ -195,7 +195,7 @@ namespace SyvoRio.Models.Data
 					var saved = _current;
 					command.ExecuteNonQuery(delegate(WebResult<int> result)
 					{
-						result.ReadResult();
+						try { result.ReadResult(); } catch { this.IsProcessing = false; throw; }
 						_original = saved;
 						this.RowState = RowState.Inserted;
 						this.IsProcessing = false;

@@ -88,7 +88,7 @@ namespace SyvoRio.Models.Data
 			};
 			command.ExecuteNonQuery(delegate(WebResult<int> result)
 			{
-				result.ReadResult();
+				try { result.ReadResult(); } catch { this.IsProcessing = false; throw; }
 				this.RowState = RowState.Deleted;
 				this.IsProcessing = false;
 				this.IsDirty = false;
@@ -175,7 +175,7 @@ namespace SyvoRio.Models.Data
 					command.CommandText = "INSERT INTO " + RealTableName + " (`bc_id`,`id`,`nom`,`personne_id`,`status`) VALUES (" + this._current.BcId.ToSql() + "," + this._current.Id.ToSql() + "," + this._current.Nom.ToSql() + "," + this._current.PersonneId.ToSql() + "," + this._current.Status.ToSql() + ");SELECT LAST_INSERT_ID();";
 					command.ExecuteScalar(selector ?? (selector = delegate(WebResult<object> result)
 					{
-						this.Id = Convert.ToInt32(result.ReadResult());
+						try { this.Id = Convert.ToInt32(result.ReadResult()); } catch { this.IsProcessing = false; throw; }
 						_original = _current;
 						this.RowState = RowState.Inserted;
 						this.IsProcessing = false;
@@ -189,7 +189,7 @@ namespace SyvoRio.Models.Data
 					var saved = _current;
 					command.ExecuteNonQuery(delegate(WebResult<int> result)
 					{
-						result.ReadResult();
+						try { result.ReadResult(); } catch { this.IsProcessing = false; throw; }
 						_original = saved;
 						this.RowState = RowState.Inserted;
 						this.IsProcessing = false;

@@ -139,7 +139,7 @@ namespace SyvoRio.Models.Data
 			};
 			webCommand.ExecuteNonQuery(delegate(WebResult<int> result)
 			{
-				result.ReadResult();
+				try { result.ReadResult(); } catch { base.IsProcessing = false; throw; }
 				this.RowState = RowState.Deleted;
 				base.IsProcessing = false;
 				base.IsDirty = false;
@@ -514,7 +514,7 @@ namespace SyvoRio.Models.Data
 			var saved = this._current;
 			webCommand.ExecuteNonQuery(delegate(WebResult<int> result)
 			{
-				result.ReadResult();
+				try { result.ReadResult(); } catch { base.IsProcessing = false; throw; }
 				this._original = saved;
 				this.RowState = RowState.Inserted;
 				base.IsProcessing = false;

@@ -67,7 +67,7 @@ namespace SyvoRio.Models.Data
                 };
                 command.ExecuteNonQuery((WebResult<int> result) =>
                 {
-                    result.ReadResult();
+                    try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                     RowState = RowState.Deleted;
                     IsProcessing = false;
                     IsDirty = false;
@@ -166,7 +166,7 @@ _current.PersonneId.ToSql() + "," +
 _current.Type.ToSql() + ");SELECT LAST_INSERT_ID();";
                 command.ExecuteScalar((WebResult<Object> result) =>
                 {
-                    Id = Convert.ToInt32(result.ReadResult());
+                    try { Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
                     _original = _current;
                     RowState = SyvoRio.Models.Data.RowState.Inserted;
                     IsProcessing = false;
@@ -188,7 +188,7 @@ _current.Type.ToSql() + " WHERE `id` = " + _original.Id.ToSql();
                 var saved = _current;
                 command.ExecuteNonQuery((WebResult<int> result) =>
                 {
-                    result.ReadResult();
+                    try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                     _original = saved;
                     RowState = SyvoRio.Models.Data.RowState.Inserted;
                     IsProcessing = false;

@@ -47,7 +47,7 @@ namespace SyvoRio.Models.Data
             var command = new WebCommand{CommandText = "DELETE FROM " + RealTableName + " WHERE `id` = " + _current.Id.ToSql()};
             command.ExecuteNonQuery(result =>
                                         {
-                                            result.ReadResult();
+                                            try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 											RowState = RowState.Deleted;
 											IsProcessing = false;
 											IsDirty = false;
@@ -154,7 +154,7 @@ namespace SyvoRio.Models.Data
 	                    _current.Semaine.ToSql() + ");SELECT LAST_INSERT_ID();";
 				command.ExecuteScalar(result =>
 	                                      {
-	                                          var id = Convert.ToInt32(result.ReadResult());
+	                                          int id; try { id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
 				                              _current.Id = id;
 				                              _original = _current;
 											  RowState = RowState.Inserted;
@@ -170,7 +170,7 @@ namespace SyvoRio.Models.Data
             var saved = _current;
             command.ExecuteNonQuery(result =>
                                         {
-                                            result.ReadResult();
+                                            try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                                             _original = saved;
 											RowState = RowState.Inserted;
 											IsProcessing = false;

@@ -56,7 +56,7 @@ namespace SyvoRio.Models.Data
                     CommandText = "DELETE FROM " + RealTableName + " WHERE `id` = " + this._current.Id.ToSql()
                 };
                 command.ExecuteNonQuery(result => {
-                    result.ReadResult();
+                    try { result.ReadResult(); } catch { this.IsProcessing = false; throw; }
                     this.RowState = RowState.Deleted;
                     this.IsProcessing = false;
                     this.IsDirty = false;
@@ -165,7 +165,7 @@ namespace SyvoRio.Models.Data
                     {
                         command.CommandText = "INSERT INTO " + RealTableName + " (`cycle_horaire`,`debut`,`dimanche`,`fin`,`horairecode_id`,`horaire_base_id`,`id`,`jeudi`,`lundi`,`mardi`,`mercredi`,`remplacant_abs_id`,`remplacant_id`,`rotation`,`samedi`,`vendredi`) VALUES (" + this._current.CycleHoraire.ToSql() + "," + this._current.Debut.ToSql() + "," + this._current.Dimanche.ToSql() + "," + this._current.Fin.ToSql() + "," + this._current.HorairecodeId.ToSql() + "," + this._current.HoraireBaseId.ToSql() + "," + this._current.Id.ToSql() + "," + this._current.Jeudi.ToSql() + "," + this._current.Lundi.ToSql() + "," + this._current.Mardi.ToSql() + "," + this._current.Mercredi.ToSql() + "," + this._current.RemplacantAbsId.ToSql() + "," + this._current.RemplacantId.ToSql() + "," + this._current.Rotation.ToSql() + "," + this._current.Samedi.ToSql() + "," + this._current.Vendredi.ToSql() + ");SELECT LAST_INSERT_ID();";
                         command.ExecuteScalar(result => {
-                            this.Id = Convert.ToInt32(result.ReadResult());
+                            try { this.Id = Convert.ToInt32(result.ReadResult()); } catch { this.IsProcessing = false; throw; }
                             _original = _current;
                             this.RowState = RowState.Inserted;
                             this.IsProcessing = false;
@@ -181,7 +181,7 @@ namespace SyvoRio.Models.Data
                         command.CommandText = "UPDATE " + RealTableName + " SET `cycle_horaire`=" + this._current.CycleHoraire.ToSql() + ",`debut`=" + this._current.Debut.ToSql() + ",`dimanche`=" + this._current.Dimanche.ToSql() + ",`fin`=" + this._current.Fin.ToSql() + ",`horairecode_id`=" + this._current.HorairecodeId.ToSql() + ",`horaire_base_id`=" + this._current.HoraireBaseId.ToSql() + ",`id`=" + this._current.Id.ToSql() + ",`jeudi`=" + this._current.Jeudi.ToSql() + ",`lundi`=" + this._current.Lundi.ToSql() + ",`mardi`=" + this._current.Mardi.ToSql() + ",`mercredi`=" + this._current.Mercredi.ToSql() + ",`remplacant_abs_id`=" + this._current.RemplacantAbsId.ToSql() + ",`remplacant_id`=" + this._current.RemplacantId.ToSql() + ",`rotation`=" + this._current.Rotation.ToSql() + ",`samedi`=" + this._current.Samedi.ToSql() + ",`vendredi`=" + this._current.Vendredi.ToSql() + " WHERE `id` = " + this._original.Id.ToSql();
                         var saved = _current;
                         command.ExecuteNonQuery(result => {
-                            result.ReadResult();
+                            try { result.ReadResult(); } catch { this.IsProcessing = false; throw; }
                             _original = saved;
                             this.RowState = RowState.Inserted;
                             this.IsProcessing = false;

@@ -63,7 +63,7 @@ namespace SyvoRio.Models.Data
       
       command.ExecuteNonQuery(result =>
             {
-                result.ReadResult();
+                try { result.ReadResult(); } catch { this.IsProcessing = false; throw; }
                 
                 RowState = RowState.Deleted;
                 this.IsProcessing = false;
@@ -162,7 +162,7 @@ namespace SyvoRio.Models.Data
                 "SELECT LAST_INSERT_ID();";
           command.ExecuteScalar(result =>
                 {
-                    Id = Convert.ToInt32(result.ReadResult());
+                    try { Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
                     _original = _current;
                     RowState = RowState.Inserted;
                     IsProcessing = false;
@@ -178,7 +178,7 @@ namespace SyvoRio.Models.Data
         var saved = _current;
         command.ExecuteNonQuery(result =>
               {
-                result.ReadResult();
+                try { result.ReadResult(); } catch { this.IsProcessing = false; throw; }
                 _original = saved;
                 
                 RowState = RowState.Inserted;

@@ -77,7 +77,7 @@ namespace SyvoRio.Models.Data
 			};
  
 			command.ExecuteNonQuery(result => {
-				result.ReadResult();
+				try { result.ReadResult(); } catch { IsProcessing = false; throw; }
  
 				RowState = RowState.Deleted;
  
@@ -165,7 +165,7 @@ namespace SyvoRio.Models.Data
 			if (RowState == RowState.Detached) { 
 				command.CommandText = "INSERT INTO " + RealTableName + " (`description`,`frais_id`,`horaire_id`,`id`,`statut_transfert`,`valeur`) VALUES (" + _current.Description.ToSql() + "," + _current.FraisId.ToSql() + "," + _current.HoraireId.ToSql() + "," + _current.Id.ToSql() + "," + _current.StatutTransfert.ToSql() + "," + _current.Valeur.ToSql() + ");SELECT LAST_INSERT_ID();";
 				command.ExecuteScalar(result => {
-					Id = Convert.ToInt32(result.ReadResult());
+					try { Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
 					_original = _current;
 					RowState = RowState.Inserted;
 					IsProcessing = false;
@@ -178,7 +178,7 @@ namespace SyvoRio.Models.Data
 				command.CommandText = "UPDATE " + RealTableName + " SET `description`=" + _current.Description.ToSql() + ",`frais_id`=" + _current.FraisId.ToSql() + ",`horaire_id`=" + _current.HoraireId.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`statut_transfert`=" + _current.StatutTransfert.ToSql() + ",`valeur`=" + _current.Valeur.ToSql() + " WHERE `id` = " + _original.Id.ToSql();
 				var saved = _current;
 				command.ExecuteNonQuery(result => {
-					result.ReadResult();
+					try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 					_original = saved;
 
 					RowState = RowState.Inserted;

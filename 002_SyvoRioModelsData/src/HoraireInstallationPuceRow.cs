@@ -216,7 +216,7 @@ namespace SyvoRio.Models.Data
                     + "," + _current.PuceId.ToSql()
                 + ");SELECT LAST_INSERT_ID();";
                 cmd.ExecuteScalar(result => {
-                        Id = Convert.ToInt32(result.ReadResult());
+                        try { Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
                         _original = _current;
                         RowState = RowState.Inserted;
                         IsProcessing = false;

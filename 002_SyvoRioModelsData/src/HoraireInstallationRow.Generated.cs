@@ -78,7 +78,7 @@ namespace SyvoRio.Models.Data
 			};
 			command.ExecuteNonQuery(result =>
 									{
-										result.ReadResult();
+										try { result.ReadResult(); } catch { this.IsProcessing = false; throw; }
 										this.RowState = RowState.Deleted;
 										this.IsProcessing = false;
 										this.IsDirty = false;
@@ -146,7 +146,7 @@ namespace SyvoRio.Models.Data
 	
 				command.ExecuteScalar(result =>
 										{
-											_current.Id = Convert.ToInt32(result.ReadResult());
+											try { _current.Id = Convert.ToInt32(result.ReadResult()); } catch { this.IsProcessing = false; throw; }
 											_original = _current;
 											this.RowState = RowState.Inserted;
 											this.IsProcessing = false;
@@ -161,7 +161,7 @@ namespace SyvoRio.Models.Data
 				var saved = _current;
 				command.ExecuteNonQuery(result =>
 										{
-											result.ReadResult();
+											try { result.ReadResult(); } catch { this.IsProcessing = false; throw; }
 											_original = saved;
 											this.RowState = RowState.Inserted;
 											this.IsProcessing = false;

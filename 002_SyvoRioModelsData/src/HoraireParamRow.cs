@@ -86,7 +86,7 @@ namespace SyvoRio.Models.Data
             cmd.ExecuteNonQuery(
             result =>
             {
-                result.ReadResult();
+                try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                 RowState = RowState.Deleted;
                 IsProcessing = false;
                 IsDirty = false;
@@ -191,7 +191,7 @@ namespace SyvoRio.Models.Data
             // Insert and update share one completion; ReadResult runs first so a failure stops
             // before the row is marked Inserted and clean.
             cmd.ExecuteNonQuery(result => {
-                result.ReadResult();
+                try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                 _original = saved;
                 RowState = RowState.Inserted;
                 IsProcessing = false;

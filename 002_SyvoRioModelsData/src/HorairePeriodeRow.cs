@@ -101,7 +101,7 @@ namespace SyvoRio.Models.Data
             var command = new WebCommand { CommandText="DELETE FROM " + RealTableName + " WHERE `id` = " + _current.Id.ToSql() };
             command.ExecuteNonQuery(result =>
             {
-                result.ReadResult();
+                try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                 RowState = RowState.Deleted;
                 IsProcessing = false;
                 IsDirty = false;
@@ -198,7 +198,7 @@ namespace SyvoRio.Models.Data
                 command.CommandText = "INSERT INTO " + RealTableName + " (`bc_id`,`cycle_modele`,`date_debut`,`date_fin_periode`,`description`,`horairecode_modele_id`,`id`,`new_modele`,`rotation_modele`,`rotation_weekend`,`type`) VALUES (" + _current.BcId.ToSql() + "," + _current.CycleModele.ToSql() + "," + _current.DateDebut.ToSql() + "," + _current.DateFinPeriode.ToSql() + "," + _current.Description.ToSql() + "," + _current.HorairecodeModeleId.ToSql() + "," + _current.Id.ToSql() + "," + _current.NewModele.ToSql() + "," + _current.RotationModele.ToSql() + "," + _current.RotationWeekend.ToSql() + "," + _current.Type.ToSql() + ");SELECT LAST_INSERT_ID();";
                 command.ExecuteScalar(result =>
                 {
-                    Id = Convert.ToInt32(result.ReadResult());
+                    try { Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
                     _original = _current;
                     RowState = RowState.Inserted;
                     IsProcessing = false;
@@ -213,7 +213,7 @@ namespace SyvoRio.Models.Data
                 var saved = _current;
                 command.ExecuteNonQuery(result =>
                 {
-                    result.ReadResult();
+                    try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                     _original = saved;
                     RowState = RowState.Inserted;
                     IsProcessing = false;

@@ -69,7 +69,7 @@ namespace SyvoRio.Models.Data
             WebCommand webCommand = new WebCommand { CommandText = "DELETE FROM " + HoraireRotationRow.RealTableName + " WHERE `" + "id" + "` = " + this._current.Id.ToSql() };
             webCommand.ExecuteNonQuery(delegate(WebResult<int> result)
             {
-                result.ReadResult();
+                try { result.ReadResult(); } catch { this.IsProcessing = false; throw; }
 
                 // Update state of the current row
                 this.RowState = RowState.Deleted;
@@ -181,7 +181,7 @@ namespace SyvoRio.Models.Data
                 webCommand.ExecuteScalar(delegate(WebResult<object> result)
                 {
                     // Update state of current row
-                    this.Id = Convert.ToInt32(result.ReadResult());
+                    try { this.Id = Convert.ToInt32(result.ReadResult()); } catch { this.IsProcessing = false; throw; }
                     _original = _current;
                     this.RowState = Data.RowState.Inserted;
                     this.IsProcessing = false;
@@ -198,7 +198,7 @@ namespace SyvoRio.Models.Data
                 webCommand.ExecuteNonQuery(delegate(WebResult<int> result)
                 {
                     // Update state of current row
-                    result.ReadResult();
+                    try { result.ReadResult(); } catch { this.IsProcessing = false; throw; }
                     _original = saved;
                     this.RowState = Data.RowState.Inserted;
                     this.IsProcessing = false;

@@ -65,7 +65,7 @@ namespace SyvoRio.Models.Data
             var cmd = new WebCommand() { CommandText = "DELETE FROM " + RealTableName + " WHERE `id` = " + _current.Id.ToSql() };
             cmd.ExecuteNonQuery(delegate(WebResult<int> result)
             {
-                result.ReadResult(); // may generate exception that we are not catching
+                try { result.ReadResult(); } catch { IsProcessing = false; throw; } // may generate exception that we are not catching
                 RowState = RowState.Deleted;
                 IsProcessing = false;
                 IsDirty = false;
@@ -186,7 +186,7 @@ namespace SyvoRio.Models.Data
                 txn.CommandText = "INSERT INTO " + RealTableName + " (`ajustement`,`ajustement_employe`,`approuve_cpe`,`approuve_employe`,`bc_id`,`debut`,`debut_reel`,`debut_repas`,`description`,`end_time`,`fin`,`fin_reel`,`fin_repas`,`fonction_id`,`frais1_cpe`,`frais1_employe`,`horairecode_exc_id`,`horairecode_id`,`horairecode_prec_id`,`horaire_base_id`,`horaire_base_lie_id`,`horaire_employe_id`,`horaire_employe_rempl_id`,`horaire_id`,`horaire_periode_id`,`horaire_rempl_id`,`horaire_tache_id`,`id`,`installation_id`,`mf_id`,`mod`,`note_cpe`,`note_employe`,`pause`,`pause_reel`,`pause_reel_time`,`personne_id`,`remplacement_id`,`service_id`,`start_time`,`statut_horaire`,`type`) VALUES (" + _current.Ajustement.ToSql() + "," + _current.AjustementEmploye.ToSql() + "," + _current.ApprouveCpe.ToSql() + "," + _current.ApprouveEmploye.ToSql() + "," + _current.BcId.ToSql() + "," + _current.Debut.ToSql() + "," + _current.DebutReel.ToSql() + "," + _current.DebutRepas.ToSql() + "," + _current.Description.ToSql() + "," + _current.EndTime.ToSql() + "," + _current.Fin.ToSql() + "," + _current.FinReel.ToSql() + "," + _current.FinRepas.ToSql() + "," + _current.FonctionId.ToSql() + "," + _current.Frais1Cpe.ToSql() + "," + _current.Frais1Employe.ToSql() + "," + _current.HorairecodeExcId.ToSql() + "," + _current.HorairecodeId.ToSql() + "," + _current.HorairecodePrecId.ToSql() + "," + _current.HoraireBaseId.ToSql() + "," + _current.HoraireBaseLieId.ToSql() + "," + _current.HoraireEmployeId.ToSql() + "," + _current.HoraireEmployeRemplId.ToSql() + "," + _current.HoraireId.ToSql() + "," + _current.HorairePeriodeId.ToSql() + "," + _current.HoraireRemplId.ToSql() + "," + _current.HoraireTacheId.ToSql() + "," + _current.Id.ToSql() + "," + _current.InstallationId.ToSql() + "," + _current.MfId.ToSql() + "," + _current.Mod.ToSql() + "," + _current.NoteCpe.ToSql() + "," + _current.NoteEmploye.ToSql() + "," + _current.Pause.ToSql() + "," + _current.PauseReel.ToSql() + "," + _current.PauseReelTime.ToSql() + "," + _current.PersonneId.ToSql() + "," + _current.RemplacementId.ToSql() + "," + _current.ServiceId.ToSql() + "," + _current.StartTime.ToSql() + "," + _current.StatutHoraire.ToSql() + "," + _current.Type.ToSql() + ");SELECT LAST_INSERT_ID();";
                 txn.ExecuteScalar(delegate(WebResult<object> result)
                 {
-                    _current.Id = Convert.ToInt32(result.ReadResult());
+                    try { _current.Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
                     _original = _current;
                     RowState = RowState.Inserted;
                     IsProcessing = false;
@@ -201,7 +201,7 @@ namespace SyvoRio.Models.Data
                 var saved = _current;
                 txn.ExecuteNonQuery(delegate(WebResult<int> result)
                 {
-                    result.ReadResult(); // may generate exception that we are not catching
+                    try { result.ReadResult(); } catch { IsProcessing = false; throw; } // may generate exception that we are not catching
                     _original = saved;
                     RowState = RowState.Inserted;
                     IsProcessing = false;

@@ -82,7 +82,7 @@ namespace SyvoRio.Models.Data
             if (IsProcessing) return;
             IsProcessing = true;
             var cmd = new WebCommand { CommandText = "DELETE FROM " + RealTableName + " WHERE `id` = " + _current.Id.ToSql() };
-            cmd.ExecuteNonQuery(result => { result.ReadResult(); // rows affected ignored
+            cmd.ExecuteNonQuery(result => { try { result.ReadResult(); } catch { IsProcessing = false; throw; } // rows affected ignored
 				RowState = RowState.Deleted; IsProcessing = false; IsDirty = false; if (callback != null) callback(); });
         }
 
@@ -157,13 +157,13 @@ namespace SyvoRio.Models.Data
 					 + _current.ParentId.ToSql() + "," 
 					 + _current.PersonneId.ToSql() + ");SELECT LAST_INSERT_ID();"
 ;
-				cmd.ExecuteScalar(result => { Id = Convert.ToInt32(result.ReadResult()); _original = _current; RowState = RowState.Inserted; IsProcessing = false; IsDirty = false; if (callback != null) callback(); });
+				cmd.ExecuteScalar(result => { try { Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; } _original = _current; RowState = RowState.Inserted; IsProcessing = false; IsDirty = false; if (callback != null) callback(); });
 			}
 			else
 			{
 				cmd.CommandText = "UPDATE " + RealTableName + " SET `date_reponse`=" + _current.DateReponse.ToSql() + ",`horaire_sondage_id`=" + _current.HoraireSondageId.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`note`=" + _current.Note.ToSql() + ",`parent_id`=" + _current.ParentId.ToSql() + ",`personne_id`=" + _current.PersonneId.ToSql()  + " WHERE `id` = " + _original.Id.ToSql();
 				var saved = _current;
-				cmd.ExecuteNonQuery(result => { result.ReadResult(); // rows affected ignored
+				cmd.ExecuteNonQuery(result => { try { result.ReadResult(); } catch { IsProcessing = false; throw; } // rows affected ignored
 				 _original = saved;
 				 RowState = RowState.Inserted; IsProcessing = false; IsDirty = false; if (callback != null) callback(); });
 			}

@@ -223,7 +223,7 @@ CommandText = "DELETE FROM " + RealTableName +
 
 cmd.ExecuteNonQuery(result =>
             {
-                var re = result.ReadResult();
+                int re; try { re = result.ReadResult(); } catch { IsProcessing = false; throw; }
                 RowState = RowState.Deleted;
                 IsProcessing = false;
                 IsDirty = false;
@@ -374,7 +374,7 @@ cmd.CommandText = "INSERT INTO " + RealTableName +
 
 cmd.ExecuteScalar(result =>
             {
-                _current.Id = Convert.ToInt32(result.ReadResult());
+                try { _current.Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
                 _original = _current;
 
                 RowState = RowState.Inserted;
@@ -397,7 +397,7 @@ var saved = _current;
 cmd.ExecuteNonQuery(result =>
             {
 
-                var re = result.ReadResult();
+                int re; try { re = result.ReadResult(); } catch { IsProcessing = false; throw; }
                 _original = saved;
                 RowState = RowState.Inserted;
                 IsProcessing = false;

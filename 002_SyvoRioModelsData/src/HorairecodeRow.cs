@@ -79,7 +79,7 @@ namespace SyvoRio.Models.Data
 			};
 
 			command.ExecuteNonQuery(delegate(WebResult<int> result) {
-				result.ReadResult();
+				try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 				RowState = RowState.Deleted;
 				IsProcessing = false;
 				IsDirty = false;
@@ -185,7 +185,7 @@ namespace SyvoRio.Models.Data
 				command.CommandText = "INSERT INTO " + RealTableName + " (`bc_id`,`code`,`code_paie`,`color`,`defaut_presence`,`demande_conge`,`description`,`dispo`,`font_color`,`horairecode_ft_id`,`id`,`paie_code_id`,`paie_code_type_id`,`remplace`,`rempl_avantage`,`show_horaire`,`show_presence`,`tache_presence`,`transfert_ft`,`type`) VALUES (" + _current.BcId.ToSql() + "," + _current.Code.ToSql() + "," + _current.CodePaie.ToSql() + "," + _current.Color.ToSql() + "," + _current.DefautPresence.ToSql() + "," + _current.DemandeConge.ToSql() + "," + _current.Description.ToSql() + "," + _current.Dispo.ToSql() + "," + _current.FontColor.ToSql() + "," + _current.HorairecodeFtId.ToSql() + "," + _current.Id.ToSql() + "," + _current.PaieCodeId.ToSql() + "," + _current.PaieCodeTypeId.ToSql() + "," + _current.Remplace.ToSql() + "," + _current.RemplAvantage.ToSql() + "," + _current.ShowHoraire.ToSql() + "," + _current.ShowPresence.ToSql() + "," + _current.TachePresence.ToSql() + "," + _current.TransfertFt.ToSql() + "," + _current.Type.ToSql() + ");SELECT LAST_INSERT_ID();";
 
 				command.ExecuteScalar(delegate(WebResult<object> result) {
-					_current.Id = Convert.ToInt32(result.ReadResult());
+					try { _current.Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
 					_original = _current;
 					RowState = RowState.Inserted;
 					IsProcessing = false;
@@ -197,7 +197,7 @@ namespace SyvoRio.Models.Data
 				command.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() + ",`code`=" + _current.Code.ToSql() + ",`code_paie`=" + _current.CodePaie.ToSql() + ",`color`=" + _current.Color.ToSql() + ",`defaut_presence`=" + _current.DefautPresence.ToSql() + ",`demande_conge`=" + _current.DemandeConge.ToSql() + ",`description`=" + _current.Description.ToSql() + ",`dispo`=" + _current.Dispo.ToSql() + ",`font_color`=" + _current.FontColor.ToSql() + ",`horairecode_ft_id`=" + _current.HorairecodeFtId.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`paie_code_id`=" + _current.PaieCodeId.ToSql() + ",`paie_code_type_id`=" + _current.PaieCodeTypeId.ToSql() + ",`remplace`=" + _current.Remplace.ToSql() + ",`rempl_avantage`=" + _current.RemplAvantage.ToSql() + ",`show_horaire`=" + _current.ShowHoraire.ToSql() + ",`show_presence`=" + _current.ShowPresence.ToSql() + ",`tache_presence`=" + _current.TachePresence.ToSql() + ",`transfert_ft`=" + _current.TransfertFt.ToSql() + ",`type`=" + _current.Type.ToSql()	+ " WHERE `id` = " + _original.Id.ToSql();
 				var saved = _current;
 				command.ExecuteNonQuery(delegate(WebResult<int> result) {
-					result.ReadResult();
+					try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 					_original = saved;
 					RowState = RowState.Inserted;
 					IsProcessing = false;

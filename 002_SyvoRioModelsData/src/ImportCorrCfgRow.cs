@@ -110,7 +110,7 @@ namespace SyvoRio.Models.Data {
 
             command.ExecuteNonQuery( result => 
                 {
-                    result.ReadResult();
+                    try { result.ReadResult(); } catch { this.IsProcessing = false; throw; }
                     this.RowState = RowState.Deleted;
                     this.IsProcessing = false;
                     this.IsDirty = false;
@@ -229,7 +229,7 @@ namespace SyvoRio.Models.Data {
                     {
                         // Setting Id through the property marks the row dirty again, so IsDirty is
                         // cleared after it, not before.
-                        Id = Convert.ToInt32(result.ReadResult());
+                        try { Id = Convert.ToInt32(result.ReadResult()); } catch { this.IsProcessing = false; throw; }
                         _original = _current;
                         this.RowState = RowState.Inserted;
                         this.IsProcessing = false;
@@ -246,7 +246,7 @@ namespace SyvoRio.Models.Data {
                     var saved = _current;
                     command.ExecuteNonQuery( result => 
                     {
-                        result.ReadResult();
+                        try { result.ReadResult(); } catch { this.IsProcessing = false; throw; }
                         _original = saved;
                         this.RowState = RowState.Inserted;
                         this.IsProcessing = false;

@@ -63,7 +63,7 @@ namespace SyvoRio.Models.Data
 
             webCommand.ExecuteNonQuery(result =>
             {
-                result.ReadResult();
+                try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 
                 RowState = RowState.Deleted;
                 IsProcessing = false;
@@ -193,7 +193,7 @@ namespace SyvoRio.Models.Data
                     //Assume that last result returns a scalar value. 
                     //Note that with asynchronous execution it is
                     //not possible to read output using web command output parameters.
-                    Id = Convert.ToInt32(result.ReadResult());
+                    try { Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
                     _original = _current;
                     RowState = RowState.Inserted;
                     IsProcessing = false;
@@ -216,7 +216,7 @@ namespace SyvoRio.Models.Data
                 var saved = _current;
                 webCommand.ExecuteNonQuery(result =>
                 {
-                    result.ReadResult();
+                    try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                     _original = saved;
 
                     RowState = RowState.Inserted;

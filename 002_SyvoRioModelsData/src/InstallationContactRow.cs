@@ -41,7 +41,7 @@ namespace SyvoRio.Models.Data
             var command = new WebCommand() { CommandText = "DELETE FROM " + RealTableName + " WHERE `id` = " + _current.Id.ToSql() };
             command.ExecuteNonQuery(result =>
             {
-                result.ReadResult();
+                try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                 RowState = RowState.Deleted;
                 IsProcessing = false;
                 IsDirty = false;
@@ -124,7 +124,7 @@ namespace SyvoRio.Models.Data
                 command.CommandText = "INSERT INTO " + RealTableName + " (`acces_web`,`courriel`,`fonction`,`id`,`installation_id`,`nom`,`note`,`prenom`,`remplacement`,`statut`,`telephone1`,`telephone2`,`telephone3`) VALUES (" + _current.AccesWeb.ToSql() + "," + _current.Courriel.ToSql() + "," + _current.Fonction.ToSql() + "," + _current.Id.ToSql() + "," + _current.InstallationId.ToSql() + "," + _current.Nom.ToSql() + "," + _current.Note.ToSql() + "," + _current.Prenom.ToSql() + "," + _current.Remplacement.ToSql() + "," + _current.Statut.ToSql() + "," + _current.Telephone1.ToSql() + "," + _current.Telephone2.ToSql() + "," + _current.Telephone3.ToSql() + ");SELECT LAST_INSERT_ID();";
                 command.ExecuteScalar(result =>
                 {
-                    Id = Convert.ToInt32(result.ReadResult());
+                    try { Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
                     _original = _current;
 					RowState = RowState.Inserted;
                     IsProcessing = false;
@@ -138,7 +138,7 @@ namespace SyvoRio.Models.Data
                 var saved = _current;
                 command.ExecuteNonQuery(result =>
                 {
-                    result.ReadResult();
+                    try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                     _original = saved;
                     RowState = RowState.Inserted;
                     IsProcessing = false;

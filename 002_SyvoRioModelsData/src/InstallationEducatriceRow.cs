@@ -71,7 +71,7 @@ namespace SyvoRio.Models.Data
 			command.ExecuteNonQuery(
 				result =>
 				{
-					result.ReadResult();
+					try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 					RowState = RowState.Deleted;
 					IsProcessing = false;
 					IsDirty = false;
@@ -171,7 +171,7 @@ namespace SyvoRio.Models.Data
 			command.ExecuteNonQuery(
 				result =>
 				{
-					result.ReadResult();
+					try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 					// because reset all the fields bindings RowState should be set before
 					RowState = RowState.Inserted;
 					_original = saved;

@@ -74,7 +74,7 @@ namespace SyvoRio.Models.Data
 			var cmd = new WebCommand { CommandText = "DELETE FROM " + RealTableName + " WHERE `fonction_id` = " + _current.FonctionId.ToSql() + " AND `installation_id` = " + _current.InstallationId.ToSql() };
 			cmd.ExecuteNonQuery(result =>
 			{
-				result.ReadResult();
+				try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 				RowState = RowState.Deleted;
 				IsProcessing = false;
 				IsDirty = false;
@@ -175,7 +175,7 @@ namespace SyvoRio.Models.Data
 					+ _current.BcId.ToSql() + "," + _current.CodePaie.ToSql() + "," + _current.FonctionId.ToSql() + "," + _current.InstallationId.ToSql() + ")";
 				cmd.ExecuteNonQuery(result =>
 				{
-					result.ReadResult();
+					try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 					_original = saved;
 					RowState = RowState.Inserted;
 					IsProcessing = false;
@@ -191,7 +191,7 @@ namespace SyvoRio.Models.Data
 				;
 			cmd.ExecuteNonQuery(result =>
 			{
-				result.ReadResult();
+				try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 				_original = saved;
 				RowState = RowState.Inserted;
 				IsProcessing = false;

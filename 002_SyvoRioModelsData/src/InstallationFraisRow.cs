@@ -69,7 +69,7 @@ namespace SyvoRio.Models.Data
 			command.ExecuteNonQuery(
 				result =>
 				{
-					result.ReadResult();
+					try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 					RowState = RowState.Deleted;
 					IsProcessing = false;
 					IsDirty = false;
@@ -164,7 +164,7 @@ namespace SyvoRio.Models.Data
 				command.ExecuteScalar(
 					result =>
 					{
-						_current.Id = Convert.ToInt32(result.ReadResult());
+						try { _current.Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
 						_original = _current;
 						// because reset all the fields bindings RowState should be set before
 						RowState = RowState.Inserted;
@@ -183,7 +183,7 @@ namespace SyvoRio.Models.Data
 				command.ExecuteNonQuery(
 					result =>
 					{
-						result.ReadResult();
+						try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 						_original = saved;
 						// because reset all the fields bindings RowState should be set before
 						RowState = RowState.Inserted;

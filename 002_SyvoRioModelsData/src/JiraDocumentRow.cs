@@ -235,7 +235,7 @@ namespace SyvoRio.Models.Data
 
                 cmd.ExecuteNonQuery(result =>
                                         {
-                                            result.ReadResult();
+                                            try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                                             RowState = RowState.Inserted;
                                             _originalDocumentId = savedDocumentId;
                                             _originalJiraId = savedJiraId;
@@ -265,7 +265,7 @@ namespace SyvoRio.Models.Data
                               };
                 cmd.ExecuteNonQuery(result =>
                                         {
-                                            result.ReadResult();
+                                            try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                                             RowState = RowState.Deleted;
                                             IsProcessing = false;
                                             IsDirty = false;

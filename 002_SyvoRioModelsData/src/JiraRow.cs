@@ -62,7 +62,7 @@ namespace SyvoRio.Models.Data
             };
             command.ExecuteNonQuery(result =>
             {
-                result.ReadResult();
+                try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                 RowState = RowState.Deleted;
                 IsProcessing = false;
                 IsDirty = false;
@@ -211,7 +211,7 @@ namespace SyvoRio.Models.Data
                     ");SELECT LAST_INSERT_ID();";
                 command.ExecuteScalar(result =>
                 {
-                    _current.Id = Convert.ToInt32(result.ReadResult());
+                    try { _current.Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
                     _original = _current;
                     RowState = RowState.Inserted;
                     IsProcessing = false;
@@ -255,7 +255,7 @@ namespace SyvoRio.Models.Data
                 var saved = _current;
                 command.ExecuteNonQuery(result =>
                 {
-                    result.ReadResult();
+                    try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                     _original = saved;
                     RowState = RowState.Inserted;
                     IsProcessing = false;

@@ -243,7 +243,7 @@ namespace SyvoRio.Models.Data
                 var saved = _current;
                 cmd.ExecuteNonQuery(result =>
                                         {
-                                            result.ReadResult();
+                                            try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                                             _original = saved;
                                             RowState = RowState.Inserted;
                                             IsProcessing = false;
@@ -272,7 +272,7 @@ namespace SyvoRio.Models.Data
                               };
                 cmd.ExecuteNonQuery(result =>
                                         {
-                                            result.ReadResult();
+                                            try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                                             RowState = RowState.Deleted;
                                             IsProcessing = false;
                                             IsDirty = false;

@@ -75,7 +75,7 @@ namespace SyvoRio.Models.Data
             };
             sql.ExecuteNonQuery(result =>
             {
-                result.ReadResult();
+                try { result.ReadResult(); } catch { this.IsProcessing = false; throw; }
                 this.RowState = RowState.Deleted;
                 this.IsProcessing = false;
                 this.IsDirty = false;
@@ -190,7 +190,7 @@ namespace SyvoRio.Models.Data
                 sql.CommandText = @"INSERT INTO " + RealTableName + @" (`date`,`description`,`id`,`jira_id`,`statut`,`timer`) VALUES (" + _current.Date.ToSql() + "," + _current.Description.ToSql() + "," + _current.Id.ToSql() + "," + _current.JiraId.ToSql() + "," + _current.Statut.ToSql() + "," + _current.Timer.ToSql() + @");SELECT LAST_INSERT_ID();";
                 sql.ExecuteScalar(result =>
                 {
-                    this.Id = Convert.ToInt32(result.ReadResult());
+                    try { this.Id = Convert.ToInt32(result.ReadResult()); } catch { this.IsProcessing = false; throw; }
                     _original = _current;
                     this.RowState = RowState.Inserted;
                     this.IsProcessing = false;
@@ -207,7 +207,7 @@ namespace SyvoRio.Models.Data
                 var saved = _current;
                 sql.ExecuteNonQuery(result =>
                 {
-                    result.ReadResult();
+                    try { result.ReadResult(); } catch { this.IsProcessing = false; throw; }
                     _original = saved;
                     this.RowState = RowState.Inserted;
                     this.IsProcessing = false;

@@ -65,7 +65,7 @@ namespace SyvoRio.Models.Data
 
 			command.ExecuteNonQuery(result =>
 			{
-				result.ReadResult();
+				try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 				RowState = RowState.Deleted;
 				IsProcessing = false;
 				IsDirty = false;
@@ -219,7 +219,7 @@ namespace SyvoRio.Models.Data
 
 				command.ExecuteScalar(result =>
 				{
-					_current.Id = Convert.ToInt32(result.ReadResult());
+					try { _current.Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
 					_original = _current;
 					RowState = RowState.Inserted;
 					IsProcessing = false;
@@ -259,7 +259,7 @@ namespace SyvoRio.Models.Data
 				var saved = _current;
 				command.ExecuteNonQuery(result =>
 				{
-					result.ReadResult();
+					try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 					_original = saved;
 					RowState = RowState.Inserted;
 					IsProcessing = false;

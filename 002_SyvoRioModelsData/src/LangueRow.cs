@@ -48,7 +48,7 @@ namespace SyvoRio.Models.Data {
                 + " WHERE `ID` = " + _current.ID.ToSql()
             };
             command.ExecuteNonQuery(result => {
-                result.ReadResult();
+                try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                 RowState = RowState.Deleted;
                 IsProcessing = false;
                 IsDirty = false;
@@ -118,7 +118,7 @@ namespace SyvoRio.Models.Data {
                         + ");SELECT LAST_INSERT_ID();"
                     ;
                     command.ExecuteScalar(result => {
-                        ID = Convert.ToInt32(result.ReadResult());
+                        try { ID = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
                         _original = _current;
                         RowState = RowState.Inserted;
                         IsProcessing = false;
@@ -137,7 +137,7 @@ namespace SyvoRio.Models.Data {
                     ;
                     var saved = _current;
                     command.ExecuteNonQuery(result => {
-                        result.ReadResult();
+                        try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                         _original = saved;
                         RowState = RowState.Inserted;
                         IsProcessing = false;

@@ -130,9 +130,9 @@ namespace SyvoRio.Models.Data {
             var webCommand = new WebCommand { CommandText = "DELETE FROM " + RealTableName + " WHERE `id` = " + _current.Id.ToSql() };
             webCommand.ExecuteNonQuery(result => {
                 // The row state, dirty flag and processing flag are updated only after ReadResult
-                // returns. If ReadResult does not return, IsProcessing stays set and later saves
-                // and deletes are ignored.
-                result.ReadResult();
+                // returns. If ReadResult throws, only IsProcessing is cleared, so later saves and
+                // deletes still run.
+                try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                 // Marking the row Deleted makes later SaveAsync calls return without writing.
                 RowState = RowState.Deleted;
                 IsProcessing = false;
@@ -327,7 +327,7 @@ namespace SyvoRio.Models.Data {
                 webCommand.ExecuteScalar(result => {
                     // Setting Id through the property sets IsDirty, so the reset to false below
                     // must come after it, or a freshly inserted row would look modified.
-                    Id = Convert.ToInt32(result.ReadResult());
+                    try { Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
                     _original = _current;
                     // Once inserted, the row counts as existing, so the next save becomes an
                     // UPDATE.
@@ -384,7 +384,7 @@ namespace SyvoRio.Models.Data {
                     " WHERE `id` = " + _original.Id.ToSql();
                 var saved = _current;
                 webCommand.ExecuteNonQuery(result => {
-                    result.ReadResult();
+                    try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                     _original = saved;
                     // The state stays Inserted after an update, so repeated saves keep issuing
                     // UPDATE statements.

@@ -83,7 +83,7 @@ namespace SyvoRio.Models.Data
       WebCommand command = new WebCommand() { CommandText = "DELETE FROM " + LogHoraireRow.RealTableName + " WHERE " + "`id` = " + SyvoRio.Helpers.Extensions.ToSql(this._current.Id) };
       command.ExecuteNonQuery((result) =>
       {
-        result.ReadResult();
+        try { result.ReadResult(); } catch { this.IsProcessing = false; throw; }
         this.RowState = SyvoRio.Models.Data.RowState.Deleted;
         this.IsProcessing = false;
         this.IsDirty = false;
@@ -168,7 +168,7 @@ namespace SyvoRio.Models.Data
         {
           // Uses the Id setter, so the new key raises a change notification. The lines after it
           // then clear the dirty flag that the setter raised.
-          this.Id = Convert.ToInt32(result.ReadResult());
+          try { this.Id = Convert.ToInt32(result.ReadResult()); } catch { this.IsProcessing = false; throw; }
           this._originalId = this._current.Id;
           this.RowState = SyvoRio.Models.Data.RowState.Inserted;
           this.IsProcessing = false;
@@ -178,7 +178,7 @@ namespace SyvoRio.Models.Data
       else
         command.ExecuteNonQuery((result) =>
         {
-          result.ReadResult();
+          try { result.ReadResult(); } catch { this.IsProcessing = false; throw; }
           this._originalId = this._current.Id;
           // After an update the row keeps the Inserted state, which means it exists in the table.
           this.RowState = SyvoRio.Models.Data.RowState.Inserted;

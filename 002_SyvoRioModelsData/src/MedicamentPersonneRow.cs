@@ -54,7 +54,7 @@ public class MedicamentPersonneRow: Row, IEditableObject {
 				CommandText = "DELETE FROM " + RealTableName + " WHERE `id` = " + _current.Id.ToSql()
 			};
 		command.ExecuteNonQuery(result => {
-				result.ReadResult();
+				try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 				RowState = RowState.Deleted;
 				IsProcessing = false;
 				IsDirty = false;
@@ -126,7 +126,7 @@ public class MedicamentPersonneRow: Row, IEditableObject {
 			var saved = _current;
 			if(RowState == RowState.Detached)
 				command.ExecuteScalar(result => {
-						Id = Convert.ToInt32(result.ReadResult());
+						try { Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
 						_original = _current;
 						RowState = RowState.Inserted;
 						IsProcessing = false;
@@ -136,7 +136,7 @@ public class MedicamentPersonneRow: Row, IEditableObject {
 					});
 			else
 				command.ExecuteNonQuery(result => {
-						result.ReadResult();
+						try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 						_original = saved;
 						RowState = RowState.Inserted;
 						IsProcessing = false;

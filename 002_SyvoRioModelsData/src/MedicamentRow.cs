@@ -79,7 +79,7 @@ namespace SyvoRio.Models.Data
       WebCommand command = new WebCommand() { CommandText = "DELETE FROM " + MedicamentRow.RealTableName + " WHERE " + "`id` = " + SyvoRio.Helpers.Extensions.ToSql(this._current.Id) };
       command.ExecuteNonQuery((result) =>
       {
-        result.ReadResult();
+        try { result.ReadResult(); } catch { this.IsProcessing = false; throw; }
         this.RowState = SyvoRio.Models.Data.RowState.Deleted;
         this.IsProcessing = false;
         this.IsDirty = false;
@@ -161,7 +161,7 @@ namespace SyvoRio.Models.Data
         {
           // Uses the Id setter, which raises a change notification. The dirty flag it sets is
           // cleared just below.
-          this.Id = Convert.ToInt32(result.ReadResult());
+          try { this.Id = Convert.ToInt32(result.ReadResult()); } catch { this.IsProcessing = false; throw; }
           this._originalId = this.Id;
           this.RowState = SyvoRio.Models.Data.RowState.Inserted;
           this.IsProcessing = false;
@@ -171,7 +171,7 @@ namespace SyvoRio.Models.Data
       else
         command.ExecuteNonQuery((result) =>
         {
-          result.ReadResult();
+          try { result.ReadResult(); } catch { this.IsProcessing = false; throw; }
           this._originalId = savedId;
           this.RowState = SyvoRio.Models.Data.RowState.Inserted;
           this.IsProcessing = false;

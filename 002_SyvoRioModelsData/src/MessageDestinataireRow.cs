@@ -57,7 +57,7 @@ namespace SyvoRio.Models.Data
                     CommandText = "DELETE FROM " + RealTableName + " WHERE `message_id` = " + this._current.MessageId.ToSql() + " AND `personne_id` = " + this._current.PersonneId.ToSql()
                 };
                 command.ExecuteNonQuery(result => {
-                    result.ReadResult();
+                    try { result.ReadResult(); } catch { base.IsProcessing = false; throw; }
                     base.RowState = RowState.Deleted;
                     base.IsProcessing = false;
                     base.IsDirty = false;
@@ -164,7 +164,7 @@ namespace SyvoRio.Models.Data
                 }
                 var saved = this._current;
                 command.ExecuteNonQuery(result => {
-                    result.ReadResult();
+                    try { result.ReadResult(); } catch { base.IsProcessing = false; throw; }
                     this._original = saved;
                     base.RowState = RowState.Inserted;
                     base.IsProcessing = false;

@@ -54,7 +54,7 @@ public class MessageRow: Row, IEditableObject {
 				CommandText = "DELETE FROM " + RealTableName + " WHERE `id` = " + _current.Id.ToSql()
 			};
 		command.ExecuteNonQuery(result => {
-				result.ReadResult();
+				try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 				RowState = RowState.Deleted;
 				IsProcessing = false;
 				IsDirty = false;
@@ -127,7 +127,7 @@ public class MessageRow: Row, IEditableObject {
 			var saved = _current;
 			if(RowState == RowState.Detached)
 				command.ExecuteScalar(result => {
-						Id = Convert.ToInt32(result.ReadResult());
+						try { Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
 						_original = _current;
 						RowState = RowState.Inserted;
 						IsProcessing = false;
@@ -137,7 +137,7 @@ public class MessageRow: Row, IEditableObject {
 					});
 			else
 				command.ExecuteNonQuery(result => {
-						result.ReadResult();
+						try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 						_original = saved;
 						RowState = RowState.Inserted;
 						IsProcessing = false;

@@ -90,7 +90,7 @@ namespace SyvoRio.Models.Data
 
             cmd.ExecuteNonQuery(result =>
                 {
-                    result.ReadResult();
+                    try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 
                     RowState = RowState.Deleted;
                     IsProcessing = false;
@@ -224,7 +224,7 @@ namespace SyvoRio.Models.Data
 
                 cmd.ExecuteScalar(result =>
                 {
-                    Id = Convert.ToInt32(result.ReadResult());
+                    try { Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
                     _original = _current;
 
                     RowState = RowState.Inserted;
@@ -242,7 +242,7 @@ namespace SyvoRio.Models.Data
                 var saved = _current;
                 cmd.ExecuteNonQuery(result =>
                 {
-                    result.ReadResult();
+                    try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                     _original = saved;
 
                     RowState = RowState.Inserted;

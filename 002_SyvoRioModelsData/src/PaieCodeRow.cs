@@ -90,7 +90,7 @@ namespace SyvoRio.Models.Data
 
             cmd.ExecuteNonQuery(result =>
                 {
-                    result.ReadResult();
+                    try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 
                     RowState = RowState.Deleted;
                     IsProcessing = false;
@@ -221,7 +221,7 @@ namespace SyvoRio.Models.Data
 
                 cmd.ExecuteScalar(result =>
                 {
-                    Id = Convert.ToInt32(result.ReadResult());
+                    try { Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
                     _original = _current;
 
                     RowState = RowState.Inserted;
@@ -239,7 +239,7 @@ namespace SyvoRio.Models.Data
                 var saved = _current;
                 cmd.ExecuteNonQuery(result =>
                 {
-                    result.ReadResult();
+                    try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                     _original = saved;
 
                     RowState = RowState.Inserted;

@@ -79,7 +79,7 @@ namespace SyvoRio.Models.Data
 			var cmd = new WebCommand { CommandText = "DELETE FROM " + RealTableName + " WHERE `id` = " + _current.Id.ToSql() };
 			cmd.ExecuteNonQuery(result =>
 			{
-				result.ReadResult();
+				try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 				RowState = RowState.Deleted;
 				IsProcessing = false;
 				IsDirty = false;
@@ -174,7 +174,7 @@ namespace SyvoRio.Models.Data
 					+ _current.BcId.ToSql() + "," + _current.Code.ToSql() + "," + _current.Description.ToSql() + "," + _current.Id.ToSql() + "," + _current.ImportKey.ToSql() + "," + _current.Sort.ToSql() + ");SELECT LAST_INSERT_ID();";
 				cmd.ExecuteScalar(result =>
 				{
-					Id = Convert.ToInt32(result.ReadResult());
+					try { Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
 					_original = _current;
 					RowState = RowState.Inserted;
 					IsProcessing = false;
@@ -191,7 +191,7 @@ namespace SyvoRio.Models.Data
 			var saved = _current;
 			cmd.ExecuteNonQuery(result =>
 			{
-				result.ReadResult();
+				try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 				_original = saved;
 				RowState = RowState.Inserted;
 				IsProcessing = false;

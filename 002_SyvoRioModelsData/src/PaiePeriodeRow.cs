@@ -73,7 +73,7 @@ namespace SyvoRio.Models.Data
                         command.CommandText = "DELETE FROM " + RealTableName + " WHERE `id` = " + _current.Id.ToSql();
                         command.ExecuteNonQuery(result =>
                         {
-                                result.ReadResult();
+                                try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                                 RowState = RowState.Deleted;
                                 IsProcessing = false;
                                 IsDirty = false;
@@ -160,7 +160,7 @@ namespace SyvoRio.Models.Data
                                          + "SELECT LAST_INSERT_ID();";
                                         command.ExecuteScalar(result =>
                                         {
-                                                Id = Convert.ToInt32(result.ReadResult());
+                                                try { Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
                                                 _original = _current;
                                                 RowState = RowState.Inserted;
                                                 IsProcessing = false;
@@ -175,7 +175,7 @@ namespace SyvoRio.Models.Data
                                         var saved = _current;
                                         command.ExecuteNonQuery(result =>
                                         {
-                                                result.ReadResult();
+                                                try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                                                 _original = saved;
                                                 RowState = RowState.Inserted;
                                                 IsProcessing = false;

@@ -73,7 +73,7 @@ namespace SyvoRio.Models.Data
 				CommandText = "DELETE FROM " + RealTableName + " WHERE `personne_id` = " + _current.PersonneId.ToSql() + " AND `personne_liee_id` = " + _current.PersonneLieeId.ToSql()
 			}.ExecuteNonQuery(result =>
 			{
-				result.ReadResult();
+				try { result.ReadResult(); } catch { this.IsProcessing = false; throw; }
 				this.RowState = RowState.Deleted;
 				this.IsProcessing = false;
 				this.IsDirty = false;
@@ -181,7 +181,7 @@ namespace SyvoRio.Models.Data
 				var saved = _current;
 				command.ExecuteNonQuery(result =>
 				{
-					result.ReadResult();
+					try { result.ReadResult(); } catch { this.IsProcessing = false; throw; }
 					_original = saved;
 					this.RowState = RowState.Inserted;
 					this.IsProcessing = false;

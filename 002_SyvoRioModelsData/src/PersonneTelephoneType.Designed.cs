@@ -211,7 +211,7 @@ CommandText = "DELETE FROM " + RealTableName + " WHERE `personne_id` = "+SyvoRio
 };
 command.ExecuteNonQuery(result => 
 {
-result.ReadResult();
+try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 RowState = RowState.Deleted;
 IsProcessing = false;
 IsDirty = false;
@@ -251,7 +251,7 @@ command.CommandText = "INSERT INTO " + RealTableName + " (`personne_id`,`telepho
 var savedPersonneId = _current.PersonneId;
 command.ExecuteNonQuery(result => 
 {
-result.ReadResult();
+try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 _originalPersonneId = savedPersonneId;
 RowState = RowState.Inserted;
 IsProcessing = false;
@@ -267,7 +267,7 @@ command.CommandText = "UPDATE " + RealTableName + " SET `personne_id`="+SyvoRio.
 var savedPersonneId = _current.PersonneId;
 command.ExecuteNonQuery(result => 
 {
-result.ReadResult();
+try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 _originalPersonneId = savedPersonneId;
 RowState = RowState.Inserted;
 IsProcessing = false;

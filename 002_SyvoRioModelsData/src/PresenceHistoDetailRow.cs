@@ -42,7 +42,7 @@ namespace SyvoRio.Models.Data {
             string sql = "DELETE FROM " + RealTableName + " WHERE `id` = " + this._current.Id.ToSql();
             var command = new WebCommand { CommandText = sql };
             command.ExecuteNonQuery(result => {
-                var count = result.ReadResult();
+                int count; try { count = result.ReadResult(); } catch { IsProcessing = false; throw; }
                 this.RowState = RowState.Deleted;
                 IsProcessing = false;
                 IsDirty = false;
@@ -125,7 +125,7 @@ namespace SyvoRio.Models.Data {
             if (this.RowState == RowState.Detached) {
                 command.CommandText = "INSERT INTO " + RealTableName + " (`bc_id`,`day`,`hour`,`id`,`presence`,`presence_histo_id`,`start_time`) VALUES (" + this._current.BcId.ToSql() + "," + this._current.Day.ToSql() + "," + this._current.Hour.ToSql() + "," + this._current.Id.ToSql() + "," + this._current.Presence.ToSql() + "," + this._current.PresenceHistoId.ToSql() + "," + this._current.StartTime.ToSql() + ");SELECT LAST_INSERT_ID();";
                 command.ExecuteScalar(result => {
-                    this.Id = Convert.ToInt32(result.ReadResult());
+                    try { this.Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
                     this._original = this._current;
                     this.RowState = RowState.Inserted;
                     IsProcessing = false;
@@ -137,7 +137,7 @@ namespace SyvoRio.Models.Data {
                 command.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + this._current.BcId.ToSql() + ",`day`=" + this._current.Day.ToSql() + ",`hour`=" + this._current.Hour.ToSql() + ",`id`=" + this._current.Id.ToSql() + ",`presence`=" + this._current.Presence.ToSql() + ",`presence_histo_id`=" + this._current.PresenceHistoId.ToSql() + ",`start_time`=" + this._current.StartTime.ToSql() + " WHERE `id` = " + this._original.Id.ToSql();
                 var saved = this._current;
                 command.ExecuteNonQuery(result => {
-                    var count = result.ReadResult();
+                    int count; try { count = result.ReadResult(); } catch { IsProcessing = false; throw; }
                     this._original = saved;
                     this.RowState = RowState.Inserted;
                     IsProcessing = false;

@@ -58,7 +58,7 @@ namespace SyvoRio.Models.Data
             var cmd = new WebCommand { CommandText = "DELETE FROM " + RealTableName + " WHERE `id` = " + _current.Id.ToSql() };
             cmd.ExecuteNonQuery(result =>
             {
-                result.ReadResult();
+                try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                 RowState = RowState.Deleted;
                 IsProcessing = false;
                 IsDirty = false;
@@ -168,7 +168,7 @@ namespace SyvoRio.Models.Data
                         ");SELECT LAST_INSERT_ID();";
                     cmd.ExecuteScalar(result =>
                     {
-                        Id = Convert.ToInt32(result.ReadResult());
+                        try { Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
                         _original = _current;
                         RowState = RowState.Inserted;
                         IsProcessing = false;
@@ -183,7 +183,7 @@ namespace SyvoRio.Models.Data
                     var saved = _current;
                     cmd.ExecuteNonQuery(result =>
                     {
-                        result.ReadResult();
+                        try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                         _original = saved;
                         RowState = RowState.Inserted;
                         IsProcessing = false;

@@ -81,7 +81,7 @@ namespace SyvoRio.Models.Data
 			};
 			command.ExecuteNonQuery(result =>
 			{
-				result.ReadResult();
+				try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 				this.RowState = RowState.Deleted;
 				IsProcessing = false;
 				IsDirty = false;
@@ -315,7 +315,7 @@ namespace SyvoRio.Models.Data
 				{
 					// The Id setter marks the row dirty, so IsDirty is cleared only after the
 					// generated key has been assigned.
-					Id = Convert.ToInt32(result.ReadResult());
+					try { Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
 					_original = _current;
 					this.RowState = RowState.Inserted;
 					IsProcessing = false;
@@ -334,7 +334,7 @@ namespace SyvoRio.Models.Data
 					" WHERE `id` = " + this._original.Id.ToSql()
 ;				command.ExecuteNonQuery(result =>
 				{
-					result.ReadResult();
+					try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 					this._original = saved;
 					this.RowState = RowState.Inserted;
 					IsProcessing = false;

@@ -120,7 +120,7 @@ namespace SyvoRio.Models.Data
         delegate(WebResult<System.Int32> result)
         {
          
-          result.ReadResult();
+          try { result.ReadResult(); } catch { IsProcessing = false; throw; }
           RowState = RowState.Deleted;
           IsProcessing = false;
           IsDirty = false;
@@ -254,7 +254,7 @@ namespace SyvoRio.Models.Data
           command.ExecuteScalar(
             delegate(WebResult<System.Object> result)
             {
-              _current.Id = System.Convert.ToInt32(result.ReadResult());
+              try { _current.Id = System.Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
               _original = _current;
               RowState = RowState.Inserted;
               IsProcessing = false;
@@ -290,7 +290,7 @@ namespace SyvoRio.Models.Data
           command.ExecuteNonQuery(
             delegate(WebResult<System.Int32> result)
             {
-              result.ReadResult();
+              try { result.ReadResult(); } catch { IsProcessing = false; throw; }
               _original = saved;
               RowState = RowState.Inserted;
               IsProcessing = false;

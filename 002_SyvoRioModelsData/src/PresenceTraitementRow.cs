@@ -142,7 +142,7 @@ namespace SyvoRio.Models.Data{
                             + " WHERE `id` = " + _current.Id.ToSql()
             };
             command.ExecuteNonQuery(result => {
-				result.ReadResult(); // Throw exception if there was a web error
+				try { result.ReadResult(); } catch { IsProcessing = false; throw; } // Throw exception if there was a web error
 				RowState = RowState.Deleted;
                 IsProcessing = false;
                 IsDirty = false;
@@ -215,7 +215,7 @@ namespace SyvoRio.Models.Data{
 				+ _current.Ip.ToSql() + "," 
 				+ _current.PuceId.ToSql() + ");SELECT LAST_INSERT_ID();";
 				command.ExecuteScalar(result => {
-					Id = Convert.ToInt32(result.ReadResult());
+					try { Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
 					_original = _current;
                     RowState = RowState.Inserted;
                     IsProcessing = false;
@@ -236,7 +236,7 @@ namespace SyvoRio.Models.Data{
 				+ " WHERE `id` = " + _original.Id.ToSql();
                 var saved = _current;
                 command.ExecuteNonQuery(result => {
-					result.ReadResult(); // Throw exception if there was a web error
+					try { result.ReadResult(); } catch { IsProcessing = false; throw; } // Throw exception if there was a web error
 					_original = saved;
                     RowState = RowState.Inserted;
                     IsProcessing = false;

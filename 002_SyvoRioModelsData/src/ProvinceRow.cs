@@ -75,7 +75,7 @@ namespace SyvoRio.Models.Data
             command.ExecuteNonQuery(
                 result =>
                 {
-                    result.ReadResult();
+                    try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                     RowState = RowState.Deleted;
                     IsProcessing = false;
                     IsDirty = false;
@@ -166,7 +166,7 @@ namespace SyvoRio.Models.Data
                     ");SELECT LAST_INSERT_ID();";
                 command.ExecuteScalar(result =>
                 {
-                    Id = Convert.ToInt32(result.ReadResult());
+                    try { Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
                     _originalId = Id;
                     RowState = RowState.Inserted;
                     IsProcessing = false;
@@ -185,7 +185,7 @@ namespace SyvoRio.Models.Data
                     " WHERE `id` = " + _originalId.ToSql();
                 command.ExecuteNonQuery(result =>
                 {
-                    result.ReadResult();
+                    try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                     _originalId = _current.Id;
                     RowState = RowState.Inserted;
                     IsProcessing = false;

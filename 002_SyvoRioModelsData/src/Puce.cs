@@ -59,7 +59,7 @@ IsProcessing = true;
 var command = new WebCommand { CommandText = "DELETE FROM " + RealTableName + " WHERE `id` = " + _current.Id.ToSql() };
 command.ExecuteNonQuery(result =>
 {
-result.ReadResult();
+try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 RowState = RowState.Deleted;
 IsProcessing = false;
 IsDirty = false;
@@ -178,7 +178,7 @@ command.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + _current.BcI
 
 command.ExecuteNonQuery(result =>
 {
-result.ReadResult();
+try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 RowState = RowState.Inserted;
 _savedId = savedId;
 IsProcessing = false;

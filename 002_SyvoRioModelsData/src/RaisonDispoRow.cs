@@ -62,7 +62,7 @@ namespace SyvoRio.Models.Data
             cmd2.ExecuteNonQuery(
                 result =>
                     {
-                        result.ReadResult();
+                        try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                         // The row is marked Deleted only after the server replies; SaveAsync then
                         // skips it.
                         RowState = RowState.Deleted;
@@ -178,7 +178,7 @@ namespace SyvoRio.Models.Data
                             {
                                 // The trailing LAST_INSERT_ID query makes the scalar result the
                                 // new key, which replaces whatever Id was sent in the INSERT.
-                                _current.Id = Convert.ToInt32(result.ReadResult());
+                                try { _current.Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
                                 _storedId = _current.Id;
                                 RowState = RowState.Inserted;
                                 IsProcessing = false;
@@ -199,7 +199,7 @@ namespace SyvoRio.Models.Data
                     cmd1.ExecuteNonQuery(
                         result =>
                             {
-                                result.ReadResult();
+                                try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                                 _storedId = savedId;
                                 RowState = RowState.Inserted;
                                 IsProcessing = false;

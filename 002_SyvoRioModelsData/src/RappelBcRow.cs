@@ -56,7 +56,7 @@ namespace SyvoRio.Models.Data
 			IsProcessing = true;
 			var cmd = new WebCommand { CommandText = "DELETE FROM " + RealTableName + " WHERE `bc_id` = " + _current.BcId.ToSql() + " AND `rappel_id` = " + _current.RappelId.ToSql() };
 			cmd.ExecuteNonQuery(result => {
-				result.ReadResult();
+				try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 				RowState = RowState.Deleted;
 				IsProcessing = false;
 				IsDirty = false;
@@ -149,7 +149,7 @@ namespace SyvoRio.Models.Data
 			var savedBcId = _current.BcId;
 			var savedRappelId = _current.RappelId;
 			cmd.ExecuteNonQuery(result => {
-				result.ReadResult();
+				try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 				RowState = RowState.Inserted;
 				_origBcId = savedBcId;
 				_origRappelId = savedRappelId;

@@ -159,7 +159,7 @@ namespace SyvoRio.Models.Data {
 				cmd.CommandText = "UPDATE " + RealTableName + " SET " +
 					"`key_value`=" + _current.KeyValue.ToSql() + ",`last_sent`=" + _current.LastSent.ToSql() + ",`personne_id`=" + _current.PersonneId.ToSql() + ",`rappel_id`=" + _current.RappelId.ToSql() + " WHERE `key_value` = " + key.KeyValue.ToSql() + " AND `personne_id` = " + key.PersonneId.ToSql() + " AND `rappel_id` = " + key.RappelId.ToSql() + "";
 			cmd.ExecuteNonQuery(result => {
-				result.ReadResult();
+				try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 				RowState = RowState.Inserted;
 				_original = saved;
 				IsProcessing = false;
@@ -176,7 +176,7 @@ namespace SyvoRio.Models.Data {
 			IsProcessing = true;
 			var cmd = new WebCommand { CommandText = "DELETE FROM " + RealTableName + " WHERE `key_value` = " + _current.KeyValue.ToSql() + " AND `personne_id` = " + _current.PersonneId.ToSql() + " AND `rappel_id` = " + _current.RappelId.ToSql() + "" };
 			cmd.ExecuteNonQuery(result => {
-				result.ReadResult();
+				try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 				RowState = RowState.Deleted;
 				IsProcessing = false;
 				IsDirty = false;

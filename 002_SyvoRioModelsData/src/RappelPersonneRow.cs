@@ -228,7 +228,7 @@ public class RappelPersonneRow : Row, IEditableObject
         cmd.CommandText = "DELETE FROM " + RealTableName + " WHERE `key_value` = " + _current.KeyValue.ToSql() + " AND `personne_id` = " + _current.PersonneId.ToSql() + " AND `rappel_id` = " + _current.RappelId.ToSql();
         cmd.ExecuteNonQuery(result =>
         {
-            result.ReadResult();
+            try { result.ReadResult(); } catch { IsProcessing = false; throw; }
             RowState = RowState.Deleted;
             IsProcessing = false;
             IsDirty = false;
@@ -279,7 +279,7 @@ public class RappelPersonneRow : Row, IEditableObject
 
         cmd.ExecuteNonQuery(result =>
         {
-            result.ReadResult();
+            try { result.ReadResult(); } catch { IsProcessing = false; throw; }
             RowState = Models.Data.RowState.Inserted;
             _original = saved;
             IsProcessing = false;

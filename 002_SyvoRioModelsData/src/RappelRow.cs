@@ -187,9 +187,9 @@ namespace SyvoRio.Models.Data
             WebCommand command = new WebCommand { CommandText = "DELETE FROM " + RealTableName + " WHERE `id` = " + _current.Id.ToSql() };
             command.ExecuteNonQuery(result =>
             {
-                // If ReadResult throws, the lines below never run, so IsProcessing stays true and
-                // later SaveAsync and DeleteAsync calls return at once.
-                result.ReadResult();
+                // If ReadResult throws, the lines below never run; IsProcessing is cleared so that
+                // later SaveAsync and DeleteAsync calls still run.
+                try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                 // A Deleted row is skipped by SaveAsync, so it is never written back after
                 // deletion.
                 RowState = RowState.Deleted;
@@ -340,7 +340,7 @@ namespace SyvoRio.Models.Data
                 {
                     // Assigning Id through the setter marks the row dirty and notifies. IsDirty is
                     // cleared below, after the state change.
-                    Id = Convert.ToInt32(result.ReadResult());
+                    try { Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
                     _original = _current;
                     RowState = RowState.Inserted;
                     IsProcessing = false;
@@ -356,7 +356,7 @@ namespace SyvoRio.Models.Data
                 var saved = _current;
                 command.ExecuteNonQuery(result =>
                 {
-                    result.ReadResult();
+                    try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                     _original = saved;
                     // The state was already Inserted, since Detached rows take the other branch.
                     // This only re-asserts it.

@@ -146,7 +146,7 @@ namespace SyvoRio.Models.Data {
 				cmd.CommandText = "INSERT INTO " + RealTableName + " (`id`,`personne_id`,`rappel`,`suivi_id`) " +
 					"VALUES (" + _current.Id.ToSql() + "," + _current.PersonneId.ToSql() + "," + _current.Rappel.ToSql() + "," + _current.SuiviId.ToSql() + ");SELECT LAST_INSERT_ID();";
 				cmd.ExecuteScalar(result => {
-					Id = Convert.ToInt32(result.ReadResult());
+					try { Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
 					_original = _current;
 					RowState = RowState.Inserted;
 					IsProcessing = false;
@@ -160,7 +160,7 @@ namespace SyvoRio.Models.Data {
 					"`id`=" + _current.Id.ToSql() + ",`personne_id`=" + _current.PersonneId.ToSql() + ",`rappel`=" + _current.Rappel.ToSql() + ",`suivi_id`=" + _current.SuiviId.ToSql() + " WHERE `id` = " + _original.Id.ToSql() + "";
 			var saved = _current;
 			cmd.ExecuteNonQuery(result => {
-				result.ReadResult();
+				try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 				_original = saved;
 				RowState = RowState.Inserted;
 				IsProcessing = false;
@@ -177,7 +177,7 @@ namespace SyvoRio.Models.Data {
 			IsProcessing = true;
 			var cmd = new WebCommand { CommandText = "DELETE FROM " + RealTableName + " WHERE `id` = " + _current.Id.ToSql() + "" };
 			cmd.ExecuteNonQuery(result => {
-				result.ReadResult();
+				try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 				RowState = RowState.Deleted;
 				IsProcessing = false;
 				IsDirty = false;

@@ -35,7 +35,7 @@ namespace SyvoRio.Models.Data
 			IsProcessing = true;
 			var cmd = new WebCommand {CommandText =  "DELETE FROM " + RealTableName + " WHERE `id` = " + _current.Id.ToSql()};
 			cmd.ExecuteNonQuery(result => {
-				result.ReadResult();
+				try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 			    RowState = RowState.Deleted;
 				IsProcessing = false;
 				IsDirty = false;
@@ -120,7 +120,7 @@ namespace SyvoRio.Models.Data
 				cmd.CommandText =  "INSERT INTO " + RealTableName + " (`date_debut`,`date_fin`,`id`,`mf_id`,`nom`,`nom_rsg`,`personne_id`,`prenom`,`prenom_rsg`,`rapport_activite_id`,`sexe`,`statut`) VALUES (" + _current.DateDebut.ToSql() + "," + _current.DateFin.ToSql() + "," + _current.Id.ToSql() + "," + _current.MfId.ToSql() + "," + _current.Nom.ToSql() + "," + _current.NomRsg.ToSql() + "," + _current.PersonneId.ToSql() + "," + _current.Prenom.ToSql() + "," + _current.PrenomRsg.ToSql() + "," + _current.RapportActiviteId.ToSql() + "," + _current.Sexe.ToSql() + "," + _current.Statut.ToSql() + ");SELECT LAST_INSERT_ID();";
 
 				cmd.ExecuteScalar(result => {
-					var id = System.Convert.ToInt32(result.ReadResult());
+					int id; try { id = System.Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
 					this.Id = id;
 					_original = _current;
 					RowState = RowState.Inserted;
@@ -134,7 +134,7 @@ namespace SyvoRio.Models.Data
 			cmd.CommandText =  "UPDATE " + RealTableName + " SET `date_debut`=" + _current.DateDebut.ToSql() + ",`date_fin`=" + _current.DateFin.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`mf_id`=" + _current.MfId.ToSql() + ",`nom`=" + _current.Nom.ToSql() + ",`nom_rsg`=" + _current.NomRsg.ToSql() + ",`personne_id`=" + _current.PersonneId.ToSql() + ",`prenom`=" + _current.Prenom.ToSql() + ",`prenom_rsg`=" + _current.PrenomRsg.ToSql() + ",`rapport_activite_id`=" + _current.RapportActiviteId.ToSql() + ",`sexe`=" + _current.Sexe.ToSql() + ",`statut`=" + _current.Statut.ToSql() + " WHERE `id` = " + _original.Id.ToSql();
 			var saved = _current;
 			cmd.ExecuteNonQuery(result => {
-				result.ReadResult();
+				try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 				_original = saved;
 				RowState = RowState.Inserted;
 				IsProcessing = false;

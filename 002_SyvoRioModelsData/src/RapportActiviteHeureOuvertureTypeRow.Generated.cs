@@ -61,7 +61,7 @@ namespace SyvoRio.Models.Data
 
 			command.ExecuteNonQuery(result =>
 			{
-				result.ReadResult();
+				try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 
 				this.RowState = RowState.Deleted;
 				IsProcessing = false;
@@ -165,7 +165,7 @@ namespace SyvoRio.Models.Data
 
 				command.ExecuteScalar(result =>
 				{
-					Id = Convert.ToInt32(result.ReadResult());
+					try { Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
 					_original = _current;
 
 					RowState = RowState.Inserted;
@@ -184,7 +184,7 @@ namespace SyvoRio.Models.Data
 			var saved = _current;
 			command.ExecuteNonQuery(result =>
 			{
-				result.ReadResult();
+				try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 				_original = saved;
 				RowState = RowState.Inserted;
 

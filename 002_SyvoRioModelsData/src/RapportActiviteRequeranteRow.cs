@@ -80,7 +80,7 @@ namespace SyvoRio.Models.Data
 
 			command.ExecuteNonQuery(result =>
 			{
-				result.ReadResult();
+				try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 				this.RowState = RowState.Deleted;
 				IsProcessing = false;
 				IsDirty = false;
@@ -187,7 +187,7 @@ namespace SyvoRio.Models.Data
 
 				command.ExecuteScalar(result => 
 				{
-					Id = Convert.ToInt32(result.ReadResult());
+					try { Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
 					_original = _current;
 
 					this.RowState = RowState.Inserted;
@@ -207,7 +207,7 @@ namespace SyvoRio.Models.Data
 				var saved = _current;
 				command.ExecuteNonQuery(result =>
 				{
-					result.ReadResult();
+					try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 					_original = saved;
 					this.RowState = RowState.Inserted;
 					IsProcessing = false;

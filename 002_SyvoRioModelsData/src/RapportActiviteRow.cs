@@ -90,7 +90,7 @@ namespace SyvoRio.Models.Data
             };
             command.ExecuteNonQuery((result) =>
             {
-                result.ReadResult();
+                try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                 RowState = RowState.Deleted;
                 IsProcessing = false;
                 IsDirty = false;
@@ -170,7 +170,7 @@ namespace SyvoRio.Models.Data
                     command.CommandText = "INSERT INTO " + RealTableName + " (`annee`,`bc_id`,`date_debut`,`date_fin`,`date_modif`,`id`) VALUES (" + _current.Annee.ToSql() + "," + _current.BcId.ToSql() + "," + _current.DateDebut.ToSql() + "," + _current.DateFin.ToSql() + "," + _current.DateModif.ToSql() + "," + _current.Id.ToSql() + ");SELECT LAST_INSERT_ID();";
                     command.ExecuteScalar((result) =>
                     {
-                        Id = Convert.ToInt32(result.ReadResult());
+                        try { Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
                         _original = _current;
                         RowState = RowState.Inserted;
                         IsProcessing = false;
@@ -183,7 +183,7 @@ namespace SyvoRio.Models.Data
                     var saved = _current;
                     command.ExecuteNonQuery((result) =>
                     {
-                        result.ReadResult();
+                        try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                         _original = saved;
                         RowState = RowState.Inserted;
                         IsProcessing = false;

@@ -372,7 +372,7 @@ namespace SyvoRio.Models.Data
             WebCommand command = new WebCommand { CommandText = "DELETE FROM " + RealTableName + " WHERE `id` = " + _current.Id.ToSql() };
             command.ExecuteNonQuery((result) =>
             {
-                result.ReadResult();
+                try { result.ReadResult(); } catch { this.IsProcessing = false; throw; }
 
                 this.RowState = RowState.Deleted;
                 this.IsProcessing = false;
@@ -524,7 +524,7 @@ namespace SyvoRio.Models.Data
                     ");SELECT LAST_INSERT_ID();";
                 command.ExecuteScalar((result) =>
                 {
-                    this.Id = Convert.ToInt32(result.ReadResult());
+                    try { this.Id = Convert.ToInt32(result.ReadResult()); } catch { this.IsProcessing = false; throw; }
                     _original = _current;
                     this.RowState = RowState.Inserted;
                     this.IsProcessing = false;
@@ -557,7 +557,7 @@ namespace SyvoRio.Models.Data
             var saved = _current;
             command.ExecuteNonQuery((result) =>
             {
-                result.ReadResult();
+                try { result.ReadResult(); } catch { this.IsProcessing = false; throw; }
                 _original = saved;
                 this.RowState = RowState.Inserted;
                 this.IsProcessing = false;

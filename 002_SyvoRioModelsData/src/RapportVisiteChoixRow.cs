@@ -73,7 +73,7 @@ namespace SyvoRio.Models.Data
 
             command.ExecuteNonQuery(result =>
             {
-                result.ReadResult();
+                try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 
                 RowState = RowState.Deleted;
                 IsProcessing = false;
@@ -177,7 +177,7 @@ namespace SyvoRio.Models.Data
                         _current.Id.ToSql() + ");SELECT LAST_INSERT_ID();";
                 command.ExecuteScalar(result =>
                 {
-                    Id = Convert.ToInt32(result.ReadResult());
+                    try { Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
                     _original = _current;
 
                     RowState = RowState.Inserted;
@@ -196,7 +196,7 @@ namespace SyvoRio.Models.Data
                 var saved = _current;
                 command.ExecuteNonQuery(result =>
                 {
-                    result.ReadResult();
+                    try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                     _original = saved;
 
                     RowState = RowState.Inserted;

@@ -109,7 +109,7 @@ namespace SyvoRio.Models.Data {
 			new WebCommand() {
 				CommandText = "DELETE FROM " + RealTableName + " WHERE `id` = " + _current.Id.ToSql()
 			}.ExecuteNonQuery(result => {
-				result.ReadResult();
+				try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 				RowState = RowState.Deleted;
 				IsProcessing = false;
 				IsDirty = false;
@@ -220,7 +220,7 @@ namespace SyvoRio.Models.Data {
 								  _current.RapportVisiteResultatId.ToSql () + "," +
 								  _current.TextValue.ToSql () + ");SELECT LAST_INSERT_ID();";
 				cmd.ExecuteScalar (result => {
-					Id = Convert.ToInt32(result.ReadResult());
+					try { Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
 					_original = _current;
 					RowState = RowState.Inserted;
 					IsProcessing = false;
@@ -245,7 +245,7 @@ namespace SyvoRio.Models.Data {
 								  " WHERE `id` = " + _original.Id.ToSql ();
 				var saved = _current;
 				cmd.ExecuteNonQuery (result => {
-					result.ReadResult();
+					try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 					_original = saved;
 					RowState = RowState.Inserted;
 					IsProcessing = false;

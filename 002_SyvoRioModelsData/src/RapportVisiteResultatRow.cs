@@ -300,7 +300,7 @@ namespace SyvoRio.Models.Data
                 
             command.ExecuteNonQuery(result =>
             {
-            	result.ReadResult(); 
+            	try { result.ReadResult(); } catch { IsProcessing = false; throw; } 
 	            RowState = RowState.Deleted;
 	            IsProcessing = false;
 	            IsDirty = false;
@@ -403,7 +403,7 @@ namespace SyvoRio.Models.Data
                                	cmd.ExecuteScalar(
                                	    result =>
                                	    {
-                               	        NumeroUnique = Convert.ToInt32(result.ReadResult());
+                               	        try { NumeroUnique = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
                                	        _original = saved;
                                	        RowState = RowState.Inserted;
                                	        IsProcessing = false;
@@ -418,7 +418,7 @@ namespace SyvoRio.Models.Data
                                 cmd.ExecuteNonQuery(
                                     result =>
                                     {
-                                        result.ReadResult();
+                                        try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                                         _original = saved;
                                         RowState = RowState.Inserted;
                                         IsProcessing = false;

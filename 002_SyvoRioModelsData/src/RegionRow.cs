@@ -57,7 +57,7 @@ namespace SyvoRio.Models.Data
 
             cmd.ExecuteNonQuery(result =>
                 {
-                    result.ReadResult();
+                    try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                     RowState = RowState.Deleted;
                     IsProcessing = false;
                     IsDirty = false;
@@ -145,7 +145,7 @@ namespace SyvoRio.Models.Data
                 cmd.CommandText = "INSERT INTO " + RealTableName + " (`bc_id`,`description`,`id`,`import_key`) VALUES (" + SyvoRio.Helpers.Extensions.ToSql(_current.BcId) + "," + SyvoRio.Helpers.Extensions.ToSql(_current.Description) + "," + SyvoRio.Helpers.Extensions.ToSql(_current.Id) + "," + SyvoRio.Helpers.Extensions.ToSql(_current.ImportKey) + ");SELECT LAST_INSERT_ID();";
                 cmd.ExecuteScalar(result =>
                     {
-                        _current.Id = Convert.ToInt32(result.ReadResult());
+                        try { _current.Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
                         _original = _current;
                         RowState = RowState.Inserted;
                         IsProcessing = false;
@@ -163,7 +163,7 @@ namespace SyvoRio.Models.Data
                 var saved = _current;
                 cmd.ExecuteNonQuery(result =>
                     {
-                        result.ReadResult();
+                        try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                         _original = saved;
                         RowState = RowState.Inserted;
                         IsProcessing = false;

@@ -57,7 +57,7 @@ namespace SyvoRio.Models.Data
 
             cmd.ExecuteNonQuery(result =>
                 {
-                    result.ReadResult();
+                    try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                     RowState = RowState.Deleted;
                     IsProcessing = false;
                     IsDirty = false;
@@ -146,7 +146,7 @@ namespace SyvoRio.Models.Data
                 cmd.CommandText = "INSERT INTO " + RealTableName + " (`code`,`date_debut`,`date_fin`,`description`,`id`) VALUES (" + SyvoRio.Helpers.Extensions.ToSql(_current.Code) + "," + SyvoRio.Helpers.Extensions.ToSql(_current.DateDebut) + "," + SyvoRio.Helpers.Extensions.ToSql(_current.DateFin) + "," + SyvoRio.Helpers.Extensions.ToSql(_current.Description) + "," + SyvoRio.Helpers.Extensions.ToSql(_current.Id) + ");SELECT LAST_INSERT_ID();";
                 cmd.ExecuteScalar(result =>
                     {
-                        _current.Id = Convert.ToInt32(result.ReadResult());
+                        try { _current.Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
                         _original = _current;
                         RowState = RowState.Inserted;
                         IsProcessing = false;
@@ -164,7 +164,7 @@ namespace SyvoRio.Models.Data
                 var saved = _current;
                 cmd.ExecuteNonQuery(result =>
                     {
-                        result.ReadResult();
+                        try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                         _original = saved;
                         RowState = RowState.Inserted;
                         IsProcessing = false;

@@ -64,7 +64,7 @@ namespace SyvoRio.Models.Data
 			var webCommand = new WebCommand() { CommandText = "DELETE FROM " + RealTableName + " WHERE `id` = " + _current.Id.ToSql() };
 			webCommand.ExecuteNonQuery(result =>
 			{
-				result.ReadResult();
+				try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 				RowState = RowState.Deleted;
 				IsProcessing = false;
 				IsDirty = false;
@@ -101,7 +101,7 @@ namespace SyvoRio.Models.Data
 					"SELECT LAST_INSERT_ID();";
 				webCommand.ExecuteScalar(result =>
 				{
-					Id = Convert.ToInt32(result.ReadResult());
+					try { Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
 					_original = _current;
 					RowState = RowState.Inserted;
 					IsProcessing = false;
@@ -118,7 +118,7 @@ namespace SyvoRio.Models.Data
 				var saved = _current;
 				webCommand.ExecuteNonQuery(result => 
 				{
-					result.ReadResult();
+					try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 					_original = saved;
 					RowState = RowState.Inserted;
 					IsProcessing = false;

@@ -69,7 +69,7 @@ namespace SyvoRio.Models.Data
             cmd.CommandText = "DELETE FROM " + RealTableName + " WHERE `id` = " + _current.Id.ToSql();
             cmd.ExecuteNonQuery(result =>
                 {
-                    result.ReadResult();
+                    try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                     RowState = RowState.Deleted;
 
                     IsProcessing = false;
@@ -169,7 +169,7 @@ namespace SyvoRio.Models.Data
                         + _current.Valeur.ToSql() + ");SELECT LAST_INSERT_ID();";
                 cmd.ExecuteScalar(result =>
                 {
-                    Id = Convert.ToInt32(result.ReadResult());
+                    try { Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
                     _original = _current;
                     RowState = RowState.Inserted;
 
@@ -190,7 +190,7 @@ namespace SyvoRio.Models.Data
                 var saved = _current;
                 cmd.ExecuteNonQuery(result =>
                 {
-                    result.ReadResult();
+                    try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                     _original = saved;
                     RowState = RowState.Inserted;
 

@@ -116,7 +116,7 @@ namespace SyvoRio.Models.Data
             command.ExecuteNonQuery(result =>
             {
                 // Check result
-                result.ReadResult();
+                try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 
                 // Delete entity 
                 RowState = RowState.Deleted;
@@ -275,7 +275,7 @@ namespace SyvoRio.Models.Data
                 command.ExecuteScalar(result =>
                 {
                     // Set id
-                    Id = Convert.ToInt32(result.ReadResult());
+                    try { Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
                     _original = _current;
 
                     // Clear the dirty bit
@@ -298,7 +298,7 @@ namespace SyvoRio.Models.Data
                 command.ExecuteNonQuery(result =>
                 {
                     // Check result
-                    result.ReadResult();
+                    try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                     _original = saved;
 
                     // Clear the dirty bit

@@ -69,7 +69,7 @@ namespace SyvoRio.Models.Data
             cmd.CommandText = "DELETE FROM " + RealTableName + " WHERE `remplacement_id` = " + _current.RemplacementId.ToSql();
             cmd.ExecuteNonQuery(result =>
                 {
-                    result.ReadResult();
+                    try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                     RowState = RowState.Deleted;
 
                     IsProcessing = false;
@@ -171,7 +171,7 @@ namespace SyvoRio.Models.Data
             }
             cmd.ExecuteNonQuery(result =>
             {
-                result.ReadResult();
+                try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                 RowState = RowState.Inserted;
                 _originalId = _current.RemplacementId;
 

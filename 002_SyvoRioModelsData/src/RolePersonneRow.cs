@@ -159,7 +159,7 @@ namespace SyvoRio.Models.Data
                     CommandText = "DELETE FROM " + RealTableName + " WHERE `personne_id` = " + _current.PersonneId.ToSql() + " AND `role_id` = " + _current.RoleId.ToSql()
                 }.ExecuteNonQuery(result =>
                 {
-                    result.ReadResult();
+                    try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                     this.RowState = SyvoRio.Models.Data.RowState.Deleted;
                     IsProcessing = false;
                     IsDirty = false;
@@ -283,7 +283,7 @@ namespace SyvoRio.Models.Data
                     var saved = _current;
                     cmd.ExecuteNonQuery(result =>
                     {
-                        result.ReadResult();
+                        try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                         _original = saved;
                         this.RowState = SyvoRio.Models.Data.RowState.Inserted;
                         IsProcessing = false;

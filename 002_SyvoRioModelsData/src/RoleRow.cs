@@ -231,7 +231,7 @@ namespace SyvoRio.Models.Data
                     CommandText = "DELETE FROM " + RealTableName + " WHERE `id` = " + _current.Id.ToSql()
                 }.ExecuteNonQuery(result =>
                 {
-                    result.ReadResult();
+                    try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                     // Once marked Deleted, a later SaveAsync returns at once without sending
                     // anything.
                     this.RowState = SyvoRio.Models.Data.RowState.Deleted;
@@ -356,7 +356,7 @@ namespace SyvoRio.Models.Data
                     {
                         // Setting Id through the property marks the row dirty again. IsDirty is
                         // cleared two lines later.
-                        this.Id = Convert.ToInt32(result.ReadResult());
+                        try { this.Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
                         _original = _current;
                         this.RowState = SyvoRio.Models.Data.RowState.Inserted;
                         IsProcessing = false;
@@ -372,7 +372,7 @@ namespace SyvoRio.Models.Data
                     var saved = _current;
                     cmd.ExecuteNonQuery(result =>
                     {
-                        result.ReadResult();
+                        try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                         _original = saved;
                         this.RowState = SyvoRio.Models.Data.RowState.Inserted;
                         IsProcessing = false;

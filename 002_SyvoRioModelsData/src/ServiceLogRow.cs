@@ -25,7 +25,7 @@ namespace SyvoRio.Models.Data
 			{ CommandText = "DELETE FROM " + RealTableName + " WHERE `id` = " + _current.Id.ToSql() };
 			wc.ExecuteNonQuery((result) => 
 			{
-				result.ReadResult(); RowState = RowState.Deleted; IsProcessing = false; IsDirty = false;
+				try { result.ReadResult(); } catch { IsProcessing = false; throw; } RowState = RowState.Deleted; IsProcessing = false; IsDirty = false;
 				if (callback != null) callback();
 			});
 		}
@@ -76,7 +76,7 @@ namespace SyvoRio.Models.Data
                 wc.CommandText = "INSERT INTO " + RealTableName + " (`bc_id`,`date`,`id`,`message`,`public_key`,`serveur`,`service_log_message_id`) VALUES (" + (_current.BcId).ToSql() + "," + (_current.Date).ToSql() + "," + (_current.Id).ToSql() + "," + (_current.Message).ToSql() + "," + (_current.PublicKey).ToSql() + "," + (_current.Serveur).ToSql() + "," + (_current.ServiceLogMessageId).ToSql() + ");SELECT LAST_INSERT_ID();";
                 wc.ExecuteScalar((result) =>
                 {
-                    Id = Convert.ToInt32(result.ReadResult()); _original = _current; RowState = RowState.Inserted; IsProcessing = false; IsDirty = false;
+                    try { Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; } _original = _current; RowState = RowState.Inserted; IsProcessing = false; IsDirty = false;
                     if (callback != null) callback();
                 });
             }
@@ -86,7 +86,7 @@ namespace SyvoRio.Models.Data
                 var saved = _current;
                 wc.ExecuteNonQuery((result) =>
                 {
-                    result.ReadResult(); _original = saved; RowState = RowState.Inserted; IsProcessing = false; IsDirty = false;
+                    try { result.ReadResult(); } catch { IsProcessing = false; throw; } _original = saved; RowState = RowState.Inserted; IsProcessing = false; IsDirty = false;
                     if (callback != null) callback();
                 });
             }

@@ -55,7 +55,7 @@ namespace SyvoRio.Models.Data
             var cmd = new WebCommand {CommandText = "DELETE FROM " + RealTableName + " WHERE `id` = " + _current.Id.ToSql()};
             cmd.ExecuteNonQuery((result)=>
                 {
-                    result.ReadResult();
+                    try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                     RowState = RowState.Deleted;
                     IsProcessing = false;
                     IsDirty = false;
@@ -163,7 +163,7 @@ namespace SyvoRio.Models.Data
                     ");SELECT LAST_INSERT_ID();";
                 cmd.ExecuteScalar((result) =>
                                     {
-                                        _current.Id = Convert.ToInt32(result.ReadResult());
+                                        try { _current.Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
                                         _original = _current;
                                         RowState = RowState.Inserted;
                                         IsProcessing = false;
@@ -191,7 +191,7 @@ namespace SyvoRio.Models.Data
                 var saved = _current;
                 cmd.ExecuteNonQuery((result) =>
                                      {
-                                         result.ReadResult();
+                                         try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                                          _original = saved;
                                          RowState = RowState.Inserted;
                                          IsProcessing = false;

@@ -59,7 +59,7 @@ namespace SyvoRio.Models.Data
                 CommandText = "DELETE FROM " + RealTableName + " WHERE `id` = " + _current.Id.ToSql()
             };
             command.ExecuteNonQuery(result => {
-                result.ReadResult();
+                try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                 cts.RowState = RowState.Deleted;
                 cts.IsProcessing = false;
                 cts.IsDirty = false;
@@ -147,7 +147,7 @@ namespace SyvoRio.Models.Data
             {
                 command.CommandText = "INSERT INTO " + RealTableName + " (`bc_id`,`description`,`id`,`ordre_liste_rappel`) VALUES (" + _current.BcId.ToSql() + "," + _current.Description.ToSql() + "," + _current.Id.ToSql() + "," + _current.OrdreListeRappel.ToSql() + ");SELECT LAST_INSERT_ID();";            
                 command.ExecuteScalar(result => {
-                    ctx.Id = Convert.ToInt32(result.ReadResult());
+                    try { ctx.Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
                     _original = _current;
                     ctx.RowState = RowState.Inserted;
                     ctx.IsProcessing = false;
@@ -162,7 +162,7 @@ namespace SyvoRio.Models.Data
                 command.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() + ",`description`=" + _current.Description.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`ordre_liste_rappel`=" + _current.OrdreListeRappel.ToSql() + " WHERE `id` = " + _original.Id.ToSql();           
                 var saved = _current;
                 command.ExecuteNonQuery(result => {
-                    result.ReadResult();
+                    try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                     _original = saved;
                     ctx.RowState = RowState.Inserted;
                     ctx.IsProcessing = false;

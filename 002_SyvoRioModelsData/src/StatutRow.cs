@@ -60,7 +60,7 @@ namespace SyvoRio.Models.Data {
                 CommandText = "DELETE FROM " + RealTableName + " WHERE `id` = " + _current.Id.ToSql()
             };
             command.ExecuteNonQuery(result => {
-                result.ReadResult();
+                try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                 RowState = RowState.Deleted;
                 IsProcessing = false;
                 IsDirty = false;
@@ -143,7 +143,7 @@ namespace SyvoRio.Models.Data {
             if (RowState == RowState.Detached) {
                 command.CommandText = "INSERT INTO " + RealTableName + " (`approbation_web`,`bc_id`,`complete`,`defaut`,`demande`,`demande_employe`,`description`,`description_web`,`filtre_web`,`horaire`,`id`,`type`,`used`) VALUES (" + _current.ApprobationWeb.ToSql() + "," + _current.BcId.ToSql() + "," + _current.Complete.ToSql() + "," + _current.Defaut.ToSql() + "," + _current.Demande.ToSql() + "," + _current.DemandeEmploye.ToSql() + "," + _current.Description.ToSql() + "," + _current.DescriptionWeb.ToSql() + "," + _current.FiltreWeb.ToSql() + "," + _current.Horaire.ToSql() + "," + _current.Id.ToSql() + "," + _current.Type.ToSql() + "," + _current.Used.ToSql() + ");SELECT LAST_INSERT_ID();";
                 command.ExecuteScalar(result => {
-                    Id = Convert.ToInt32(result.ReadResult());
+                    try { Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
                     _original = _current;
                     RowState = RowState.Inserted;
                     IsProcessing = false;
@@ -156,7 +156,7 @@ namespace SyvoRio.Models.Data {
                 command.CommandText = "UPDATE " + RealTableName + " SET `approbation_web`=" + _current.ApprobationWeb.ToSql() + ",`bc_id`=" + _current.BcId.ToSql() + ",`complete`=" + _current.Complete.ToSql() + ",`defaut`=" + _current.Defaut.ToSql() + ",`demande`=" + _current.Demande.ToSql() + ",`demande_employe`=" + _current.DemandeEmploye.ToSql() + ",`description`=" + _current.Description.ToSql() + ",`description_web`=" + _current.DescriptionWeb.ToSql() + ",`filtre_web`=" + _current.FiltreWeb.ToSql() + ",`horaire`=" + _current.Horaire.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`type`=" + _current.Type.ToSql() + ",`used`=" + _current.Used.ToSql() + " WHERE `id` = " + _original.Id.ToSql();
                 var saved = _current;
                 command.ExecuteNonQuery(result => {
-                    result.ReadResult();
+                    try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                     _original = saved;
                     RowState = RowState.Inserted;
                     IsProcessing = false;

@@ -70,7 +70,7 @@ namespace SyvoRio.Models.Data
             var cmd = new WebCommand { CommandText = "DELETE FROM " + RealTableName + " WHERE `id` = " + _current.Id.ToSql() };
             cmd.ExecuteNonQuery(result =>
                                       {
-                                          result.ReadResult();
+                                          try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 
                                           RowState = RowState.Deleted;
                                           IsProcessing = false;
@@ -163,7 +163,7 @@ namespace SyvoRio.Models.Data
                 command.CommandText = "INSERT INTO " + RealTableName + " (`bc_id`,`id`,`reglement_detail_id`,`suivi_date_id`) VALUES (" + _current.BcId.ToSql() + "," + _current.Id.ToSql() + "," + _current.ReglementDetailId.ToSql() + "," + _current.SuiviDateId.ToSql() + ");SELECT LAST_INSERT_ID();";
                 command.ExecuteScalar(result =>
                                           {
-                                              Id = Convert.ToInt32(result.ReadResult());
+                                              try { Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
                                               _original = _current;
                                               RowState = RowState.Inserted;
 
@@ -180,7 +180,7 @@ namespace SyvoRio.Models.Data
                 var saved = _current;
                 command.ExecuteNonQuery(result =>
                                              {
-                                                 result.ReadResult();
+                                                 try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                                                  _original = saved;
 
                                                  RowState = RowState.Inserted;

@@ -577,7 +577,7 @@ namespace SyvoRio.Models.Data
 			WebCommand command = new WebCommand { CommandText = "DELETE FROM " + RealTableName + " WHERE `id` = " + _current.Id.ToSql() + " AND `unique` = " + _current.Unique.ToSql() };
 			command.ExecuteNonQuery(result => 
 			{
-				result.ReadResult();
+				try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 				RowState = SyvoRio.Models.Data.RowState.Deleted;
 				IsProcessing = false;
 				IsDirty = false;
@@ -645,7 +645,7 @@ namespace SyvoRio.Models.Data
 				command.CommandText = "INSERT INTO " + RealTableName + " (`bc_email_id`,`bc_id`,`date`,`date_d`,`date_reelle`,`date_reelle_calc`,`date_reelle_d`,`date_statut`,`document_id`,`id`,`installation_id`,`job`,`mf_id`,`modifie_le`,`note`,`note2`,`note3`,`note4`,`note5`,`no_article`,`parent_id`,`personne_id`,`rappel_count`,`rappel_counter`,`rsg_email_id`,`suivi_id`,`suivi_type_calc`,`traiter`,`type1`,`unique`,`usager_id`,`value`,`visibilite`,`Watchguard`) VALUES (" + _current.BcEmailId.ToSql() + "," + _current.BcId.ToSql() + "," + _current.Date.ToSql() + "," + _current.DateD.ToSql() + "," + _current.DateReelle.ToSql() + "," + _current.DateReelleCalc.ToSql() + "," + _current.DateReelleD.ToSql() + "," + _current.DateStatut.ToSql() + "," + _current.DocumentId.ToSql() + "," + _current.Id.ToSql() + "," + _current.InstallationId.ToSql() + "," + _current.Job.ToSql() + "," + _current.MfId.ToSql() + "," + _current.ModifieLe.ToSql() + "," + _current.Note.ToSql() + "," + _current.Note2.ToSql() + "," + _current.Note3.ToSql() + "," + _current.Note4.ToSql() + "," + _current.Note5.ToSql() + "," + _current.NoArticle.ToSql() + "," + _current.ParentId.ToSql() + "," + _current.PersonneId.ToSql() + "," + _current.RappelCount.ToSql() + "," + _current.RappelCounter.ToSql() + "," + _current.RsgEmailId.ToSql() + "," + _current.SuiviId.ToSql() + "," + _current.SuiviTypeCalc.ToSql() + "," + _current.Traiter.ToSql() + "," + _current.Type1.ToSql() + "," + _current.Unique.ToSql() + "," + _current.UsagerId.ToSql() + "," + _current.Value.ToSql() + "," + _current.Visibilite.ToSql() + "," + _current.Watchguard.ToSql() + ");SELECT LAST_INSERT_ID();";
 				command.ExecuteScalar(result => 
 				{
-					Unique = Convert.ToInt32(result.ReadResult());
+					try { Unique = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
 					_original = _current;
 					RowState = RowState.Inserted;
 					IsProcessing = false;
@@ -659,7 +659,7 @@ namespace SyvoRio.Models.Data
 				var saved = _current;
 				command.ExecuteNonQuery(result => 
 				{
-					result.ReadResult();
+					try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 					_original = saved;
 					RowState = RowState.Inserted;
 					IsProcessing = false;

@@ -68,7 +68,7 @@ namespace SyvoRio.Models.Data
             var cmd = new WebCommand { CommandText = "DELETE FROM " + RealTableName + " WHERE `suivi_date_id` = " + _current.SuiviDateId.ToSql() + " AND `suivi_template_id` = " + _current.SuiviTemplateId.ToSql() };
             cmd.ExecuteNonQuery(result =>
                                       {
-                                          result.ReadResult();
+                                          try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 
                                           RowState = RowState.Deleted;
                                           IsProcessing = false;
@@ -162,7 +162,7 @@ namespace SyvoRio.Models.Data
                 command.CommandText = "INSERT INTO " + RealTableName + " (`suivi_date_id`,`suivi_template_id`) VALUES (" + _current.SuiviDateId.ToSql() + "," + _current.SuiviTemplateId.ToSql() + ")";
                 command.ExecuteNonQuery(result =>
                                             {
-                                                result.ReadResult();
+                                                try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                                                 RowState = RowState.Inserted;
                                                 _original = saved;
 
@@ -178,7 +178,7 @@ namespace SyvoRio.Models.Data
                 command.CommandText = "UPDATE " + RealTableName + " SET `suivi_date_id`=" + _current.SuiviDateId.ToSql() + ",`suivi_template_id`=" + _current.SuiviTemplateId.ToSql() + " WHERE `suivi_date_id` = " + _original.SuiviDateId.ToSql() + " AND `suivi_template_id` = " + _original.SuiviTemplateId.ToSql();
                 command.ExecuteNonQuery(result =>
                                              {
-                                                 result.ReadResult();
+                                                 try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 
                                                  RowState = RowState.Inserted;
                                                  _original = saved;

@@ -114,7 +114,7 @@ namespace SyvoRio.Models.Data
   
       cmd.ExecuteNonQuery(result =>
       {
-        result.ReadResult();
+        try { result.ReadResult(); } catch { IsProcessing = false; throw; }
         RowState = RowState.Deleted;
         IsProcessing = false;
         IsDirty = false;
@@ -244,7 +244,7 @@ namespace SyvoRio.Models.Data
       cmd.ExecuteNonQuery(result =>
       {
          //  For insert do not use LAST_INSERT_ID() as primary key is not an auto increment
-          result.ReadResult();
+          try { result.ReadResult(); } catch { IsProcessing = false; throw; }
         
         RowState = RowState.Inserted;
         _original = _current;

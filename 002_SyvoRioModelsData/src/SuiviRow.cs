@@ -107,7 +107,7 @@ namespace SyvoRio.Models.Data
                                               {
                                                   try
                                                   {
-                                                      result.ReadResult(); // to manage exception
+                                                      try { result.ReadResult(); } catch { IsProcessing = false; throw; } // to manage exception
                                                   }
                                                   catch
                                                   {
@@ -297,7 +297,7 @@ namespace SyvoRio.Models.Data
                 {
                     try
                     {
-                        result.ReadResult(); // to manage exception
+                        try { result.ReadResult(); } catch { IsProcessing = false; throw; } // to manage exception
                     }
                     catch
                     {

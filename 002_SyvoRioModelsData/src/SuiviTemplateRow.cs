@@ -99,7 +99,7 @@ namespace SyvoRio.Models.Data
   
       cmd.ExecuteNonQuery(result =>
       {
-        result.ReadResult();
+        try { result.ReadResult(); } catch { IsProcessing = false; throw; }
         RowState = RowState.Deleted;
         IsProcessing = false;
         IsDirty = false;
@@ -214,7 +214,7 @@ namespace SyvoRio.Models.Data
   	    cmd.ExecuteScalar(result =>
   	    {
   	      //  Auto generated primary key
-  	      Id = Convert.ToInt32(result.ReadResult());
+  	      try { Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
   	      _original = _current;
         
           RowState = RowState.Inserted;
@@ -238,7 +238,7 @@ namespace SyvoRio.Models.Data
         var saved = _current;
         cmd.ExecuteNonQuery(result =>
         {
-  	      result.ReadResult();
+  	      try { result.ReadResult(); } catch { IsProcessing = false; throw; }
   	      _original = saved;
           RowState = RowState.Inserted;
           IsProcessing = false;

@@ -58,7 +58,7 @@ namespace SyvoRio.Models.Data
             command.ExecuteNonQuery(
             delegate(WebResult<int> result)
             {
-                result.ReadResult();
+                try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                 RowState = RowState.Deleted;
                 IsProcessing = false;
                 IsDirty = false;
@@ -134,7 +134,7 @@ namespace SyvoRio.Models.Data
             command.ExecuteNonQuery(
             delegate(WebResult<int> result)
             {
-                result.ReadResult();
+                try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                 _original = saved;
                 RowState = RowState.Inserted;
                 IsProcessing = false;

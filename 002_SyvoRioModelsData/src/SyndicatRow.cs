@@ -58,7 +58,7 @@ namespace SyvoRio.Models.Data
             command.ExecuteNonQuery(
             delegate(WebResult<int> result)
             {
-                result.ReadResult();
+                try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                 RowState = RowState.Deleted;
                 IsProcessing = false;
                 IsDirty = false;
@@ -128,7 +128,7 @@ namespace SyvoRio.Models.Data
             {
                 command.CommandText = "INSERT INTO "+RealTableName+" (`bc_id`,`calcul_anc`,`id`,`max_heure_annee`,`nom`,`statut`) VALUES ("+_current.BcId.ToSql()+","+_current.CalculAnc.ToSql()+","+_current.Id.ToSql()+","+_current.MaxHeureAnnee.ToSql()+","+_current.Nom.ToSql()+","+_current.Statut.ToSql()+");SELECT LAST_INSERT_ID();";
                 command.ExecuteScalar(delegate(WebResult<object> result) {
-                    Id = Convert.ToInt32(result.ReadResult());
+                    try { Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
                     _original = _current;
                     RowState = RowState.Inserted;
                     IsProcessing = false;
@@ -151,7 +151,7 @@ namespace SyvoRio.Models.Data
             command.ExecuteNonQuery(
             delegate(WebResult<int> result)
             {
-                result.ReadResult();
+                try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                 _original = saved;
                 RowState = RowState.Inserted;
                 IsProcessing = false;

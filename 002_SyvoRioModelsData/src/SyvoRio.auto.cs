@@ -58,7 +58,7 @@ public class RapportVisiteDetailRow : Row, System.ComponentModel.IEditableObject
 		};
 		command.ExecuteNonQuery(result =>
 		{
-			result.ReadResult();
+			try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 			RowState = RowState.Deleted;
 			IsProcessing = false;
 			IsDirty = false;
@@ -171,7 +171,7 @@ public class RapportVisiteDetailRow : Row, System.ComponentModel.IEditableObject
             "SELECT LAST_INSERT_ID();";
 			command.ExecuteScalar(result =>
 			{
-				var id = result.ReadResult();
+				object id; try { id = result.ReadResult(); } catch { IsProcessing = false; throw; }
 				Id = Convert.ToInt32(id);
 				_original = _current;
 				RowState = RowState.Inserted;
@@ -187,7 +187,7 @@ public class RapportVisiteDetailRow : Row, System.ComponentModel.IEditableObject
 			var saved = _current;
 			command.ExecuteNonQuery(result =>
 			{
-				var id = result.ReadResult();
+				int id; try { id = result.ReadResult(); } catch { IsProcessing = false; throw; }
 				_original = saved;
 				RowState = RowState.Inserted;
 				IsProcessing = false;
@@ -419,7 +419,7 @@ public class RapportVisiteReponseRow : Row, System.ComponentModel.IEditableObjec
 		};
 		command.ExecuteNonQuery(result =>
 		{
-			result.ReadResult();
+			try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 			RowState = RowState.Deleted;
 			IsProcessing = false;
 			IsDirty = false;
@@ -527,7 +527,7 @@ public class RapportVisiteReponseRow : Row, System.ComponentModel.IEditableObjec
             "SELECT LAST_INSERT_ID();";
 			command.ExecuteScalar(result =>
 			{
-				var id = result.ReadResult();
+				object id; try { id = result.ReadResult(); } catch { IsProcessing = false; throw; }
 				Id = Convert.ToInt32(id);
 				_original = _current;
 				RowState = RowState.Inserted;
@@ -543,7 +543,7 @@ public class RapportVisiteReponseRow : Row, System.ComponentModel.IEditableObjec
 			var saved = _current;
 			command.ExecuteNonQuery(result =>
 			{
-				var id = result.ReadResult();
+				int id; try { id = result.ReadResult(); } catch { IsProcessing = false; throw; }
 				_original = saved;
 				RowState = RowState.Inserted;
 				IsProcessing = false;

@@ -72,7 +72,7 @@ namespace SyvoRio.Models.Data
 			var log = new WebCommand { CommandText = "DELETE FROM " + RealTableName + " WHERE `mf_id` = " + _Current.MfId.ToSql() + " AND `personne_id` = " + _Current.PersonneId.ToSql() };
  			log.ExecuteNonQuery(result =>
 			{
-				result.ReadResult();
+				try { result.ReadResult(); } catch { IsProcessing = false; throw; }
  				RowState = RowState.Deleted;
 				IsProcessing = false;
 				IsDirty = false;
@@ -152,7 +152,7 @@ if (func != null)
 			var saved = _Current;
  			log.ExecuteNonQuery(result =>
 			{
-				result.ReadResult();
+				try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 				RowState = RowState.Inserted;
 				_Original = saved;
 				IsProcessing = false;
@@ -365,7 +365,7 @@ if (func != null)
 			var log = new WebCommand { CommandText = "DELETE FROM " + RealTableName + " WHERE `personne_id` = " + _Current.PersonneId.ToSql() };
  			log.ExecuteNonQuery(result =>
 			{
-				result.ReadResult();
+				try { result.ReadResult(); } catch { IsProcessing = false; throw; }
  				RowState = RowState.Deleted;
 				IsProcessing = false;
 				IsDirty = false;
@@ -446,7 +446,7 @@ if (func != null)
 			var saved = _Current;
  			log.ExecuteNonQuery(result =>
 			{
-				result.ReadResult();
+				try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 				RowState = RowState.Inserted;
 				_Original = saved;
 				IsProcessing = false;

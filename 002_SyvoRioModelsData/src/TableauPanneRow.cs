@@ -363,7 +363,7 @@ namespace SyvoRio.Models.Data {
                 CommandText = "DELETE FROM " + RealTableName + " WHERE `id` = " + _current.Id.ToSql()
             };
             webCommand.ExecuteNonQuery(result => {
-                result.ReadResult();
+                try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 
                 RowState = RowState.Deleted;
                 IsProcessing = false;
@@ -401,7 +401,7 @@ namespace SyvoRio.Models.Data {
                         _current.TableauId.ToSql() +
                         ");SELECT LAST_INSERT_ID();";
                     webCommand.ExecuteScalar(result => {
-                        _current.Id = Convert.ToInt32(result.ReadResult());
+                        try { _current.Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
                         _original = _current;
                         RowState = RowState.Inserted;
                         IsProcessing = false;
@@ -428,7 +428,7 @@ namespace SyvoRio.Models.Data {
                         " WHERE `id` = " + _original.Id.ToSql() + "";
                     var saved = _current;
                     webCommand.ExecuteNonQuery(result => {
-                        result.ReadResult();
+                        try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                         _original = saved;
 
                         RowState = RowState.Inserted;

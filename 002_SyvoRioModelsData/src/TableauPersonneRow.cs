@@ -170,7 +170,7 @@ namespace SyvoRio.Models.Data
                 CommandText = "DELETE FROM " + RealTableName + " WHERE `personne_id` = " + _current.PersonneId.ToSql() + " AND `tableau_id` = " + _current.TableauId.ToSql()
             };
             webCommand.ExecuteNonQuery(result => {
-                result.ReadResult();
+                try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                 RowState = RowState.Deleted;
                 IsProcessing = false;
                 IsDirty = false;
@@ -209,7 +209,7 @@ namespace SyvoRio.Models.Data
             if (RowState == RowState.Detached) webCommand.CommandText = "INSERT INTO " + RealTableName + " (`personne_id`,`tableau_id`) VALUES (" + _current.PersonneId.ToSql() + "," + _current.TableauId.ToSql() + ")";
             else webCommand.CommandText = "UPDATE " + RealTableName + " SET `personne_id`=" + _current.PersonneId.ToSql() + ",`tableau_id`=" + _current.TableauId.ToSql() + " WHERE `personne_id` = " + original.PersonneId.ToSql() + " AND `tableau_id` = " + original.TableauId.ToSql() + "";
             webCommand.ExecuteNonQuery(result => {
-                result.ReadResult();
+                try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                 RowState = RowState.Inserted;
                 _original = saved;
                 IsProcessing = false;

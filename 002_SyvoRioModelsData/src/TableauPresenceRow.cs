@@ -44,7 +44,7 @@ namespace SyvoRio.Models.Data
             
             command.ExecuteNonQuery((result) =>
             {
-                result.ReadResult();
+                try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                 this.RowState = RowState.Deleted;
                 IsProcessing = false;
                 IsDirty = false;
@@ -130,7 +130,7 @@ namespace SyvoRio.Models.Data
             if (this.RowState == RowState.Detached){
                 command.CommandText = "INSERT INTO " + RealTableName + " (`bc_id`,`date_modif`,`id`,`ip`,`key`,`puce_id`,`server`) VALUES (" +_current.BcId.ToSql() + "," +_current.DateModif.ToSql() + "," +_current.Id.ToSql() + "," +_current.Ip.ToSql() + "," +_current.Key.ToSql() + "," +_current.PuceId.ToSql() + "," +_current.Server.ToSql() + ");SELECT LAST_INSERT_ID();";command.ExecuteScalar((result) =>
                 {
-                    Key = Convert.ToInt32(result.ReadResult());
+                    try { Key = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
                     _original = _current;
                     this.RowState = RowState.Inserted;
                     IsProcessing = false;
@@ -144,7 +144,7 @@ namespace SyvoRio.Models.Data
                 var saved = _current;
                 command.ExecuteNonQuery((result) =>
                 {
-                    result.ReadResult();
+                    try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                     _original = saved;
                     this.RowState = RowState.Inserted;
                     IsProcessing = false;

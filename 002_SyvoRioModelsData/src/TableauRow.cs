@@ -82,7 +82,7 @@ namespace SyvoRio.Models.Data
 			WebCommand cmd = new WebCommand() { CommandText = "DELETE FROM " + RealTableName + " WHERE `id` = " + _current.Id.ToSql() };
 			cmd.ExecuteNonQuery(result =>
 			{
-				result.ReadResult();
+				try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 				RowState = Models.Data.RowState.Deleted;
 				IsProcessing = false;
 				IsDirty = false;
@@ -176,7 +176,7 @@ namespace SyvoRio.Models.Data
 					");SELECT LAST_INSERT_ID();";
 				cmd.ExecuteScalar(result =>
 				{
-					Id = Convert.ToInt32(result.ReadResult());
+					try { Id = Convert.ToInt32(result.ReadResult()); } catch { this.IsProcessing = false; throw; }
 					_original = _current;
 					RowState = Models.Data.RowState.Inserted;
 					this.IsProcessing = false;
@@ -192,7 +192,7 @@ namespace SyvoRio.Models.Data
 				var saved = _current;
 				cmd.ExecuteNonQuery(result =>
 				{
-					result.ReadResult();
+					try { result.ReadResult(); } catch { this.IsProcessing = false; throw; }
 					_original = saved;
 					RowState = Models.Data.RowState.Inserted;
 					this.IsProcessing = false;

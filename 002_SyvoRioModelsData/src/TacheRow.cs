@@ -43,7 +43,7 @@ namespace SyvoRio.Models.Data
             
             command.ExecuteNonQuery((result) =>
             {
-                result.ReadResult();
+                try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                 this.RowState = RowState.Deleted;
                 IsProcessing = false;
                 IsDirty = false;
@@ -128,7 +128,7 @@ namespace SyvoRio.Models.Data
             if (this.RowState == RowState.Detached){
                 command.CommandText = "INSERT INTO " + RealTableName + " (`bc_id`,`description`,`description_web`,`filtre_web`,`id`,`import_key`) VALUES (" +_current.BcId.ToSql() + "," +_current.Description.ToSql() + "," +_current.DescriptionWeb.ToSql() + "," +_current.FiltreWeb.ToSql() + "," +_current.Id.ToSql() + "," +_current.ImportKey.ToSql() + ");SELECT LAST_INSERT_ID();";command.ExecuteScalar((result) =>
                 {
-                    Id = Convert.ToInt32(result.ReadResult());
+                    try { Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
                     _original = _current;
                     this.RowState = RowState.Inserted;
                     IsProcessing = false;
@@ -142,7 +142,7 @@ namespace SyvoRio.Models.Data
                 var saved = _current;
                 command.ExecuteNonQuery((result) =>
                 {
-                    result.ReadResult();
+                    try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                     _original = saved;
                     this.RowState = RowState.Inserted;
                     IsProcessing = false;

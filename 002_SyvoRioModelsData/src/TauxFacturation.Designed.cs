@@ -192,7 +192,7 @@ CommandText = "DELETE FROM " + RealTableName + " WHERE `id` = "+SyvoRio.Helpers.
 };
 command.ExecuteNonQuery(result => 
 {
-result.ReadResult();
+try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 RowState = RowState.Deleted;
 IsProcessing = false;
 IsDirty = false;
@@ -230,7 +230,7 @@ command.CommandText = "INSERT INTO " + RealTableName + " (`bc_id`,`description`,
 +(SyvoRio.Helpers.Extensions.ToSql(_current.Taux)+");SELECT LAST_INSERT_ID();")))))));
 command.ExecuteScalar(result => 
 {
-Id = Convert.ToInt32(result.ReadResult());
+try { Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
 _original = _current;
 RowState = RowState.Inserted;
 IsProcessing = false;
@@ -246,7 +246,7 @@ command.CommandText = "UPDATE " + RealTableName + " SET `bc_id`="+SyvoRio.Helper
 var saved = _current;
 command.ExecuteNonQuery(result => 
 {
-result.ReadResult();
+try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 _original = saved;
 RowState = RowState.Inserted;
 IsProcessing = false;

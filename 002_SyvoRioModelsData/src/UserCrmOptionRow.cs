@@ -50,7 +50,7 @@ namespace SyvoRio.Models.Data {
             CommandText = "DELETE FROM " + RealTableName + " WHERE `personne_id` = " + _current.PersonneId.ToSql()
          };
          cm.ExecuteNonQuery(result => {
-            result.ReadResult();
+            try { result.ReadResult(); } catch { IsProcessing = false; throw; }
             this.RowState = RowState.Deleted;
             IsProcessing = false;
             IsDirty = false;
@@ -133,7 +133,7 @@ namespace SyvoRio.Models.Data {
                   ;            
             }
             cm.ExecuteNonQuery(result => {
-                  result.ReadResult();
+                  try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                   this.RowState = RowState.Inserted;
                   _originalPersonneId = _current.PersonneId;
                   IsProcessing = false;

@@ -82,7 +82,7 @@ namespace SyvoRio.Models.Data {
             var webCommand = new SyvoRio.Helpers.WebCommand() {
                 CommandText = "DELETE FROM " + CritereRechercheUserRow.RealTableName + " WHERE `critere_recherche_id` = " + SyvoRio.Helpers.Extensions.ToSql(_current.CritereRechercheId) + " AND `personne_id` = " + SyvoRio.Helpers.Extensions.ToSql(_current.PersonneId)};
             webCommand.ExecuteNonQuery(delegate(SyvoRio.Helpers.WebResult<int> result) {
-                result.ReadResult();
+                try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                 this.RowState = SyvoRio.Models.Data.RowState.Deleted;
                 IsProcessing = false;
                 IsDirty = false;
@@ -171,7 +171,7 @@ namespace SyvoRio.Models.Data {
             }
             var saved = _current;
             webCommand.ExecuteNonQuery(delegate(SyvoRio.Helpers.WebResult<int> result) {
-                result.ReadResult();
+                try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                 _original = saved;
                 this.RowState = SyvoRio.Models.Data.RowState.Inserted;
                 IsProcessing = false;
@@ -367,7 +367,7 @@ namespace SyvoRio.Models.Data {
             var webCommand = new SyvoRio.Helpers.WebCommand() {
                 CommandText = "DELETE FROM " + DestinataireRow.RealTableName + " WHERE `id` = " + SyvoRio.Helpers.Extensions.ToSql(_current.Id)};
             webCommand.ExecuteNonQuery(delegate(SyvoRio.Helpers.WebResult<int> result) {
-                result.ReadResult();
+                try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                 this.RowState = SyvoRio.Models.Data.RowState.Deleted;
                 IsProcessing = false;
                 IsDirty = false;
@@ -456,7 +456,7 @@ namespace SyvoRio.Models.Data {
             if (this.RowState == SyvoRio.Models.Data.RowState.Detached) {
                 webCommand.CommandText = "INSERT INTO " + DestinataireRow.RealTableName + " (`date`,`date_read`,`direct_email`,`email_id`,`header_id`,`id`,`personne_id`,`statut`) VALUES (" + SyvoRio.Helpers.Extensions.ToSql(_current.Date) + "," + SyvoRio.Helpers.Extensions.ToSql(_current.DateRead) + "," + SyvoRio.Helpers.Extensions.ToSql(_current.DirectEmail) + "," + SyvoRio.Helpers.Extensions.ToSql(_current.EmailId) + "," + SyvoRio.Helpers.Extensions.ToSql(_current.HeaderId) + "," + SyvoRio.Helpers.Extensions.ToSql(_current.Id) + "," + SyvoRio.Helpers.Extensions.ToSql(_current.PersonneId) + "," + SyvoRio.Helpers.Extensions.ToSql(_current.Statut) + ");SELECT LAST_INSERT_ID();";
                 webCommand.ExecuteScalar(delegate(SyvoRio.Helpers.WebResult<object> result) {
-                    _current.Id = System.Convert.ToInt32(result.ReadResult());
+                    try { _current.Id = System.Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
                     _original = _current;
                     this.RowState = SyvoRio.Models.Data.RowState.Inserted;
                     IsProcessing = false;
@@ -469,7 +469,7 @@ namespace SyvoRio.Models.Data {
                 webCommand.CommandText = "UPDATE " + DestinataireRow.RealTableName + " SET `date`=" + SyvoRio.Helpers.Extensions.ToSql(_current.Date) + ",`date_read`=" + SyvoRio.Helpers.Extensions.ToSql(_current.DateRead) + ",`direct_email`=" + SyvoRio.Helpers.Extensions.ToSql(_current.DirectEmail) + ",`email_id`=" + SyvoRio.Helpers.Extensions.ToSql(_current.EmailId) + ",`header_id`=" + SyvoRio.Helpers.Extensions.ToSql(_current.HeaderId) + ",`id`=" + SyvoRio.Helpers.Extensions.ToSql(_current.Id) + ",`personne_id`=" + SyvoRio.Helpers.Extensions.ToSql(_current.PersonneId) + ",`statut`=" + SyvoRio.Helpers.Extensions.ToSql(_current.Statut) + " WHERE `id` = " + SyvoRio.Helpers.Extensions.ToSql(_original.Id);
                 var saved = _current;
                 webCommand.ExecuteNonQuery(delegate(SyvoRio.Helpers.WebResult<int> result) {
-                    result.ReadResult();
+                    try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                     _original = saved;
                     this.RowState = SyvoRio.Models.Data.RowState.Inserted;
                     IsProcessing = false;

@@ -192,7 +192,7 @@ namespace SyvoRio.Models.Data
                               {CommandText = "DELETE FROM "+RealTableName+" WHERE `bc_id` = " + _current.BcId.ToSql() + " AND `document_id` = " + _current.DocumentId.ToSql()};
             command.ExecuteNonQuery(result =>
             {
-                result.ReadResult();
+                try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                 // A Deleted row is later skipped by SaveAsync, so it is never written back.
                 RowState = RowState.Deleted;
                 IsProcessing = false;
@@ -312,7 +312,7 @@ namespace SyvoRio.Models.Data
             var saved = _current;
             command.ExecuteNonQuery(result =>
             {
-                result.ReadResult();
+                try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                 _original = saved;
                 // After the first successful save the row counts as stored, so later saves send an
                 // UPDATE.
@@ -540,7 +540,7 @@ namespace SyvoRio.Models.Data
                               {CommandText = "DELETE FROM "+RealTableName+" WHERE `personne_id` = " + _current.PersonneId.ToSql() + " AND `remplacement_id` = " + _current.RemplacementId.ToSql()};
             command.ExecuteNonQuery(result =>
             {
-                result.ReadResult();
+                try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                 RowState = RowState.Deleted;
                 IsProcessing = false;
                 IsDirty = false;
@@ -661,7 +661,7 @@ namespace SyvoRio.Models.Data
             var saved = _current;
             command.ExecuteNonQuery(result =>
             {
-                result.ReadResult();
+                try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                 _original = saved;
                 // From here on the row counts as stored, so later saves send an UPDATE.
                 this.RowState = RowState.Inserted;

@@ -140,7 +140,7 @@ namespace SyvoRio.Models.Data
 
         cmd.ExecuteNonQuery(result =>
         {
-            result.ReadResult();
+            try { result.ReadResult(); } catch { this.IsProcessing = false; throw; }
             this.RowState = SyvoRio.Models.Data.RowState.Deleted;
             this.IsProcessing = false;
             this.IsDirty = false;
@@ -687,7 +687,7 @@ namespace SyvoRio.Models.Data
         var saved = _current;
         sb.ExecuteNonQuery(result =>
         {
-            result.ReadResult();
+            try { result.ReadResult(); } catch { this.IsProcessing = false; throw; }
             _original = saved;
             this.RowState = SyvoRio.Models.Data.RowState.Inserted;
             this.IsProcessing = false;

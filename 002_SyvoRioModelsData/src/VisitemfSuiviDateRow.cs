@@ -48,7 +48,7 @@ namespace SyvoRio.Models.Data {
             var cmd = new WebCommand { CommandText = "DELETE FROM " + RealTableName + " WHERE `suivi_date_id` = " + _current.SuiviDateId.ToSql() + " AND `visitemf_id` = " + _current.VisitemfId.ToSql() };
             cmd.ExecuteNonQuery(delegate(WebResult<int> result)
             {
-                result.ReadResult();
+                try { result.ReadResult(); } catch { IsProcessing = false; throw; }
                 RowState = RowState.Deleted;
                 IsProcessing = false;
                 IsDirty = false;
@@ -119,7 +119,7 @@ namespace SyvoRio.Models.Data {
            
             cmd.ExecuteNonQuery(delegate(WebResult<int> result)
             {
-                var count = result.ReadResult();
+                int count; try { count = result.ReadResult(); } catch { IsProcessing = false; throw; }
                 _original = saved;
                 RowState = RowState.Inserted;
                 IsProcessing = false;
