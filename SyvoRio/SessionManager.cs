@@ -97,7 +97,7 @@ namespace SyvoRio
         bool fLoginCancel = false;
         string sessionId = "";
         string fUsername = "";
-        int fTypePersonne = 3;
+        int fTypePersonne = (int)PersonneType.AdminBC;
 
         SuiviOldRow fNomFormation1 = null;
         SuiviOldRow fNomFormation2 = null;
@@ -313,8 +313,8 @@ namespace SyvoRio
 
         public void ChangePassword(string user, string pass)
         {
-            var b1 = new MySQLDataUpdater(Session.SessionManager.Id, "update personne set mot_de_passe = '" + EscapeSql(pass) + "' where usager = '" + EscapeSql(user) + "'");
-            b1.Execute();
+            var updater = new MySQLDataUpdater(Session.SessionManager.Id, "update personne set mot_de_passe = '" + EscapeSql(pass) + "' where usager = '" + EscapeSql(user) + "'");
+            updater.Execute();
         }
 
         public SuiviOldRow SuiviAssRespCivile
@@ -370,10 +370,10 @@ namespace SyvoRio
             set { fCompleted = value; }
         }
 
-        private void InitLoginConfig(LoginOperation_Completed f, bool me, bool stay_connected)
+        private void InitLoginConfig(LoginOperation_Completed completed, bool rememberMe, bool stay_connected)
         {
             fLoginOperation = new LoginOperation();
-            fCompletedCallBack = f;
+            fCompletedCallBack = completed;
             fLoginCancel = false;
             fLoginOperation.IsComplete = false;
 
@@ -383,15 +383,15 @@ namespace SyvoRio
             fName = "";
             fId = "-1";
             sessionId = "";
-            fRememberMe = me;
+            fRememberMe = rememberMe;
             fStayConnected = stay_connected;
             OnPropertyChanged("Name");
         }
 
-        public LoginOperation AutoLogin(LoginOperation_Completed f, bool me, bool stay_connected)
+        public LoginOperation AutoLogin(LoginOperation_Completed completed, bool rememberMe, bool stay_connected)
         {
 
-            InitLoginConfig(f, me, stay_connected);
+            InitLoginConfig(completed, rememberMe, stay_connected);
 
             WebSyvorio w = new WebSyvorio();
             w.InitSession(AccessToken, PrivateKey);
@@ -420,13 +420,13 @@ namespace SyvoRio
             return fLoginOperation;
         }
 
-        public LoginOperation DoLogin(string username, string password, LoginOperation_Completed f, bool me, bool stay_connected)
+        public LoginOperation DoLogin(string username, string password, LoginOperation_Completed completed, bool rememberMe, bool stay_connected)
         {
             fUsername = username;
             fToken = "";
             fAccessToken = "";
 
-            InitLoginConfig(f, me, stay_connected);
+            InitLoginConfig(completed, rememberMe, stay_connected);
 
             try
             {
@@ -537,7 +537,7 @@ namespace SyvoRio
                     fBC = clientId;
                     SessionToken.NotAuthorized = false;
                     OnPropertyChanged("Name");
-                    SaveSesssion();
+                    SaveSession();
                 }
             } catch
             {
@@ -864,7 +864,7 @@ namespace SyvoRio
             get
             {
                 if (Roles == null) return false;
-                return Roles.Count(a => a.RoleId == 3) > 0;
+                return Roles.Count(a => a.RoleId == (int)RoleSyvorio.Assurance) > 0;
             }
         }
 
@@ -873,7 +873,7 @@ namespace SyvoRio
             get
             {
                 if (Roles == null) return false;
-                return Roles.Count(a => a.RoleId == 1) > 0;
+                return Roles.Count(a => a.RoleId == (int)RoleSyvorio.Admin) > 0;
             }
         }
 
@@ -882,7 +882,7 @@ namespace SyvoRio
             get
             {
                 if (Roles == null) return false;
-                return Roles.Count(a => a.RoleId == 4) > 0;
+                return Roles.Count(a => a.RoleId == (int)RoleSyvorio.Remplacement) > 0;
             }
         }
 
@@ -1068,18 +1068,18 @@ namespace SyvoRio
 
         public void RestoreSession()
         {
-            object runningOn;
-            fAccessToken = settings.TryGetValue("AccessToken", out runningOn) && runningOn != null ? runningOn.ToString() : "";
-            fPrivateKey = settings.TryGetValue("PrivateKey", out runningOn) && runningOn != null ? runningOn.ToString() : "";
-            fUsername = settings.TryGetValue("Username", out runningOn) && runningOn != null ? runningOn.ToString() : "";
+            object stored;
+            fAccessToken = settings.TryGetValue("AccessToken", out stored) && stored != null ? stored.ToString() : "";
+            fPrivateKey = settings.TryGetValue("PrivateKey", out stored) && stored != null ? stored.ToString() : "";
+            fUsername = settings.TryGetValue("Username", out stored) && stored != null ? stored.ToString() : "";
         }
 
         public string WebSyvorioToken
         {
             get
             {
-                object runningOn;
-                return settings.TryGetValue("WebSyvorioToken", out runningOn) && runningOn != null ? runningOn.ToString() : "";
+                object stored;
+                return settings.TryGetValue("WebSyvorioToken", out stored) && stored != null ? stored.ToString() : "";
             }
         }
 
@@ -1097,8 +1097,8 @@ namespace SyvoRio
         {
             get
             {
-                object runningOn;
-                return settings.TryGetValue("WebSyvorioParentToken", out runningOn) && runningOn != null ? runningOn.ToString() : "";
+                object stored;
+                return settings.TryGetValue("WebSyvorioParentToken", out stored) && stored != null ? stored.ToString() : "";
             }
         }
 
@@ -1106,8 +1106,8 @@ namespace SyvoRio
         {
             get
             {
-                object runningOn;
-                return settings.TryGetValue("Token", out runningOn) && runningOn != null ? runningOn.ToString() : "";
+                object stored;
+                return settings.TryGetValue("Token", out stored) && stored != null ? stored.ToString() : "";
             }
         }
 
@@ -1115,11 +1115,8 @@ namespace SyvoRio
         {
             try
             {
-                object runningOn;
-                int objectToSave = settings.TryGetValue("grid" + ((int) grid).ToString(), out runningOn) && runningOn != null ? Convert.ToInt32(runningOn.ToString()) : 25;
-                
-                
-                return objectToSave;
+                object stored;
+                return settings.TryGetValue("grid" + ((int) grid).ToString(), out stored) && stored != null ? Convert.ToInt32(stored.ToString()) : 25;
             }
             catch
             {
@@ -1131,11 +1128,8 @@ namespace SyvoRio
         {
             try
             {
-                object runningOn;
-                int objectToSave = settings.TryGetValue("Persistent" + ((int)param).ToString(), out runningOn) && runningOn != null ? Convert.ToInt32(runningOn.ToString()) : 0;
-
-
-                return objectToSave;
+                object stored;
+                return settings.TryGetValue("Persistent" + ((int)param).ToString(), out stored) && stored != null ? Convert.ToInt32(stored.ToString()) : 0;
             }
             catch
             {
@@ -1162,7 +1156,7 @@ namespace SyvoRio
             catch { }
         }
 
-        public void SaveSesssion()
+        public void SaveSession()
         {
             try
             {

@@ -1,5 +1,5 @@
 -- SyvoRio MariaDB schema.
--- Part 1: tables of the generated row classes (002_SyvoRioModelsData/src/*Row*.cs).
+-- Part 1: tables of the generated row classes (SyvoRio/Models/Data/*Row*.cs).
 -- Part 2: tables and views named only by hand-written SQL.
 
 CREATE TABLE `all_dates` (
@@ -2468,7 +2468,7 @@ CREATE TABLE `visitemf_suivi_date` (
   PRIMARY KEY (`suivi_date_id`,`visitemf_id`)
 );
 
--- Part 2: tables named only by hand-written SQL (JOBS.md 3.2).
+-- Part 2: tables named only by hand-written SQL.
 
 CREATE TABLE `activite` (
   `id` VARCHAR(64) NOT NULL,

@@ -79,9 +79,9 @@ namespace SyvoRio.Helpers
 					{
 						WebResult<Int32> wr = new WebResult<Int32>(() =>
 						{
-							var wt = WebReader.ReadNonQuery(r.EndGetResponse(ar2));
-							if (wt.exception == "") return wt.count;
-							if (wt.exception == "401") throw new NotAuthorizedException();
+							var result = WebReader.ReadNonQuery(r.EndGetResponse(ar2));
+							if (result.exception == "") return result.count;
+							if (result.exception == "401") throw new NotAuthorizedException();
 							return 0;
 						});
 						if (callback != null) callback(wr);

@@ -24,11 +24,11 @@ namespace SyvoRio.Models.Data
         {
             string sql = "select * from custom_field_detail where 1 = 1 ";
 
-            if (Session.SessionManager.TypePersonne == 3)
+            if (Session.SessionManager.TypePersonne == (int)PersonneType.AdminBC)
             {
                 sql = sql + " and custom_field_id in ( select id from custom_field where bc_id = " + Session.SessionManager.BC + ")";
             }
-            if (Session.SessionManager.TypePersonne == 2)
+            if (Session.SessionManager.TypePersonne == (int)PersonneType.Educatrice)
             {
                 sql = sql + " and custom_field_id in ( select id from custom_field where bc_id in ( select bc_id from milieu_familial where id = '" + Session.SessionManager.MF + "'))";
             }

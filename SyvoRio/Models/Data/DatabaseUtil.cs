@@ -9,22 +9,22 @@ namespace SyvoRio.Models.Data
 {
     public class DatabaseUtil
     {
-        public void IsValueUsed(string tableName, string value, Action<bool> callback, string exception = "")
+        public void IsValueUsed(string tableName, string value, Action<bool> callback, string excludedTables = "")
         {
-            InternalIsValueUsed(tableName, value, callback, exception);
+            InternalIsValueUsed(tableName, value, callback, excludedTables);
         }
 
-        public void IsValueUsed(string tableName, int value, Action<bool> callback, string exception = "")
+        public void IsValueUsed(string tableName, int value, Action<bool> callback, string excludedTables = "")
         {
-            InternalIsValueUsed(tableName, value, callback, exception);
+            InternalIsValueUsed(tableName, value, callback, excludedTables);
         }
 
-        private void InternalIsValueUsed(string tableName, object value, Action<bool> callback, string exception = "")
+        private void InternalIsValueUsed(string tableName, object value, Action<bool> callback, string excludedTables = "")
         {
             string sql = "SELECT `table_name`, `column_name` FROM INFORMATION_SCHEMA.COLUMNS " +
                          "  WHERE table_schema = schema() " +
                          " and  `table_name` not like 'v\\_%' and column_name like " + (tableName + "%_ID%").ToSql() + " " +
-                         (exception.IsDefined() ? " and `table_name` not in (" + exception + ")" : "");
+                         (excludedTables.IsDefined() ? " and `table_name` not in (" + excludedTables + ")" : "");
 
             WebCommand wc = new WebCommand {CommandText = sql};
 

@@ -344,14 +344,14 @@ namespace SyvoRio.Models.Data {
 			if (filter != "")
 				SQL += " and ( " + filter + ")";
 			if (!Session.SessionManager.IsAdmin) {
-				if (Session.SessionManager.TypePersonne == 3) {
+				if (Session.SessionManager.TypePersonne == (int)PersonneType.AdminBC) {
 					if (Session.SessionManager.BC != -1)
 						SQL += " and (( d.bc_id = " + Session.SessionManager.BC.ToString() + ") or ( d.mf_id = '-1' and d.bc_id = -1))";
 				}
-				if (Session.SessionManager.TypePersonne == 2) {
+				if (Session.SessionManager.TypePersonne == (int)PersonneType.Educatrice) {
 					SQL += " and (( d.mf_id = '" + DocumentRow.EscapeSql(Session.SessionManager.MF) + "') or ( d.mf_id = '-1' and d.bc_id = -1))";
 				}
-				if (Session.SessionManager.TypePersonne == 1) {
+				if (Session.SessionManager.TypePersonne == (int)PersonneType.Parent) {
 					SQL += " and 1 = 0";
 				}
 			} else

@@ -548,7 +548,7 @@ namespace SyvoRio.Models.Data
             var _pageCount = 0;
             var like = rangeFilter.IsDefined() ? ("%" + rangeFilter.Replace(" ", "%") + "%").ToSql().Replace("{", "{{").Replace("}", "}}") : null;
 
-			var retval = new 
+			var query = new 
             {
                 sql       = String.Format(@",destinataires FROM " + TableName + @" join ( select email_id, group_concat(destinataire) destinataires from( select email_id, coalesce(concat(p.nom, ' ', p.prenom), d.direct_email ) destinataire from destinataire d join email e on e.id = d.email_id left outer join personne p on p.id = d.personne_id and p.id <> '-1'  WHERE e.statut is not null AND e.date between {1} AND {2} and e.bc_id = {0} " + (statut.IsDefined() ? " and e.statut = " + statut.ToSql() : "") + (onlyMine ? " and e.reply_to = " + Session.SessionManager.UserName.ToSql() : "") + @" ) a group by email_id) a on a.email_id = t.id WHERE t.statut is not null AND t.date between {1} AND {2} and t.bc_id = {0} " + (statut.IsDefined() ? " and t.statut = " + statut.ToSql() : "") + (onlyMine ? " and t.reply_to = " + Session.SessionManager.UserName.ToSql() : "") + (!rangeFilter.IsDefined() ? "" : " and (t.id in ( select email_id from destinataire d join personne p on p.id = d.personne_id where ( concat(p.nom, ' ', p.prenom) like " + like + " or concat(p.prenom, ' ', p.nom) like " + like + ")) or ( t.sujet like " + like + " ) or ( t.reply_to like " + like + " ) or ( t.message like " + like + " ) )"), bc_id.ToSql(), start.ToSql(), end.ToSql()),
                 pageIndex = pageIndex,
@@ -572,7 +572,7 @@ namespace SyvoRio.Models.Data
 				var info = new RowLoader<EmailRow>
 								   {
 									   Selector = LoadCalcD,
-									   Sql = retval.sql + " ORDER BY T.DATE DESC" + " LIMIT " + (pageIndex * pageSize) + ", " + pageSize
+									   Sql = query.sql + " ORDER BY T.DATE DESC" + " LIMIT " + (pageIndex * pageSize) + ", " + pageSize
 								   };
 
                 LoadAsync(list => callback(list, _pageCount), info);
@@ -586,7 +586,7 @@ namespace SyvoRio.Models.Data
 		{
             var _pageCount = 0;
             var like = rangeFilter.IsDefined() ? ("%" + rangeFilter.Replace(" ", "%") + "%").ToSql() : null;
-            var retval = new {
+            var query = new {
 				sql = @", d.statut, d.message_final, d.id, intToInt11(c.compte),MAX(d.date) AS dateEnvoi,MAX(d.date_read) AS dateLu FROM " + TableName + @" INNER JOIN destinataire d ON t.id = d.email_id INNER JOIN ( select email_id, count(*) compte from destinataire group by email_id) c on c.email_id = t.id WHERE 1=1 " + (rangeFilter.IsDefined() ? " and t.id in ( select email_id from destinataire d join personne p on p.id = d.personne_id where ( concat(p.nom, ' ', p.prenom) like " + like + " or concat(p.prenom, ' ', p.nom) like " + like + "))" : "") + (onlyMine ? " and t.reply_to = " + Session.SessionManager.UserName.ToSql() : "") + @" and t.id in ( SELECT b.email_id FROM (SELECT d.email_id 
             FROM destinataire d 
             INNER JOIN email e ON e.id = d.email_id
@@ -609,7 +609,7 @@ namespace SyvoRio.Models.Data
 			
 			var countCommand = new WebCommand
 			{
-				CommandText = "SELECT COUNT(*) FROM (SELECT 1 x" + retval.sql + ") n"
+				CommandText = "SELECT COUNT(*) FROM (SELECT 1 x" + query.sql + ") n"
 			};
 
 			countCommand.ExecuteScalar(r =>
@@ -618,7 +618,7 @@ namespace SyvoRio.Models.Data
 
 				var info = new RowLoader<EmailRow>
 								   {
-									   Sql      = retval.sql + " ORDER BY T.DATE DESC" + " LIMIT " + (pageIndex * pageSize) + ", " + pageSize,
+									   Sql      = query.sql + " ORDER BY T.DATE DESC" + " LIMIT " + (pageIndex * pageSize) + ", " + pageSize,
                                        Selector = LoadCalc
 								   };
 
@@ -628,7 +628,7 @@ namespace SyvoRio.Models.Data
         public static void LoadRSGAsync(string rangeFilter, int pageCount, int pageIndex, int pageSize, int bc_id, int statut, string personne, bool includeRappel, bool onlyMine, Action<List<EmailRow>, int> callback)
         {
             var _pageCount = 0;
-            var retval = new {
+            var query = new {
 				sql = @", d.statut, d.message_final, d.id, intToInt11(c.compte),d.date AS dateEnvoi,d.date_read AS dateLu FROM " + TableName + @" join destinataire d on t.id = d.email_id join ( select email_id, count(*) compte from destinataire group by email_id) c on c.email_id = t.id WHERE 1 = 1 " + (personne.IsDefined() ? "and d.personne_id = " + personne.ToSql() : "") + " and t.bc_id = " + bc_id.ToSql() + (statut.IsDefined() ? @" and (" + (includeRappel ? " ( t.statut is null ) or" : "") + " ( t.statut = " + statut.ToSql() + "))" : "") + (onlyMine ? " and t.reply_to = " + Session.SessionManager.UserName.ToSql() : ""),
                 pageIndex  = pageIndex,
                 pageSize   = pageSize,
@@ -639,7 +639,7 @@ namespace SyvoRio.Models.Data
 			
 			var countCommand = new WebCommand
 			{
-				CommandText = "SELECT COUNT(*) " + retval.sql
+				CommandText = "SELECT COUNT(*) " + query.sql
 			};
 
 			countCommand.ExecuteScalar(r =>
@@ -648,7 +648,7 @@ namespace SyvoRio.Models.Data
 
 				var info = new RowLoader<EmailRow>
 								   {
-									   Sql      = retval.sql + " ORDER BY T.DATE DESC" + " LIMIT " + (pageIndex * pageSize) + ", " + pageSize,
+									   Sql      = query.sql + " ORDER BY T.DATE DESC" + " LIMIT " + (pageIndex * pageSize) + ", " + pageSize,
                                        Selector = LoadCalc
 								   };
 

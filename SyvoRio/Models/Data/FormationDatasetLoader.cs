@@ -73,9 +73,9 @@ namespace SyvoRio.Models.Data
                         row.Description = itemElement.Element("description").Value;
                         // Frequence and FrequenceRappel fall back to 212 when the text is not a
                         // number, while the other numeric fields fall back to 0.
-                        row.Frequence = SyvoRio.Helpers.Extensions.ToInt(itemElement.Element("frequence").Value, 212);
+                        row.Frequence = SyvoRio.Helpers.Extensions.ToInt(itemElement.Element("frequence").Value, (int)Frequence.NA);
                         row.Unite = SyvoRio.Helpers.Extensions.ToInt(itemElement.Element("unite").Value, 0);
-                        row.FrequenceRappel = SyvoRio.Helpers.Extensions.ToInt(itemElement.Element("frequence_rappel").Value, 212);
+                        row.FrequenceRappel = SyvoRio.Helpers.Extensions.ToInt(itemElement.Element("frequence_rappel").Value, (int)Frequence.NA);
                         row.UniteRappel = SyvoRio.Helpers.Extensions.ToInt(itemElement.Element("unite_rappel").Value, 0);
                         // Each flag is true only for the value 1. Any other number or unparsable
                         // text gives false.

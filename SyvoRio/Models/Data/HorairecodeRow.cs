@@ -529,9 +529,9 @@ namespace SyvoRio.Models.Data
 		}
 		#endregion
 		#region " Byidtxt "
-		public static void LoadAsync(String where, Action<List<HorairecodeRow>> callback)    {
+		public static void LoadAsync(String idList, Action<List<HorairecodeRow>> callback)    {
 			var ids = new List<string>();
-			foreach (var part in (where ?? "").Split(',')) {
+			foreach (var part in (idList ?? "").Split(',')) {
 				int id;
 				if (Int32.TryParse(part.Trim(), out id))
 					ids.Add(id.ToSql());

@@ -22,7 +22,7 @@ private  PuceRecord _current;
 public static  string TableName = "puce t";
 public static  string RealTableName = "puce";
 public static  string Prefix;
-private  string ajc;
+private  string _personneId;
 private  string _savedId;
 public PuceRow()
 {
@@ -545,13 +545,13 @@ private static  void LoadPuces(WebReader w,PuceRow r)
 {
 r.PersonneId = w.IsDbNull(8) ? (string) null : w.GetString(8);
 }
-public static  void RemovePuceAsync(string pucId, int bcId, Action callback)
+public static  void RemovePuceAsync(string puceId, int bcId, Action callback)
 {
 var command = new WebCommand
 {
 CommandText = string.Format(@"DELETE FROM educatrice_puce WHERE puce_id = {0};
                                                   UPDATE personne SET puce_id = null WHERE puce_id = {0} and bc_id = {1};
-                                                  DELETE FROM horaire_installation_puce WHERE puce_id = {0};", pucId.ToSql(), bcId)
+                                                  DELETE FROM horaire_installation_puce WHERE puce_id = {0};", puceId.ToSql(), bcId)
 };
 command.ExecuteNonQuery(result =>
 {
@@ -592,11 +592,11 @@ public  string PersonneId
 {
 get
 {
-return ajc;
+return _personneId;
 }
 set
 {
-ajc = value;
+_personneId = value;
 }
 
 }

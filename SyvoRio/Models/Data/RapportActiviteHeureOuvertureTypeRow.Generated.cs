@@ -104,7 +104,7 @@ namespace SyvoRio.Models.Data
 				var selector = rowLoader == null ? null : rowLoader.Selector;
 					while (reader.Read())
 					{
-						var dummy = new RapportActiviteHeureOuvertureTypeRow { 
+						var row = new RapportActiviteHeureOuvertureTypeRow { 
 							RowState = RowState.Inserted, 
 							_current = new RapportActiviteHeureOuvertureTypeRecord
 							{
@@ -119,12 +119,12 @@ namespace SyvoRio.Models.Data
 						};
 
 						if (selector != null)
-							selector(reader, dummy);
+							selector(reader, row);
 
-						dummy.Validate();
-						dummy.IsDirty = false;
-						dummy._original = dummy._current;
-						rows.Add(dummy);
+						row.Validate();
+						row.IsDirty = false;
+						row._original = row._current;
+						rows.Add(row);
 					}
 				}
 				Deployment.Current.Dispatcher.BeginInvoke(() => callback(rows));

@@ -434,13 +434,13 @@ namespace SyvoRio.Models.Data
             }
         }
 
-        private System.Collections.ObjectModel.ObservableCollection<RoleRow> _sr;
+        private System.Collections.ObjectModel.ObservableCollection<RoleRow> _subRoles;
         public System.Collections.ObjectModel.ObservableCollection<RoleRow> SubRoles
         {
-            get { return _sr; }
+            get { return _subRoles; }
             // Replacing the collection raises no change notification, so bound views of SubRoles
             // or HasSubRoles are not told.
-            set { _sr = value; }
+            set { _subRoles = value; }
         }
     }
 }

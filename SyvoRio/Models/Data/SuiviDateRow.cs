@@ -1326,15 +1326,15 @@ namespace SyvoRio.Models.Data
         #endregion
 
         #region Static methods
-        public static DateTime GetLast31Mars(int var = 0)
+        public static DateTime GetLast31Mars(int yearsBack = 0)
 		{
 			if (DateTime.Now.Month <= 3)
-				return new DateTime(DateTime.Now.Date.Year - (1 + var), 03, 31);
-			return new DateTime(DateTime.Now.Date.Year - var, 03, 31);
+				return new DateTime(DateTime.Now.Date.Year - (1 + yearsBack), 03, 31);
+			return new DateTime(DateTime.Now.Date.Year - yearsBack, 03, 31);
 		}
-		public static DateTime GetLastPeriodeEnd(DateTime reference, int var = 0)
+		public static DateTime GetLastPeriodeEnd(DateTime reference, int yearOffset = 0)
         {
-            var year = DateTime.Now.Year + var;
+            var year = DateTime.Now.Year + yearOffset;
             reference = new DateTime(year, reference.Month, reference.Day);
             reference = reference.AddDays(-1);
             return DateTime.Now >= reference ? reference : new DateTime(reference.Year - 1, reference.Month, reference.Day);

@@ -65,7 +65,7 @@ namespace SyvoRio.Models.Data
             }
 			// Also offered to TypePersonne 3, which the list below labels as administrators, even
 			// without IsAdmin.
-			if (Session.SessionManager.IsAdmin || Session.SessionManager.TypePersonne == 3)
+			if (Session.SessionManager.IsAdmin || Session.SessionManager.TypePersonne == (int)PersonneType.AdminBC)
 			{
 				TL = new TableListRow();
 				TL.Description = "Milieux familiaux";
@@ -85,7 +85,7 @@ namespace SyvoRio.Models.Data
             this.Add(TL);
 			// Person type 1 does not get the educators table. Enfants, Formations and Parents are
 			// always added.
-			if (Session.SessionManager.TypePersonne != 1)
+			if (Session.SessionManager.TypePersonne != (int)PersonneType.Parent)
 			{
 				TL = new TableListRow();
 				TL.Description = "Éducatrices";
@@ -100,7 +100,7 @@ namespace SyvoRio.Models.Data
 			TL.TableName = "personne";
             TL.Filter = "1";
             this.Add(TL);
-			if (Session.SessionManager.IsAdmin || Session.SessionManager.TypePersonne == 3)
+			if (Session.SessionManager.IsAdmin || Session.SessionManager.TypePersonne == (int)PersonneType.AdminBC)
 			{
 				TL = new TableListRow();
 				TL.Description = "Administrateurs";
@@ -147,7 +147,7 @@ namespace SyvoRio.Models.Data
                 TL.Filter = "6";
                 this.Add(TL);
             }
-			if (Session.SessionManager.TypePersonne != 1)
+			if (Session.SessionManager.TypePersonne != (int)PersonneType.Parent)
 			{
 				TL = new TableListRow();
 				TL.Description = "Activités";

@@ -72,8 +72,8 @@ namespace SyvoRio.Models.Data
         {
             var select = (rowLoader==null || rowLoader.Select == "") ? SelectClause : rowLoader.Select;
             select = select.Replace("SELECT", rowLoader!=null && rowLoader.Distinct ? "SELECT DISTINCT" :"SELECT");
-            var FQNNSql = select + (rowLoader!=null && !String.IsNullOrEmpty(rowLoader.Sql) ? rowLoader.Sql : " FROM " + TableName);
-            var command = new WebCommand() { CommandText = FQNNSql, IsSynchronizedWithDispatcher = false };
+            var commandText = select + (rowLoader!=null && !String.IsNullOrEmpty(rowLoader.Sql) ? rowLoader.Sql : " FROM " + TableName);
+            var command = new WebCommand() { CommandText = commandText, IsSynchronizedWithDispatcher = false };
             command.ExecuteReader((result) =>
             {
                 var list = new List<TacheRow>();
