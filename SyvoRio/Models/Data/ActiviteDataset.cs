@@ -15,8 +15,8 @@ namespace SyvoRio.Models.Data
         private string fRangeFilter = "";
 
         private IEnumerable fItems;
-        private ActiviteDatasetLoader l;
-        private ActiviteRow f;
+        private ActiviteDatasetLoader fLoader;
+        private ActiviteRow fRow;
         private Action<string> addUpdateDeleteComplete;
         private int pageSize;
         private int fSelectedIndex;
@@ -70,11 +70,11 @@ namespace SyvoRio.Models.Data
         {
             get
             {
-                if (this.f == null)
+                if (this.fRow == null)
                 {
-                    this.f = new ActiviteRow();
+                    this.fRow = new ActiviteRow();
                 }
-                return this.f;
+                return this.fRow;
             }
         }
 
@@ -316,8 +316,8 @@ namespace SyvoRio.Models.Data
  
         public override void Initialize(DataLoadedEvent dataevent)
         {
-            this.l = new ActiviteDatasetLoader();
-            this.l.DataLoaded = dataevent;
+            this.fLoader = new ActiviteDatasetLoader();
+            this.fLoader.DataLoaded = dataevent;
         }
  
         public override  void Load()
@@ -325,7 +325,7 @@ namespace SyvoRio.Models.Data
             string q = "select a.*, t.description theme, g.description groupeage, ta.description typeactivite from activite a, domainevaleur t, domainevaleur ta, domainevaleur g  where  g.id = a.groupe_age_id and ta.id = a.type_activite_id and t.id = a.theme_id and a.id <> '' and ( (a.personne_id = '-1') or (a.personne_id = '" + Session.SessionManager.Id.ToString().Replace("'", "''") + "' )) ";
             if (this.fFilter != "")
                 q = q + " and (" + this.fFilter + ")";
-            this.l.LoadData(this, "activite", q);
+            this.fLoader.LoadData(this, "activite", q);
         }
 
         public override void SetGrid(RadGridView grid)

@@ -12,8 +12,8 @@ namespace SyvoRio.Models.Data
     public class BcDataset : Dataset
     {
         IEnumerable fItems;
-        BcDatasetLoader l;
-        BcRow f = null;
+        BcDatasetLoader fLoader;
+        BcRow fRow = null;
         int fSelectedIndex;
         string fFilter;
         string fRangeFilter = "";
@@ -22,13 +22,13 @@ namespace SyvoRio.Models.Data
         string ville;
         string codepostal;
         int id;
-        Action<string> ajx;
-        int ajy;
+        Action<string> fAddUpdateDeleteComplete;
+        int fPageSize;
 
         public override Action<string> AddUpdateDeleteComplete
         {
-            get { return ajx; }
-            set { ajx = value; }
+            get { return fAddUpdateDeleteComplete; }
+            set { fAddUpdateDeleteComplete = value; }
         }
 
         public override IEnumerable Items
@@ -41,11 +41,11 @@ namespace SyvoRio.Models.Data
         {
             get
             {
-                return ajy;
+                return fPageSize;
             }
             set
             {
-                ajy = value;
+                fPageSize = value;
             }
         }
 
@@ -80,11 +80,11 @@ namespace SyvoRio.Models.Data
         {
             get
             {
-                if (f == null)
+                if (fRow == null)
                 {
-                    f = new BcRow();
+                    fRow = new BcRow();
                 }
-                return f;
+                return fRow;
             }
         }
         public override int SelectedIndex
@@ -375,8 +375,8 @@ namespace SyvoRio.Models.Data
 
         public override void Initialize(DataLoadedEvent dataevent)
         {
-            l = new BcDatasetLoader();
-            l.DataLoaded = dataevent;
+            fLoader = new BcDatasetLoader();
+            fLoader.DataLoaded = dataevent;
         }
 
         public override void Load()
@@ -387,7 +387,7 @@ namespace SyvoRio.Models.Data
             else
                 sql = "select b.*, b.ville VilleDesc, 0 place_total, 0 place_dispo, 1 province_id from bureau_coord b, ville v where b.ville_id = v.id and b.id > 0";
 
-            if (Session.SessionManager.TypePersonne == 3)
+            if (Session.SessionManager.TypePersonne == (int)PersonneType.AdminBC)
             {
                 int aff = 0;
                 if (!Int32.TryParse(fFilter, out aff))
@@ -405,18 +405,18 @@ namespace SyvoRio.Models.Data
                     sql += " and b.id = " + Session.SessionManager.BC.ToString();
             }
 
-            if (Session.SessionManager.TypePersonne == 2)
+            if (Session.SessionManager.TypePersonne == (int)PersonneType.Educatrice)
             {
                 sql += " and exists (select * from milieu_familial m where m.bc_id = b.id and m.id = '" + Session.SessionManager.MF.ToString() + "')";
             }
 
-            if (Session.SessionManager.TypePersonne == 1)
+            if (Session.SessionManager.TypePersonne == (int)PersonneType.Parent)
             {
                 sql += " and 1 = 0";
             }
 
 
-            l.LoadData(this, "bureau_coord", sql);
+            fLoader.LoadData(this, "bureau_coord", sql);
         }
 
         public override void SetGrid(RadGridView grid)

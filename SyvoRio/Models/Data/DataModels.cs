@@ -17,8 +17,8 @@ namespace SyvoRio.Models.Data
         private IEnumerable fItems;
         
         private string fFilter;
-        private DomaineValeurLoader l;
-        private DomaineValeurOldRow f;
+        private DomaineValeurLoader fLoader;
+        private DomaineValeurOldRow fRow;
         private int fSelectedIndex;
 
         private Action<String> _addUpdateDeleteComplete;
@@ -89,11 +89,11 @@ namespace SyvoRio.Models.Data
         {
             get 
             {
-                if (f == null)
+                if (fRow == null)
                 {
-                    f = new DomaineValeurOldRow();
+                    fRow = new DomaineValeurOldRow();
                 }
-                return f;
+                return fRow;
             }
         }
         public override int SelectedIndex
@@ -245,8 +245,8 @@ namespace SyvoRio.Models.Data
         }
         public override void Initialize(DataLoadedEvent dataevent)
         {
-            l = new DomaineValeurLoader();
-            l.DataLoaded = dataevent;
+            fLoader = new DomaineValeurLoader();
+            fLoader.DataLoaded = dataevent;
         }
         private int bc_filter = -1;
         public void Load(int bc_id)
@@ -260,10 +260,10 @@ namespace SyvoRio.Models.Data
             s = "select * from domainevaleur  ";
             if (!String.IsNullOrEmpty(fFilter))
             {
-                int test;
-                if (Int32.TryParse(fFilter, out test))
+                int domaine;
+                if (Int32.TryParse(fFilter, out domaine))
                 {
-                    if (test != 200)
+                    if (domaine != 200)
                         s = s + " where ( (domaine = " + fFilter + ") or (id = -1))";
                     else
                         s = s + " where ( (domaine in (200,211,203,202,210)) or (id = -1))";
@@ -274,16 +274,16 @@ namespace SyvoRio.Models.Data
             s = s + (String.IsNullOrEmpty(fFilter) ? " where" : " and") + " bc_id = " + bc_filter.ToString();
             s += " order by description";
              bc_filter = -1;
-             l.LoadData(this, "domainevaleur", s);
+             fLoader.LoadData(this, "domainevaleur", s);
         }
         public override void SetGrid(RadGridView grid)
         {
-            GridViewDataColumn gvtc = new GridViewDataColumn();
-            gvtc.Header = DomaineValeurStrings.DescriptionLabel;
-            gvtc.Width = new GridViewLength(1, GridViewLengthUnitType.Star);
-            gvtc.DataMemberBinding = new Binding("Description");
-            gvtc.HeaderCellStyle = (Style)Application.Current.Resources["GridViewHeaderCellWhiteStyle"];
-            grid.Columns.Add(gvtc);
+            GridViewDataColumn descriptionColumn = new GridViewDataColumn();
+            descriptionColumn.Header = DomaineValeurStrings.DescriptionLabel;
+            descriptionColumn.Width = new GridViewLength(1, GridViewLengthUnitType.Star);
+            descriptionColumn.DataMemberBinding = new Binding("Description");
+            descriptionColumn.HeaderCellStyle = (Style)Application.Current.Resources["GridViewHeaderCellWhiteStyle"];
+            grid.Columns.Add(descriptionColumn);
 
             RadColorPickerColumn c = new RadColorPickerColumn();
             c.Header = "";
@@ -365,8 +365,8 @@ namespace SyvoRio.Models.Data
     public class EmailDataset : Dataset
     {
         private IEnumerable fItems;
-        private EmailDatasetLoader l;
-        private EmailOldRow f;
+        private EmailDatasetLoader fLoader;
+        private EmailOldRow fRow;
         private int fSelectedIndex;
 
         private Action<String> _addUpdateDeleteComplete;
@@ -427,11 +427,11 @@ namespace SyvoRio.Models.Data
         {
             get
             {
-                if (f == null)
+                if (fRow == null)
                 {
-                    f = new EmailOldRow();
+                    fRow = new EmailOldRow();
                 }
-                return f;
+                return fRow;
             }
         }
         public override int SelectedIndex
@@ -619,8 +619,8 @@ namespace SyvoRio.Models.Data
         }
         public override void Initialize(DataLoadedEvent dataevent)
         {
-            l = new EmailDatasetLoader();
-            l.DataLoaded = dataevent;
+            fLoader = new EmailDatasetLoader();
+            fLoader.DataLoaded = dataevent;
         }
         public void ArchiveMail(EmailOldRow r)
         {
@@ -649,7 +649,7 @@ namespace SyvoRio.Models.Data
 
             s += " order by date desc";
             fItems = null;
-            l.LoadData(this, "email", s);
+            fLoader.LoadData(this, "email", s);
         }
         public override void SetGrid(RadGridView grid)
         {

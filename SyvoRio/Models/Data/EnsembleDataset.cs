@@ -14,8 +14,8 @@ namespace SyvoRio.Models.Data
     {
 		private IEnumerable<EnsembleRow> fItems;
 
-		private EnsembleDatasetLoader l;
-		private EnsembleRow f;
+		private EnsembleDatasetLoader fLoader;
+		private EnsembleRow fRow;
 		private int _pageIndex = -1;
 		private string fFilter = "";
 		private string fRangeFilter = "";
@@ -71,11 +71,11 @@ namespace SyvoRio.Models.Data
 
 		public EnsembleRow Row { 
 			get {
-                if (f == null)
+                if (fRow == null)
                 {
-                    f = new EnsembleRow();
+                    fRow = new EnsembleRow();
                 }
-				return f;
+				return fRow;
 			}
 		}
 
@@ -137,12 +137,12 @@ namespace SyvoRio.Models.Data
 			{		 
 				if (filter is SyvoRio.Models.Data.StandardFilters)
 				{ 
-					IEnumerable<EnsembleRow> lsr;
+					IEnumerable<EnsembleRow> filtered;
 					StandardFilters f = (StandardFilters)filter;
-					lsr = fItems;
+					filtered = fItems;
 					if (f.Text != "")
-						lsr = lsr.Where(r => r.Description.ToUpper().IndexOf(f.Text.ToUpper()) >= 0);
-					return lsr;
+						filtered = filtered.Where(r => r.Description.ToUpper().IndexOf(f.Text.ToUpper()) >= 0);
+					return filtered;
 				}
 			}
 			return fItems;
@@ -232,14 +232,14 @@ namespace SyvoRio.Models.Data
 
         public override void Initialize(DataLoadedEvent dataevent)
         {
-            l = new EnsembleDatasetLoader();
-            l.DataLoaded = dataevent;
+            fLoader = new EnsembleDatasetLoader();
+            fLoader.DataLoaded = dataevent;
         }
         
         public override void Load()
 		{
 			string sql = "select e.*, '' theme_desc from ensemble e where ( (e.ressource_id < 0) or (ressource_id = '" + SyvoRio.Session.SessionManager.Id + "' ))";
-			l.LoadData(this, "ensemble", sql);
+			fLoader.LoadData(this, "ensemble", sql);
 		}
 
 		public override void SetGrid(Telerik.Windows.Controls.RadGridView grid)

@@ -12,8 +12,8 @@ namespace SyvoRio.Models.Data
     {
 		private IEnumerable<EnsembleDetailRow> fItems;
 
-		private EnsembleDetailDatasetLoader l;
-		private EnsembleDetailRow f;
+		private EnsembleDetailDatasetLoader fLoader;
+		private EnsembleDetailRow fRow;
 		private int _pageIndex = -1;
 		private int fSelectedIndex;
 		private string fFilter;
@@ -65,11 +65,11 @@ namespace SyvoRio.Models.Data
 		{ 
 			get
 			{
-				if (f == null)
+				if (fRow == null)
 				{
-					f = new EnsembleDetailRow();
+					fRow = new EnsembleDetailRow();
 				}
-				return f;
+				return fRow;
 			}
 		}
 
@@ -214,8 +214,8 @@ namespace SyvoRio.Models.Data
 
         public override void Initialize(DataLoadedEvent dataevent)
         {
-            l = new EnsembleDetailDatasetLoader();
-            l.DataLoaded = dataevent;
+            fLoader = new EnsembleDetailDatasetLoader();
+            fLoader.DataLoaded = dataevent;
         }
         
         public override void Load()
@@ -223,7 +223,7 @@ namespace SyvoRio.Models.Data
 			string sql = "select * from ensemble_detail";
 			if (this.fFilter != "")
 				sql += " where ensemble_id = '" + SqlText(fFilter) + "'";
-			l.LoadData(this, "ensemble_detail", sql);
+			fLoader.LoadData(this, "ensemble_detail", sql);
 		}
 
 		public override void SetGrid(Telerik.Windows.Controls.RadGridView grid)

@@ -17,8 +17,8 @@ namespace SyvoRio.Models.Data
     public class MfDataset : Dataset
     {
         IEnumerable<MfRow> fItems;
-        MfDatasetLoader l;
-        MfRow f;
+        MfDatasetLoader fLoader;
+        MfRow fRow;
         int fSelectedIndex;
 
         string fFilter;
@@ -123,11 +123,11 @@ namespace SyvoRio.Models.Data
 
             get
             {
-                if (f == null)
+                if (fRow == null)
                 {
-                    f = new MfRow();
+                    fRow = new MfRow();
                 }
-                return f;
+                return fRow;
             }
 
         }
@@ -491,13 +491,13 @@ namespace SyvoRio.Models.Data
 
         public override void Initialize(DataLoadedEvent dataevent)
         {
-            l = new MfDatasetLoader();
-            l.DataLoaded += dataevent;
+            fLoader = new MfDatasetLoader();
+            fLoader.DataLoaded += dataevent;
         }
 
         public override void Load()
         {
-            l.LoadData(this, fRangeFilter);
+            fLoader.LoadData(this, fRangeFilter);
         }
 
         public override void SetGrid(RadGridView grid)

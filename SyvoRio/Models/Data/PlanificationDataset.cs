@@ -19,8 +19,8 @@ namespace SyvoRio.Models.Data
     public class PlanificationDataset : Dataset
     {
         IEnumerable fItems;
-        PlanificationDatasetLoader l;
-        PlanificationRow f;
+        PlanificationDatasetLoader fLoader;
+        PlanificationRow fRow;
         int fSelectedIndex = 0;
         int _pageIndex = -1;
 
@@ -44,11 +44,11 @@ namespace SyvoRio.Models.Data
         }
         public PlanificationRow Row { 
             get {
-                if (f == null)
+                if (fRow == null)
                 {
-                    f = new PlanificationRow();
+                    fRow = new PlanificationRow();
                 }
-                return f;
+                return fRow;
             } }
         public override int SelectedIndex {
             get { return fSelectedIndex; }
@@ -192,8 +192,8 @@ namespace SyvoRio.Models.Data
 
         public override void Initialize(DataLoadedEvent dataevent)
         {
-            l = new PlanificationDatasetLoader();
-            l.DataLoaded = dataevent;
+            fLoader = new PlanificationDatasetLoader();
+            fLoader.DataLoaded = dataevent;
         }
 
 
@@ -204,7 +204,7 @@ namespace SyvoRio.Models.Data
                 " where personne_id = '" + Session.SessionManager.Id.ToString() + "' and p.id <> '' ";
             if (fFilter != "")
                 filter = filter + " and (" + fFilter + ")";
-            l.LoadData(this,"planification" , filter);
+            fLoader.LoadData(this,"planification" , filter);
         }
         public override void SetGrid(RadGridView grid)
         {

@@ -12,8 +12,8 @@ namespace SyvoRio.Models.Data
 
         private string _agenteFilter = "";
         private int _pageIndex = -1;
-        VisiteMFDatasetLoader l;
-        VisiteMFOldRow f;
+        VisiteMFDatasetLoader fLoader;
+        VisiteMFOldRow fRow;
         int fSelectedIndex;
         string fFilter = "";
         string fRangeFilter = "";
@@ -71,10 +71,10 @@ namespace SyvoRio.Models.Data
         {
             get
             {
-                if (f == null)
-                    f = new VisiteMFOldRow();
+                if (fRow == null)
+                    fRow = new VisiteMFOldRow();
 
-                return f;
+                return fRow;
             }
         }
 
@@ -277,8 +277,8 @@ namespace SyvoRio.Models.Data
 
         public void Initialize (DataLoadedObjectEvent dataevent)
         {
-            l = new VisiteMFDatasetLoader();
-            l.DataLoaded = dataevent;
+            fLoader = new VisiteMFDatasetLoader();
+            fLoader.DataLoaded = dataevent;
         }
 
 
@@ -302,7 +302,7 @@ namespace SyvoRio.Models.Data
             
 
 
-            l.LoadData(this, "visitemf" , sql);
+            fLoader.LoadData(this, "visitemf" , sql);
 
         }
 
