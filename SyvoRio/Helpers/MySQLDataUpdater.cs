@@ -8,20 +8,19 @@ namespace SyvoRio.Helpers
     public class MySQLDataUpdater
     {
         public Action<string> UploadComplete;
-        private string post_request;
-        private string user_post_request;
+        private string fSql;
+        private string fUser;
 
         public MySQLDataUpdater(string user, string sql)
         {
-            Random random = new Random();
-            post_request = sql;
-            user_post_request = user;
+            fSql = sql;
+            fUser = user;
         }
 
         public void Execute()
         {
             WebCommand w = new WebCommand();
-            w.CommandText = post_request;
+            w.CommandText = fSql;
 
             w.ExecuteNonQuery(result =>
             {

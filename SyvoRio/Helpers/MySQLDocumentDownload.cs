@@ -8,7 +8,7 @@ namespace SyvoRio.Helpers
     {
         public event OpenReadCompletedEventHandler DownloadComplete;
         private readonly string _url;
-        private string post_request;
+        private string fId;
 
         private void OnDownloadComplete(object sender, OpenReadCompletedEventArgs e)
         {
@@ -20,10 +20,9 @@ namespace SyvoRio.Helpers
 
         public MySQLDocumentDownload(string id)
         {
-            Random random = new Random();
-            post_request = id;
-            var random2 = new Random();
-            _url = SyvoRioUrl.Url + "services/getdoc.php?id=" + post_request + "&rnd=" + random2.Next(Int32.MaxValue);
+            fId = id;
+            var random = new Random();
+            _url = SyvoRioUrl.Url + "services/getdoc.php?id=" + fId + "&rnd=" + random.Next(Int32.MaxValue);
         }
 
         public void Execute()

@@ -19,7 +19,6 @@ namespace SyvoRio.Helpers
 
         public MySQLDocumentSave(string file,string type)
         {
-            Random random = new Random();
             fFile = file;
             fType=type;
             _url = SyvoRioUrl.Url + "services/savedoc.php";

@@ -109,7 +109,7 @@ namespace SyvoRio.Models.Data
                                       List<BaseRow> list = new List<BaseRow>();
                                       using (WebReader dr = result.ReadResult())
                                       {
-                                          Action<WebReader, BaseRow> selx = rowLoader != null ? rowLoader.Selector : null;
+                                          Action<WebReader, BaseRow> selector = rowLoader != null ? rowLoader.Selector : null;
                                           while (dr.Read())
                                           {
                                               BaseRow item = new BaseRow();
@@ -121,17 +121,16 @@ namespace SyvoRio.Models.Data
                                               item._current.Id = dr.GetInt32(3);
                                               item._current.Statut = !dr.IsDbNull(4) ? dr.GetInt32(4) : (int?)null;
 
-                                              var row = item;
-                                              if (selx != null)
+                                              if (selector != null)
                                               {
-                                                  selx(dr, row);
+                                                  selector(dr, item);
                                               }
 
-                                              row.Validate();
-                                              row.IsDirty = false;
-                                              row._originalId = row._current.Id;
+                                              item.Validate();
+                                              item.IsDirty = false;
+                                              item._originalId = item._current.Id;
 
-                                              list.Add(row);
+                                              list.Add(item);
                                           }
                                       }
 

@@ -110,13 +110,13 @@ namespace SyvoRio.Models.Data
             String text = rowLoader == null || rowLoader.Select == ""
                               ? SelectClause
                               : rowLoader.Select;
-            var text2 = text.Replace("SELECT", rowLoader != null && rowLoader.Distinct ? "SELECT DISTINCT" : "SELECT");
-            var text3 = text2 + (rowLoader != null && !String.IsNullOrEmpty(rowLoader.Sql)
+            text = text.Replace("SELECT", rowLoader != null && rowLoader.Distinct ? "SELECT DISTINCT" : "SELECT");
+            text = text + (rowLoader != null && !String.IsNullOrEmpty(rowLoader.Sql)
                                      ? rowLoader.Sql
                                      : " FROM " + TableName);
             WebCommand webCommand = new WebCommand
                 {
-                    CommandText = text3,
+                    CommandText = text,
                     IsSynchronizedWithDispatcher = false
                 };
             webCommand.ExecuteReader(delegate(WebResult<WebReader> result)

@@ -103,7 +103,7 @@ namespace SyvoRio.Models.Data
     {
       get
       {
-        return (object) this.Row;
+        return this.Row;
       }
     }
 
@@ -204,7 +204,7 @@ namespace SyvoRio.Models.Data
     {
       if (this.SelectedIndex >= 0)
       {
-        MySQLDataUpdater dataUpdater = new MySQLDataUpdater(Session.SessionManager.Id, "delete from destinataire where id =" + (object) ((DestinataireOldRow) this.CurrentItem).id);
+        MySQLDataUpdater dataUpdater = new MySQLDataUpdater(Session.SessionManager.Id, "delete from destinataire where id =" + ((DestinataireOldRow) this.CurrentItem).id);
         dataUpdater.UploadComplete += this.AddUpdateDeleteComplete;
         dataUpdater.Execute();
       }
@@ -215,24 +215,24 @@ namespace SyvoRio.Models.Data
       if (this.SelectedIndex >= 0)
       {
         string sql = "update destinataire set ";
-        string str1 = sql + "email_id = '" + EscapeSql(((DestinataireOldRow) this.CurrentItem).Email) + "',";
-		string str2 = str1 + "personne_id = '" + EscapeSql(((DestinataireOldRow)this.CurrentItem).Personne.ToString()) + "',";
-		string str3 = str2 + "statut = " + ((int)((DestinataireOldRow)this.CurrentItem).Statut).ToString();
-        string str5 = str3 + " where id = '" + (object) ((DestinataireOldRow) this.CurrentItem).id + "'";
-        MySQLDataUpdater dataUpdater = new MySQLDataUpdater(Session.SessionManager.Id, str5);
+        sql += "email_id = '" + EscapeSql(((DestinataireOldRow) this.CurrentItem).Email) + "',";
+		sql += "personne_id = '" + EscapeSql(((DestinataireOldRow)this.CurrentItem).Personne.ToString()) + "',";
+		sql += "statut = " + ((int)((DestinataireOldRow)this.CurrentItem).Statut).ToString();
+        sql += " where id = '" + ((DestinataireOldRow) this.CurrentItem).id + "'";
+        MySQLDataUpdater dataUpdater = new MySQLDataUpdater(Session.SessionManager.Id, sql);
         dataUpdater.UploadComplete += this.AddUpdateDeleteComplete;
         dataUpdater.Execute();
       }
       else if (this.SelectedIndex == -1)
       {
         string sql = "insert into destinataire ";
-        string str1 = sql + "(personne_id, email_id, statut) ";
-        string str2 = str1 + "values ( ";
-		string str3 = str2 + "'" + EscapeSql(((DestinataireOldRow)this.CurrentItem).Personne.ToString()) + "',";
-		string str4 = str3 + "'" + EscapeSql(((DestinataireOldRow) this.CurrentItem).Email) + "',";
-		string str5 = str4 + ((int)((DestinataireOldRow)this.CurrentItem).Statut).ToString();
-        string str6 = str5 + ")";
-        MySQLDataUpdater dataUpdater = new MySQLDataUpdater(Session.SessionManager.Id, str6);
+        sql += "(personne_id, email_id, statut) ";
+        sql += "values ( ";
+		sql += "'" + EscapeSql(((DestinataireOldRow)this.CurrentItem).Personne.ToString()) + "',";
+		sql += "'" + EscapeSql(((DestinataireOldRow) this.CurrentItem).Email) + "',";
+		sql += ((int)((DestinataireOldRow)this.CurrentItem).Statut).ToString();
+        sql += ")";
+        MySQLDataUpdater dataUpdater = new MySQLDataUpdater(Session.SessionManager.Id, sql);
         dataUpdater.UploadComplete += this.AddUpdateDeleteComplete;
         dataUpdater.Execute();
       }

@@ -27,9 +27,9 @@ namespace SyvoRio.Models.Data
       }
       set
       {
-        this.ClearErrors((Expression<System.Func<string>>) (() => this.Email));
+        this.ClearErrors(() => this.Email);
         this.fEmail = value;
-        this.OnNotify((Expression<System.Func<string>>) (() => this.Email));
+        this.OnNotify(() => this.Email);
       }
     }
 
@@ -41,9 +41,9 @@ namespace SyvoRio.Models.Data
         }
         set
         {
-            this.ClearErrors((Expression<System.Func<string>>)(() => this.Personne));
+            this.ClearErrors(() => this.Personne);
             this.fPersonne = value;
-            this.OnNotify((Expression<System.Func<string>>)(() => this.Personne));
+            this.OnNotify(() => this.Personne);
         }
     }
 
@@ -55,9 +55,9 @@ namespace SyvoRio.Models.Data
         }
         set
         {
-            this.ClearErrors((Expression<System.Func<string>>)(() => this.Nom));
+            this.ClearErrors(() => this.Nom);
             this.fNom = value;
-            this.OnNotify((Expression<System.Func<string>>)(() => this.Nom));
+            this.OnNotify(() => this.Nom);
         }
     }
 
@@ -69,9 +69,9 @@ namespace SyvoRio.Models.Data
         }
         set
         {
-            this.ClearErrors((Expression<System.Func<string>>)(() => this.Prenom));
+            this.ClearErrors(() => this.Prenom);
             this.fPrenom = value;
-            this.OnNotify((Expression<System.Func<string>>)(() => this.Prenom));
+            this.OnNotify(() => this.Prenom);
         }
     }
 
@@ -83,9 +83,9 @@ namespace SyvoRio.Models.Data
         }
         set
         {
-            this.ClearErrors((Expression<System.Func<StatutEmail>>)(() => this.Statut));
+            this.ClearErrors(() => this.Statut);
             this.fStatut = value;
-            this.OnNotify((Expression<System.Func<StatutEmail>>)(() => this.Statut));
+            this.OnNotify(() => this.Statut);
         }
     }
 

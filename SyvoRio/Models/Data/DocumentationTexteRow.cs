@@ -62,7 +62,7 @@ namespace SyvoRio.Models.Data
       this.IsProcessing = true;
       new WebCommand()
       {
-        CommandText = "DELETE FROM " + DocumentationTexteRow.RealTableName + " WHERE `documentation_id` = " + (object) this._current.DocumentationId.ToSql()
+        CommandText = "DELETE FROM " + DocumentationTexteRow.RealTableName + " WHERE `documentation_id` = " + this._current.DocumentationId.ToSql()
       }.ExecuteNonQuery((Action<WebResult<int>>) (result =>
       {
         try { result.ReadResult(); } catch { this.IsProcessing = false; throw; }
@@ -77,7 +77,7 @@ namespace SyvoRio.Models.Data
 
     public void EndEdit()
     {
-      this._backup = (object) null;
+      this._backup = null;
     }
 
     protected override void OnBeginEdit()
@@ -114,7 +114,7 @@ namespace SyvoRio.Models.Data
               RowState = RowState.Inserted,
               _current = {
                 DocumentationId = webReader.GetString(0),
-                Texte = webReader.IsDbNull(1) ? (string) null : webReader.GetString(1)
+                Texte = webReader.IsDbNull(1) ? null : webReader.GetString(1)
               }
             };
             if (action != null)
@@ -149,7 +149,7 @@ namespace SyvoRio.Models.Data
       {
         this.IsProcessing = true;
         string savedDocumentationId = this._current.DocumentationId;
-        new WebCommand() { CommandText = (this.RowState != RowState.Detached ? "UPDATE " + DocumentationTexteRow.RealTableName + " SET `documentation_id`=" + (object) this._current.DocumentationId.ToSql() + ",`texte`=" + (object) this._current.Texte.ToSql() + " WHERE `documentation_id` = " + (object) (this._originalDocumentationId ?? this._current.DocumentationId).ToSql() : "INSERT INTO " + DocumentationTexteRow.RealTableName + " (`documentation_id`,`texte`) VALUES (" + (object) this._current.DocumentationId.ToSql() + "," + (object) this._current.Texte.ToSql() + ")") }.ExecuteNonQuery((Action<WebResult<int>>) (result =>
+        new WebCommand() { CommandText = (this.RowState != RowState.Detached ? "UPDATE " + DocumentationTexteRow.RealTableName + " SET `documentation_id`=" + this._current.DocumentationId.ToSql() + ",`texte`=" + this._current.Texte.ToSql() + " WHERE `documentation_id` = " + (this._originalDocumentationId ?? this._current.DocumentationId).ToSql() : "INSERT INTO " + DocumentationTexteRow.RealTableName + " (`documentation_id`,`texte`) VALUES (" + this._current.DocumentationId.ToSql() + "," + this._current.Texte.ToSql() + ")") }.ExecuteNonQuery((Action<WebResult<int>>) (result =>
         {
           try { result.ReadResult(); } catch { this.IsProcessing = false; throw; }
           this._originalDocumentationId = savedDocumentationId;
@@ -169,10 +169,10 @@ namespace SyvoRio.Models.Data
       if (string.IsNullOrWhiteSpace(this.DocumentationId))
         this.AddError("DocumentationId", ErrorResources.MandatoryField);
       if (this.DocumentationId != null && this.DocumentationId.Length > (int) Math.Min(2147483647L, (long) byte.MaxValue))
-        this.AddError("DocumentationId", string.Format(ErrorResources.ContentToLong, (object) byte.MaxValue));
+        this.AddError("DocumentationId", string.Format(ErrorResources.ContentToLong, byte.MaxValue));
       if (this.Texte == null || this.Texte.Length <= (int) Math.Min(2147483647L, (long) uint.MaxValue))
         return;
-      this.AddError("Texte", string.Format(ErrorResources.ContentToLong, (object) uint.MaxValue));
+      this.AddError("Texte", string.Format(ErrorResources.ContentToLong, uint.MaxValue));
     }
 
     [Display(AutoGenerateField = false)]
@@ -186,7 +186,7 @@ namespace SyvoRio.Models.Data
       {
         if ((this._current.DocumentationId != null ? this._current.DocumentationId : "") == (value != null ? value : ""))
           return;
-        if ((this._current.DocumentationId != "" ? this._current.DocumentationId : (string) null) == (value != "" ? value : (string) null))
+        if ((this._current.DocumentationId != "" ? this._current.DocumentationId : null) == (value != "" ? value : null))
           return;
         this._current.DocumentationId = value;
         this.IsDirty = true;
@@ -194,7 +194,7 @@ namespace SyvoRio.Models.Data
         if (string.IsNullOrWhiteSpace(this.DocumentationId))
           this.AddError("DocumentationId", ErrorResources.MandatoryField);
         if (this.DocumentationId != null && this.DocumentationId.Length > (int) Math.Min(2147483647L, (long) byte.MaxValue))
-          this.AddError("DocumentationId", string.Format(ErrorResources.ContentToLong, (object) byte.MaxValue));
+          this.AddError("DocumentationId", string.Format(ErrorResources.ContentToLong, byte.MaxValue));
         ((Row) this).OnNotify("DocumentationId");
       }
     }
@@ -210,13 +210,13 @@ namespace SyvoRio.Models.Data
       {
         if ((this._current.Texte != null ? this._current.Texte : "") == (value != null ? value : ""))
           return;
-        if ((this._current.Texte != "" ? this._current.Texte : (string) null) == (value != "" ? value : (string) null))
+        if ((this._current.Texte != "" ? this._current.Texte : null) == (value != "" ? value : null))
           return;
         this._current.Texte = value;
         this.IsDirty = true;
         this.ClearErrors("Texte");
         if (this.Texte != null && this.Texte.Length > (int) Math.Min(2147483647L, (long) uint.MaxValue))
-          this.AddError("Texte", string.Format(ErrorResources.ContentToLong, (object) uint.MaxValue));
+          this.AddError("Texte", string.Format(ErrorResources.ContentToLong, uint.MaxValue));
         ((Row) this).OnNotify("Texte");
       }
     }

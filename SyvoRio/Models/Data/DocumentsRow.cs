@@ -106,8 +106,7 @@ namespace SyvoRio.Models.Data
                     while (reader.Read())
                     {
                         var item = new DocumentsRow { RowState = RowState.Inserted };
-                        var x = item;
-                        x._current = new DocumentsRecord()
+                        item._current = new DocumentsRecord()
                         {
 
                             BcId = (!reader.IsDbNull(0) ? reader.GetString(0) : null),

@@ -106,12 +106,11 @@ namespace SyvoRio.Models.Data
                             Id = reader.GetInt32(4),
                             Type = (reader.IsDbNull(5) ? ((int?)null) : reader.GetInt32(5)) 
                         };
-                        var current = row;
-                        if (selector != null) selector(reader, current);
-                        current.Validate();
-                        current.IsDirty = false;
-                        current._original = current._current;
-                        list.Add(current);
+                        if (selector != null) selector(reader, row);
+                        row.Validate();
+                        row.IsDirty = false;
+                        row._original = row._current;
+                        list.Add(row);
                     }
                 }
                 finally

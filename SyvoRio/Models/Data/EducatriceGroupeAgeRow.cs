@@ -185,7 +185,7 @@ namespace SyvoRio.Models.Data
 			if (string.IsNullOrWhiteSpace(PersonneId))
 				AddError("PersonneId", ErrorResources.MandatoryField);
 
-			if (PersonneId != null && PersonneId.Length > Math.Min((int)int.MaxValue, (int)255))
+			if (PersonneId != null && PersonneId.Length > Math.Min(int.MaxValue, 255))
 				AddError("PersonneId", string.Format(ErrorResources.ContentToLong, 255));
 
 		}
@@ -229,7 +229,7 @@ namespace SyvoRio.Models.Data
 				if (string.IsNullOrWhiteSpace(PersonneId))
 					AddError("PersonneId", ErrorResources.MandatoryField);
 
-				if (PersonneId != null && PersonneId.Length > Math.Min((int)int.MaxValue, (int)255))
+				if (PersonneId != null && PersonneId.Length > Math.Min(int.MaxValue, 255))
 					AddError("PersonneId", string.Format(ErrorResources.ContentToLong, 255));
 				OnNotify("PersonneId");
 			}

@@ -34,7 +34,7 @@ namespace SyvoRio.Models.Data
 		public void BeginEdit()
 		{
 			if (this._backup != null) return;
-			this._backup = (object)this._current;
+			this._backup = this._current;
 			this._backupIsDirty = this.IsDirty;
 			this.OnBeginEdit();
 		}
@@ -44,7 +44,7 @@ namespace SyvoRio.Models.Data
 			if (this._backup == null)
 				return;
 			this._current = (EducatriceRow.EducatriceRecord)this._backup;
-			this._backup = (object)null;
+			this._backup = null;
 			this.IsDirty = this._backupIsDirty;
 			this.Validate();
 			this.OnNotify("");
@@ -72,7 +72,7 @@ namespace SyvoRio.Models.Data
 
 		public void EndEdit()
 		{
-			this._backup = (object)null;
+			this._backup = null;
 		}
 
 		protected override void OnBeginEdit()
@@ -200,97 +200,97 @@ namespace SyvoRio.Models.Data
 				{
 					WebCommand insertCommand = webCommand;
 					objArray = new object[91];
-					objArray[0] = (object)"INSERT INTO ";
-					objArray[1] = (object)EducatriceRow.RealTableName;
-					objArray[2] = (object)" (`bc_id`,`date_depart`,`date_reembauche`,`dernier_changement_echelon`,`dimanche`,`dimanche_debut`,`dimanche_fin`,`echelon`,`horaire_debut`,`horaire_fin`,`id`,`jeudi`,`jeudi_debut`,`jeudi_fin`,`liste_rappel`,`lundi`,`lundi_debut`,`lundi_fin`,`mapaq`,`mardi`,`mardi_debut`,`mardi_fin`,`mercredi`,`mercredi_debut`,`mercredi_fin`,`note_dispo`,`ordre_horaire`,`personne_id`,`probation_complete`,`qualifie`,`raison_depart`,`repas_debut`,`repas_fin`,`samedi`,`samedi_debut`,`samedi_fin`,`statut_emploi`,`taux_horaire`,`urgence`,`urgence_seulement`,`vendredi`,`vendredi_debut`,`vendredi_fin`,`voiture`) VALUES (";
-					objArray[3] = (object)this._current.BcId.ToSql<int?>();
-					objArray[4] = (object)",";
-					objArray[5] = (object)this._current.DateDepart.ToSql<DateTime?>();
-					objArray[6] = (object)",";
-					objArray[7] = (object)this._current.DateReembauche.ToSql<DateTime?>();
-					objArray[8] = (object)",";
-					objArray[9] = (object)this._current.DernierChangementEchelon.ToSql<DateTime?>();
-					objArray[10] = (object)",";
-					objArray[11] = (object)this._current.Dimanche.ToSql<int?>();
-					objArray[12] = (object)",";
-					objArray[13] = (object)this._current.DimancheDebut.ToSql<DateTime?>();
-					objArray[14] = (object)",";
-					objArray[15] = (object)this._current.DimancheFin.ToSql<DateTime?>();
-					objArray[16] = (object)",";
-					objArray[17] = (object)this._current.Echelon.ToSql();
-					objArray[18] = (object)",";
-					objArray[19] = (object)this._current.HoraireDebut.ToSql<DateTime?>();
-					objArray[20] = (object)",";
-					objArray[21] = (object)this._current.HoraireFin.ToSql<DateTime?>();
-					objArray[22] = (object)",";
-					objArray[23] = (object)this._current.Id.ToSql<int>();
-					objArray[24] = (object)",";
-					objArray[25] = (object)this._current.Jeudi.ToSql<int?>();
-					objArray[26] = (object)",";
-					objArray[27] = (object)this._current.JeudiDebut.ToSql<DateTime?>();
-					objArray[28] = (object)",";
-					objArray[29] = (object)this._current.JeudiFin.ToSql<DateTime?>();
-					objArray[30] = (object)",";
-					objArray[31] = (object)this._current.ListeRappel.ToSql<int?>();
-					objArray[32] = (object)",";
-					objArray[33] = (object)this._current.Lundi.ToSql<int?>();
-					objArray[34] = (object)",";
-					objArray[35] = (object)this._current.LundiDebut.ToSql<DateTime?>();
-					objArray[36] = (object)",";
-					objArray[37] = (object)this._current.LundiFin.ToSql<DateTime?>();
-					objArray[38] = (object)",";
-					objArray[39] = (object)this._current.Mapaq.ToSql<int?>();
-					objArray[40] = (object)",";
-					objArray[41] = (object)this._current.Mardi.ToSql<int?>();
-					objArray[42] = (object)",";
-					objArray[43] = (object)this._current.MardiDebut.ToSql<DateTime?>();
-					objArray[44] = (object)",";
-					objArray[45] = (object)this._current.MardiFin.ToSql<DateTime?>();
-					objArray[46] = (object)",";
-					objArray[47] = (object)this._current.Mercredi.ToSql<int?>();
-					objArray[48] = (object)",";
-					objArray[49] = (object)this._current.MercrediDebut.ToSql<DateTime?>();
-					objArray[50] = (object)",";
-					objArray[51] = (object)this._current.MercrediFin.ToSql<DateTime?>();
-					objArray[52] = (object)",";
-					objArray[53] = (object)this._current.NoteDispo.ToSql();
-					objArray[54] = (object)",";
-					objArray[55] = (object)this._current.OrdreHoraire.ToSql<int?>();
-					objArray[56] = (object)",";
-					objArray[57] = (object)this._current.PersonneId.ToSql();
-					objArray[58] = (object)",";
-					objArray[59] = (object)this._current.ProbationComplete.ToSql<bool?>();
-					objArray[60] = (object)",";
-					objArray[61] = (object)this._current.Qualifie.ToSql<int?>();
-					objArray[62] = (object)",";
-					objArray[63] = (object)this._current.RaisonDepart.ToSql<int?>();
-					objArray[64] = (object)",";
-					objArray[65] = (object)this._current.RepasDebut.ToSql<DateTime?>();
-					objArray[66] = (object)",";
-					objArray[67] = (object)this._current.RepasFin.ToSql<DateTime?>();
-					objArray[68] = (object)",";
-					objArray[69] = (object)this._current.Samedi.ToSql<int?>();
-					objArray[70] = (object)",";
-					objArray[71] = (object)this._current.SamediDebut.ToSql<DateTime?>();
-					objArray[72] = (object)",";
-					objArray[73] = (object)this._current.SamediFin.ToSql<DateTime?>();
-					objArray[74] = (object)",";
-					objArray[75] = (object)this._current.StatutEmploi.ToSql<int?>();
-					objArray[76] = (object)",";
-					objArray[77] = (object)this._current.TauxHoraire.ToSql<decimal?>();
-					objArray[78] = (object)",";
-					objArray[79] = (object)this._current.Urgence.ToSql<int?>();
-					objArray[80] = (object)",";
-					objArray[81] = (object)this._current.UrgenceSeulement.ToSql<int?>();
-					objArray[82] = (object)",";
-					objArray[83] = (object)this._current.Vendredi.ToSql<int?>();
-					objArray[84] = (object)",";
-					objArray[85] = (object)this._current.VendrediDebut.ToSql<DateTime?>();
-					objArray[86] = (object)",";
-					objArray[87] = (object)this._current.VendrediFin.ToSql<DateTime?>();
-					objArray[88] = (object)",";
-					objArray[89] = (object)this._current.Voiture.ToSql<int?>();
-					objArray[90] = (object)");SELECT LAST_INSERT_ID();";
+					objArray[0] = "INSERT INTO ";
+					objArray[1] = EducatriceRow.RealTableName;
+					objArray[2] = " (`bc_id`,`date_depart`,`date_reembauche`,`dernier_changement_echelon`,`dimanche`,`dimanche_debut`,`dimanche_fin`,`echelon`,`horaire_debut`,`horaire_fin`,`id`,`jeudi`,`jeudi_debut`,`jeudi_fin`,`liste_rappel`,`lundi`,`lundi_debut`,`lundi_fin`,`mapaq`,`mardi`,`mardi_debut`,`mardi_fin`,`mercredi`,`mercredi_debut`,`mercredi_fin`,`note_dispo`,`ordre_horaire`,`personne_id`,`probation_complete`,`qualifie`,`raison_depart`,`repas_debut`,`repas_fin`,`samedi`,`samedi_debut`,`samedi_fin`,`statut_emploi`,`taux_horaire`,`urgence`,`urgence_seulement`,`vendredi`,`vendredi_debut`,`vendredi_fin`,`voiture`) VALUES (";
+					objArray[3] = this._current.BcId.ToSql<int?>();
+					objArray[4] = ",";
+					objArray[5] = this._current.DateDepart.ToSql<DateTime?>();
+					objArray[6] = ",";
+					objArray[7] = this._current.DateReembauche.ToSql<DateTime?>();
+					objArray[8] = ",";
+					objArray[9] = this._current.DernierChangementEchelon.ToSql<DateTime?>();
+					objArray[10] = ",";
+					objArray[11] = this._current.Dimanche.ToSql<int?>();
+					objArray[12] = ",";
+					objArray[13] = this._current.DimancheDebut.ToSql<DateTime?>();
+					objArray[14] = ",";
+					objArray[15] = this._current.DimancheFin.ToSql<DateTime?>();
+					objArray[16] = ",";
+					objArray[17] = this._current.Echelon.ToSql();
+					objArray[18] = ",";
+					objArray[19] = this._current.HoraireDebut.ToSql<DateTime?>();
+					objArray[20] = ",";
+					objArray[21] = this._current.HoraireFin.ToSql<DateTime?>();
+					objArray[22] = ",";
+					objArray[23] = this._current.Id.ToSql<int>();
+					objArray[24] = ",";
+					objArray[25] = this._current.Jeudi.ToSql<int?>();
+					objArray[26] = ",";
+					objArray[27] = this._current.JeudiDebut.ToSql<DateTime?>();
+					objArray[28] = ",";
+					objArray[29] = this._current.JeudiFin.ToSql<DateTime?>();
+					objArray[30] = ",";
+					objArray[31] = this._current.ListeRappel.ToSql<int?>();
+					objArray[32] = ",";
+					objArray[33] = this._current.Lundi.ToSql<int?>();
+					objArray[34] = ",";
+					objArray[35] = this._current.LundiDebut.ToSql<DateTime?>();
+					objArray[36] = ",";
+					objArray[37] = this._current.LundiFin.ToSql<DateTime?>();
+					objArray[38] = ",";
+					objArray[39] = this._current.Mapaq.ToSql<int?>();
+					objArray[40] = ",";
+					objArray[41] = this._current.Mardi.ToSql<int?>();
+					objArray[42] = ",";
+					objArray[43] = this._current.MardiDebut.ToSql<DateTime?>();
+					objArray[44] = ",";
+					objArray[45] = this._current.MardiFin.ToSql<DateTime?>();
+					objArray[46] = ",";
+					objArray[47] = this._current.Mercredi.ToSql<int?>();
+					objArray[48] = ",";
+					objArray[49] = this._current.MercrediDebut.ToSql<DateTime?>();
+					objArray[50] = ",";
+					objArray[51] = this._current.MercrediFin.ToSql<DateTime?>();
+					objArray[52] = ",";
+					objArray[53] = this._current.NoteDispo.ToSql();
+					objArray[54] = ",";
+					objArray[55] = this._current.OrdreHoraire.ToSql<int?>();
+					objArray[56] = ",";
+					objArray[57] = this._current.PersonneId.ToSql();
+					objArray[58] = ",";
+					objArray[59] = this._current.ProbationComplete.ToSql<bool?>();
+					objArray[60] = ",";
+					objArray[61] = this._current.Qualifie.ToSql<int?>();
+					objArray[62] = ",";
+					objArray[63] = this._current.RaisonDepart.ToSql<int?>();
+					objArray[64] = ",";
+					objArray[65] = this._current.RepasDebut.ToSql<DateTime?>();
+					objArray[66] = ",";
+					objArray[67] = this._current.RepasFin.ToSql<DateTime?>();
+					objArray[68] = ",";
+					objArray[69] = this._current.Samedi.ToSql<int?>();
+					objArray[70] = ",";
+					objArray[71] = this._current.SamediDebut.ToSql<DateTime?>();
+					objArray[72] = ",";
+					objArray[73] = this._current.SamediFin.ToSql<DateTime?>();
+					objArray[74] = ",";
+					objArray[75] = this._current.StatutEmploi.ToSql<int?>();
+					objArray[76] = ",";
+					objArray[77] = this._current.TauxHoraire.ToSql<decimal?>();
+					objArray[78] = ",";
+					objArray[79] = this._current.Urgence.ToSql<int?>();
+					objArray[80] = ",";
+					objArray[81] = this._current.UrgenceSeulement.ToSql<int?>();
+					objArray[82] = ",";
+					objArray[83] = this._current.Vendredi.ToSql<int?>();
+					objArray[84] = ",";
+					objArray[85] = this._current.VendrediDebut.ToSql<DateTime?>();
+					objArray[86] = ",";
+					objArray[87] = this._current.VendrediFin.ToSql<DateTime?>();
+					objArray[88] = ",";
+					objArray[89] = this._current.Voiture.ToSql<int?>();
+					objArray[90] = ");SELECT LAST_INSERT_ID();";
 					string str = string.Concat(objArray);
 					insertCommand.CommandText = str;
 					WebCommand scalarCommand = webCommand;
@@ -310,98 +310,98 @@ namespace SyvoRio.Models.Data
 				{
 					WebCommand updateCommand = webCommand;
 					objArray = new object[92];
-					objArray[0] = (object)"UPDATE ";
-					objArray[1] = (object)EducatriceRow.RealTableName;
-					objArray[2] = (object)" SET `bc_id`=";
-					objArray[3] = (object)this._current.BcId.ToSql<int?>();
-					objArray[4] = (object)",`date_depart`=";
-					objArray[5] = (object)this._current.DateDepart.ToSql<DateTime?>();
-					objArray[6] = (object)",`date_reembauche`=";
-					objArray[7] = (object)this._current.DateReembauche.ToSql<DateTime?>();
-					objArray[8] = (object)",`dernier_changement_echelon`=";
-					objArray[9] = (object)this._current.DernierChangementEchelon.ToSql<DateTime?>();
-					objArray[10] = (object)",`dimanche`=";
-					objArray[11] = (object)this._current.Dimanche.ToSql<int?>();
-					objArray[12] = (object)",`dimanche_debut`=";
-					objArray[13] = (object)this._current.DimancheDebut.ToSql<DateTime?>();
-					objArray[14] = (object)",`dimanche_fin`=";
-					objArray[15] = (object)this._current.DimancheFin.ToSql<DateTime?>();
-					objArray[16] = (object)",`echelon`=";
-					objArray[17] = (object)this._current.Echelon.ToSql();
-					objArray[18] = (object)",`horaire_debut`=";
-					objArray[19] = (object)this._current.HoraireDebut.ToSql<DateTime?>();
-					objArray[20] = (object)",`horaire_fin`=";
-					objArray[21] = (object)this._current.HoraireFin.ToSql<DateTime?>();
-					objArray[22] = (object)",`id`=";
-					objArray[23] = (object)this._current.Id.ToSql<int>();
-					objArray[24] = (object)",`jeudi`=";
-					objArray[25] = (object)this._current.Jeudi.ToSql<int?>();
-					objArray[26] = (object)",`jeudi_debut`=";
-					objArray[27] = (object)this._current.JeudiDebut.ToSql<DateTime?>();
-					objArray[28] = (object)",`jeudi_fin`=";
-					objArray[29] = (object)this._current.JeudiFin.ToSql<DateTime?>();
-					objArray[30] = (object)",`liste_rappel`=";
-					objArray[31] = (object)this._current.ListeRappel.ToSql<int?>();
-					objArray[32] = (object)",`lundi`=";
-					objArray[33] = (object)this._current.Lundi.ToSql<int?>();
-					objArray[34] = (object)",`lundi_debut`=";
-					objArray[35] = (object)this._current.LundiDebut.ToSql<DateTime?>();
-					objArray[36] = (object)",`lundi_fin`=";
-					objArray[37] = (object)this._current.LundiFin.ToSql<DateTime?>();
-					objArray[38] = (object)",`mapaq`=";
-					objArray[39] = (object)this._current.Mapaq.ToSql<int?>();
-					objArray[40] = (object)",`mardi`=";
-					objArray[41] = (object)this._current.Mardi.ToSql<int?>();
-					objArray[42] = (object)",`mardi_debut`=";
-					objArray[43] = (object)this._current.MardiDebut.ToSql<DateTime?>();
-					objArray[44] = (object)",`mardi_fin`=";
-					objArray[45] = (object)this._current.MardiFin.ToSql<DateTime?>();
-					objArray[46] = (object)",`mercredi`=";
-					objArray[47] = (object)this._current.Mercredi.ToSql<int?>();
-					objArray[48] = (object)",`mercredi_debut`=";
-					objArray[49] = (object)this._current.MercrediDebut.ToSql<DateTime?>();
-					objArray[50] = (object)",`mercredi_fin`=";
-					objArray[51] = (object)this._current.MercrediFin.ToSql<DateTime?>();
-					objArray[52] = (object)",`note_dispo`=";
-					objArray[53] = (object)this._current.NoteDispo.ToSql();
-					objArray[54] = (object)",`ordre_horaire`=";
-					objArray[55] = (object)this._current.OrdreHoraire.ToSql<int?>();
-					objArray[56] = (object)",`personne_id`=";
-					objArray[57] = (object)this._current.PersonneId.ToSql();
-					objArray[58] = (object)",`probation_complete`=";
-					objArray[59] = (object)this._current.ProbationComplete.ToSql<bool?>();
-					objArray[60] = (object)",`qualifie`=";
-					objArray[61] = (object)this._current.Qualifie.ToSql<int?>();
-					objArray[62] = (object)",`raison_depart`=";
-					objArray[63] = (object)this._current.RaisonDepart.ToSql<int?>();
-					objArray[64] = (object)",`repas_debut`=";
-					objArray[65] = (object)this._current.RepasDebut.ToSql<DateTime?>();
-					objArray[66] = (object)",`repas_fin`=";
-					objArray[67] = (object)this._current.RepasFin.ToSql<DateTime?>();
-					objArray[68] = (object)",`samedi`=";
-					objArray[69] = (object)this._current.Samedi.ToSql<int?>();
-					objArray[70] = (object)",`samedi_debut`=";
-					objArray[71] = (object)this._current.SamediDebut.ToSql<DateTime?>();
-					objArray[72] = (object)",`samedi_fin`=";
-					objArray[73] = (object)this._current.SamediFin.ToSql<DateTime?>();
-					objArray[74] = (object)",`statut_emploi`=";
-					objArray[75] = (object)this._current.StatutEmploi.ToSql<int?>();
-					objArray[76] = (object)",`taux_horaire`=";
-					objArray[77] = (object)this._current.TauxHoraire.ToSql<decimal?>();
-					objArray[78] = (object)",`urgence`=";
-					objArray[79] = (object)this._current.Urgence.ToSql<int?>();
-					objArray[80] = (object)",`urgence_seulement`=";
-					objArray[81] = (object)this._current.UrgenceSeulement.ToSql<int?>();
-					objArray[82] = (object)",`vendredi`=";
-					objArray[83] = (object)this._current.Vendredi.ToSql<int?>();
-					objArray[84] = (object)",`vendredi_debut`=";
-					objArray[85] = (object)this._current.VendrediDebut.ToSql<DateTime?>();
-					objArray[86] = (object)",`vendredi_fin`=";
-					objArray[87] = (object)this._current.VendrediFin.ToSql<DateTime?>();
-					objArray[88] = (object)",`voiture`=";
-					objArray[89] = (object)this._current.Voiture.ToSql<int?>();
-					objArray[90] = (object)" WHERE `id` = ";
-					objArray[91] = (object)this._original.Id.ToSql<int>();
+					objArray[0] = "UPDATE ";
+					objArray[1] = EducatriceRow.RealTableName;
+					objArray[2] = " SET `bc_id`=";
+					objArray[3] = this._current.BcId.ToSql<int?>();
+					objArray[4] = ",`date_depart`=";
+					objArray[5] = this._current.DateDepart.ToSql<DateTime?>();
+					objArray[6] = ",`date_reembauche`=";
+					objArray[7] = this._current.DateReembauche.ToSql<DateTime?>();
+					objArray[8] = ",`dernier_changement_echelon`=";
+					objArray[9] = this._current.DernierChangementEchelon.ToSql<DateTime?>();
+					objArray[10] = ",`dimanche`=";
+					objArray[11] = this._current.Dimanche.ToSql<int?>();
+					objArray[12] = ",`dimanche_debut`=";
+					objArray[13] = this._current.DimancheDebut.ToSql<DateTime?>();
+					objArray[14] = ",`dimanche_fin`=";
+					objArray[15] = this._current.DimancheFin.ToSql<DateTime?>();
+					objArray[16] = ",`echelon`=";
+					objArray[17] = this._current.Echelon.ToSql();
+					objArray[18] = ",`horaire_debut`=";
+					objArray[19] = this._current.HoraireDebut.ToSql<DateTime?>();
+					objArray[20] = ",`horaire_fin`=";
+					objArray[21] = this._current.HoraireFin.ToSql<DateTime?>();
+					objArray[22] = ",`id`=";
+					objArray[23] = this._current.Id.ToSql<int>();
+					objArray[24] = ",`jeudi`=";
+					objArray[25] = this._current.Jeudi.ToSql<int?>();
+					objArray[26] = ",`jeudi_debut`=";
+					objArray[27] = this._current.JeudiDebut.ToSql<DateTime?>();
+					objArray[28] = ",`jeudi_fin`=";
+					objArray[29] = this._current.JeudiFin.ToSql<DateTime?>();
+					objArray[30] = ",`liste_rappel`=";
+					objArray[31] = this._current.ListeRappel.ToSql<int?>();
+					objArray[32] = ",`lundi`=";
+					objArray[33] = this._current.Lundi.ToSql<int?>();
+					objArray[34] = ",`lundi_debut`=";
+					objArray[35] = this._current.LundiDebut.ToSql<DateTime?>();
+					objArray[36] = ",`lundi_fin`=";
+					objArray[37] = this._current.LundiFin.ToSql<DateTime?>();
+					objArray[38] = ",`mapaq`=";
+					objArray[39] = this._current.Mapaq.ToSql<int?>();
+					objArray[40] = ",`mardi`=";
+					objArray[41] = this._current.Mardi.ToSql<int?>();
+					objArray[42] = ",`mardi_debut`=";
+					objArray[43] = this._current.MardiDebut.ToSql<DateTime?>();
+					objArray[44] = ",`mardi_fin`=";
+					objArray[45] = this._current.MardiFin.ToSql<DateTime?>();
+					objArray[46] = ",`mercredi`=";
+					objArray[47] = this._current.Mercredi.ToSql<int?>();
+					objArray[48] = ",`mercredi_debut`=";
+					objArray[49] = this._current.MercrediDebut.ToSql<DateTime?>();
+					objArray[50] = ",`mercredi_fin`=";
+					objArray[51] = this._current.MercrediFin.ToSql<DateTime?>();
+					objArray[52] = ",`note_dispo`=";
+					objArray[53] = this._current.NoteDispo.ToSql();
+					objArray[54] = ",`ordre_horaire`=";
+					objArray[55] = this._current.OrdreHoraire.ToSql<int?>();
+					objArray[56] = ",`personne_id`=";
+					objArray[57] = this._current.PersonneId.ToSql();
+					objArray[58] = ",`probation_complete`=";
+					objArray[59] = this._current.ProbationComplete.ToSql<bool?>();
+					objArray[60] = ",`qualifie`=";
+					objArray[61] = this._current.Qualifie.ToSql<int?>();
+					objArray[62] = ",`raison_depart`=";
+					objArray[63] = this._current.RaisonDepart.ToSql<int?>();
+					objArray[64] = ",`repas_debut`=";
+					objArray[65] = this._current.RepasDebut.ToSql<DateTime?>();
+					objArray[66] = ",`repas_fin`=";
+					objArray[67] = this._current.RepasFin.ToSql<DateTime?>();
+					objArray[68] = ",`samedi`=";
+					objArray[69] = this._current.Samedi.ToSql<int?>();
+					objArray[70] = ",`samedi_debut`=";
+					objArray[71] = this._current.SamediDebut.ToSql<DateTime?>();
+					objArray[72] = ",`samedi_fin`=";
+					objArray[73] = this._current.SamediFin.ToSql<DateTime?>();
+					objArray[74] = ",`statut_emploi`=";
+					objArray[75] = this._current.StatutEmploi.ToSql<int?>();
+					objArray[76] = ",`taux_horaire`=";
+					objArray[77] = this._current.TauxHoraire.ToSql<decimal?>();
+					objArray[78] = ",`urgence`=";
+					objArray[79] = this._current.Urgence.ToSql<int?>();
+					objArray[80] = ",`urgence_seulement`=";
+					objArray[81] = this._current.UrgenceSeulement.ToSql<int?>();
+					objArray[82] = ",`vendredi`=";
+					objArray[83] = this._current.Vendredi.ToSql<int?>();
+					objArray[84] = ",`vendredi_debut`=";
+					objArray[85] = this._current.VendrediDebut.ToSql<DateTime?>();
+					objArray[86] = ",`vendredi_fin`=";
+					objArray[87] = this._current.VendrediFin.ToSql<DateTime?>();
+					objArray[88] = ",`voiture`=";
+					objArray[89] = this._current.Voiture.ToSql<int?>();
+					objArray[90] = " WHERE `id` = ";
+					objArray[91] = this._original.Id.ToSql<int>();
 					string str = string.Concat(objArray);
 					updateCommand.CommandText = str;
 					var saved = _current;
@@ -424,11 +424,11 @@ namespace SyvoRio.Models.Data
 		{
 			base.Validate();
 			if (this.Echelon != null && this.Echelon.Length > 20)
-				this.AddError("Echelon", string.Format(ErrorResources.ContentToLong, (object)20));
+				this.AddError("Echelon", string.Format(ErrorResources.ContentToLong, 20));
 			if (this.NoteDispo != null && this.NoteDispo.Length > 500)
-				this.AddError("NoteDispo", string.Format(ErrorResources.ContentToLong, (object)500));
+				this.AddError("NoteDispo", string.Format(ErrorResources.ContentToLong, 500));
 			if (this.PersonneId != null && this.PersonneId.Length > (int)byte.MaxValue)
-				this.AddError("PersonneId", string.Format(ErrorResources.ContentToLong, (object)byte.MaxValue));
+				this.AddError("PersonneId", string.Format(ErrorResources.ContentToLong, byte.MaxValue));
 		}
 
 		[Display(AutoGenerateField = false)]
@@ -444,7 +444,6 @@ namespace SyvoRio.Models.Data
 				int? nullable = value;
 				if (bcId.GetValueOrDefault() == nullable.GetValueOrDefault() && bcId.HasValue == nullable.HasValue)
 					return;
-				int? nullable1 = this._current.BcId;
 				this._current.BcId = value;
 				this.IsDirty = true;
 				this.ClearErrors("BcId");
@@ -465,7 +464,6 @@ namespace SyvoRio.Models.Data
 				DateTime? nullable = value;
 				if (dateDepart.HasValue == nullable.HasValue && (!dateDepart.HasValue || dateDepart.GetValueOrDefault() == nullable.GetValueOrDefault()))
 					return;
-				DateTime? nullable1 = this._current.DateDepart;
 				this._current.DateDepart = value;
 				this.IsDirty = true;
 				this.ClearErrors("DateDepart");
@@ -486,7 +484,6 @@ namespace SyvoRio.Models.Data
 				DateTime? nullable = value;
 				if (dateReembauche.HasValue == nullable.HasValue && (!dateReembauche.HasValue || dateReembauche.GetValueOrDefault() == nullable.GetValueOrDefault()))
 					return;
-				DateTime? nullable1 = this._current.DateReembauche;
 				this._current.DateReembauche = value;
 				this.IsDirty = true;
 				this.ClearErrors("DateReembauche");
@@ -507,7 +504,6 @@ namespace SyvoRio.Models.Data
 				DateTime? nullable = value;
 				if (changementEchelon.HasValue == nullable.HasValue && (!changementEchelon.HasValue || changementEchelon.GetValueOrDefault() == nullable.GetValueOrDefault()))
 					return;
-				DateTime? nullable1 = this._current.DernierChangementEchelon;
 				this._current.DernierChangementEchelon = value;
 				this.IsDirty = true;
 				this.ClearErrors("DernierChangementEchelon");
@@ -597,7 +593,7 @@ namespace SyvoRio.Models.Data
 				this.IsDirty = true;
 				this.ClearErrors("Echelon");
 				if (this.Echelon != null && this.Echelon.Length > 20)
-					this.AddError("Echelon", string.Format(ErrorResources.ContentToLong, (object)20));
+					this.AddError("Echelon", string.Format(ErrorResources.ContentToLong, 20));
 				this.OnNotify("Echelon");
 			}
 		}
@@ -615,7 +611,6 @@ namespace SyvoRio.Models.Data
 				DateTime? nullable = value;
 				if (horaireDebut.HasValue == nullable.HasValue && (!horaireDebut.HasValue || horaireDebut.GetValueOrDefault() == nullable.GetValueOrDefault()))
 					return;
-				DateTime? nullable1 = this._current.HoraireDebut;
 				this._current.HoraireDebut = value;
 				this.IsDirty = true;
 				this.ClearErrors("HoraireDebut");
@@ -636,7 +631,6 @@ namespace SyvoRio.Models.Data
 				DateTime? nullable = value;
 				if (horaireFin.HasValue == nullable.HasValue && (!horaireFin.HasValue || horaireFin.GetValueOrDefault() == nullable.GetValueOrDefault()))
 					return;
-				DateTime? nullable1 = this._current.HoraireFin;
 				this._current.HoraireFin = value;
 				this.IsDirty = true;
 				this.ClearErrors("HoraireFin");
@@ -830,7 +824,6 @@ namespace SyvoRio.Models.Data
 				int? nullable = value;
 				if (mapaq.GetValueOrDefault() == nullable.GetValueOrDefault() && mapaq.HasValue == nullable.HasValue)
 					return;
-				int? nullable1 = this._current.Mapaq;
 				this._current.Mapaq = value;
 				this.IsDirty = true;
 				this.ClearErrors("Mapaq");
@@ -986,7 +979,7 @@ namespace SyvoRio.Models.Data
 				this.IsDirty = true;
 				this.ClearErrors("NoteDispo");
 				if (this.NoteDispo != null && this.NoteDispo.Length > 500)
-					this.AddError("NoteDispo", string.Format(ErrorResources.ContentToLong, (object)500));
+					this.AddError("NoteDispo", string.Format(ErrorResources.ContentToLong, 500));
 				this.OnNotify("NoteDispo");
 			}
 		}
@@ -1004,7 +997,6 @@ namespace SyvoRio.Models.Data
 				int? nullable = value;
 				if (ordreHoraire.GetValueOrDefault() == nullable.GetValueOrDefault() && ordreHoraire.HasValue == nullable.HasValue)
 					return;
-				int? nullable1 = this._current.OrdreHoraire;
 				this._current.OrdreHoraire = value;
 				this.IsDirty = true;
 				this.ClearErrors("OrdreHoraire");
@@ -1028,7 +1020,7 @@ namespace SyvoRio.Models.Data
 				this.IsDirty = true;
 				this.ClearErrors("PersonneId");
 				if (this.PersonneId != null && this.PersonneId.Length > (int)byte.MaxValue)
-					this.AddError("PersonneId", string.Format(ErrorResources.ContentToLong, (object)byte.MaxValue));
+					this.AddError("PersonneId", string.Format(ErrorResources.ContentToLong, byte.MaxValue));
 				this.OnNotify("PersonneId");
 			}
 		}
@@ -1046,7 +1038,6 @@ namespace SyvoRio.Models.Data
 				bool? nullable = value;
 				if (probationComplete.GetValueOrDefault() == nullable.GetValueOrDefault() && probationComplete.HasValue == nullable.HasValue)
 					return;
-				bool? nullable1 = this._current.ProbationComplete;
 				this._current.ProbationComplete = value;
 				this.IsDirty = true;
 				this.ClearErrors("ProbationComplete");
@@ -1067,7 +1058,6 @@ namespace SyvoRio.Models.Data
 				int? nullable = value;
 				if (qualifie.GetValueOrDefault() == nullable.GetValueOrDefault() && qualifie.HasValue == nullable.HasValue)
 					return;
-				int? nullable1 = this._current.Qualifie;
 				this._current.Qualifie = value;
 				this.IsDirty = true;
 				this.ClearErrors("Qualifie");
@@ -1088,7 +1078,6 @@ namespace SyvoRio.Models.Data
 				int? nullable = value;
 				if (raisonDepart.GetValueOrDefault() == nullable.GetValueOrDefault() && raisonDepart.HasValue == nullable.HasValue)
 					return;
-				int? nullable1 = this._current.RaisonDepart;
 				this._current.RaisonDepart = value;
 				this.IsDirty = true;
 				this.ClearErrors("RaisonDepart");
@@ -1109,7 +1098,6 @@ namespace SyvoRio.Models.Data
 				DateTime? nullable = value;
 				if (repasDebut.HasValue == nullable.HasValue && (!repasDebut.HasValue || repasDebut.GetValueOrDefault() == nullable.GetValueOrDefault()))
 					return;
-				DateTime? nullable1 = this._current.RepasDebut;
 				this._current.RepasDebut = value;
 				this.IsDirty = true;
 				this.ClearErrors("RepasDebut");
@@ -1130,7 +1118,6 @@ namespace SyvoRio.Models.Data
 				DateTime? nullable = value;
 				if (repasFin.HasValue == nullable.HasValue && (!repasFin.HasValue || repasFin.GetValueOrDefault() == nullable.GetValueOrDefault()))
 					return;
-				DateTime? nullable1 = this._current.RepasFin;
 				this._current.RepasFin = value;
 				this.IsDirty = true;
 				this.ClearErrors("RepasFin");
@@ -1217,7 +1204,6 @@ namespace SyvoRio.Models.Data
 				int? nullable = value;
 				if (statutEmploi.GetValueOrDefault() == nullable.GetValueOrDefault() && statutEmploi.HasValue == nullable.HasValue)
 					return;
-				int? nullable1 = this._current.StatutEmploi;
 				this._current.StatutEmploi = value;
 				this.IsDirty = true;
 				this.ClearErrors("StatutEmploi");
@@ -1238,7 +1224,6 @@ namespace SyvoRio.Models.Data
 				Decimal? nullable = value;
 				if (tauxHoraire.GetValueOrDefault() == nullable.GetValueOrDefault() && tauxHoraire.HasValue == nullable.HasValue)
 					return;
-				Decimal? nullable1 = this._current.TauxHoraire;
 				this._current.TauxHoraire = value;
 				this.IsDirty = true;
 				this.ClearErrors("TauxHoraire");
@@ -1259,7 +1244,6 @@ namespace SyvoRio.Models.Data
 				int? nullable = value;
 				if (urgence.GetValueOrDefault() == nullable.GetValueOrDefault() && urgence.HasValue == nullable.HasValue)
 					return;
-				int? nullable1 = this._current.Urgence;
 				this._current.Urgence = value;
 				this.IsDirty = true;
 				this.ClearErrors("Urgence");
@@ -1280,7 +1264,6 @@ namespace SyvoRio.Models.Data
 				int? nullable = value;
 				if (urgenceSeulement.GetValueOrDefault() == nullable.GetValueOrDefault() && urgenceSeulement.HasValue == nullable.HasValue)
 					return;
-				int? nullable1 = this._current.UrgenceSeulement;
 				this._current.UrgenceSeulement = value;
 				this.IsDirty = true;
 				this.ClearErrors("UrgenceSeulement");
@@ -1367,7 +1350,6 @@ namespace SyvoRio.Models.Data
 				int? nullable = value;
 				if (voiture.GetValueOrDefault() == nullable.GetValueOrDefault() && voiture.HasValue == nullable.HasValue)
 					return;
-				int? nullable1 = this._current.Voiture;
 				this._current.Voiture = value;
 				this.IsDirty = true;
 				this.ClearErrors("Voiture");

@@ -123,16 +123,14 @@ namespace SyvoRio.Models.Data
                                 Id = reader.GetInt32(2)
                             };
 
-                            var current = row;
-
                             if (rowSelector != null)
-                                rowSelector(reader, current);
+                                rowSelector(reader, row);
 
-                            current.Validate();
-                            current.IsDirty = false;
-                            current._original = current._current;
+                            row.Validate();
+                            row.IsDirty = false;
+                            row._original = row._current;
 
-                            list.Add(current);
+                            list.Add(row);
                         }
                     }
 

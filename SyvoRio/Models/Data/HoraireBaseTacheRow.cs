@@ -216,9 +216,7 @@ namespace SyvoRio.Models.Data
                 this._current.CycleHoraire;
             set
             {
-                int? cycleHoraire = this._current.CycleHoraire;
-                int? nullable2 = value;
-                if ((cycleHoraire.GetValueOrDefault() != nullable2.GetValueOrDefault()) || (cycleHoraire.HasValue != nullable2.HasValue))
+                if (this._current.CycleHoraire != value)
                 {
                     this._current.CycleHoraire = value;
                     this.IsDirty = true;
@@ -235,9 +233,7 @@ namespace SyvoRio.Models.Data
                 this._current.Debut;
             set
             {
-                DateTime? debut = this._current.Debut;
-                DateTime? nullable2 = value;
-                if ((debut.HasValue != nullable2.HasValue) || (debut.HasValue && (debut.GetValueOrDefault() != nullable2.GetValueOrDefault())))
+                if (this._current.Debut != value)
                 {
                     this._current.Debut = value;
                     this.IsDirty = true;
@@ -254,9 +250,7 @@ namespace SyvoRio.Models.Data
                 this._current.Dimanche;
             set
             {
-                bool? dimanche = this._current.Dimanche;
-                bool? nullable2 = value;
-                if ((dimanche.GetValueOrDefault() != nullable2.GetValueOrDefault()) || (dimanche.HasValue != nullable2.HasValue))
+                if (this._current.Dimanche != value)
                 {
                     this._current.Dimanche = value;
                     this.IsDirty = true;
@@ -273,9 +267,7 @@ namespace SyvoRio.Models.Data
                 this._current.Fin;
             set
             {
-                DateTime? fin = this._current.Fin;
-                DateTime? nullable2 = value;
-                if ((fin.HasValue != nullable2.HasValue) || (fin.HasValue && (fin.GetValueOrDefault() != nullable2.GetValueOrDefault())))
+                if (this._current.Fin != value)
                 {
                     this._current.Fin = value;
                     this.IsDirty = true;
@@ -292,9 +284,7 @@ namespace SyvoRio.Models.Data
                 this._current.HorairecodeId;
             set
             {
-                int? horairecodeId = this._current.HorairecodeId;
-                int? nullable2 = value;
-                if ((horairecodeId.GetValueOrDefault() != nullable2.GetValueOrDefault()) || (horairecodeId.HasValue != nullable2.HasValue))
+                if (this._current.HorairecodeId != value)
                 {
                     this._current.HorairecodeId = value;
                     this.IsDirty = true;
@@ -311,9 +301,7 @@ namespace SyvoRio.Models.Data
                 this._current.HoraireBaseId;
             set
             {
-                int? horaireBaseId = this._current.HoraireBaseId;
-                int? nullable2 = value;
-                if ((horaireBaseId.GetValueOrDefault() != nullable2.GetValueOrDefault()) || (horaireBaseId.HasValue != nullable2.HasValue))
+                if (this._current.HoraireBaseId != value)
                 {
                     this._current.HoraireBaseId = value;
                     this.IsDirty = true;
@@ -347,9 +335,7 @@ namespace SyvoRio.Models.Data
                 this._current.Jeudi;
             set
             {
-                bool? jeudi = this._current.Jeudi;
-                bool? nullable2 = value;
-                if ((jeudi.GetValueOrDefault() != nullable2.GetValueOrDefault()) || (jeudi.HasValue != nullable2.HasValue))
+                if (this._current.Jeudi != value)
                 {
                     this._current.Jeudi = value;
                     this.IsDirty = true;
@@ -366,9 +352,7 @@ namespace SyvoRio.Models.Data
                 this._current.Lundi;
             set
             {
-                bool? lundi = this._current.Lundi;
-                bool? nullable2 = value;
-                if ((lundi.GetValueOrDefault() != nullable2.GetValueOrDefault()) || (lundi.HasValue != nullable2.HasValue))
+                if (this._current.Lundi != value)
                 {
                     this._current.Lundi = value;
                     this.IsDirty = true;
@@ -385,9 +369,7 @@ namespace SyvoRio.Models.Data
                 this._current.Mardi;
             set
             {
-                bool? mardi = this._current.Mardi;
-                bool? nullable2 = value;
-                if ((mardi.GetValueOrDefault() != nullable2.GetValueOrDefault()) || (mardi.HasValue != nullable2.HasValue))
+                if (this._current.Mardi != value)
                 {
                     this._current.Mardi = value;
                     this.IsDirty = true;
@@ -404,9 +386,7 @@ namespace SyvoRio.Models.Data
                 this._current.Mercredi;
             set
             {
-                bool? mercredi = this._current.Mercredi;
-                bool? nullable2 = value;
-                if ((mercredi.GetValueOrDefault() != nullable2.GetValueOrDefault()) || (mercredi.HasValue != nullable2.HasValue))
+                if (this._current.Mercredi != value)
                 {
                     this._current.Mercredi = value;
                     this.IsDirty = true;
@@ -465,9 +445,7 @@ namespace SyvoRio.Models.Data
                 this._current.Rotation;
             set
             {
-                bool? rotation = this._current.Rotation;
-                bool? nullable2 = value;
-                if ((rotation.GetValueOrDefault() != nullable2.GetValueOrDefault()) || (rotation.HasValue != nullable2.HasValue))
+                if (this._current.Rotation != value)
                 {
                     this._current.Rotation = value;
                     this.IsDirty = true;
@@ -484,9 +462,7 @@ namespace SyvoRio.Models.Data
                 this._current.Samedi;
             set
             {
-                bool? samedi = this._current.Samedi;
-                bool? nullable2 = value;
-                if ((samedi.GetValueOrDefault() != nullable2.GetValueOrDefault()) || (samedi.HasValue != nullable2.HasValue))
+                if (this._current.Samedi != value)
                 {
                     this._current.Samedi = value;
                     this.IsDirty = true;
@@ -503,9 +479,7 @@ namespace SyvoRio.Models.Data
                 this._current.Vendredi;
             set
             {
-                bool? vendredi = this._current.Vendredi;
-                bool? nullable2 = value;
-                if ((vendredi.GetValueOrDefault() != nullable2.GetValueOrDefault()) || (vendredi.HasValue != nullable2.HasValue))
+                if (this._current.Vendredi != value)
                 {
                     this._current.Vendredi = value;
                     this.IsDirty = true;

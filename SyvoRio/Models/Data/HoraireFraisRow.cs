@@ -126,14 +126,13 @@ namespace SyvoRio.Models.Data
 						row._current.StatutTransfert = reader.GetInt32(4);
 						row._current.Valeur = !reader.IsDbNull(5) ? reader.GetDecimal(5) : (decimal?)null;
  
-						var rowIntern = row;
-						if (selector != null) selector(reader, rowIntern);
+						if (selector != null) selector(reader, row);
  
-						rowIntern.Validate();
-						rowIntern.IsDirty = false;
-						rowIntern._original = rowIntern._current;
+						row.Validate();
+						row.IsDirty = false;
+						row._original = row._current;
 
-						list.Add(rowIntern);
+						list.Add(row);
 					}
 				}
 				finally { if (reader != null) reader.Dispose(); }

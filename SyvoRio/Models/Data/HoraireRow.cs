@@ -1188,22 +1188,22 @@ namespace SyvoRio.Models.Data
             if (Debut != null && Fin != null)
             {
                 var diff = ((DateTime)Fin).TimeOfDay.Subtract(((DateTime)Debut).TimeOfDay);
-                Heure =  + diff.Hours + (float)((double)diff.Minutes / (double)60);
+                Heure = diff.Hours + (float)((double)diff.Minutes / 60);
                 float diffRepas = 0;
                 if (DebutRepas != null && FinRepas != null)
                 {
                     var diffR = ((DateTime)FinRepas).TimeOfDay.Subtract(((DateTime)DebutRepas).TimeOfDay);
-                    diffRepas = diffR.Hours + (float)((double)diffR.Minutes / (double)60);
+                    diffRepas = diffR.Hours + (float)((double)diffR.Minutes / 60);
                 }
                 Heure = Heure - diffRepas;
             }
             if (Ajustement != null)
-                Heure = Heure + (float)((float)Ajustement);
+                Heure = Heure + (float)Ajustement;
             if (AjustementEmploye != null)
-                Heure = Heure + (float)((float)AjustementEmploye);
+                Heure = Heure + (float)AjustementEmploye;
             if (Pause != null)
-                Heure = Heure - (float)((float)Pause);
-            Heure = (float)((float)Extensions.Round(Convert.ToDecimal(Heure), 2, SyvoRio.Helpers.MidpointRounding.AwayFromZero));
+                Heure = Heure - (float)Pause;
+            Heure = (float)Extensions.Round(Convert.ToDecimal(Heure), 2, SyvoRio.Helpers.MidpointRounding.AwayFromZero);
 
         }
 

@@ -129,12 +129,11 @@ namespace SyvoRio.Models.Data
 								PersonneId = reader.GetString(2), 
 								Type = reader.IsDbNull(3) ? (int?)null : reader.GetInt32(3),
 							};
-							var o = row;
-							if(selector != null) selector(reader, o);
-							o.Validate();
-							o.IsDirty = false;
-							o._original = o._current;
-							list.Add(o);
+							if(selector != null) selector(reader, row);
+							row.Validate();
+							row.IsDirty = false;
+							row._original = row._current;
+							list.Add(row);
 						}
 					}		    
 					Deployment.Current.Dispatcher.BeginInvoke(() => callback(list));

@@ -203,7 +203,7 @@ namespace SyvoRio.Models.Data
 		public override void Validate()
 		{
 			base.Validate();
-			if ((object)CodePaie != null && CodePaie.Length > Math.Min(int.MaxValue, 45))
+			if (CodePaie != null && CodePaie.Length > Math.Min(int.MaxValue, 45))
 				AddError("CodePaie", string.Format(ErrorResources.ContentToLong, 45));
 		}
 
@@ -241,7 +241,7 @@ namespace SyvoRio.Models.Data
 				_current.CodePaie = value;
 				IsDirty = true;
 				ClearErrors("CodePaie");
-				if ((object)CodePaie != null && CodePaie.Length > Math.Min(int.MaxValue, 45))
+				if (CodePaie != null && CodePaie.Length > Math.Min(int.MaxValue, 45))
 					AddError("CodePaie", string.Format(ErrorResources.ContentToLong, 45));
 				OnNotify("CodePaie");
 			}

@@ -130,12 +130,11 @@ namespace SyvoRio.Models.Data
 								InstallationId = reader.GetInt32(5), 
 								Valeur = reader.IsDbNull(6) ? (decimal?)null : reader.GetDecimal(6),
 							};
-							var o = row;
-							if(selector != null) selector(reader, o);
-							o.Validate();
-							o.IsDirty = false;
-							o._original = o._current;
-							list.Add(o);
+							if(selector != null) selector(reader, row);
+							row.Validate();
+							row.IsDirty = false;
+							row._original = row._current;
+							list.Add(row);
 						}
 					}		    
 					Deployment.Current.Dispatcher.BeginInvoke(() => callback(list));

@@ -211,7 +211,7 @@ namespace SyvoRio.Models.Data
 						r._current = new JiraComposanteRecord
 						{
 							Description = w.IsDbNull(0) ? (string)null : w.GetString(0),
-							Id = (int)w.GetInt32(1),
+							Id = w.GetInt32(1),
 							Produit = w.IsDbNull(2) ? (string)null : w.GetString(2)
 						};
 						if( read != null )
@@ -688,7 +688,7 @@ namespace SyvoRio.Models.Data
 							Date = w.IsDbNull(1) ? (DateTime? )null : w.GetDateTime(1),
 							De = w.IsDbNull(2) ? (string)null : w.GetString(2),
 							EmailId = w.IsDbNull(3) ? (int? )null : w.GetInt32(3),
-							Id = (int)w.GetInt32(4),
+							Id = w.GetInt32(4),
 							JiraId = w.IsDbNull(5) ? (int? )null : w.GetInt32(5),
 							Message = w.IsDbNull(6) ? (string)null : w.GetString(6),
 							Notified = w.IsDbNull(7) ? (int? )null : w.GetInt32(7),

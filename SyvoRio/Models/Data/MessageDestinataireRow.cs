@@ -292,9 +292,7 @@ namespace SyvoRio.Models.Data
             }
             set
             {
-                DateTime? nullable = this._current.DateAnswered;
-                DateTime? nullable2 = value;
-                if (((nullable.HasValue == nullable2.HasValue) && (!nullable.HasValue || (nullable.GetValueOrDefault() == nullable2.GetValueOrDefault()))))
+                if (this._current.DateAnswered == value)
                 {
                     return;
                 }
@@ -314,9 +312,7 @@ namespace SyvoRio.Models.Data
             }
             set
             {
-                DateTime? nullable = this._current.DateInvoiced;
-                DateTime? nullable2 = value;
-                if (((nullable.HasValue == nullable2.HasValue) && (!nullable.HasValue || (nullable.GetValueOrDefault() == nullable2.GetValueOrDefault()))))
+                if (this._current.DateInvoiced == value)
                 {
                     return;
                 }
@@ -336,9 +332,7 @@ namespace SyvoRio.Models.Data
             }
             set
             {
-                DateTime? nullable = this._current.DateSent;
-                DateTime? nullable2 = value;
-                if (((nullable.HasValue == nullable2.HasValue) && (!nullable.HasValue || (nullable.GetValueOrDefault() == nullable2.GetValueOrDefault()))))
+                if (this._current.DateSent == value)
                 {
                     return;
                 }
@@ -511,9 +505,7 @@ namespace SyvoRio.Models.Data
             }
             set
             {
-                int? nullable = this._current.TwilioStatut;
-                int? nullable2 = value;
-                if ((nullable.GetValueOrDefault() != nullable2.GetValueOrDefault()) || (nullable.HasValue != nullable2.HasValue))
+                if (this._current.TwilioStatut != value)
                 {
                     this._current.TwilioStatut = value;
                     base.IsDirty = true;

@@ -203,11 +203,11 @@ namespace SyvoRio.Models.Data
 		public override void Validate()
 		{
 			base.Validate();
-			if ((object)Code != null && Code.Length > Math.Min(int.MaxValue, 10))
+			if (Code != null && Code.Length > Math.Min(int.MaxValue, 10))
 				AddError("Code", string.Format(ErrorResources.ContentToLong, 10));
-			if ((object)Description != null && Description.Length > Math.Min(int.MaxValue, 100))
+			if (Description != null && Description.Length > Math.Min(int.MaxValue, 100))
 				AddError("Description", string.Format(ErrorResources.ContentToLong, 100));
-			if ((object)ImportKey != null && ImportKey.Length > Math.Min(int.MaxValue, 255))
+			if (ImportKey != null && ImportKey.Length > Math.Min(int.MaxValue, 255))
 				AddError("ImportKey", string.Format(ErrorResources.ContentToLong, 255));
 		}
 
@@ -245,7 +245,7 @@ namespace SyvoRio.Models.Data
 				_current.Code = value;
 				IsDirty = true;
 				ClearErrors("Code");
-				if ((object)Code != null && Code.Length > Math.Min(int.MaxValue, 10))
+				if (Code != null && Code.Length > Math.Min(int.MaxValue, 10))
 					AddError("Code", string.Format(ErrorResources.ContentToLong, 10));
 				OnNotify("Code");
 			}
@@ -265,7 +265,7 @@ namespace SyvoRio.Models.Data
 				_current.Description = value;
 				IsDirty = true;
 				ClearErrors("Description");
-				if ((object)Description != null && Description.Length > Math.Min(int.MaxValue, 100))
+				if (Description != null && Description.Length > Math.Min(int.MaxValue, 100))
 					AddError("Description", string.Format(ErrorResources.ContentToLong, 100));
 				OnNotify("Description");
 			}
@@ -301,7 +301,7 @@ namespace SyvoRio.Models.Data
 				_current.ImportKey = value;
 				IsDirty = true;
 				ClearErrors("ImportKey");
-				if ((object)ImportKey != null && ImportKey.Length > Math.Min(int.MaxValue, 255))
+				if (ImportKey != null && ImportKey.Length > Math.Min(int.MaxValue, 255))
 					AddError("ImportKey", string.Format(ErrorResources.ContentToLong, 255));
 				OnNotify("ImportKey");
 			}

@@ -255,13 +255,13 @@ namespace SyvoRio.Models.Data
 							RowState = RowState.Inserted,
 							_current = new PresencePeriodeRecord
 							{
-								Calendrier = (Int32)reader.GetInt32(0),
-								DateDebut = (DateTime)reader.GetDateTime(1),
-								DateFin = (DateTime)reader.GetDateTime(2),
-								DatePaiement = (DateTime)reader.GetDateTime(3),
-								DateReclamationSubvention = (DateTime)reader.GetDateTime(4),
-								DateRemiseFicheAssiduite = (DateTime)reader.GetDateTime(5),
-								Id = (Int32)reader.GetInt32(6),
+								Calendrier = reader.GetInt32(0),
+								DateDebut = reader.GetDateTime(1),
+								DateFin = reader.GetDateTime(2),
+								DatePaiement = reader.GetDateTime(3),
+								DateReclamationSubvention = reader.GetDateTime(4),
+								DateRemiseFicheAssiduite = reader.GetDateTime(5),
+								Id = reader.GetInt32(6),
 						}
 						};
 						if (selector != null) selector(reader, row);

@@ -128,14 +128,13 @@ namespace SyvoRio.Models.Data
                                         ImportKey = reader.IsDbNull(3) ? null : reader.GetString(3)
                                     };
                                 row._storedId = row._current.Id;
-                                var currentRow = row;
                                 if (selector != null)
-                                    selector(reader, currentRow);
-                                currentRow.Validate();
+                                    selector(reader, row);
+                                row.Validate();
                                 // Validate and any selector may touch the row, so dirtiness is
                                 // cleared last to leave a freshly loaded row clean.
-                                currentRow.IsDirty = false;
-                                list.Add(currentRow);
+                                row.IsDirty = false;
+                                list.Add(row);
                             }
                         }
                         // The command runs off the dispatcher, so the list is handed back on the

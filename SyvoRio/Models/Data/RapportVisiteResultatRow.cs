@@ -342,9 +342,9 @@ namespace SyvoRio.Models.Data
                     var selector = rowLoader == null ? null : rowLoader.Selector;
                     while (r.Read())
                     {
-						var item = new RapportVisiteResultatRow(); 
-						item.RowState = RowState.Inserted;
-				        item._current = new RapportVisiteResultatRecord
+						var row = new RapportVisiteResultatRow(); 
+						row.RowState = RowState.Inserted;
+				        row._current = new RapportVisiteResultatRecord
 				        {
 				            Archived = r.IsDbNull(0) ? default(int?) : r.GetInt32(0),
 				            DateRapport = r.IsDbNull(1) ? default(DateTime?) : r.GetDateTime(1),
@@ -360,7 +360,6 @@ namespace SyvoRio.Models.Data
 				            RapportVisiteId = r.IsDbNull(11) ? default(int?) : r.GetInt32(11),
 				            Signature = r.IsDbNull(12) ? null : r.GetString(12)
 						};
-						var row = item;
 					    if (selector != null)
                             selector(r, row);
 

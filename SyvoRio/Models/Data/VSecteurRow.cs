@@ -38,7 +38,7 @@ namespace SyvoRio.Models.Data
         public void BeginEdit()
         {
             if (_backup != null) return;
-            _backup = (object)_current;
+            _backup = _current;
             _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
