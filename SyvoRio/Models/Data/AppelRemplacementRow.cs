@@ -15,7 +15,7 @@ namespace SyvoRio.Models.Data
     public class AppelRemplacementRow : Row, IEditableObject
     {
         object _backup;
-        bool _backupDirty;
+        bool _backupIsDirty;
         AppelRemplacementRecord _current;
         AppelRemplacementRecord _original;
         public const int FieldCount = 12;
@@ -32,7 +32,7 @@ namespace SyvoRio.Models.Data
         {
             if (_backup != null) return;
             _backup = _current;
-            _backupDirty = IsDirty;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
 
@@ -42,7 +42,7 @@ namespace SyvoRio.Models.Data
                 return;
             _current = (AppelRemplacementRecord)_backup;
             _backup = null;
-            IsDirty = _backupDirty;
+            IsDirty = _backupIsDirty;
             Validate();
             OnNotify(string.Empty);
         }

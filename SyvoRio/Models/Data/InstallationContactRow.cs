@@ -17,7 +17,7 @@ namespace SyvoRio.Models.Data
 		{
             if (_backup != null) return;
             _backup = _current;
-            _backupDirty = IsDirty;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
 		protected override void OnBeginEdit()
@@ -29,7 +29,7 @@ namespace SyvoRio.Models.Data
 	        if (_backup == null) return;
 	        _current = (InstallationContactRecord) _backup;
 	        _backup = null;
-            IsDirty = _backupDirty;
+            IsDirty = _backupIsDirty;
 	        Validate();
             OnNotify("");
         }
@@ -165,7 +165,7 @@ namespace SyvoRio.Models.Data
         public static string TableName = "installation_contact t";
 		public static string RealTableName = "installation_contact";
         private object _backup;
-        private bool _backupDirty;
+        private bool _backupIsDirty;
         private struct InstallationContactRecord
         {
             public int? AccesWeb;

@@ -19,7 +19,7 @@ namespace SyvoRio.Models.Data
 		
 		private InstallationEducatriceRecord? _original;
 		
-		private bool _backupDirty;
+		private bool _backupIsDirty;
 		
 		public static string TableName;
 		
@@ -43,7 +43,7 @@ namespace SyvoRio.Models.Data
 		{
 			if (_backup != null) return;
 			_backup = _current;
-			_backupDirty = IsDirty;
+			_backupIsDirty = IsDirty;
 			OnBeginEdit();
 		}
 	 
@@ -53,7 +53,7 @@ namespace SyvoRio.Models.Data
 			if (_backup == null) return;
 			_current = (InstallationEducatriceRecord)_backup;
 			_backup = null;
-			IsDirty = _backupDirty;	
+			IsDirty = _backupIsDirty;	
 			Validate();		
 			OnNotify("");
 

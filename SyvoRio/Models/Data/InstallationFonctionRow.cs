@@ -21,7 +21,7 @@ namespace SyvoRio.Models.Data
 		#region Fields
 
 		private object _backup;
-		private bool _backupDirty;
+		private bool _backupIsDirty;
 		private InstallationFonctionRecord _current;
 		private InstallationFonctionRecord _original;
 
@@ -51,7 +51,7 @@ namespace SyvoRio.Models.Data
 		{
 			if (_backup != null) return;
 			_backup = _current;
-			_backupDirty = IsDirty;
+			_backupIsDirty = IsDirty;
 			OnBeginEdit();
 		}
 
@@ -61,7 +61,7 @@ namespace SyvoRio.Models.Data
 				return;
 			_current = (InstallationFonctionRecord)_backup;
 			_backup = null;
-			IsDirty = _backupDirty;
+			IsDirty = _backupIsDirty;
 			Validate();
 			OnNotify("");
 		}

@@ -24,7 +24,7 @@ namespace SyvoRio.Models.Data
         public const String SelectClause = "SELECT t.archived,t.bc_id,t.description,t.id,t.import_key";
 
         Object _backup;
-        Boolean _backupDirty;
+        Boolean _backupIsDirty;
         PaieCodeRecord _current;
         /// <summary> Holds the values of the row as last read from or written to the database. </summary>
         PaieCodeRecord _original;
@@ -53,7 +53,7 @@ namespace SyvoRio.Models.Data
         {
             if (_backup != null) return;
             _backup = _current;
-            _backupDirty = IsDirty;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
 
@@ -67,7 +67,7 @@ namespace SyvoRio.Models.Data
 
             _current = (PaieCodeRecord)_backup;
             _backup = null;
-            IsDirty = _backupDirty;
+            IsDirty = _backupIsDirty;
             Validate();
             OnNotify(String.Empty);
         }

@@ -23,7 +23,7 @@ public static  string TableName = "puce t";
 public static  string RealTableName = "puce";
 public static  string Prefix;
 private  string _personneId;
-private  string _savedId;
+private  string _originalId;
 public PuceRow()
 {
 Validate();
@@ -123,7 +123,7 @@ selector(reader, row);
 
 row.Validate();
 row.IsDirty = false;
-row._savedId = row._current.Id;
+row._originalId = row._current.Id;
 list.Add(row);
 }
 
@@ -173,14 +173,14 @@ command.CommandText = "INSERT INTO " + RealTableName + " (`bc_id`,`code`,`date`,
 }
 else
 {
-command.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() + ",`code`=" + _current.Code.ToSql() + ",`date`=" + _current.Date.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`installation_id`=" + _current.InstallationId.ToSql() + ",`ip`=" + _current.Ip.ToSql() + ",`server`=" + _current.Server.ToSql() + ",`type`=" + _current.Type.ToSql() + " WHERE `id` = " + (_savedId ?? _current.Id).ToSql();
+command.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() + ",`code`=" + _current.Code.ToSql() + ",`date`=" + _current.Date.ToSql() + ",`id`=" + _current.Id.ToSql() + ",`installation_id`=" + _current.InstallationId.ToSql() + ",`ip`=" + _current.Ip.ToSql() + ",`server`=" + _current.Server.ToSql() + ",`type`=" + _current.Type.ToSql() + " WHERE `id` = " + (_originalId ?? _current.Id).ToSql();
 }
 
 command.ExecuteNonQuery(result =>
 {
 try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 RowState = RowState.Inserted;
-_savedId = savedId;
+_originalId = savedId;
 IsProcessing = false;
 IsDirty = false;
 if (callback != null)

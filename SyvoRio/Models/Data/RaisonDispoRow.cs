@@ -127,7 +127,7 @@ namespace SyvoRio.Models.Data
                                         Id = reader.GetInt32(2),
                                         ImportKey = reader.IsDbNull(3) ? null : reader.GetString(3)
                                     };
-                                row._storedId = row._current.Id;
+                                row._originalId = row._current.Id;
                                 if (selector != null)
                                     selector(reader, row);
                                 row.Validate();
@@ -178,7 +178,7 @@ namespace SyvoRio.Models.Data
                                 // The trailing LAST_INSERT_ID query makes the scalar result the
                                 // new key, which replaces whatever Id was sent in the INSERT.
                                 try { _current.Id = Convert.ToInt32(result.ReadResult()); } catch { IsProcessing = false; throw; }
-                                _storedId = _current.Id;
+                                _originalId = _current.Id;
                                 RowState = RowState.Inserted;
                                 IsProcessing = false;
                                 IsDirty = false;
@@ -194,12 +194,12 @@ namespace SyvoRio.Models.Data
                     cmd1.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() +
                                            ",`description`=" + _current.Description.ToSql() + ",`id`=" + _current.Id.ToSql() +
                                            ",`import_key`=" + _current.ImportKey.ToSql() + " WHERE `id` = " +
-                                           _storedId.ToSql();
+                                           _originalId.ToSql();
                     cmd1.ExecuteNonQuery(
                         result =>
                             {
                                 try { result.ReadResult(); } catch { IsProcessing = false; throw; }
-                                _storedId = savedId;
+                                _originalId = savedId;
                                 RowState = RowState.Inserted;
                                 IsProcessing = false;
                                 IsDirty = false;
@@ -315,7 +315,7 @@ namespace SyvoRio.Models.Data
         private Object _backup;
         private bool _backupIsDirty;
         private RaisonDispoRecord _current;
-        private int _storedId;
+        private int _originalId;
         public static string TableName;
         public static string RealTableName;
         /// <summary>

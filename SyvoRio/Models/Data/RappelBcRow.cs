@@ -17,8 +17,8 @@ namespace SyvoRio.Models.Data
 		public static string RealTableName;
 		private object _backup;
 		private bool _backupIsDirty;
-		private int _origBcId;
-		private int _origRappelId;
+		private int _originalBcId;
+		private int _originalRappelId;
 
 		static RappelBcRow()
 		{
@@ -107,8 +107,8 @@ namespace SyvoRio.Models.Data
 						record.Type = reader.IsDbNull(8) ? (int?)null : reader.GetInt32(8);
 						record.UniteRappel = reader.IsDbNull(9) ? (int?)null : reader.GetInt32(9);
 						row._current = record;
-						row._origBcId = record.BcId;
-						row._origRappelId = record.RappelId;
+						row._originalBcId = record.BcId;
+						row._originalRappelId = record.RappelId;
 						if (selector != null)
 							selector(reader, row);
 						row.Validate();
@@ -145,14 +145,14 @@ namespace SyvoRio.Models.Data
 			if (RowState == RowState.Detached)
 				cmd.CommandText = "INSERT INTO " + RealTableName + " (`bc_id`,`frequence_rappel`,`rappel_id`,`send_type`,`statut`,`sujet`,`template`,`template2`,`type`,`unite_rappel`) VALUES (" + _current.BcId.ToSql() + "," + _current.FrequenceRappel.ToSql() + "," + _current.RappelId.ToSql() + "," + _current.SendType.ToSql() + "," + _current.Statut.ToSql() + "," + _current.Sujet.ToSql() + "," + _current.Template.ToSql() + "," + _current.Template2.ToSql() + "," + _current.Type.ToSql() + "," + _current.UniteRappel.ToSql() + ")";
 			else
-				cmd.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() + ",`frequence_rappel`=" + _current.FrequenceRappel.ToSql() + ",`rappel_id`=" + _current.RappelId.ToSql() + ",`send_type`=" + _current.SendType.ToSql() + ",`statut`=" + _current.Statut.ToSql() + ",`sujet`=" + _current.Sujet.ToSql() + ",`template`=" + _current.Template.ToSql() + ",`template2`=" + _current.Template2.ToSql() + ",`type`=" + _current.Type.ToSql() + ",`unite_rappel`=" + _current.UniteRappel.ToSql() + " WHERE `bc_id` = " + _origBcId.ToSql() + " AND `rappel_id` = " + _origRappelId.ToSql();
+				cmd.CommandText = "UPDATE " + RealTableName + " SET `bc_id`=" + _current.BcId.ToSql() + ",`frequence_rappel`=" + _current.FrequenceRappel.ToSql() + ",`rappel_id`=" + _current.RappelId.ToSql() + ",`send_type`=" + _current.SendType.ToSql() + ",`statut`=" + _current.Statut.ToSql() + ",`sujet`=" + _current.Sujet.ToSql() + ",`template`=" + _current.Template.ToSql() + ",`template2`=" + _current.Template2.ToSql() + ",`type`=" + _current.Type.ToSql() + ",`unite_rappel`=" + _current.UniteRappel.ToSql() + " WHERE `bc_id` = " + _originalBcId.ToSql() + " AND `rappel_id` = " + _originalRappelId.ToSql();
 			var savedBcId = _current.BcId;
 			var savedRappelId = _current.RappelId;
 			cmd.ExecuteNonQuery(result => {
 				try { result.ReadResult(); } catch { IsProcessing = false; throw; }
 				RowState = RowState.Inserted;
-				_origBcId = savedBcId;
-				_origRappelId = savedRappelId;
+				_originalBcId = savedBcId;
+				_originalRappelId = savedRappelId;
 				IsProcessing = false;
 				IsDirty = false;
 				if (callback != null)

@@ -36,7 +36,7 @@ namespace SyvoRio.Models.Data
             public string Nom { get; set; }
         }
         private object _backup = null;
-        private bool _backupDirty;
+        private bool _backupIsDirty;
         private RolePersonneRecord _current;
         private RolePersonneRecord _original;
 
@@ -129,7 +129,7 @@ namespace SyvoRio.Models.Data
         {
             if (_backup != null) return;
             _backup = _current;
-            _backupDirty = IsDirty;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
 
@@ -141,7 +141,7 @@ namespace SyvoRio.Models.Data
             // Unboxing yields the copy that was taken at BeginEdit.
             _current = (RolePersonneRecord)_backup;
             _backup = null;
-            IsDirty = _backupDirty;
+            IsDirty = _backupIsDirty;
             Validate();
             OnNotify("");
         }

@@ -39,7 +39,7 @@ namespace SyvoRio.Models.Data
             public bool Selected;
         }
         private object _backup = null;
-        private bool _backupDirty;
+        private bool _backupIsDirty;
         private RoleRecord _current;
         /// <summary> Holds the values of the row as last read from or written to the database. </summary>
         private RoleRecord _original;
@@ -202,7 +202,7 @@ namespace SyvoRio.Models.Data
             // RoleRecord is a struct, so this boxes a copy. Later changes to _current do not reach
             // the snapshot.
             _backup = _current;
-            _backupDirty = IsDirty;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
 
@@ -213,7 +213,7 @@ namespace SyvoRio.Models.Data
 
             _current = (RoleRecord)_backup;
             _backup = null;
-            IsDirty = _backupDirty;
+            IsDirty = _backupIsDirty;
             Validate();
             // An empty property name tells listeners that every property may have changed.
             OnNotify("");

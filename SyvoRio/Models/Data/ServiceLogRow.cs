@@ -11,10 +11,10 @@ namespace SyvoRio.Models.Data
     {
 		public const int FieldCount = 7;        
 		public const string SelectClause = "SELECT t.bc_id,t.date,t.id,t.message,t.public_key,t.serveur,t.service_log_message_id";
-        public void BeginEdit() { if (_backup != null) return; _backup = _current; _backupDirty = IsDirty; OnBeginEdit(); }
+        public void BeginEdit() { if (_backup != null) return; _backup = _current; _backupIsDirty = IsDirty; OnBeginEdit(); }
         public void CancelEdit() 
         { 
-			if (_backup == null) return; _current = (ServiceLogRecord)_backup; _backup = null; IsDirty = _backupDirty;
+			if (_backup == null) return; _current = (ServiceLogRecord)_backup; _backup = null; IsDirty = _backupIsDirty;
 			Validate();
 			OnNotify("");
 		}
@@ -185,7 +185,7 @@ namespace SyvoRio.Models.Data
 		
 			
 		object _backup;
-		bool _backupDirty;
+		bool _backupIsDirty;
 		ServiceLogRecord _current;
 		ServiceLogRecord _original;
 		struct ServiceLogRecord

@@ -33,14 +33,14 @@ namespace SyvoRio.Models.Data {
             public Nullable<int> Used;
         }
         private Object _backup;
-        private bool _backupDirty;
+        private bool _backupIsDirty;
         private StatutRecord _current;
         private StatutRecord _original;
 
         public void BeginEdit() {
             if (_backup != null) return;
             _backup = _current;
-            _backupDirty = IsDirty;
+            _backupIsDirty = IsDirty;
             OnBeginEdit();
         }
         public void CancelEdit() {
@@ -48,7 +48,7 @@ namespace SyvoRio.Models.Data {
                 return;
             _current = (StatutRecord)_backup;
             _backup = null;
-            IsDirty = _backupDirty;
+            IsDirty = _backupIsDirty;
             Validate();
             OnNotify("");
         }
