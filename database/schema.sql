@@ -2841,6 +2841,9 @@ CREATE OR REPLACE FUNCTION IntToInt11(v BIGINT) RETURNS INT(11) DETERMINISTIC RE
 CREATE DATABASE IF NOT EXISTS crm_syvorio;
 CREATE OR REPLACE FUNCTION crm_syvorio.intToInt11(v BIGINT) RETURNS INT(11) DETERMINISTIC RETURN v;
 CREATE OR REPLACE FUNCTION crm_syvorio.IntToBit1(v BIGINT) RETURNS BIT(1) DETERMINISTIC RETURN v;
+-- error_log: MySQLDataUpdater writes here the statement of a save that failed.
+CREATE TABLE IF NOT EXISTS crm_syvorio.error_log (`id` INT NOT NULL AUTO_INCREMENT, `type` VARCHAR(100) NULL, `schema_db` VARCHAR(100) NULL,
+  `error_message` TEXT NULL, `sql_statement` TEXT NULL, PRIMARY KEY (`id`));
 
 -- ---------------------------------------------------------------------------
 -- Schedules and replacements

@@ -1,4 +1,5 @@
 using System;
+using System.Net;
 using System.Windows;
 using Telerik.Windows.Controls;
 using System.Windows.Controls;
@@ -24,6 +25,8 @@ namespace SyvoRio.Helpers
 
             w.ExecuteNonQuery(result =>
             {
+                try { result.ReadResult(); }
+                catch (WebException) { Error(fSql); return; }
 
                 if (UploadComplete != null)
                     UploadComplete("");

@@ -82,7 +82,7 @@ namespace SyvoRio.Helpers
 							var result = WebReader.ReadNonQuery(r.EndGetResponse(ar2));
 							if (result.exception == "") return result.count;
 							if (result.exception == "401") throw new NotAuthorizedException();
-							return 0;
+							throw new WebException(result.exception);
 						});
 						if (callback != null) callback(wr);
 					};
@@ -108,7 +108,9 @@ namespace SyvoRio.Helpers
 				{
 					Action f = () =>
 					{
-						var response = r.EndGetResponse(ar2);
+						WebResponse response;
+						try { response = r.EndGetResponse(ar2); }
+						catch (WebException e) { if (callback != null) callback(new WebResult<Object>(() => { throw e; })); return; }
 						using (var reader = new BinaryReader(response.GetResponseStream(), Encoding.UTF8))
 						{
 							var err = WebReader.ReadException(reader);
@@ -154,7 +156,9 @@ namespace SyvoRio.Helpers
 				{
 					Action f = () =>
 					{
-						var response = r.EndGetResponse(ar2);
+						WebResponse response;
+						try { response = r.EndGetResponse(ar2); }
+						catch (WebException e) { if (callback != null) callback(param, new WebResult<Object>(() => { throw e; })); return; }
 						using (var reader = new BinaryReader(response.GetResponseStream(), Encoding.UTF8))
 						{
 							var err = WebReader.ReadException(reader);

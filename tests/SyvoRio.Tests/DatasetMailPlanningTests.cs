@@ -58,6 +58,13 @@ public class DatasetMailPlanningTests
         Write(ds, () => ds.Update(null));
         Assert.Equal("11|1|#0000FF", TestEnv.Scalar("SELECT CONCAT(domaine, '|', bc_id, '|', color) FROM domainevaleur WHERE description = 'DS1 Nouvelle'"));
         Assert.True(SpinWait.SpinUntil(() => Session.SessionManager.Dvs.Any(d => d.Description == "DS1 Nouvelle"), 5000));
+        var expression = new DomaineValeurDataset { Filter = "domaine = 11" };
+        Load<DomaineValeurOldRow>(expression, () => expression.Load(1));
+        expression.Add();
+        expression.Row.Description = "DS1 Par expression";
+        expression.Row.Color = "";
+        Write(expression, () => expression.Update(null));
+        Assert.Equal(1L, TestEnv.Scalar("SELECT COUNT(*) FROM domainevaleur WHERE description = 'DS1 Par expression'"));
 
         Assert.True(ds.FindRow(new DomaineValeurOldRow { id = 7100 }));
         Write(ds, ds.Delete);

@@ -43,10 +43,10 @@ public class DatasetTests
             Assert.True(ds.FindRow(new BcRow { id = 3 }));
             Assert.Equal("BC Trois", ds.Row.Nom);
 
-            ds.Row.Nom = "BC Trois modifié";
+            ds.Row.Nom = "BC Trois \\' modifié";
             ds.Row.CodePostal = "H2H2H2";
             TestEnv.Wait<string>(cb => { ds.AddUpdateDeleteComplete = cb; ds.Update(null); });
-            Assert.Equal("BC Trois modifié", TestEnv.Scalar("SELECT nom FROM bureau_coord WHERE id = 3"));
+            Assert.Equal("BC Trois \\' modifié", TestEnv.Scalar("SELECT nom FROM bureau_coord WHERE id = 3"));
             Assert.True(SpinWait.SpinUntil(() => (string)TestEnv.Scalar("SELECT lattitude FROM bureau_coord WHERE id = 3") == "46.1", 5000));
 
             ds.Add();
@@ -69,7 +69,11 @@ public class DatasetTests
             Assert.True(SpinWait.SpinUntil(() => (long)TestEnv.Scalar("SELECT COUNT(*) FROM milieu_familial WHERE id = 'BC4-MF'") == 0, 5000));
             Assert.Equal(0L, TestEnv.Scalar("SELECT (SELECT COUNT(*) FROM personne WHERE id IN ('BC4-RSG', 'BC4-AIDE')) + (SELECT COUNT(*) FROM suivi_date WHERE id = 'BC4-SD')"));
             Assert.Equal(2L, TestEnv.Scalar("SELECT (SELECT COUNT(*) FROM personne WHERE id = 'BC4-AUTRE') + (SELECT COUNT(*) FROM milieu_familial WHERE id = 'BC4-MF1')"));
+
+            // A BC not geocoded yet can't be read: the rows loaded before stay.
+            TestEnv.Exec(TestEnv.BcInsert(6, "BC Six") + "UPDATE bureau_coord SET longitude = NULL WHERE id = 6");
+            Assert.DoesNotContain(Load(ds), r => r.id == 6);
         }
-        finally { s.TypePersonne = type; }
+        finally { s.TypePersonne = type; TestEnv.Exec("DELETE FROM bureau_coord WHERE id = 6"); }
     }
 }

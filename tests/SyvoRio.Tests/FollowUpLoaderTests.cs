@@ -120,7 +120,7 @@ public class FollowUpLoaderTests
     {
         var l = SuiviDateRow.GetLast31Mars();
         TestEnv.Exec(Base + "INSERT INTO suivi_date (id, suivi_id, personne_id, mf_id, date, date_d, date_reelle_d, note2, note3, parent_id, value, traiter, type1) VALUES"
-            + " ('SUI-PD1', 'SUI-S5', 'SUI-P1', 'SUI-MF1', '20200401', '2020-04-01', NULL, NULL, NULL, NULL, NULL, 0, NULL), ('SUI-PD2', 'SUI-S5', 'SUI-P5', 'SUI-MF3', '20200401', '2020-04-01', NULL, NULL, NULL, NULL, NULL, 0, NULL),"
+            + " ('SUI-PD1', 'SUI-S5', 'SUI-P1', 'SUI-MF1', '20200401', '2020-04-01', NULL, NULL, NULL, NULL, NULL, 0, NULL), ('SUI-PD2', 'SUI-S5', 'SUI-P5', 'SUI-MF3', '20200229', '2020-04-01', NULL, NULL, NULL, NULL, NULL, 0, NULL),"
             + $" ('SUI-G1', NULL, NULL, NULL, NULL, '{Q(l.AddDays(1))}', '{Q(l.AddYears(1))}', '1', NULL, 'SUI-PD1', NULL, 0, 1), ('SUI-G2', NULL, NULL, NULL, NULL, '{Q(l.AddYears(-1).AddDays(1))}', '{Q(l)}', '1', NULL, 'SUI-PD1', NULL, 0, 0),"
             + " ('SUI-H1', NULL, NULL, NULL, NULL, NULL, NULL, NULL, 'SUI-G1', 'SUI-PD1', 2.5, 1, 0), ('SUI-H2', NULL, NULL, NULL, NULL, NULL, NULL, NULL, 'SUI-G1', 'SUI-PD1', 1, 0, 0),"
             + " ('SUI-H3', NULL, NULL, NULL, NULL, NULL, NULL, NULL, 'SUI-G2', 'SUI-PD1', 4, 0, 1)");
@@ -128,6 +128,8 @@ public class FollowUpLoaderTests
         var periode = TestEnv.Wait<List<SuiviDatePerfectionnement>>(cb => SuiviDateRow.LoadPerfectionnement(7400, "", false, "", true, "", 0, cb)).Select(p => p.SuiviDate).ToList();
         Assert.Equal(new[] { "SUI-PD2", "SUI-PD1" }, periode.Select(r => r.Id));
         Assert.True(periode[0].Diplome);
+        var leapDay = new DateTime(2020, 2, 29).AddYears(Today.Year - 2020);
+        Assert.Equal(Today >= leapDay ? leapDay.AddYears(1).AddDays(-1) : leapDay.AddDays(-1), periode[0].DatePrevue);
         var r = periode[1];
         Assert.Equal(("Garderie Soleil", "Roy Lea", true, false), (r.NomMF, r.NomPrenom, r.Perfectionnement, r.Diplome));
         Assert.Equal((3.5, 2.5, 2.5), (r.Heure, r.ProgEducDevEnfantHeure, r.MinProgEducDevEnfantHeure));

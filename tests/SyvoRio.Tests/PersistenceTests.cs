@@ -70,7 +70,7 @@ public class PersistenceTests
     [Fact]
     public void A_SQL_error_and_a_refused_token_reach_the_caller_as_WebCommand_hands_them_on()
     {
-        Assert.Equal(0, TestEnv.Wait<WebResult<int>>(cb => new WebCommand { CommandText = "UPDATE no_such_table SET x = 1" }.ExecuteNonQuery(cb)).ReadResult());
+        Assert.Throws<System.Net.WebException>(() => TestEnv.Wait<WebResult<int>>(cb => new WebCommand { CommandText = "UPDATE no_such_table SET x = 1" }.ExecuteNonQuery(cb)).ReadResult());
         Assert.Null(TestEnv.Wait<WebResult<object>>(cb => new WebCommand { CommandText = "SELECT * FROM no_such_table" }.ExecuteScalar(cb)));
         Assert.Throws<System.Net.WebException>(() => TestEnv.Wait<WebResult<WebReader>>(cb => new WebCommand { CommandText = "SELECT * FROM no_such_table" }.ExecuteReader(cb)).ReadResult());
         Assert.Throws<TimeoutException>(() => TestEnv.Wait<List<BaseRow>>(cb => BaseRow.LoadAsync(cb, new RowLoader<BaseRow> { Sql = " FROM no_such_table t" }), 2));

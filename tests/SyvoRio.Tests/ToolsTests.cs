@@ -87,6 +87,10 @@ public class ToolsTests
         var answer = TestEnv.Wait<string>(cb => new MySQLDataUpdater(Session.SessionManager.Id, "update region set description = 'Sud' where id = 501") { UploadComplete = cb }.Execute());
         Assert.Equal("", answer);
         Assert.Equal("Sud", TestEnv.Scalar("SELECT description FROM region WHERE id = 501"));
+
+        var failing = "update no_such_region set description = 'Sud' where id = 501";
+        Assert.Throws<TimeoutException>(() => TestEnv.Wait<string>(cb => new MySQLDataUpdater(Session.SessionManager.Id, failing) { UploadComplete = cb }.Execute(), 2));
+        Assert.True(SpinWait.SpinUntil(() => (long)TestEnv.Scalar("SELECT COUNT(*) FROM crm_syvorio.error_log WHERE sql_statement LIKE '%no_such_region%'") > 0, 5000));
     }
 
     [Fact]

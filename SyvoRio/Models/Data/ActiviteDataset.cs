@@ -141,6 +141,7 @@ namespace SyvoRio.Models.Data
                 this.Row.TypeActivite = this.fItems.Cast<ActiviteRow>().ElementAt(this.fSelectedIndex).TypeActivite;
                 this.Row.TypeActiviteDesc = this.fItems.Cast<ActiviteRow>().ElementAt(this.fSelectedIndex).TypeActiviteDesc;
                 this.Row.GroupeAgeDesc = this.fItems.Cast<ActiviteRow>().ElementAt(this.fSelectedIndex).GroupeAgeDesc;            
+                this.Row.ThemeDesc = this.fItems.Cast<ActiviteRow>().ElementAt(this.fSelectedIndex).ThemeDesc;
                 this.Row.id = this.fItems.Cast<ActiviteRow>().ElementAt(this.fSelectedIndex).id;
                 this.Row.Nom = this.fItems.Cast<ActiviteRow>().ElementAt(this.fSelectedIndex).Nom;
                 this.Row.Personne = this.fItems.Cast<ActiviteRow>().ElementAt(this.fSelectedIndex).Personne;
@@ -237,7 +238,7 @@ namespace SyvoRio.Models.Data
             if (this.SelectedIndex > 0)
                 this.SelectedIndex -= 1;
             else
-                this.SelectedIndex = 0;
+                this.SelectedIndex = Math.Min(0, this.Count - 1);
         }
  
         public override void Delete()
@@ -245,14 +246,14 @@ namespace SyvoRio.Models.Data
             if (this.SelectedIndex >= 0)
             {
                 var u = new MySQLDataUpdater(Session.SessionManager.Id, "delete from activite where id ='" +
-                                                              ((ActiviteRow) this.CurrentItem).id.ToString().Replace("'", "''") + "'");
+                                                              ((ActiviteRow) this.CurrentItem).id.ToString().ToMySqlEscapeString() + "'");
                 u.UploadComplete += this.AddUpdateDeleteComplete;
                 u.Execute();
  
-                var query = "delete from etape where activite_id = '" + this.fFilter.Replace("'", "''") + "'";
+                var query = "delete from etape where activite_id = '" + this.fFilter.ToMySqlEscapeString() + "'";
                 var up = new MySQLDataUpdater(Session.SessionManager.Id, query);
                 up.Execute();
-                query = "delete from materiel where activite_id = '" + this.fFilter.Replace("'", "''") + "'";
+                query = "delete from materiel where activite_id = '" + this.fFilter.ToMySqlEscapeString() + "'";
                 up = new MySQLDataUpdater(Session.SessionManager.Id, query);
                 up.Execute();
             }
@@ -264,17 +265,17 @@ namespace SyvoRio.Models.Data
             {
                 int it = (int) ((ActiviteRow) this.CurrentItem).TypeActivite;
                 var query = "update activite set ";
-                query = query + "benefice = '" + ((ActiviteRow)this.CurrentItem).Benefices.Replace("'","''") + "',";
+                query = query + "benefice = '" + ((ActiviteRow)this.CurrentItem).Benefices.ToMySqlEscapeString() + "',";
                 query = query + "cout = " + ((ActiviteRow)this.CurrentItem).Cout.ToString() + ",";
-                query = query + "description = '" + ((ActiviteRow)this.CurrentItem).Description.Replace("'","''")  + "',";
+                query = query + "description = '" + ((ActiviteRow)this.CurrentItem).Description.ToMySqlEscapeString()  + "',";
                 query = query + "duree = " + ((ActiviteRow)this.CurrentItem).Duree.ToString() + ",";
                 query = query + "groupe_age_id = " + ((ActiviteRow)this.CurrentItem).GroupeAge.ToString() + ",";
-                query = query + "notes = '" + ((ActiviteRow)this.CurrentItem).Notes.Replace("'", "''") + "',";
-                query = query + "nom = '" + ((ActiviteRow)this.CurrentItem).Nom.Replace("'", "''") + "',";
+                query = query + "notes = '" + ((ActiviteRow)this.CurrentItem).Notes.ToMySqlEscapeString() + "',";
+                query = query + "nom = '" + ((ActiviteRow)this.CurrentItem).Nom.ToMySqlEscapeString() + "',";
                 query = query + "theme_id = " + ((ActiviteRow)this.CurrentItem).Theme.ToString() + ",";
-                query = query + "personne_id = '" + ((ActiviteRow)this.CurrentItem).Personne.ToString().Replace("'", "''") + "',";
+                query = query + "personne_id = '" + ((ActiviteRow)this.CurrentItem).Personne.ToString().ToMySqlEscapeString() + "',";
                 query = query + "type_activite_id = " + it.ToString() ;
-                query = query + " where id ='" + ((ActiviteRow)this.CurrentItem).id.ToString().Replace("'", "''") + "'";
+                query = query + " where id ='" + ((ActiviteRow)this.CurrentItem).id.ToString().ToMySqlEscapeString() + "'";
                 var u = new MySQLDataUpdater(Session.SessionManager.Id, query);
                 u.UploadComplete += this.AddUpdateDeleteComplete;
                 u.Execute();
@@ -283,15 +284,15 @@ namespace SyvoRio.Models.Data
             {
                 int it = (int) ((ActiviteRow) this.CurrentItem).TypeActivite;
                 var query = "insert into activite (id, personne_id, benefice, cout, description,duree,groupe_age_id,notes,nom,theme_id,type_activite_id) values ( " ;
-                query = query + "'" + ((ActiviteRow)this.CurrentItem).id.Replace("'","''") + "',";
-                query = query + "'" + ((ActiviteRow)this.CurrentItem).Personne.ToString().Replace("'", "''") + "',";
-                query = query + "'" + ((ActiviteRow)this.CurrentItem).Benefices.Replace("'","''") + "',";
+                query = query + "'" + ((ActiviteRow)this.CurrentItem).id.ToMySqlEscapeString() + "',";
+                query = query + "'" + ((ActiviteRow)this.CurrentItem).Personne.ToString().ToMySqlEscapeString() + "',";
+                query = query + "'" + ((ActiviteRow)this.CurrentItem).Benefices.ToMySqlEscapeString() + "',";
                 query = query + ((ActiviteRow)this.CurrentItem).Cout.ToString() + ",";
-                query = query + "'" + ((ActiviteRow)this.CurrentItem).Description.Replace("'","''")  + "',";
+                query = query + "'" + ((ActiviteRow)this.CurrentItem).Description.ToMySqlEscapeString()  + "',";
                 query = query + ((ActiviteRow)this.CurrentItem).Duree.ToString() + ",";
                 query = query + ((ActiviteRow)this.CurrentItem).GroupeAge.ToString() + ",";
-                query = query + "'" + ((ActiviteRow)this.CurrentItem).Notes.Replace("'","''") + "',";
-                query = query + "'" + ((ActiviteRow)this.CurrentItem).Nom.Replace("'","''") + "',";
+                query = query + "'" + ((ActiviteRow)this.CurrentItem).Notes.ToMySqlEscapeString() + "',";
+                query = query + "'" + ((ActiviteRow)this.CurrentItem).Nom.ToMySqlEscapeString() + "',";
                 query = query + ((ActiviteRow)this.CurrentItem).Theme.ToString() + ",";
                 query = query + it.ToString();
                 query = query + ")";
@@ -322,7 +323,7 @@ namespace SyvoRio.Models.Data
  
         public override  void Load()
         {
-            string q = "select a.*, t.description theme, g.description groupeage, ta.description typeactivite from activite a, domainevaleur t, domainevaleur ta, domainevaleur g  where  g.id = a.groupe_age_id and ta.id = a.type_activite_id and t.id = a.theme_id and a.id <> '' and ( (a.personne_id = '-1') or (a.personne_id = '" + Session.SessionManager.Id.ToString().Replace("'", "''") + "' )) ";
+            string q = "select a.*, t.description theme, g.description groupeage, ta.description typeactivite from activite a, domainevaleur t, domainevaleur ta, domainevaleur g  where  g.id = a.groupe_age_id and ta.id = a.type_activite_id and t.id = a.theme_id and a.id <> '' and ( (a.personne_id = '-1') or (a.personne_id = '" + Session.SessionManager.Id.ToString().ToMySqlEscapeString() + "' )) ";
             if (this.fFilter != "")
                 q = q + " and (" + this.fFilter + ")";
             this.fLoader.LoadData(this, "activite", q);

@@ -279,24 +279,24 @@ namespace SyvoRio.Models.Data
             {
                 String sql = "update bureau_coord set ";
 
-                sql += "nom = '" + a.Nom.ToString().Replace("'", "''") + "',";
+                sql += "nom = '" + a.Nom.ToString().ToMySqlEscapeString() + "',";
                 sql += "ville_id = " + a.Ville.ToString() + ",";
                 sql += "mois_debut_visite = " + a.MMVisite.ToString() + ",";
                 sql += "date_visite = " + a.DateVisite.ToString() + ",";
-                sql += "adresse = '" + a.Adresse.Replace("'", "''") + "',";
-                sql += "ville = '" + a.VilleDesc.Replace("'", "''") + "',";
+                sql += "adresse = '" + a.Adresse.ToMySqlEscapeString() + "',";
+                sql += "ville = '" + a.VilleDesc.ToMySqlEscapeString() + "',";
                 sql += "longitude = '" + a.Longitude.ToString().Replace(',', '.') + "',";
                 sql += "lattitude = '" + a.Lattitude.ToString().Replace(',', '.') + "',";
-                sql += "code_postal = '" + a.CodePostal.Replace("'", "''") + "',";
-                sql += "indicatif1 = '" + a.Indicatif1.Replace("'", "''") + "',";
-                sql += "tel1part1 = '" + a.Tel1Part1.Replace("'", "''") + "',";
-                sql += "assiduite_id = '" + a.SuiviAssiduite.Replace("'", "''") + "',";
-                sql += "reclamation_id = '" + a.SuiviReclamation.Replace("'", "''") + "',";
+                sql += "code_postal = '" + a.CodePostal.ToMySqlEscapeString() + "',";
+                sql += "indicatif1 = '" + a.Indicatif1.ToMySqlEscapeString() + "',";
+                sql += "tel1part1 = '" + a.Tel1Part1.ToMySqlEscapeString() + "',";
+                sql += "assiduite_id = '" + a.SuiviAssiduite.ToMySqlEscapeString() + "',";
+                sql += "reclamation_id = '" + a.SuiviReclamation.ToMySqlEscapeString() + "',";
 
                 sql += "type = " + Convert.ToInt32(a.Type).ToString() + ",";
                 sql += "association_id = " + a.Association.ToString() + ",";
 
-                sql += "tel1part2 = '" + a.Tel1Part2.Replace("'", "''") + "'";
+                sql += "tel1part2 = '" + a.Tel1Part2.ToMySqlEscapeString() + "'";
                 sql += " where id =" + a.id.ToString();
 
                 MySQLDataUpdater m = new MySQLDataUpdater(Session.SessionManager.Id, sql);
@@ -315,22 +315,22 @@ namespace SyvoRio.Models.Data
             {
                 String sql = "insert into bureau_coord (nom,  longitude, lattitude,  ville_id, mois_debut_visite, date_visite, adresse, code_postal, indicatif1, tel1part1, assiduite_id, reclamation_id, tel1part2, type, association_id, ville) values ( ";
 
-                sql += "'" + a.Nom.ToString().Replace("'", "''") + "',";
+                sql += "'" + a.Nom.ToString().ToMySqlEscapeString() + "',";
                 sql += "'" + a.Longitude.ToString().Replace(',', '.') + "',";
                 sql += "'" + a.Lattitude.ToString().Replace(',', '.') + "',";
                 sql += a.Ville.ToString() + ",";
                 sql += a.MMVisite.ToString() + ",";
                 sql += a.DateVisite.ToString() + ",";
-                sql += "'" + a.Adresse.Replace("'", "''") + "',";
-                sql += "'" + a.CodePostal.Replace("'", "''") + "',";
-                sql += "'" + a.Indicatif1.Replace("'", "''") + "',";
-                sql += "'" + a.Tel1Part1.Replace("'", "''") + "',";
-                sql += "'" + a.SuiviAssiduite.Replace("'", "''") + "',";
-                sql += "'" + a.SuiviReclamation.Replace("'", "''") + "',";
-                sql += "'" + a.Tel1Part2.Replace("'", "''") + "',";
+                sql += "'" + a.Adresse.ToMySqlEscapeString() + "',";
+                sql += "'" + a.CodePostal.ToMySqlEscapeString() + "',";
+                sql += "'" + a.Indicatif1.ToMySqlEscapeString() + "',";
+                sql += "'" + a.Tel1Part1.ToMySqlEscapeString() + "',";
+                sql += "'" + a.SuiviAssiduite.ToMySqlEscapeString() + "',";
+                sql += "'" + a.SuiviReclamation.ToMySqlEscapeString() + "',";
+                sql += "'" + a.Tel1Part2.ToMySqlEscapeString() + "',";
                 sql += Convert.ToInt32(a.Type).ToString() + ",";
                 sql += a.Association.ToString() + ",";
-                sql += "'" + a.VilleDesc.Replace("'", "''") + "'";
+                sql += "'" + a.VilleDesc.ToMySqlEscapeString() + "'";
                 sql += ")";
 
                 adresse = a.Adresse;

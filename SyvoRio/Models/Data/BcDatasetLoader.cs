@@ -75,9 +75,7 @@ namespace SyvoRio.Models.Data
                                 SuiviReclamation = ((string)data.Element("reclamation_id")).Trim(),
                                 Tel1Part2 = ((string)data.Element("tel1part2")).Trim()
                             };
-                // The query is deferred: parsing and conversion run only when Items is enumerated,
-                // so a missing element or bad number throws there, not inside this try block.
-                fBcDataset.Items = items;
+                fBcDataset.Items = items.ToList();
             }
             catch
             {

@@ -170,8 +170,7 @@ namespace SyvoRio.Models.Data
                 return;
             _current = (ClientDocumentRecord)_backup;
             _backup = null;
-            // This assumes the row was clean when BeginEdit was called, because any earlier
-            // changes lose their dirty flag here.
+            // The row gets back the dirty state it had when BeginEdit was called.
             IsDirty = _backupIsDirty;
             Validate();
             // An empty property name tells bindings that every property changed, so the restored
@@ -518,8 +517,7 @@ namespace SyvoRio.Models.Data
                 return;
             _current = (RemplacementDemandeEmployeRecord)_backup;
             _backup = null;
-            // Restoring assumes the row was clean at BeginEdit, because the dirty flag is cleared
-            // without checking.
+            // The row gets back the dirty state it had at BeginEdit.
             IsDirty = _backupIsDirty;
             Validate();
             // An empty name refreshes every bound property.

@@ -196,8 +196,8 @@ namespace SyvoRio.Models.Data
             {
                 String sq;
                 sq = "update domainevaleur set ";
-                sq = sq + "description = '" + ((DomaineValeurOldRow)CurrentItem).Description.Replace("'", "''") + "',";
-                sq = sq + "color = '" + ((DomaineValeurOldRow)CurrentItem).Color.Replace("'", "''") + "',";
+                sq = sq + "description = '" + ((DomaineValeurOldRow)CurrentItem).Description.ToMySqlEscapeString() + "',";
+                sq = sq + "color = '" + ((DomaineValeurOldRow)CurrentItem).Color.ToMySqlEscapeString() + "',";
                 sq = sq + "type = " + ((DomaineValeurOldRow)CurrentItem).Type.ToString();
                 sq = sq + " where id =" + ((DomaineValeurOldRow)CurrentItem).id.ToString();
                 
@@ -209,12 +209,13 @@ namespace SyvoRio.Models.Data
             }
             else if (SelectedIndex == -1)
             {
-                if (fFilter != "")
-                    ((DomaineValeurOldRow)CurrentItem).Domaine = Convert.ToInt32(fFilter);
+                int domaine;
+                if (Int32.TryParse(fFilter, out domaine))
+                    ((DomaineValeurOldRow)CurrentItem).Domaine = domaine;
                 string s;
                 s = "insert into domainevaleur (description, color,type, domaine, bc_id) values ( ";
-                s = s + "'" + ((DomaineValeurOldRow)CurrentItem).Description.Replace("'", "''") + "',";
-                s = s + "'" + ((DomaineValeurOldRow)CurrentItem).Color.Replace("'", "''") + "',";
+                s = s + "'" + ((DomaineValeurOldRow)CurrentItem).Description.ToMySqlEscapeString() + "',";
+                s = s + "'" + ((DomaineValeurOldRow)CurrentItem).Color.ToMySqlEscapeString() + "',";
                 s = s + ((DomaineValeurOldRow)CurrentItem).Type.ToString() + ",";               
                 s = s + ((DomaineValeurOldRow)CurrentItem).Domaine.ToString() + ",";
                 s += Session.SessionManager.BC.ToString();
@@ -560,7 +561,7 @@ namespace SyvoRio.Models.Data
             if (SelectedIndex >= 0)
             {
                 string se;
-                se = "delete from email where id = '" + ((EmailOldRow)CurrentItem).id.ToString().Replace("'", "''") + "'";
+                se = "delete from email where id = '" + ((EmailOldRow)CurrentItem).id.ToString().ToMySqlEscapeString() + "'";
 
                 MySQLDataUpdater updater = new MySQLDataUpdater(Session.SessionManager.Id, se);
                 updater.UploadComplete += AddUpdateDeleteComplete;
@@ -574,9 +575,9 @@ namespace SyvoRio.Models.Data
             {
                 String sq;
                 sq = "update email set ";
-                sq = sq + "message = '" + ((EmailOldRow)CurrentItem).Message.Replace("'", "''") + "',";
+                sq = sq + "message = '" + ((EmailOldRow)CurrentItem).Message.ToMySqlEscapeString() + "',";
                 sq = sq + "personne_id = '" + ((EmailOldRow)CurrentItem).Personne.ToString() + "',";
-                sq = sq + "sujet = '" + ((EmailOldRow)CurrentItem).Sujet.Replace("'", "''") + "',";
+                sq = sq + "sujet = '" + ((EmailOldRow)CurrentItem).Sujet.ToMySqlEscapeString() + "',";
                 sq = sq + "expediteur_id = '" + ((EmailOldRow)CurrentItem).Expediteur.ToString() + "',";
                 sq = sq + "statut = " + ((EmailOldRow)CurrentItem).Statut.ToString();
 
@@ -591,10 +592,10 @@ namespace SyvoRio.Models.Data
             {
                 string s;
                 s = "insert into email (id, message,  personne_id,sujet,  expediteur_id, statut) values ( ";
-                s = s + "'" + ((EmailOldRow)CurrentItem).id.Replace("'", "''") + "',";
-                s = s + "'" + ((EmailOldRow)CurrentItem).Message.Replace("'", "''") + "',";
+                s = s + "'" + ((EmailOldRow)CurrentItem).id.ToMySqlEscapeString() + "',";
+                s = s + "'" + ((EmailOldRow)CurrentItem).Message.ToMySqlEscapeString() + "',";
                 s = s + "'" + ((EmailOldRow)CurrentItem).Personne.ToString() + "',";
-                s = s + "'" + ((EmailOldRow)CurrentItem).Sujet.Replace("'", "''") + "',";
+                s = s + "'" + ((EmailOldRow)CurrentItem).Sujet.ToMySqlEscapeString() + "',";
                 s = s + "'" + ((EmailOldRow)CurrentItem).Expediteur.ToString() + "',";
                 s += ((EmailOldRow)CurrentItem).Statut.ToString();
 
@@ -626,7 +627,7 @@ namespace SyvoRio.Models.Data
         {
             string s;
             s = "update destinataire set statut = 2 where personne_id = '" + Session.SessionManager.Id.ToString() + "'";
-            s = s + " and email_id = '" + (r.id == null ? r.id : r.id.Replace("'", "''")) + "'";
+            s = s + " and email_id = '" + (r.id == null ? r.id : r.id.ToMySqlEscapeString()) + "'";
             MySQLDataUpdater updater = new MySQLDataUpdater(Session.SessionManager.Id, s);
             updater.Execute();
         }

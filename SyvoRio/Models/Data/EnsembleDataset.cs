@@ -107,7 +107,7 @@ namespace SyvoRio.Models.Data
 
 		private static string SqlText(string value)
 		{
-			return value == null ? "" : value.Replace("'", "''");
+			return value == null ? "" : value.ToMySqlEscapeString();
 		}
 
         private void SyncCurrent()
@@ -190,7 +190,7 @@ namespace SyvoRio.Models.Data
 			if (fSelectedIndex >= 0)
 			{									
 				sql = "update ensemble set ";
-				sql += "description = '" + ((EnsembleRow)this.CurrentItem).Description.Replace("'", "''") + "',";
+				sql += "description = '" + ((EnsembleRow)this.CurrentItem).Description.ToMySqlEscapeString() + "',";
 				sql += "days = " + ((EnsembleRow)this.CurrentItem).Days + ",";
 				sql += "startdate = " + ((EnsembleRow)this.CurrentItem).StartDate.ToSql() + ",";
 				sql += "theme_id = " + ((EnsembleRow)this.CurrentItem).Theme + ",";
@@ -205,7 +205,7 @@ namespace SyvoRio.Models.Data
 				{
 					sql = "insert into ensemble (id, description, days, startdate,  ressource_id, theme_id) values ( ";
 					sql += "'" + SqlText(((EnsembleRow)this.CurrentItem).id) + "',";
-					sql += "'" + ((EnsembleRow)this.CurrentItem).Description.Replace("'", "''") + "',";
+					sql += "'" + ((EnsembleRow)this.CurrentItem).Description.ToMySqlEscapeString() + "',";
 					sql += ((EnsembleRow)this.CurrentItem).Days + ",";
 					sql += ((EnsembleRow)this.CurrentItem).StartDate.ToSql() + ",";
 					sql += "'" + SqlText(((EnsembleRow)this.CurrentItem).Ressource) + "',";

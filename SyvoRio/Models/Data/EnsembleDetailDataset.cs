@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using SyvoRio.Helpers;
 using System.Windows;
 using System.Windows.Controls; 
 using Telerik.Windows.Controls; 
@@ -102,7 +103,7 @@ namespace SyvoRio.Models.Data
 
 		private static string SqlText(string value)
 		{
-			return value == null ? "" : value.Replace("'", "''");
+			return value == null ? "" : value.ToMySqlEscapeString();
 		}
 
 		private void SyncCurrent()

@@ -63,7 +63,7 @@ namespace SyvoRio.Models.Data {
         {
             if (_backup != null) return;
             // Boxing the struct snapshots all four fields; a later BeginEdit without EndEdit or
-            // CancelEdit overwrites the snapshot with the already edited values.
+            // CancelEdit keeps the first snapshot.
             _backup = _current;
             _backupIsDirty = IsDirty;
             OnBeginEdit();

@@ -94,8 +94,7 @@ namespace SyvoRio.Models.Data {
         // ==========================================================================
         public void BeginEdit() {
             if (_backup != null) return;
-            // Each call replaces the snapshot, so calling BeginEdit twice makes CancelEdit roll
-            // back only to the second call, not the first.
+            // A second call keeps the first snapshot, so CancelEdit rolls back to the first call.
             _backup = _current;
             _backupIsDirty = IsDirty;
             OnBeginEdit();
@@ -109,8 +108,7 @@ namespace SyvoRio.Models.Data {
             // rebuilt by Validate instead of per property.
             _current = (ListeRappelParamRecord)_backup;
             _backup = null;
-            // The row counts as clean after a cancel even if it was dirty before BeginEdit, since
-            // the snapshot does not keep the dirty flag.
+            // The row gets back the dirty state it had before BeginEdit.
             IsDirty = _backupIsDirty;
             Validate();
             OnNotify("");

@@ -365,11 +365,11 @@ namespace SyvoRio.Models.Data
             if (SelectedIndex >= 0)
             {
                 ls_sql = "update milieu_familial set ";
-                ls_sql += "nom = '" + r.Nom.Replace("'", "''") + "'," ;
-                ls_sql += "assiduite_id = '" + (r.SuiviAssiduite ?? "").Replace("'", "''") + "'," ;
-                ls_sql += "reclamation_id = '" + (r.SuiviReclamation ?? "").Replace("'", "''") +"'," ;
+                ls_sql += "nom = '" + r.Nom.ToMySqlEscapeString() + "'," ;
+                ls_sql += "assiduite_id = '" + (r.SuiviAssiduite ?? "").ToMySqlEscapeString() + "'," ;
+                ls_sql += "reclamation_id = '" + (r.SuiviReclamation ?? "").ToMySqlEscapeString() +"'," ;
 
-                ls_sql += "import_key = '" + (r.ImportKey ?? "").Replace("'", "''") +"'," ;
+                ls_sql += "import_key = '" + (r.ImportKey ?? "").ToMySqlEscapeString() +"'," ;
                 ls_sql += "longitude = '" + r.Longitude.ToString().Replace(',', '.') +"'," ;
                 ls_sql += "lattitude = '" + r.Lattitude.ToString().Replace(',', '.')  +"'," ;
 
@@ -386,12 +386,12 @@ namespace SyvoRio.Models.Data
                 else ls_sql += "date_reconnaissance = null," ;
                 ls_sql += "place_dispo = " + r.PlaceDisponible + "," ;
                 ls_sql += "statut = " + r.Statut + "," ;
-                ls_sql += "adresse = '" + r.Adresse.Replace("'", "''") + "'," ;
-                ls_sql += "code_postal = '" + r.CodePostal.Replace("'", "''")+ "'," ;
-                ls_sql += "indicatif1 = '" + r.Indicatif1.Replace("'", "''")+ "'," ;
-                ls_sql += "tel1part1 = '" + r.Tel1Part1.Replace("'", "''")+ "'," ;
-                ls_sql += "ville = '" + r.VilleDesc.Replace("'", "''") +"'," ;
-                ls_sql += "tel1part2 = '" + r.Tel1Part2.Replace("'", "''")+ "'," ;
+                ls_sql += "adresse = '" + r.Adresse.ToMySqlEscapeString() + "'," ;
+                ls_sql += "code_postal = '" + r.CodePostal.ToMySqlEscapeString()+ "'," ;
+                ls_sql += "indicatif1 = '" + r.Indicatif1.ToMySqlEscapeString()+ "'," ;
+                ls_sql += "tel1part1 = '" + r.Tel1Part1.ToMySqlEscapeString()+ "'," ;
+                ls_sql += "ville = '" + r.VilleDesc.ToMySqlEscapeString() +"'," ;
+                ls_sql += "tel1part2 = '" + r.Tel1Part2.ToMySqlEscapeString()+ "'," ;
                 if (r.HeureOuvertureId.HasValue)
                     ls_sql += "heure_ouverture_id = " + r.HeureOuvertureId.ToSql(true);
                 else
@@ -422,8 +422,8 @@ namespace SyvoRio.Models.Data
                 ls_sql += "place_dispo, adresse, code_postal, indicatif1, tel1part1, tel1part2," ;
                 ls_sql += "ville_id, statut, ville, heure_ouverture_id) values ( ";
                 ls_sql += "'" + r.id + "'," ;
-                ls_sql += "'" + (r.ImportKey ?? "").Replace("'", "''") + "'," ;
-                ls_sql += "'" + r.Nom.Replace("'", "''") + "'," ;
+                ls_sql += "'" + (r.ImportKey ?? "").ToMySqlEscapeString() + "'," ;
+                ls_sql += "'" + r.Nom.ToMySqlEscapeString() + "'," ;
                 ls_sql += "'" + r.Longitude.ToString().Replace(',', '.') + "'," ;
                 ls_sql += "'" + r.Lattitude.ToString().Replace(',', '.') + "'," ;
 
@@ -432,8 +432,8 @@ namespace SyvoRio.Models.Data
                 ls_sql += r.AgentePedId.ToSql() +"," ;
                 ls_sql += r.AgenteConfId.ToSql() + ",";
 
-                ls_sql += "'" + (r.SuiviAssiduite ?? "").Replace("'", "''") + "'," ;
-                ls_sql += "'" + (r.SuiviReclamation ?? "").Replace("'", "''") + "'," ;
+                ls_sql += "'" + (r.SuiviAssiduite ?? "").ToMySqlEscapeString() + "'," ;
+                ls_sql += "'" + (r.SuiviReclamation ?? "").ToMySqlEscapeString() + "'," ;
 
                 ls_sql += Convert.ToInt32(r.ArmeFeu) + "," ;
                 ls_sql += r.PlaceTotal + "," ;
@@ -441,14 +441,14 @@ namespace SyvoRio.Models.Data
                 ls_sql += r.DateReconnaissance.HasValue ? "'" + r.DateReconnaissance.Value.ToString("yyyy-MM-dd") + "'," : "null,";
 
                 ls_sql += r.PlaceDisponible + "," ;
-                ls_sql += "'" + r.Adresse.Replace("'", "''")+ "'," ;
-                ls_sql += "'" + r.CodePostal.Replace("'", "''") + "'," ;
-                ls_sql += "'" + r.Indicatif1.Replace("'", "''")+ "'," ;
-                ls_sql += "'" + r.Tel1Part1.Replace("'", "''")+ "'," ;
-                ls_sql += "'" + r.Tel1Part2.Replace("'", "''") + "'," ;
+                ls_sql += "'" + r.Adresse.ToMySqlEscapeString()+ "'," ;
+                ls_sql += "'" + r.CodePostal.ToMySqlEscapeString() + "'," ;
+                ls_sql += "'" + r.Indicatif1.ToMySqlEscapeString()+ "'," ;
+                ls_sql += "'" + r.Tel1Part1.ToMySqlEscapeString()+ "'," ;
+                ls_sql += "'" + r.Tel1Part2.ToMySqlEscapeString() + "'," ;
                 ls_sql += r.Ville + "," ;
                 ls_sql += r.Statut + "," ;
-                ls_sql += "'" + r.VilleDesc.Replace("'", "''")+ "'," ;
+                ls_sql += "'" + r.VilleDesc.ToMySqlEscapeString()+ "'," ;
                 ls_sql +=  r.HeureOuvertureId.HasValue ? r.HeureOuvertureId.ToSql(true) : "null";
                 ls_sql += ")";
 

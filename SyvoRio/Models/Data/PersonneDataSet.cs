@@ -383,12 +383,12 @@ namespace SyvoRio.Models.Data
             {
                 sql = "update personne set ";
 
-                sql += "usager = '" + (personne.Usager ?? "").Replace("'", "''") + "',";
-                sql += "nom = '" + personne.Nom.Replace("'", "''") + "',";
-                sql += "prenom = '" + personne.Prenom.Replace("'", "''") + "',";
+                sql += "usager = '" + (personne.Usager ?? "").ToMySqlEscapeString() + "',";
+                sql += "nom = '" + personne.Nom.ToMySqlEscapeString() + "',";
+                sql += "prenom = '" + personne.Prenom.ToMySqlEscapeString() + "',";
                 sql += "sexe = '" + personne.Sexe + "',";
-                sql += "mot_de_passe = '" + (personne.MotPasse ?? "").Replace("'", "''") + "',";
-                sql += "import_key = '" + (personne.ImportKey ?? "").Replace("'", "''") + "',";
+                sql += "mot_de_passe = '" + (personne.MotPasse ?? "").ToMySqlEscapeString() + "',";
+                sql += "import_key = '" + (personne.ImportKey ?? "").ToMySqlEscapeString() + "',";
                 sql +=  "note = " + personne.Note.ToSql() + "," ;
                 sql += "secteur = " + personne.Secteur.ToSql() + ",";
                 sql += "lien = " + Convert.ToInt32(personne.Lien) + ",";
@@ -400,20 +400,20 @@ namespace SyvoRio.Models.Data
                 sql += "`dec` = " + Convert.ToInt32(personne.DEC) + ",";
                 sql += "ville_id = " + personne.Ville + ",";
                 sql += "statut = " + personne.Statut + ",";
-                sql += "adresse = '" + personne.Adresse.Replace("'", "''") + "',";
-                sql += "code_postal = '" + personne.CodePostal.Replace("'", "''") + "',";
+                sql += "adresse = '" + personne.Adresse.ToMySqlEscapeString() + "',";
+                sql += "code_postal = '" + personne.CodePostal.ToMySqlEscapeString() + "',";
                 
                 if (personne.DateNaissance != null)
                     sql += "date_naissance = '" + ((DateTime)personne.DateNaissance).ToString("yyyy-MM-dd") + "',";
                 else
                     sql += "date_naissance = null,";
 
-                sql += "indicatif1 = '" + personne.Indicatif1.Replace("'", "''") + "',";
-                sql += "indicatif2 = '" + personne.Indicatif2.Replace("'", "''") + "',";
-                sql += "tel1part1 = '" + personne.Tel1Part1.Replace("'", "''") + "',";
-                sql += "tel1part2 = '" + personne.Tel1Part2.Replace("'", "''") + "',";
-                sql += "tel2part1 = '" + personne.Tel2Part1.Replace("'", "''") + "',";
-                sql += "tel2part2 = '" + personne.Tel2Part2.Replace("'", "''") + "',";
+                sql += "indicatif1 = '" + personne.Indicatif1.ToMySqlEscapeString() + "',";
+                sql += "indicatif2 = '" + personne.Indicatif2.ToMySqlEscapeString() + "',";
+                sql += "tel1part1 = '" + personne.Tel1Part1.ToMySqlEscapeString() + "',";
+                sql += "tel1part2 = '" + personne.Tel1Part2.ToMySqlEscapeString() + "',";
+                sql += "tel2part1 = '" + personne.Tel2Part1.ToMySqlEscapeString() + "',";
+                sql += "tel2part2 = '" + personne.Tel2Part2.ToMySqlEscapeString() + "',";
                 sql += "last_visit = '" + ConvertDateToString(personne.LastVisit) + "',";
                 sql += "bc_id = " + personne.BureauCoord + ",";
                 sql += "mf_id = '" + personne.MilieuFamilial + "',";
@@ -438,12 +438,12 @@ namespace SyvoRio.Models.Data
                 "date_embauche) values ( ";
 
                 sql += "'" + personne.id + "',";
-                sql += "'" + (personne.ImportKey ?? "").Replace("'", "''") + "',";
-                sql += "'" + (personne.Usager ?? "").Replace("'", "''") + "',";
-                sql += "'" + personne.Nom.Replace("'", "''") + "',";
-                sql += "'" + personne.Prenom.Replace("'", "''") + "',";
+                sql += "'" + (personne.ImportKey ?? "").ToMySqlEscapeString() + "',";
+                sql += "'" + (personne.Usager ?? "").ToMySqlEscapeString() + "',";
+                sql += "'" + personne.Nom.ToMySqlEscapeString() + "',";
+                sql += "'" + personne.Prenom.ToMySqlEscapeString() + "',";
                 sql += "'" + personne.Sexe + "',";
-                sql += "'" + (personne.MotPasse ?? "").Replace("'", "''") + "',";
+                sql += "'" + (personne.MotPasse ?? "").ToMySqlEscapeString() + "',";
                 sql += personne.Statut + ",";
                 sql += (personne.DateNaissance != null ? "'" + ((DateTime)personne.DateNaissance).ToString("yyyy-MM-dd") + "'," : "null,");
                 sql +=  personne.Note.ToSql() + ",";
@@ -456,14 +456,14 @@ namespace SyvoRio.Models.Data
                 sql += Convert.ToInt32(personne.AEC) + ",";
                 sql += Convert.ToInt32(personne.DEC) + ",";
                 sql += personne.Ville + ",";
-                sql += "'" + personne.Adresse.Replace("'", "''") + "',";
-                sql += "'" + personne.CodePostal.Replace("'", "''") + "',";
-                sql += "'" + personne.Indicatif1.Replace("'", "''") + "',";
-                sql += "'" + personne.Indicatif2.Replace("'", "''") + "',";
-                sql += "'" + personne.Tel1Part1.Replace("'", "''") + "',";
-                sql += "'" + personne.Tel1Part2.Replace("'", "''") + "',";
-                sql += "'" + personne.Tel2Part1.Replace("'", "''") + "',";
-                sql += "'" + personne.Tel2Part2.Replace("'", "''") + "',";
+                sql += "'" + personne.Adresse.ToMySqlEscapeString() + "',";
+                sql += "'" + personne.CodePostal.ToMySqlEscapeString() + "',";
+                sql += "'" + personne.Indicatif1.ToMySqlEscapeString() + "',";
+                sql += "'" + personne.Indicatif2.ToMySqlEscapeString() + "',";
+                sql += "'" + personne.Tel1Part1.ToMySqlEscapeString() + "',";
+                sql += "'" + personne.Tel1Part2.ToMySqlEscapeString() + "',";
+                sql += "'" + personne.Tel2Part1.ToMySqlEscapeString() + "',";
+                sql += "'" + personne.Tel2Part2.ToMySqlEscapeString() + "',";
                 sql += "'" + ConvertDateToString(personne.LastVisit) + "',";
                 sql += personne.BureauCoord + ",";
                 sql += "'" + personne.MilieuFamilial + "',";

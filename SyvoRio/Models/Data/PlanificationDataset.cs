@@ -128,7 +128,7 @@ namespace SyvoRio.Models.Data
         {
             if (SelectedIndex >= 0)
             {
-                MySQLDataUpdater t = new MySQLDataUpdater(Session.SessionManager.Id, @"delete from planification where id ='" + ((PlanificationRow)CurrentItem).id.ToString().Replace("'", "''") + "' and personne_id = '" + Session.SessionManager.Id.ToString() + "'"); 
+                MySQLDataUpdater t = new MySQLDataUpdater(Session.SessionManager.Id, @"delete from planification where id ='" + ((PlanificationRow)CurrentItem).id.ToString().ToMySqlEscapeString() + "' and personne_id = '" + Session.SessionManager.Id.ToString() + "'"); 
                 t.UploadComplete += AddUpdateDeleteComplete;
                 t.Execute();
             }
@@ -152,11 +152,11 @@ namespace SyvoRio.Models.Data
             if (SelectedIndex >= 0)
             {
                 txt = "update planification set ";
-                txt = txt + "activite_id = '" + ((PlanificationRow)CurrentItem).Activite.Replace("'", "''") + "',";
-                txt = txt + "personne_id = '" + ((PlanificationRow)CurrentItem).Personne.ToString().Replace("'", "''") + "',";
+                txt = txt + "activite_id = '" + ((PlanificationRow)CurrentItem).Activite.ToMySqlEscapeString() + "',";
+                txt = txt + "personne_id = '" + ((PlanificationRow)CurrentItem).Personne.ToString().ToMySqlEscapeString() + "',";
                 txt = txt + "day = '" + this.ConvertDateToString(((PlanificationRow)CurrentItem).Day) + "',";
                 txt = txt + "hour = " + ((PlanificationRow)CurrentItem).Hour.ToString();
-                txt = txt + " where id ='" + ((PlanificationRow)CurrentItem).id.ToString().Replace("'", "''") + "'";
+                txt = txt + " where id ='" + ((PlanificationRow)CurrentItem).id.ToString().ToMySqlEscapeString() + "'";
                 MySQLDataUpdater u = new MySQLDataUpdater(Session.SessionManager.Id,txt);
                 u.UploadComplete += AddUpdateDeleteComplete;
                 u.Execute();
@@ -164,9 +164,9 @@ namespace SyvoRio.Models.Data
             else if (SelectedIndex==-1)
             {
                 txt = "insert into planification (id, activite_id, personne_id, day,hour) values ( ";
-                txt = txt + "'" + ((PlanificationRow)CurrentItem).id.Replace("'", "''") + "',";
-                txt = txt + "'" + ((PlanificationRow)CurrentItem).Activite.Replace("'","''") + "',";
-                txt = txt + "'" + ((PlanificationRow)CurrentItem).Personne.ToString().Replace("'", "''") + "',";
+                txt = txt + "'" + ((PlanificationRow)CurrentItem).id.ToMySqlEscapeString() + "',";
+                txt = txt + "'" + ((PlanificationRow)CurrentItem).Activite.ToMySqlEscapeString() + "',";
+                txt = txt + "'" + ((PlanificationRow)CurrentItem).Personne.ToString().ToMySqlEscapeString() + "',";
                 txt = txt + "'" + this.ConvertDateToString(((PlanificationRow)CurrentItem).Day) + "',";
                 txt = txt + ((PlanificationRow)CurrentItem).Hour.ToString();
                 txt = txt + ")";

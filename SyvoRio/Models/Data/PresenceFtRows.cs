@@ -47,7 +47,7 @@ namespace SyvoRio.Models.Data
 		{
 			if (_backup != null) return;
 			// This snapshots the values as they are when the edit begins. A second BeginEdit
-			// without an EndEdit or CancelEdit replaces the earlier snapshot.
+			// without an EndEdit or CancelEdit keeps the earlier snapshot.
 			_backup = _current;
 			_backupIsDirty = IsDirty;
 			OnBeginEdit();
@@ -64,8 +64,7 @@ namespace SyvoRio.Models.Data
 			if (_backup == null) return;
 			_current = (PresenceFtHoraireRecord)_backup;
 			_backup = null;
-			// The restored values count as unchanged, so IsDirty is cleared even if the row was
-			// dirty before the edit began.
+			// The row gets back the dirty state it had when the edit began.
 			IsDirty = _backupIsDirty;
 			Validate();
 			// An empty property name signals that every property may have changed, so bound

@@ -1285,7 +1285,7 @@ namespace SyvoRio.Models.Data
                     if (DateDate == null) return DateTime.MinValue;
 
                     DateTime now = DateTime.Now.Date;
-                    DateTime dte = new DateTime(now.Year, DateDate.Value.Month, DateDate.Value.Day);
+                    DateTime dte = DateDate.Value.Date.AddYears(now.Year - DateDate.Value.Year);
                     if (DateTime.Now.Date >= dte)
                         return dte.AddYears(1).AddDays(-1);
                     else

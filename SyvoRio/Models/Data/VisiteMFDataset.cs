@@ -215,7 +215,7 @@ namespace SyvoRio.Models.Data
         {
             if (fSelectedIndex >= 0)
             {
-                MySQLDataUpdater u = new MySQLDataUpdater(Session.SessionManager.Id,"delete from visitemf where id = '" + ((VisiteMFOldRow)CurrentItem).id.Replace("'", "''") + "'");
+                MySQLDataUpdater u = new MySQLDataUpdater(Session.SessionManager.Id,"delete from visitemf where id = '" + ((VisiteMFOldRow)CurrentItem).id.ToMySqlEscapeString() + "'");
                 u.UploadComplete += AddUpdateDeleteComplete;
                 u.Execute();
             }
@@ -227,13 +227,13 @@ namespace SyvoRio.Models.Data
             if (fSelectedIndex >= 0)
             {
                 sql = "update visitemf set ";
-                sql = sql + "rsg_id = '" + ((VisiteMFOldRow)row).RSG.Replace("'", "''") + "',";
-                sql = sql + "personne_id = '" + ((VisiteMFOldRow)row).Personne.ToString().Replace("'", "''") + "',";
+                sql = sql + "rsg_id = '" + ((VisiteMFOldRow)row).RSG.ToMySqlEscapeString() + "',";
+                sql = sql + "personne_id = '" + ((VisiteMFOldRow)row).Personne.ToString().ToMySqlEscapeString() + "',";
                 sql = sql + "type = " + ((VisiteMFOldRow)row).TypeId + ",";
                 sql = sql + "statut = " + ((VisiteMFOldRow)row).Statut + ",";
                 sql = sql + "ladate = '" + ((VisiteMFOldRow)row).Date.ToString("yyyy-MM-dd HH':'mm") + "',";
-                sql = sql + "note = '" + ((VisiteMFOldRow)row).Note.Replace("'","''") + "'";
-                sql = sql + " where id = '" +  ((VisiteMFOldRow)row).id.Replace("'", "''") + "'";
+                sql = sql + "note = '" + ((VisiteMFOldRow)row).Note.ToMySqlEscapeString() + "'";
+                sql = sql + " where id = '" +  ((VisiteMFOldRow)row).id.ToMySqlEscapeString() + "'";
                 MySQLDataUpdater u = new MySQLDataUpdater(Session.SessionManager.Id,sql); 
                 u.UploadComplete += AddUpdateDeleteComplete;
                 u.Execute();
@@ -242,11 +242,11 @@ namespace SyvoRio.Models.Data
             {
 
                 sql = "insert into visitemf (id, rsg_id, personne_id, ladate,note, type, statut) values ( ";
-                sql = sql + "'" + ((VisiteMFOldRow)CurrentItem).id.Replace("'", "''") + "',";
-                sql = sql + "'" + ((VisiteMFOldRow)CurrentItem).RSG.Replace("'", "''") + "',";
-                sql = sql + "'" + ((VisiteMFOldRow)CurrentItem).Personne.ToString().Replace("'", "''") + "',";
+                sql = sql + "'" + ((VisiteMFOldRow)CurrentItem).id.ToMySqlEscapeString() + "',";
+                sql = sql + "'" + ((VisiteMFOldRow)CurrentItem).RSG.ToMySqlEscapeString() + "',";
+                sql = sql + "'" + ((VisiteMFOldRow)CurrentItem).Personne.ToString().ToMySqlEscapeString() + "',";
                 sql = sql + "'" + ((VisiteMFOldRow)CurrentItem).Date.ToString("yyyy-MM-dd HH':'mm") + "',";
-                sql = sql + "'" + ((VisiteMFOldRow)CurrentItem).Note.Replace("'", "''") + "',";
+                sql = sql + "'" + ((VisiteMFOldRow)CurrentItem).Note.ToMySqlEscapeString() + "',";
                 sql = sql + ((VisiteMFOldRow)CurrentItem).TypeId + ",";
                 sql = sql + ((VisiteMFOldRow)CurrentItem).Statut ;
                 sql = sql + ")";
